@@ -1,0 +1,6 @@
+/// <summary>
+/// Static popup with no logic of its own.
+/// </summary>
+public class PopupBlockedPopup : IngamePopup
+{
+}

@@ -1,0 +1,12 @@
+public enum ResourceType
+{
+    Wood,
+    Crystal,
+    Energy,
+    Gold,
+    Ruby,
+    Life,
+    Star,
+    PremiumAccount,
+    Gift,
+}
