@@ -1,0 +1,143 @@
+// Stand-in for the Unity engine's Transform and RectTransform (not the engine): the hierarchy, and local/world
+// position, rotation and scale kept consistent through it.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine {
+    public enum Space { World = 0, Self = 1 }
+
+    public class Transform : Component, IEnumerable {
+        internal Transform parentT;
+        internal readonly List<Transform> children = new List<Transform>();
+        Vector3 localPos = Vector3.zero;
+        Quaternion localRot = Quaternion.identity;
+        Vector3 localScl = Vector3.one;
+
+        internal Transform() { }
+
+        internal void CopyFrom(Transform o) {
+            localPos = o.localPos; localRot = o.localRot; localScl = o.localScl;
+            parentT = o.parentT;
+            children.AddRange(o.children);
+            foreach (Transform c in children) c.parentT = this;
+            if (parentT != null) parentT.children[parentT.children.IndexOf(o)] = this;
+        }
+
+        public Vector3 localPosition { get { return localPos; } set { localPos = value; } }
+        public Quaternion localRotation { get { return localRot; } set { localRot = value.normalized; } }
+        public Vector3 localScale { get { return localScl; } set { localScl = value; } }
+        public Vector3 localEulerAngles { get { return localRot.eulerAngles; } set { localRot = Quaternion.Euler(value); } }
+
+        public Vector3 position {
+            get { return parentT != null ? parentT.TransformPoint(localPos) : localPos; }
+            set { localPos = parentT != null ? parentT.InverseTransformPoint(value) : value; }
+        }
+        public Quaternion rotation {
+            get { return parentT != null ? parentT.rotation * localRot : localRot; }
+            set { localRotation = parentT != null ? Quaternion.Inverse(parentT.rotation) * value : value; }
+        }
+        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+        public Vector3 lossyScale { get { return parentT != null ? Vector3.Scale(parentT.lossyScale, localScl) : localScl; } }
+
+        public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
+        public Vector3 right { get { return rotation * Vector3.right; } }
+        public Vector3 up { get { return rotation * Vector3.up; } }
+
+        public Vector3 TransformPoint(Vector3 p) {
+            Vector3 v = localPos + localRot * Vector3.Scale(localScl, p);
+            return parentT != null ? parentT.TransformPoint(v) : v;
+        }
+        public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
+        public Vector3 InverseTransformPoint(Vector3 p) {
+            Vector3 q = parentT != null ? parentT.InverseTransformPoint(p) : p;
+            Vector3 v = Quaternion.Inverse(localRot) * (q - localPos);
+            return new Vector3(Div(v.x, localScl.x), Div(v.y, localScl.y), Div(v.z, localScl.z));
+        }
+        static float Div(float a, float b) { return b == 0f ? 0f : a / b; }
+        public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
+        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
+
+        public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
+        public void Translate(Vector3 translation, Space relativeTo) {
+            position += relativeTo == Space.World ? translation : TransformDirection(translation);
+        }
+        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z), Space.Self); }
+        public void Rotate(Vector3 eulers) { Rotate(eulers, Space.Self); }
+        public void Rotate(Vector3 eulers, Space relativeTo) {
+            Quaternion q = Quaternion.Euler(eulers);
+            if (relativeTo == Space.Self) localRotation = localRot * q;
+            else rotation = q * rotation;
+        }
+        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z), Space.Self); }
+        public void RotateAround(Vector3 point, Vector3 axis, float angle) {
+            Quaternion q = Quaternion.AngleAxis(angle, axis);
+            position = point + q * (position - point);
+            rotation = q * rotation;
+        }
+        public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
+        public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
+        public void LookAt(Vector3 worldPosition, Vector3 worldUp) {
+            Vector3 d = worldPosition - position;
+            if (d.sqrMagnitude > 1e-12f) rotation = Quaternion.LookRotation(d, worldUp);
+        }
+
+        public Transform parent { get { return parentT; } set { SetParent(value, true); } }
+        public void SetParent(Transform p) { SetParent(p, true); }
+        public void SetParent(Transform p, bool worldPositionStays) {
+            if (p == parentT) return;
+            for (Transform t = p; t != null; t = t.parentT) if (t == this) return;
+            bool wasActive = owner.activeInHierarchy;
+            Vector3 wp = position; Quaternion wr = rotation; Vector3 ws = lossyScale;
+            if (parentT != null) parentT.children.Remove(this);
+            parentT = p;
+            if (p != null) p.children.Add(this);
+            if (worldPositionStays) {
+                position = wp; rotation = wr;
+                Vector3 ps = p != null ? p.lossyScale : Vector3.one;
+                localScale = new Vector3(Div(ws.x, ps.x), Div(ws.y, ps.y), Div(ws.z, ps.z));
+            }
+            bool nowActive = owner.activeInHierarchy;
+            if (wasActive != nowActive && !owner.destroyed) EngineLoop.ActivationChanged(owner, nowActive);
+        }
+        public Transform root { get { Transform t = this; while (t.parentT != null) t = t.parentT; return t; } }
+        public int childCount { get { return children.Count; } }
+        public Transform GetChild(int index) { return children[index]; }
+        public int GetSiblingIndex() { return parentT != null ? parentT.children.IndexOf(this) : 0; }
+        public void SetSiblingIndex(int index) {
+            if (parentT == null) return;
+            List<Transform> l = parentT.children;
+            l.Remove(this);
+            l.Insert(Math.Max(0, Math.Min(index, l.Count)), this);
+        }
+        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
+        public void SetAsFirstSibling() { SetSiblingIndex(0); }
+        public void DetachChildren() { foreach (Transform c in children.ToArray()) c.SetParent(null, true); }
+        public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.parentT) if (t == p) return true; return false; }
+
+        // Find by child name or by a path of names separated by '/'.
+        public Transform Find(string name) {
+            Transform t = this;
+            foreach (string part in name.Split('/')) {
+                if (part.Length == 0) continue;
+                Transform next = null;
+                foreach (Transform c in t.children) if (c.name == part) { next = c; break; }
+                if (next == null) return null;
+                t = next;
+            }
+            return t;
+        }
+        public Transform FindChild(string name) { return Find(name); }
+
+        public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
+    }
+
+    public sealed class RectTransform : Transform {
+        public Vector2 anchoredPosition { get { return localPosition; } set { localPosition = new Vector3(value.x, value.y, localPosition.z); } }
+        public Vector2 sizeDelta { get; set; }
+        public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
+        public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
+        public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
+        public Rect rect { get { return new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y); } }
+    }
+}
