@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Collections;
-using mattmc3.dotmore.Collections.Generic;
 
 /// <summary>
 /// Base for thrown grenades: plays the throw, waits the cast time, starts cooldown, then launches a

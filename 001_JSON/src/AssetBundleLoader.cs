@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Assets.Scripts.Builds.Desktop;
 using UnityEngine;
 using Debug = UnityEngine.Debug;
 

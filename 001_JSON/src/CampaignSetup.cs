@@ -1,5 +1,3 @@
-using Assets.Scripts.UnitCommon;
-using Assets.Scripts.UnitCommon.AI.WeightStrategy;
 using System.Collections.Generic;
 using UnityEngine;
 

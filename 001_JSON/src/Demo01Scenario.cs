@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.SocialPlatforms;
 using UnityEngine;
-using GooglePlayGames;
 using UnityEngine.UI;
 using Facebook.Unity;
 

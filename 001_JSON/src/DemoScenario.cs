@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.SocialPlatforms;
 using UnityEngine;
-using GooglePlayGames;
 using UnityEngine.UI;
 using Facebook.Unity;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using ValmeBex;
 
 /// <summary>
 /// Управление перемещением по графу и интерполяциями направлений

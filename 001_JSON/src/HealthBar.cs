@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Ixtania.Model.Spell;
 
 /// <summary>
 /// Bars are separate quads placed in world space each frame. Each bar is a coloured left plane for

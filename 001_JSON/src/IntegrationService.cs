@@ -5,7 +5,6 @@ using System.Text;
 using Facebook.Unity;
 using HTTP;
 using UnityEngine;
-using Utils;
 using Random = UnityEngine.Random;
 
 public class IntegrationService : SingletonScript, PlayerWealth, IntegrationCallback

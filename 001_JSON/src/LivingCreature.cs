@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Ixtania.Model.Spell;
 using UnityEngine;
 using System;
 

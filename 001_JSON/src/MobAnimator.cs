@@ -1,4 +1,3 @@
-using Ixtania.Model.Spell;
 using UnityEngine;
 
 /**

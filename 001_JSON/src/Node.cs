@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using ValmeBex;
 
 /// <summary>
 /// Точка на графе

@@ -1,8 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Assets.Scripts.Settings;
-using Assets.Scripts.Settings.Instances;
-using Assets.Scripts.Settings.Shared;
 using UnityEngine;
 using Random = UnityEngine.Random;
 

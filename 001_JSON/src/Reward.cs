@@ -1,5 +1,4 @@
 using System;
-using Facebook.MiniJSON;
 using Object = System.Object;
 
 public class Reward

@@ -1,9 +1,5 @@
 using UnityEngine;
 using System;
-using Data;
-using Kernel;
-using Model;
-using TrueSync;
 using Random = UnityEngine.Random;
 
 public class SellButton : MonoBehaviour

@@ -3,10 +3,8 @@ using Boomlagoon.JSON;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using Une.Common;
 using UnityEngine;
 using Random = UnityEngine.Random;
-using Une;
 
 /// <summary>
 /// Player progress. Per-campaign maps are keyed by Campaign, while hero, unit, building, spell and

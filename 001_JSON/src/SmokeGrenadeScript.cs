@@ -1,4 +1,3 @@
-using mattmc3.dotmore.Collections.Generic;
 using UnityEngine;
 
 public class SmokeGrenadeScript : AbstractGrenadeScript

@@ -1,4 +1,3 @@
-using Assets.Scripts.Builds.Common.HotKeys;
 using UnityEngine;
 
 /// <summary>

@@ -4,7 +4,6 @@ using System.Text;
 
 using UnityEngine;
 
-using SD;
 
 /// <summary>
 /// Button for one hero spell in the unlock panel; its state is rebuilt from the session player on

@@ -1,7 +1,6 @@
 using UnityEngine;
 
 
-using SD;
 
 public class TopMenu : MonoBehaviour
 {

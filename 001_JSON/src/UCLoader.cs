@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Security.Cryptography;
 using UnityEngine;
-using OSS;
 using UnityEngine.UI;
 
 using Facebook.Unity;

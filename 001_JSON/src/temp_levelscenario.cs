@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Random=UnityEngine.Random;
 using UnityEngine.SocialPlatforms;
 using UnityEngine;
-using GooglePlayGames;
 using UnityEngine.UI;
 using Facebook.Unity;
 

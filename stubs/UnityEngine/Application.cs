@@ -59,6 +59,8 @@ namespace UnityEngine {
         public static bool CanStreamedLevelBeLoaded(string levelName) { return true; }
         public static float GetStreamProgressForLevel(string levelName) { return 1f; }
         public static void ExternalEval(string script) { }
+        // No browser here: the address is only written to the log.
+        public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); }
 
         public static void LoadLevel(string name) { EngineLoop.LoadScene(name, false); }
         public static void LoadLevelAdditive(string name) { EngineLoop.LoadScene(name, true); }

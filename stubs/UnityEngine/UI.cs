@@ -42,6 +42,7 @@ namespace UnityEngine.EventSystems {
         public static EventSystem current { get; set; }
         public GameObject currentSelectedGameObject { get; private set; }
         public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
+        public bool IsPointerOverGameObject() { return false; }
     }
 
     public class EventTrigger : MonoBehaviour {

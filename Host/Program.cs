@@ -1,0 +1,75 @@
+// The start: does the engine player's part. It opens the first scene, creates the scripts that each scene the game
+// loads holds, and runs the engine stand-in's loop until the game quits or for the seconds given.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using UnityEngine;
+
+public static class Scenes {
+    // One line a scene: its objects, separated by commas, each the scripts on it, joined by '+'.
+    static readonly Dictionary<string, string> Map = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase) {
+        { "Logo", "LogoScene+ScreenManager" },
+        { "Loader", "LoaderUI" },
+        { "LoaderNoComix", "LoaderUI" },
+        { "MainMenu", "IntegrationService, MainMenu+ScreenManager, NetworkView+Multiplayer, NetworkView+Ping" },
+        { "Loading", "Loading" },
+        { "LoadingVersus", "LoadingVersus" },
+        { "UpgradeScreen", "UpgradeScreen" },
+        { "FinalScreen", "FinalScreen" },
+        { "StarringComixScene", "ComixRunner" },
+        { "Benchmark2", "GameLogic+BenchmarkScenario" },
+        { "AllUnits", "GameLogic+AllUnitsScenario" },
+        { "BotWars2", "GameLogic+BotWars2Scenario" },
+        { "StabilityTest", "GameLogic+StabilityTestScenario" },
+        { "RamTest", "GameLogic+RamTestScenario" },
+        { "Demo", "GameLogic+DemoScenario" },
+    };
+
+    // A comix scene runs ComixRunner; a level scene runs GameLogic and the scenario named after it (level07 -> Level07scenario).
+    static string Of(string scene) {
+        string objects;
+        if (Map.TryGetValue(scene, out objects)) return objects;
+        if (scene.EndsWith("comix", StringComparison.OrdinalIgnoreCase)) return "ComixRunner";
+        return "GameLogic+" + scene + "scenario";
+    }
+
+    public static Type Script(string name) {
+        return Type.GetType("UnityEngine." + name + ", UnityEngine")
+            ?? AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetTypes().FirstOrDefault(t => string.Equals(t.Name, name, StringComparison.OrdinalIgnoreCase) && typeof(Component).IsAssignableFrom(t))).FirstOrDefault(t => t != null);
+    }
+
+    public static List<Component> Open(string scene) {
+        var objects = new List<GameObject>();
+        var created = new List<Component>();
+        foreach (string obj in Of(scene).Split(',')) {
+            var names = obj.Split('+').Select(n => n.Trim()).ToArray();
+            var go = new GameObject(names.Last());
+            go.SetActive(false);
+            foreach (string name in names) {
+                Type type = Script(name);
+                if (type == null) {
+                    Debug.LogError("Scene " + scene + ": no script " + name);
+                    continue;
+                }
+                Component c = go.GetComponent(type) ?? go.AddComponent(type);
+                EngineLoop.FillSceneReferences(c);
+                created.Add(c);
+            }
+            objects.Add(go);
+        }
+        foreach (GameObject go in objects) go.SetActive(true);
+        return created;
+    }
+}
+
+public static class Program {
+    public static int Main(string[] args) {
+        float seconds = args.Length > 0 ? float.Parse(args[0], CultureInfo.InvariantCulture) : float.PositiveInfinity;
+        EngineLoop.SceneLoader = name => Scenes.Open(name);
+        Application.LoadLevel("Logo");
+        EngineLoop.RunFor(seconds, true);
+        Debug.Log("Stopped after " + Time.realtimeSinceStartup.ToString("0.0", CultureInfo.InvariantCulture) + " s");
+        return 0;
+    }
+}
