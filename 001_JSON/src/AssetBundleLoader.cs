@@ -63,23 +63,23 @@ public class AssetBundleLoader : MonoBehaviour
         }
     }
 
-    private string GetCachedPath(AssetBundleLoader.Pack packName)
+    private string GetCachedPath(Pack packName)
     {
         return PlayerPrefs.GetString(GetCachedId(packName),string.Empty);
     }
 
-    private void ClearCachedPath(AssetBundleLoader.Pack packName)
+    private void ClearCachedPath(Pack packName)
     {
         PlayerPrefs.DeleteKey(GetCachedId(packName));
         PlayerPrefs.Save();
     }
 
-    private static string GetCachedId(AssetBundleLoader.Pack packName)
+    private static string GetCachedId(Pack packName)
     {
         return "Pack_" + packName+"#"+ GlobalSetup.AssetBundleVersion;
     }
 
-    private void SetCachedPath(AssetBundleLoader.Pack packName, string url)
+    private void SetCachedPath(Pack packName, string url)
     {
         PlayerPrefs.SetString(GetCachedId(packName), url);
         PlayerPrefs.Save();
@@ -220,13 +220,5 @@ public class AssetBundleLoader : MonoBehaviour
 
     public static void SetHighPriority(Pack packName)
     {
-    }
-
-    public enum Pack
-    {
-        Main,
-        Scenario1,
-        Scenario2,
-        Scenario3,
     }
 }

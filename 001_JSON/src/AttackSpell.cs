@@ -17,7 +17,7 @@ public abstract class AttackSpell : Spell
     /// Returns (target, damage) pairs. The direct target is not excluded from the splash pass, so
     /// it can appear twice: once for direct damage and once for splash.
     /// </summary>
-    public virtual List<KeyValuePair<Attackable, float>> GetVictims(Vector3 casterPosition, Vector3 targetPosition, Attackable theTarget)
+    public virtual List<KeyValuePair<Attackable, float>> GetVictims(Vector3 casterPosition, Vector3 targetPosition, Attackable theTarget = null)
     {
         List<KeyValuePair<Attackable, float>> result = new List<KeyValuePair<Attackable, float>>();
         if (theTarget != null)
@@ -303,7 +303,7 @@ public abstract class AttackSpell : Spell
     /// units.
     /// </summary>
     protected List<KeyValuePair<Attackable, float>> CalculateWalkDistanceVictims(Vector3 targetPosition, 
-        MonsterKind monsterKind, SpellKind spellKind, float damageScale, bool limitByDistance)
+        MonsterKind monsterKind, SpellKind spellKind, float damageScale = 1f, bool limitByDistance = true)
     {
         MonsterLevelConfig target = MonstersSetup.GetMonsterLevelConfig(monsterKind, config.Level);
         float speed = target.UnitLevelConfig.Speed;

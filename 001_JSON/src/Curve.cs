@@ -12,11 +12,11 @@ public class Curve {
 
     public DifficultyLevel? difficultyLevel;
 
-    public Curve(int from, int to, float add, float addPerLevel = 0) {
-      this.from = from;
-      this.to = to;
-      this.add = add;
-      this.addPerLevel = addPerLevel;
+    public Curve(int start, int end, float yOffset, float multiplier = 0) {
+      this.from = start;
+      this.to = end;
+      this.add = yOffset;
+      this.addPerLevel = multiplier;
       this.difficultyLevel = null;
     }
 

@@ -49,13 +49,14 @@ public static class Encryption
 	}
 
 	/// <summary>
-	/// True for plain JSON text (what a save or record is before encryption).
+	/// True for plain JSON text (what a save or record is before encryption), with or without the
+	/// saves' "/*json*/" mark.
 	/// </summary>
 	public static bool IsDecrypted(string text)
 	{
 		if (string.IsNullOrEmpty(text)) return false;
 		string trimmed = text.TrimStart();
-		return trimmed.StartsWith("{") || trimmed.StartsWith("[");
+		return trimmed.StartsWith("/*json*/") || trimmed.StartsWith("{") || trimmed.StartsWith("[");
 	}
 
 	/// <summary>

@@ -15,12 +15,15 @@ public class GameResources : IEnumerable<KeyValuePair<ResourceType, int>>
     {
     }
 
+    /// <summary>
+    /// Only the types with an amount get an entry.
+    /// </summary>
     public GameResources(int wood, int crystal, int energy = 0, int gold = 0)
     {
-        Set(ResourceType.Wood, wood);
-        Set(ResourceType.Crystal, crystal);
-        Set(ResourceType.Energy, energy);
-        Set(ResourceType.Gold, gold);
+        if (wood != 0) Set(ResourceType.Wood, wood);
+        if (crystal != 0) Set(ResourceType.Crystal, crystal);
+        if (energy != 0) Set(ResourceType.Energy, energy);
+        if (gold != 0) Set(ResourceType.Gold, gold);
     }
 
     public GameResources(GameResources other)
@@ -72,25 +75,25 @@ public class GameResources : IEnumerable<KeyValuePair<ResourceType, int>>
         get
         {
             int value;
-            return values.TryGetValue(type, out value) ? Decode(value) : 0;
+            return values.TryGetValue(type, out value) ? Decode(type, value) : 0;
         }
         set { Set(type, value); }
     }
 
     private void Set(ResourceType type, int value)
     {
-        values[type] = Encode(value);
+        values[type] = Encode(type, value);
     }
 
     /// <summary>
     /// How a value is kept in memory; ProtectedResources keeps it masked.
     /// </summary>
-    protected virtual int Encode(int value)
+    protected virtual int Encode(ResourceType type, int value)
     {
         return value;
     }
 
-    protected virtual int Decode(int stored)
+    protected virtual int Decode(ResourceType type, int stored)
     {
         return stored;
     }

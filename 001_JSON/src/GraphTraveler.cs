@@ -379,7 +379,7 @@ public class GraphTraveler : Script
             StopMove();
         }
     }
-    internal void LookToDirectionRaw(Vector3? directionVector)
+    internal void LookToDirectionRaw(Vector3? directionVector = null)
     {
         var rotation = transform.rotation.eulerAngles;
         if (directionVector == null || directionVector == Vector3.zero)

@@ -37,7 +37,7 @@ public abstract class MobAnimator : Script
 	/// <summary>
 	/// Overrides keep the stored parent and attackable only by calling this base method.
 	/// </summary>
-	public virtual void ManualStart(Monster monster, Attackable attackable1, MobAnimator parent1)
+	public virtual void ManualStart(Monster monster, Attackable attackable1, MobAnimator parent1 = null)
 	{
 		parent = parent1;
 		attackable = attackable1;

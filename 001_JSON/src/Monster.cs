@@ -890,7 +890,7 @@ public class Monster : Script
         attackable.ChangeUnitCategory(UnitCategory.Flying, UnitCategory.Ground);
     }
 
-    public void Drop(Vector3 whereToDrop, float damage, DamageEffect damageEffect, bool forcedNetwork = false)
+    public void Drop(Vector3 whereToDrop, float damage = 0f, DamageEffect damageEffect = DamageEffect.None, bool forcedNetwork = false)
     {
         StartCoroutine(DropCoroutine(whereToDrop, damage, damageEffect));
 
@@ -1109,10 +1109,10 @@ public class Monster : Script
         return false;
     }
 
-    public void Follow(GraphTraveler target, float _followDistance)
+    public void Follow(GraphTraveler target, float extraDistance)
     {
         followTraveler = target;
-        followDistance = _followDistance;
+        followDistance = extraDistance;
     }
 
     public void Unfollow()

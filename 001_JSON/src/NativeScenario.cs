@@ -182,13 +182,14 @@ public abstract class NativeScenario : MonoBehaviour
         Node node = null,
         bool idle = false,
         int? forceLevel = null,
-        bool checkAllowSpawn = false)
+        bool checkAllowSpawn = false,
+        int? level = null)
     {
         var player = The.Players.GetPlayer(playerEnum);
         // The wave level is computed here and passed on as forceLevel, so the overload it calls
         // returns it unchanged instead of recomputing. Unlike the PlayerClass overload, this one
         // defaults checkAllowSpawn to false.
-        return this.Spawn(monsterKind, player, node, idle, GetMonsterWaveLevel(playerEnum, monsterKind, forceLevel), checkAllowSpawn);
+        return this.Spawn(monsterKind, player, node, idle, GetMonsterWaveLevel(playerEnum, monsterKind, forceLevel ?? level), checkAllowSpawn);
     }
 
     public Monster SpawnHero(Player player, Node spawn = null)
@@ -223,7 +224,7 @@ public abstract class NativeScenario : MonoBehaviour
         }
     }
 
-    protected IEnumerator WaitForHeroAppearsAt(Node ambushPoint, float distance)
+    protected IEnumerator WaitForHeroAppearsAt(Node ambushPoint, float distance = 3f)
     {
         while (hero == null || Vector3.Distance(ambushPoint.transform.position, hero.graphTraveler.WorldPosition) > distance)
         {
@@ -264,7 +265,7 @@ public abstract class NativeScenario : MonoBehaviour
         }
     }
 
-    protected IEnumerator WaitForUnitAppearsAt(Monster monster, Node ambushPoint, float distance)
+    protected IEnumerator WaitForUnitAppearsAt(Monster monster, Node ambushPoint, float distance = 3f)
     {
         // monster is read here before the loop's null check, so the method needs a non-null
         // monster. The distance is checked every 0.1 seconds rather than every frame.

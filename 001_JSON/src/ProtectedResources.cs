@@ -1,14 +1,18 @@
 using System;
+using System.Collections.Generic;
 
 /// <summary>
-/// A side's in-battle stock. Values are kept masked in memory so a memory scanner cannot find them
-/// by their plain amount; reading and writing work as for GameResources.
+/// A side's in-battle stock. Values are kept masked in memory, with a second copy under another
+/// mask: reading a value whose two copies disagree means the memory was edited, and marks the game
+/// as hacked (GameLogic.WasHacked). Reading and writing work as for GameResources.
 /// </summary>
 public class ProtectedResources : GameResources
 {
     private static readonly Random maskSource = new Random();
 
     private int mask;
+    private int checkMask;
+    private Dictionary<ResourceType, int> check;
 
     public ProtectedResources(int wood, int crystal)
     {
@@ -21,30 +25,37 @@ public class ProtectedResources : GameResources
         Increase(initial);
     }
 
-    private int Mask
+    /// <summary>
+    /// Made on first use, because the base constructor may store values before this class's field
+    /// initialisers would run.
+    /// </summary>
+    private void EnsureMasks()
     {
-        get
+        if (check != null) return;
+        lock (maskSource)
         {
-            // Set on first use, because the base constructor may store values before this class's
-            // field initialisers would run.
-            if (mask == 0)
-            {
-                lock (maskSource)
-                {
-                    mask = maskSource.Next(1, int.MaxValue);
-                }
-            }
-            return mask;
+            mask = maskSource.Next(1, int.MaxValue);
+            checkMask = maskSource.Next(1, int.MaxValue);
         }
+        check = new Dictionary<ResourceType, int>();
     }
 
-    protected override int Encode(int value)
+    protected override int Encode(ResourceType type, int value)
     {
-        return value ^ Mask;
+        EnsureMasks();
+        check[type] = ~value ^ checkMask;
+        return value ^ mask;
     }
 
-    protected override int Decode(int stored)
+    protected override int Decode(ResourceType type, int stored)
     {
-        return stored ^ Mask;
+        EnsureMasks();
+        int value = stored ^ mask;
+        int copy;
+        if (!check.TryGetValue(type, out copy) || ~(copy ^ checkMask) != value)
+        {
+            GameLogic.WasHacked = true;
+        }
+        return value;
     }
 }

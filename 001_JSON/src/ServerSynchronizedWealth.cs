@@ -12,7 +12,13 @@ public class ServerSynchronizedWealth : PlayerWealth
 	private readonly Dictionary<WealthType, int> balances = new Dictionary<WealthType, int>();
 	private DateTime lastHeartIncrease = DateTime.UtcNow;
 
-	public ServerSynchronizedWealth() {}
+	/// <summary>
+	/// A new player's wealth: full lives, nothing else.
+	/// </summary>
+	public ServerSynchronizedWealth()
+	{
+		balances[WealthType.LIVES] = RubySetup.MaxLives;
+	}
 
 	public int Get(WealthType resourceType)
 	{
@@ -79,9 +85,10 @@ public class ServerSynchronizedWealth : PlayerWealth
 		JsonObject balancesJson = source.GetObject("balances");
 		if (balancesJson != null)
 		{
-			foreach (WealthType type in Enum.GetValues(typeof(WealthType)))
+			foreach (KeyValuePair<string, JSONValue> balance in balancesJson)
 			{
-				wealth.balances[type] = (int)balancesJson.GetLong(type.ToString());
+				WealthType type;
+				if (Enum.TryParse(balance.Key, out type)) wealth.balances[type] = (int)balancesJson.GetLong(balance.Key);
 			}
 		}
 		DateTime lastIncrease;

@@ -494,7 +494,7 @@ internal static class Session
 		}
 	}
 
-	public static SessionPlayer LoadSave(bool exceptions)
+	public static SessionPlayer LoadSave(bool exceptions = false)
 	{
 		try {
 			if (Save == null) {

@@ -879,15 +879,15 @@ public class UI : Script
 	}
 	
 	int cinematicDepth = 0;
-	public void SetCinematicMode(bool start, bool instant = false, System.Action customSkip = null)
+	public void SetCinematicMode(bool cinematicMode = true, bool instant = false, System.Action customSkip = null)
 	{
-		Debug.Log("SetCinematicMode: " + start + " " + instant + " " + cinematicDepth);
+		Debug.Log("SetCinematicMode: " + cinematicMode + " " + instant + " " + cinematicDepth);
 		// Overwritten on every call, including an end call.
 		CustomSkipCinematic = customSkip;
 
 		// Nested calls are counted. Only the first start enters cinematic mode, and only the end
 		// that brings the depth back to 0 leaves it.
-		if (start && cinematicDepth == 0) {
+		if (cinematicMode && cinematicDepth == 0) {
 			The.ui.CinematicMode = true;
 
 			GameUIPanel.AddCinematicCinematicLines(instant);
@@ -902,12 +902,12 @@ public class UI : Script
 			
 		}
 		
-		if (start) 
+		if (cinematicMode) 
 			cinematicDepth++;
 		else 
 			cinematicDepth--;
 
-		if (!start && cinematicDepth == 0) {
+		if (!cinematicMode && cinematicDepth == 0) {
 			The.ui.CinematicMode = false;
 			GameUIPanel.RemoveCinematicLines();
 

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 /// Контроллер с картинками против
 /// </summary>
 
-public enum VersusImageKind { Heroes, Versus, Big, Round }
 
 /// <summary>
 /// Resolves portraits for the versus screens, falling back to a paired fighter when a fighter has

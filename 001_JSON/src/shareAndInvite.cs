@@ -7,25 +7,6 @@ using UnityEngine;
 
 #pragma warning disable 429
 
-public enum ShareActionTypes
-{
-    BonusDaily,
-    BonusReferral,
-    BonusPerDay,
-    BonusOneTime,
-    BonusVip,
-    CollectArtifact,
-    UnlockMonster,
-    UnlockSpell,
-    UnlockBuilding,
-    UpgradeMonster,
-    UpgradeSpell,
-    UpgradeBuilding,
-    LevelUp,
-    Win,
-    BuyItem,
-    BuyVip,
-};
 
 /// <summary>
 /// Snapshot of one share post; every text field is chosen and filled once in the constructor, so

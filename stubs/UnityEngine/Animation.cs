@@ -3,14 +3,10 @@
 using System.Collections.Generic;
 
 namespace UnityEngine {
-    public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8, Clamp = 1 }
-
     public sealed class AnimationState {
         public string name { get; internal set; }
         public float length { get; set; }
         public float time { get; set; }
-        public float speed { get; set; } = 1f;
-        public WrapMode wrapMode { get; set; }
     }
 
     public class Animation : Behaviour {
@@ -24,8 +20,6 @@ namespace UnityEngine {
                 return s;
             }
         }
-        public WrapMode wrapMode { get; set; }
-        public bool isPlaying { get { return playing != null; } }
         public bool Play() { return playing != null || states.Count > 0; }
         public bool Play(string name) { playing = name; this[name].time = 0f; return true; }
         public void CrossFade(string name) { Play(name); }
@@ -38,8 +32,6 @@ namespace UnityEngine {
 
     public struct AnimatorStateInfo {
         public int nameHash { get; internal set; }
-        public float normalizedTime { get; internal set; }
-        public bool IsName(string name) { return nameHash == Animator.StringToHash(name); }
     }
 
     public class Animator : Behaviour {
@@ -63,7 +55,6 @@ namespace UnityEngine {
         public void Play(string stateName, int layer, float normalizedTime) { Play(stateName); }
         public void Play(int stateNameHash, int layer, float normalizedTime) { Play(stateNameHash); }
         public void SetLayerWeight(int layerIndex, float weight) { layerWeights[layerIndex] = weight; }
-        public float GetLayerWeight(int layerIndex) { float w; return layerWeights.TryGetValue(layerIndex, out w) ? w : 0f; }
 
         T Get<T>(int id) { object v; return parameters.TryGetValue(id, out v) && v is T ? (T)v : default(T); }
         public bool GetBool(string name) { return Get<bool>(StringToHash(name)); }
@@ -74,9 +65,7 @@ namespace UnityEngine {
         public float GetFloat(int id) { return Get<float>(id); }
         public void SetFloat(string name, float value) { parameters[StringToHash(name)] = value; }
         public void SetFloat(int id, float value) { parameters[id] = value; }
-        public int GetInteger(string name) { return Get<int>(StringToHash(name)); }
         public void SetInteger(string name, int value) { parameters[StringToHash(name)] = value; }
         public void SetInteger(int id, int value) { parameters[id] = value; }
-        public void SetTrigger(string name) { parameters[StringToHash(name)] = true; }
     }
 }

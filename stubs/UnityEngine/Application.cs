@@ -35,7 +35,9 @@ namespace UnityEngine {
         public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
         public static string srcValue { get { return ""; } }
         public static string dataPath { get { return Path.Combine(AppContext.BaseDirectory, "Data").Replace('\\', '/'); } }
-        public static string persistentDataPath { get { return PlayerPrefs.DataDirectory.Replace('\\', '/'); } }
+        public static string persistentDataPath {
+            get { Directory.CreateDirectory(PlayerPrefs.DataDirectory); return PlayerPrefs.DataDirectory.Replace('\\', '/'); }
+        }
 
         public static RuntimePlatform platform {
             get {
@@ -65,7 +67,6 @@ namespace UnityEngine {
         public static void LoadLevel(string name) { EngineLoop.LoadScene(name, false); }
         public static void LoadLevelAdditive(string name) { EngineLoop.LoadScene(name, true); }
         public static AsyncOperation LoadLevelAsync(string name) { return EngineLoop.LoadSceneAsync(name, false); }
-        public static AsyncOperation LoadLevelAdditiveAsync(string name) { return EngineLoop.LoadSceneAsync(name, true); }
     }
 }
 

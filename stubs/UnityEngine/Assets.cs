@@ -10,13 +10,11 @@ namespace UnityEngine {
         PVRTC_RGB2 = 30, PVRTC_RGBA2 = 31, PVRTC_RGB4 = 32, PVRTC_RGBA4 = 33, ETC_RGB4 = 34, ATC_RGB4 = 35, ATC_RGBA8 = 36, ETC2_RGBA8 = 47
     }
     public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
-    public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
 
     public class Texture : Object {
         public virtual int width { get; set; }
         public virtual int height { get; set; }
         public TextureWrapMode wrapMode { get; set; }
-        public FilterMode filterMode { get; set; }
     }
 
     public sealed class Texture2D : Texture {
@@ -67,7 +65,7 @@ namespace UnityEngine {
         public Color color { get; set; } = Color.white;
         public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
         public Vector2 mainTextureOffset { get; set; }
-        public Vector2 mainTextureScale { get; set; } = Vector2.one;
+        public Vector2 mainTextureScale { get; set; } = new Vector2(1f, 1f);
         public Texture GetTexture(string name) { Texture t; return textures.TryGetValue(name, out t) ? t : null; }
         public void SetTexture(string name, Texture value) { textures[name] = value; }
         public bool HasProperty(string name) { return name == "_Color" || name == "_MainTex" || textures.ContainsKey(name); }
@@ -77,9 +75,8 @@ namespace UnityEngine {
         public Vector3[] vertices { get; set; } = new Vector3[0];
         public Vector2[] uv { get; set; } = new Vector2[0];
         public int[] triangles { get; set; } = new int[0];
-        public Vector3[] normals { get; set; } = new Vector3[0];
         public void RecalculateBounds() { }
-        public void RecalculateNormals() { normals = new Vector3[vertices.Length]; }
+        public void RecalculateNormals() { }
     }
 
     public sealed class AudioClip : Object {

@@ -273,7 +273,7 @@ namespace UnityEngine {
         // ---- coroutines ----
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName) {
             if (owner.destroyed || !owner.owner.activeInHierarchy) {
-                Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
+                Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
                 return null;
             }
             Coroutine c = new Coroutine { owner = owner, routine = routine, methodName = methodName };

@@ -1,10 +1,12 @@
 // Stand-in for the Unity engine's immediate-mode GUI (not the engine): nothing is drawn and no button is ever
 // pressed; text fields hand back the text they are given.
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine {
     public enum TextAnchor { UpperLeft = 0, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
 
+    [Serializable]
     public class GUIStyle {
         public GUIStyle() { }
         public GUIStyle(GUIStyle other) { if (other != null) { name = other.name; alignment = other.alignment; fontSize = other.fontSize; } }
@@ -29,7 +31,7 @@ namespace UnityEngine {
         static GUISkin current;
         public static GUISkin skin { get { if (current == null) current = ScriptableObject.CreateInstance<GUISkin>(); return current; } set { current = value; } }
         public static bool enabled { get; set; } = true;
-        public static Color color { get; set; } = Color.white;
+        public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
         public static bool Button(Rect position, string text) { return false; }
         public static bool Button(Rect position, Texture image) { return false; }
         public static bool Button(Rect position, string text, GUIStyle style) { return false; }

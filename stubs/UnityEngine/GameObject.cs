@@ -20,15 +20,11 @@ namespace UnityEngine {
             components.Add(new Transform { owner = this });
             EngineLoop.Register(this);
         }
-        public GameObject(string name, params Type[] components) : this(name) {
-            foreach (Type t in components) AddComponent(t);
-        }
 
         public Transform transform { get { return (Transform)components[0]; } }
         public GameObject gameObject { get { return this; } }
         public int layer { get; set; }
         public string tag { get { return tagName; } set { tagName = value ?? "Untagged"; } }
-        public bool CompareTag(string t) { return tagName == t; }
         public bool activeSelf { get { return activeSelfFlag; } }
         public bool activeInHierarchy {
             get {
@@ -36,7 +32,6 @@ namespace UnityEngine {
                 return true;
             }
         }
-        public bool isStatic { get; set; }
 
         public void SetActive(bool value) {
             if (activeSelfFlag == value) return;
@@ -51,8 +46,8 @@ namespace UnityEngine {
             GameObject go = new GameObject(type.ToString());
             go.AddComponent<MeshFilter>().sharedMesh = new Mesh();
             go.AddComponent<MeshRenderer>();
-            if (type == PrimitiveType.Sphere) go.AddComponent<SphereCollider>();
-            else go.AddComponent<BoxCollider>();
+            if (type == PrimitiveType.Cube) go.AddComponent<BoxCollider>();
+            else go.AddComponent<MeshCollider>().sharedMesh = go.GetComponent<MeshFilter>().sharedMesh;
             return go;
         }
 
@@ -63,9 +58,13 @@ namespace UnityEngine {
                 return transform;
             }
             foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true)) {
-                foreach (Type req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 }) {
+                foreach (Type req in new[] { rc.m_Type0, rc.m_Type1 }) {
                     if (req != null && GetComponent(req) == null) AddComponent(req);
                 }
+            }
+            if (type.IsAbstract || !typeof(Component).IsAssignableFrom(type)) {
+                Debug.LogError("AddComponent asking for invalid type '" + type.Name + "'");
+                return null;
             }
             Component c = (Component)Activator.CreateInstance(type, true);
             c.owner = this;
@@ -91,26 +90,14 @@ namespace UnityEngine {
             foreach (Component c in components) if (!c.destroyed && type.IsInstanceOfType(c)) return c;
             return null;
         }
-        public Component GetComponent(string type) {
-            foreach (Component c in components) if (!c.destroyed && c.GetType().Name == type) return c;
-            return null;
-        }
         public T[] GetComponents<T>() { return Collect<T>(false, false, true); }
-        public Component[] GetComponents(Type type) { return Component.ToArray(Gather(type, false, false, true)); }
         public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
         public T GetComponentInChildren<T>(bool includeInactive) {
             List<Component> l = Gather(typeof(T), true, includeInactive, false);
             return l.Count > 0 ? (T)(object)l[0] : default(T);
         }
-        public Component GetComponentInChildren(Type type) {
-            List<Component> l = Gather(type, true, false, false);
-            return l.Count > 0 ? l[0] : null;
-        }
         public T[] GetComponentsInChildren<T>() { return Collect<T>(true, false, true); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return Collect<T>(true, includeInactive, true); }
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) {
-            return Component.ToArray(Gather(type, true, includeInactive, true));
-        }
         public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
         public Component GetComponentInParent(Type type) {
             for (Transform t = transform; t != null; t = t.parent) {
@@ -119,14 +106,6 @@ namespace UnityEngine {
                 if (c != null) return c;
             }
             return null;
-        }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) {
-            List<T> r = new List<T>();
-            for (Transform t = transform; t != null; t = t.parent) {
-                if (!includeInactive && !t.gameObject.activeInHierarchy) continue;
-                foreach (Component c in t.gameObject.components) if (!c.destroyed && c is T) r.Add((T)(object)c);
-            }
-            return r.ToArray();
         }
 
         T[] Collect<T>(bool children, bool includeInactive, bool all) {
@@ -167,8 +146,7 @@ namespace UnityEngine {
             }
             return null;
         }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-        public static GameObject FindGameObjectWithTag(string tag) {
+        public static GameObject FindWithTag(string tag) {
             GameObject[] all = FindGameObjectsWithTag(tag);
             return all.Length > 0 ? all[0] : null;
         }
@@ -185,11 +163,6 @@ namespace UnityEngine {
             if (!ScriptMessages.Send(this, methodName, value) && options == SendMessageOptions.RequireReceiver) {
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
             }
-        }
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) {
-            bool any = false;
-            for (Transform t = transform; t != null; t = t.parent) any |= ScriptMessages.Send(t.gameObject, methodName, value);
-            if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
         public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
         public void BroadcastMessage(string methodName, object value) { BroadcastMessage(methodName, value, SendMessageOptions.RequireReceiver); }

@@ -9,8 +9,6 @@ namespace UnityEngine {
         internal bool awoken, started;
         internal readonly List<Coroutine> coroutines = new List<Coroutine>();
 
-        public bool useGUILayout { get; set; }
-
         public Coroutine StartCoroutine(IEnumerator routine) {
             if (routine == null) throw new NullReferenceException("routine is null");
             return EngineLoop.StartCoroutine(this, routine, null);
@@ -42,7 +40,6 @@ namespace UnityEngine {
         public bool IsInvoking() { return EngineLoop.IsInvoking(this, null); }
         public bool IsInvoking(string methodName) { return EngineLoop.IsInvoking(this, methodName); }
 
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public class YieldInstruction { }

@@ -11,14 +11,12 @@ namespace UnityEngine {
         RSAPublicKeyMismatch = 21, ConnectionBanned = 22, InvalidPassword = 23, NATTargetNotConnected = 69,
         NATTargetConnectionLost = 71, NATPunchthroughFailed = 73
     }
-    public enum NetworkDisconnection { LostConnection = 20, Disconnected = 19 }
     public enum MasterServerEvent { RegistrationFailedGameName = 0, RegistrationFailedGameType = 1, RegistrationFailedNoServer = 2, RegistrationSucceeded = 3, HostListReceived = 4 }
     public enum ConnectionTesterStatus {
         Error = -2, Undetermined = -1, PublicIPIsConnectable = 2, PublicIPPortBlocked = 3, PublicIPNoServerStarted = 4,
         LimitedNATPunchthroughPortRestricted = 5, LimitedNATPunchthroughSymmetric = 6, NATpunchthroughFullCone = 7,
         NATpunchthroughAddressRestrictedCone = 8
     }
-    public enum NetworkStateSynchronization { Off = 0, ReliableDeltaCompressed = 1, Unreliable = 2 }
 
     [AttributeUsage(AttributeTargets.Method)]
     public sealed class RPC : Attribute { }
@@ -28,7 +26,6 @@ namespace UnityEngine {
         internal NetworkPlayer(int index) { this.index = index; }
         public string ipAddress { get { return "127.0.0.1"; } }
         public int port { get { return 0; } }
-        public string guid { get { return index.ToString(); } }
         public bool Equals(NetworkPlayer o) { return index == o.index; }
         public override bool Equals(object o) { return o is NetworkPlayer && Equals((NetworkPlayer)o); }
         public override int GetHashCode() { return index; }
@@ -40,8 +37,6 @@ namespace UnityEngine {
     public struct NetworkViewID : IEquatable<NetworkViewID> {
         internal int id;
         public static NetworkViewID unassigned { get { return new NetworkViewID(); } }
-        public bool isMine { get { return true; } }
-        public NetworkPlayer owner { get { return Network.player; } }
         public bool Equals(NetworkViewID o) { return id == o.id; }
         public override bool Equals(object o) { return o is NetworkViewID && Equals((NetworkViewID)o); }
         public override int GetHashCode() { return id; }
@@ -52,19 +47,13 @@ namespace UnityEngine {
 
     public struct NetworkMessageInfo {
         public NetworkPlayer sender { get; internal set; }
-        public double timestamp { get; internal set; }
-        public NetworkView networkView { get; internal set; }
     }
 
     public sealed class HostData {
         public bool useNat { get; set; }
-        public string gameType { get; set; } = "";
         public string gameName { get; set; } = "";
-        public int connectedPlayers { get; set; }
-        public int playerLimit { get; set; }
         public string[] ip { get; set; } = new string[0];
         public int port { get; set; }
-        public bool passwordProtected { get; set; }
         public string comment { get; set; } = "";
         public string guid { get; set; } = "";
     }
@@ -74,8 +63,6 @@ namespace UnityEngine {
         public NetworkViewID viewID { get; set; } = new NetworkViewID { id = ++lastId };
         public int group { get; set; }
         public bool isMine { get { return true; } }
-        public NetworkStateSynchronization stateSynchronization { get; set; }
-        public Component observed { get; set; }
         public void RPC(string name, RPCMode mode, params object[] args) { }
         public void RPC(string name, NetworkPlayer target, params object[] args) { }
         public static NetworkView Find(NetworkViewID viewID) {

@@ -16,7 +16,6 @@ namespace UnityEngine {
 
         public virtual string name { get { return objectName; } set { objectName = value; } }
         public HideFlags hideFlags { get; set; }
-        public int GetInstanceID() { return instanceId; }
         internal Object ShallowCopy() {
             Object o = (Object)MemberwiseClone();
             o.instanceId = Interlocked.Increment(ref lastId);
@@ -43,12 +42,6 @@ namespace UnityEngine {
             if (t != null) { t.position = position; t.rotation = rotation; }
             return o;
         }
-        public static Object Instantiate(Object original, Transform parent) {
-            Object o = EngineSerializer.Clone(original);
-            Transform t = o is GameObject ? ((GameObject)o).transform : o is Component ? ((Component)o).transform : null;
-            if (t != null) t.SetParent(parent, false);
-            return o;
-        }
         public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object {
             return (T)Instantiate((Object)original, position, rotation);
@@ -62,7 +55,6 @@ namespace UnityEngine {
         public static void DestroyObject(Object obj) { Destroy(obj, 0f); }
         public static void DestroyObject(Object obj, float t) { Destroy(obj, t); }
         public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) EngineLoop.DestroyNow(obj); }
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { DestroyImmediate(obj); }
 
         public static void DontDestroyOnLoad(Object target) {
             GameObject go = target as GameObject ?? (target is Component ? ((Component)target).gameObject : null);
@@ -75,12 +67,6 @@ namespace UnityEngine {
         }
         public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
         public static Object[] FindObjectsOfType(Type type) { return EngineLoop.FindObjects(type, false).ToArray(); }
-        public static T[] FindObjectsOfType<T>() where T : Object {
-            List<Object> l = EngineLoop.FindObjects(typeof(T), false);
-            T[] r = new T[l.Count];
-            for (int i = 0; i < r.Length; i++) r[i] = (T)l[i];
-            return r;
-        }
     }
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
@@ -92,10 +78,9 @@ namespace UnityEngine {
     }
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
     public sealed class RequireComponent : Attribute {
-        public Type m_Type0, m_Type1, m_Type2;
+        internal Type m_Type0, m_Type1;
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
         public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
-        public RequireComponent(Type a, Type b, Type c) { m_Type0 = a; m_Type1 = b; m_Type2 = c; }
     }
 
     public class ScriptableObject : Object {

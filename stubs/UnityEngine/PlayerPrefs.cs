@@ -51,10 +51,14 @@ namespace UnityEngine {
         }
 
         static void Write() {
-            Directory.CreateDirectory(DataDirectory);
-            string tmp = FilePath + ".tmp";
-            File.WriteAllText(tmp, JsonSerializer.Serialize(values));
-            File.Move(tmp, FilePath, true);
+            try {
+                Directory.CreateDirectory(DataDirectory);
+                string tmp = FilePath + ".tmp";
+                File.WriteAllText(tmp, JsonSerializer.Serialize(values));
+                File.Move(tmp, FilePath, true);
+            } catch (Exception e) {
+                Debug.LogError("PlayerPrefs: could not write " + FilePath + ": " + e.Message);
+            }
         }
 
         public static void SetInt(string key, int value) { Set(key, "i:" + value.ToString(CultureInfo.InvariantCulture)); }

@@ -23,9 +23,6 @@ namespace UnityEngine {
             set { sharedMaterial = value; ownMaterial = true; }
         }
         bool ownMaterial;
-        public Material[] sharedMaterials { get { return materials_; } set { materials_ = value ?? new Material[0]; } }
-        public Material[] materials { get { return materials_; } set { materials_ = value ?? new Material[0]; } }
-        public int sortingOrder { get; set; }
     }
     public class MeshRenderer : Renderer { }
     public class LineRenderer : Renderer {
@@ -46,18 +43,16 @@ namespace UnityEngine {
             get {
                 foreach (Object o in EngineLoop.FindObjects(typeof(Camera), false)) {
                     Camera c = (Camera)o;
-                    if (c.enabled && c.CompareTag("MainCamera")) return c;
+                    if (c.enabled && c.tag == "MainCamera") return c;
                 }
                 return null;
             }
         }
         public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
-        public Color backgroundColor { get; set; }
         public int cullingMask { get; set; } = -1;
         public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 5f;
         public float fieldOfView { get; set; } = 60f;
-        public float depth { get; set; }
         public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
         public RenderingPath renderingPath { get; set; } = RenderingPath.UsePlayerSettings;
         public RenderTexture targetTexture { get; set; }
@@ -85,19 +80,15 @@ namespace UnityEngine {
         }
     }
 
-    public class Light : Behaviour {
-        public Color color { get; set; } = Color.white;
-        public float intensity { get; set; } = 1f;
-    }
+    public class Light : Behaviour { }
 
     public class ParticleSystem : Component {
         public bool loop { get; set; } = true;
         public Color startColor { get; set; } = Color.white;
-        public bool isPlaying { get; private set; }
-        public void Play() { isPlaying = true; }
-        public void Play(bool withChildren) { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
-        public void Stop(bool withChildren) { isPlaying = false; }
+        public void Play() { }
+        public void Play(bool withChildren) { }
+        public void Stop() { }
+        public void Stop(bool withChildren) { }
         public void Emit(int count) { }
     }
     public class ParticleEmitter : Component {

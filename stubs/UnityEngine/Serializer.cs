@@ -10,7 +10,7 @@ namespace UnityEngine {
     internal static class EngineSerializer {
         const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
         const int MaxDepth = 7;
-        static readonly Dictionary<Type, FieldInfo[]> fieldCache = new Dictionary<Type, FieldInfo[]>();
+        static readonly Dictionary<(Type, bool), FieldInfo[]> fieldCache = new Dictionary<(Type, bool), FieldInfo[]>();
         static readonly Assembly engine = typeof(Object).Assembly;
 
         static bool IsCore(Type t) {
@@ -21,15 +21,15 @@ namespace UnityEngine {
         static bool IsBackingField(FieldInfo f) { return f.Name.StartsWith("<") && f.Name.EndsWith("k__BackingField"); }
 
         // Fields the engine would serialize: public or [SerializeField], not static/readonly/[NonSerialized], of a serializable type.
-        // Auto-property backing fields are kept too, so that stand-ins written with properties clone their state.
-        static FieldInfo[] DataFields(Type type) {
+        // For a copy, auto-property backing fields are kept too, so that stand-ins written with properties clone their state.
+        static FieldInfo[] DataFields(Type type, bool withBacking) {
             FieldInfo[] r;
-            lock (fieldCache) if (fieldCache.TryGetValue(type, out r)) return r;
+            lock (fieldCache) if (fieldCache.TryGetValue((type, withBacking), out r)) return r;
             List<FieldInfo> l = new List<FieldInfo>();
             for (Type t = type; t != null && !IsCore(t); t = t.BaseType) {
                 foreach (FieldInfo f in t.GetFields(Flags)) {
                     if (f.IsStatic || f.IsLiteral || f.IsNotSerialized) continue;
-                    bool backing = IsBackingField(f);
+                    bool backing = withBacking && IsBackingField(f);
                     if (f.IsInitOnly && !backing) continue;
                     if (!(f.IsPublic || backing || f.IsDefined(typeof(SerializeField), true))) continue;
                     if (!IsSerializable(f.FieldType, 0)) continue;
@@ -37,7 +37,7 @@ namespace UnityEngine {
                 }
             }
             r = l.ToArray();
-            lock (fieldCache) fieldCache[type] = r;
+            lock (fieldCache) fieldCache[(type, withBacking)] = r;
             return r;
         }
 
@@ -60,14 +60,19 @@ namespace UnityEngine {
 
         static object NewInstance(Type t) {
             ConstructorInfo c = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
-            return c != null ? c.Invoke(null) : RuntimeHelpers.GetUninitializedObject(t);
+            try {
+                return c != null ? c.Invoke(null) : RuntimeHelpers.GetUninitializedObject(t);
+            } catch (Exception e) {
+                Debug.LogException(e is TargetInvocationException && e.InnerException != null ? e.InnerException : e);
+                return null;
+            }
         }
 
         // A new component's serialized strings, arrays, lists and [Serializable] class fields are empty, never null.
         internal static void FillEmpty(object obj) { FillEmpty(obj, 0); }
         static void FillEmpty(object obj, int depth) {
             if (depth > MaxDepth) return;
-            foreach (FieldInfo f in DataFields(obj.GetType())) {
+            foreach (FieldInfo f in DataFields(obj.GetType(), false)) {
                 if (f.DeclaringType.Assembly == engine && obj is Component) continue;
                 Type t = f.FieldType;
                 object v = f.GetValue(obj);
@@ -76,10 +81,10 @@ namespace UnityEngine {
                     else if (t.IsArray) v = Array.CreateInstance(t.GetElementType(), 0);
                     else if (IsList(t)) v = Activator.CreateInstance(t);
                     else if (IsSerializableClass(t) && depth < MaxDepth) v = NewInstance(t);
-                    else continue;
+                    if (v == null) continue;
                     f.SetValue(obj, v);
                 }
-                if (IsSerializableClass(t)) FillEmpty(v, depth + 1);
+                if (IsSerializableClass(v.GetType())) FillEmpty(v, depth + 1);
             }
         }
 
@@ -125,7 +130,7 @@ namespace UnityEngine {
             GameObject go = original as GameObject;
             Component comp = original as Component;
             if (go == null && comp == null) {
-                Object copy = original.ShallowCopy();
+                Object copy = original is Material ? new Material((Material)original) : original.ShallowCopy();
                 copy.name = original.name + "(Clone)";
                 return copy;
             }
@@ -170,18 +175,23 @@ namespace UnityEngine {
         }
 
         static void CopyFields(object src, object dst, Dictionary<object, object> map) {
-            foreach (FieldInfo f in src is Component && src.GetType().Assembly == engine ? AllFields(src.GetType()) : DataFields(src.GetType())) {
+            foreach (FieldInfo f in src is Component && src.GetType().Assembly == engine ? AllFields(src.GetType()) : DataFields(src.GetType(), true)) {
                 f.SetValue(dst, Copy(f.GetValue(src), map, 0));
             }
         }
 
-        // The engine's own components keep their whole state (except [NonSerialized] bookkeeping) on a copy.
+        // The engine's own components keep their whole state on a copy (their readonly tables start fresh).
+        static readonly Dictionary<Type, FieldInfo[]> allFieldCache = new Dictionary<Type, FieldInfo[]>();
         static FieldInfo[] AllFields(Type type) {
+            FieldInfo[] r;
+            lock (allFieldCache) if (allFieldCache.TryGetValue(type, out r)) return r;
             List<FieldInfo> l = new List<FieldInfo>();
             for (Type t = type; t != null && !IsCore(t); t = t.BaseType) {
-                foreach (FieldInfo f in t.GetFields(Flags)) if (!f.IsStatic && !f.IsLiteral && !f.IsNotSerialized) l.Add(f);
+                foreach (FieldInfo f in t.GetFields(Flags)) if (!f.IsStatic && !f.IsLiteral && !f.IsInitOnly && !f.IsNotSerialized) l.Add(f);
             }
-            return l.ToArray();
+            r = l.ToArray();
+            lock (allFieldCache) allFieldCache[type] = r;
+            return r;
         }
 
         static object Copy(object v, Dictionary<object, object> map, int depth) {
@@ -203,7 +213,8 @@ namespace UnityEngine {
             }
             if (IsSerializableClass(t)) {
                 object r = NewInstance(t);
-                foreach (FieldInfo f in DataFields(t)) f.SetValue(r, Copy(f.GetValue(v), map, depth + 1));
+                if (r == null) return null;
+                foreach (FieldInfo f in DataFields(t, true)) f.SetValue(r, Copy(f.GetValue(v), map, depth + 1));
                 return r;
             }
             return v;

@@ -13,9 +13,8 @@ namespace UnityEngine {
         public static float time { get { return inFixedStep ? fixedTimeNow : gameTime; } }
         public static float deltaTime { get { return inFixedStep ? fixedDeltaTime : frameDelta; } }
         public static float unscaledDeltaTime { get { return unscaledDelta; } }
-        public static float fixedTime { get { return fixedTimeNow; } }
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float maximumDeltaTime { get; set; } = 1f / 3f;
+        internal const float maximumDeltaTime = 1f / 3f;
         public static float timeScale {
             get { return scale; }
             set { if (value < 0f) throw new ArgumentException("Time.timeScale can't be negative"); scale = value; }

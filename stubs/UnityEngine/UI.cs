@@ -12,7 +12,6 @@ namespace UnityEngine.Events {
     public class UnityEvent {
         [NonSerialized] readonly List<UnityAction> listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction call) { listeners.Remove(call); }
         public void RemoveAllListeners() { listeners.Clear(); }
         public void Invoke() { foreach (UnityAction a in listeners.ToArray()) a(); }
     }
@@ -21,8 +20,6 @@ namespace UnityEngine.Events {
     public class UnityEvent<T0> {
         [NonSerialized] readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
-        public void RemoveAllListeners() { listeners.Clear(); }
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in listeners.ToArray()) a(arg0); }
     }
 }
@@ -40,8 +37,6 @@ namespace UnityEngine.EventSystems {
 
     public class EventSystem : UIBehaviour {
         public static EventSystem current { get; set; }
-        public GameObject currentSelectedGameObject { get; private set; }
-        public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
         public bool IsPointerOverGameObject() { return false; }
     }
 
@@ -56,6 +51,7 @@ namespace UnityEngine.EventSystems {
 }
 
 namespace UnityEngine.UI {
+    [RequireComponent(typeof(RectTransform))]
     public class Graphic : UIBehaviour {
         public Color color { get; set; } = Color.white;
         public RectTransform rectTransform { get { return gameObject.EnsureRectTransform(); } }
@@ -86,10 +82,9 @@ namespace UnityEngine.UI {
         public string text { get; set; } = "";
         public TextAnchor alignment { get; set; }
         public bool supportRichText { get; set; } = true;
-        public Font font { get; set; }
-        public int fontSize { get; set; } = 14;
     }
 
+    [RequireComponent(typeof(RectTransform))]
     public class Selectable : UIBehaviour {
         public bool interactable { get; set; } = true;
     }
@@ -99,9 +94,6 @@ namespace UnityEngine.UI {
         public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
     }
 
-    public class Shadow : UIBehaviour {
-        public Color effectColor { get; set; } = new Color(0f, 0f, 0f, 0.5f);
-        public Vector2 effectDistance { get; set; } = new Vector2(1f, -1f);
-    }
+    public class Shadow : UIBehaviour { }
     public class Outline : Shadow { }
 }

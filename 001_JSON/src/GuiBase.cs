@@ -1,0 +1,830 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Static facade of the UI: the UI root and its panels, the screen size and resize factor, the
+/// popups (each made under the popup panel from its prefab in Resources "ui/Popup/&lt;class&gt;", or
+/// as a bare object with the component when there is none), the resource listeners, short-cuts,
+/// duel notices and floating texts.
+/// </summary>
+public static class GuiBase {
+    const string PopupPath = "ui/Popup/";
+    // The UI is laid out for this height; bigger screens scale it up, smaller ones keep it at 1.
+    const float ReferenceHeight = 768f;
+    const float ReferenceWidth = 1024f;
+
+    public static GuiBasePrefabs GuiPrefabs;
+    public static Camera GuiCamera;
+    public static Camera GuiCamera3D;
+    public static ScreenManager screenManager;
+    public static Action onLanguageChange;
+
+    public static float resizeKoef = 1f;
+    public static int screenWidth;
+    public static int screenHeight;
+    /// <summary>
+    /// Fraction of the screen height under the bottom HUD panel.
+    /// </summary>
+    public static float mainCameraHeight;
+
+    internal static string duelFriendUid;
+    internal static string duelInvitationFriendUid;
+
+    static LanguageSelectorSmall duelIconsPanel;
+    static readonly List<IResourcesListener> resourceListeners = new List<IResourcesListener>();
+    static readonly Queue<Action> popupQueue = new Queue<Action>();
+    static WaitingForSharePopup shareInfoPopup;
+
+    public static GameObject PanelCenter {
+        get { return GuiPrefabs != null ? GuiPrefabs.PanelCenter : null; }
+    }
+
+    public static GameObject PanelCenterNoResize {
+        get { return GuiPrefabs != null ? GuiPrefabs.PanelCenterNoResize : null; }
+    }
+
+    public static GameObject PopupPanel {
+        get { return GuiPrefabs != null ? GuiPrefabs.PopupPanel : null; }
+    }
+
+    public static GameObject PopupPanelNoResize {
+        get { return GuiPrefabs != null ? GuiPrefabs.PopupPanelNoResize : null; }
+    }
+
+    public static UIRoot UIRoot2D {
+        get { return GuiPrefabs != null ? GuiPrefabs.uiRoot2D : null; }
+    }
+
+    public static GameObject UIRootUnity {
+        get { return GuiPrefabs != null && GuiPrefabs.UIRootUnity != null ? GuiPrefabs.UIRootUnity.gameObject : null; }
+    }
+
+    public static int ScreenWidthDiv2 {
+        get { return screenWidth / 2; }
+    }
+
+    public static int ScreenHeightDiv2 {
+        get { return screenHeight / 2; }
+    }
+
+    public static float ScreenWidthDiv2Float {
+        get { return screenWidth / 2f; }
+    }
+
+    public static float ScreenHeightDiv2Float {
+        get { return screenHeight / 2f; }
+    }
+
+    /// <summary>
+    /// Whether the key hints are drawn next to the buttons; kept in the player prefs.
+    /// </summary>
+    public static bool ShowShortcuts {
+        get { return PlayerPrefs.GetInt("ShowShortcuts", 1) != 0; }
+        set {
+            PlayerPrefs.SetInt("ShowShortcuts", value ? 1 : 0);
+            SyncShortCuts();
+        }
+    }
+
+    #region UI root and screen
+
+    /// <summary>
+    /// Makes sure the scene has a UI root with its panels: the one in Resources "ui/GuiBase" when
+    /// it is a complete prefab, otherwise one built here (root, GUI camera, the four panels and
+    /// the templates of the message box, cursor, tooltip, screenshot and floating texts).
+    /// </summary>
+    public static void CheckOrAddUIRoot() {
+        if (GuiPrefabs != null) return;
+        GuiBasePrefabs prefab = Resources.Load<GuiBasePrefabs>("ui/GuiBase");
+        if (prefab != null && prefab.uiRoot2D != null && prefab.PanelCenter != null) {
+            UnityEngine.Object.Instantiate(prefab.gameObject).SetActive(true);
+        } else {
+            BuildUIRoot();
+        }
+        if (GuiPrefabs != null && GuiPrefabs.GetComponent<Ticker>() == null) {
+            GuiPrefabs.gameObject.AddComponent<Ticker>();
+        }
+        UpdateResizeKoef();
+    }
+
+    static void BuildUIRoot() {
+        GameObject root = new GameObject("UI Root");
+        UIRoot uiRoot = root.AddComponent<UIRoot>();
+
+        GameObject cameraObject = NGUITools.AddChild(root);
+        cameraObject.name = "Camera";
+        Camera camera = cameraObject.AddComponent<Camera>();
+        camera.orthographic = true;
+        cameraObject.AddComponent<UICamera>();
+
+        GameObject holder = new GameObject("GuiBase");
+        holder.transform.parent = root.transform;
+        // Awake of GuiBasePrefabs must see the filled fields, so it is added while inactive.
+        holder.SetActive(false);
+        GuiBasePrefabs prefabs = holder.AddComponent<GuiBasePrefabs>();
+        prefabs.uiRoot2D = uiRoot;
+        prefabs.GuiCamera = camera;
+        prefabs.PanelCenter = AddPanel(root, "PanelCenter", 0);
+        prefabs.PanelCenterNoResize = AddPanel(root, "PanelCenterNoResize", 1);
+        prefabs.PopupPanel = AddPanel(root, "PopupPanel", 10);
+        prefabs.PopupPanelNoResize = AddPanel(root, "PopupPanelNoResize", 11);
+
+        // Templates live under an inactive object: their copies under an active panel are active.
+        GameObject templates = new GameObject("Templates");
+        templates.transform.parent = root.transform;
+        templates.SetActive(false);
+        prefabs.ReferenceAssets = AddFonts(templates, "ReferenceAssets");
+        prefabs.EnglishAssets = AddFonts(templates, "EnglishAssets");
+        prefabs.RussianAssets = AddFonts(templates, "RussianAssets");
+        prefabs.cursor = AddTemplate(templates, "Cursor").AddComponent<UICursor>();
+        prefabs.tooltip = AddTemplate(templates, "Tooltip").AddComponent<UITooltip>();
+        prefabs.screenShotPopupPrefab = AddTemplate(templates, "ScreenshotPopup").AddComponent<Screenshot>();
+
+        GameObject messageBox = AddTemplate(templates, "MessageBox");
+        messageBox.AddComponent<UIPanel>();
+        GameObject background = NGUITools.AddChild(messageBox);
+        background.name = "WindowBackground";
+        background.AddComponent<UISprite>();
+        GameObject text = NGUITools.AddChild(background);
+        text.name = "Text";
+        text.AddComponent<UILabel>();
+        prefabs.MessageBoxPrefab = messageBox.AddComponent<IngamePopup>();
+
+        prefabs.floatingTextPrefab = AddFloatingText(templates, "FloatingText", Color.yellow);
+        prefabs.floatingTextRedPrefab = AddFloatingText(templates, "FloatingTextRed", Color.red);
+        prefabs.floatingTextPurplePrefab = AddFloatingText(templates, "FloatingTextPurple", new Color(0.7f, 0.4f, 1f));
+
+        holder.SetActive(true);
+    }
+
+    static GameObject AddPanel(GameObject root, string name, int depth) {
+        GameObject go = NGUITools.AddChild(root);
+        go.name = name;
+        UIPanel panel = go.AddComponent<UIPanel>();
+        panel.depth = depth;
+        return go;
+    }
+
+    static GameObject AddTemplate(GameObject templates, string name) {
+        GameObject go = NGUITools.AddChild(templates);
+        go.name = name;
+        return go;
+    }
+
+    static GuiFontsForLanguages AddFonts(GameObject templates, string name) {
+        GameObject go = AddTemplate(templates, name);
+        GuiFontsForLanguages fonts = go.AddComponent<GuiFontsForLanguages>();
+        fonts.GameUIAtlas = AddTemplate(go, "GameUIAtlas").AddComponent<UIAtlas>();
+        fonts.StandartFont = AddTemplate(go, "StandartFont").AddComponent<UIFont>();
+        fonts.StandartBoldFont = AddTemplate(go, "StandartBoldFont").AddComponent<UIFont>();
+        fonts.HeaderFont = AddTemplate(go, "HeaderFont").AddComponent<UIFont>();
+        fonts.ComixFont = AddTemplate(go, "ComixFont").AddComponent<UIFont>();
+        return fonts;
+    }
+
+    static TextAnimation AddFloatingText(GameObject templates, string name, Color color) {
+        GameObject go = AddTemplate(templates, name);
+        UILabel label = go.AddComponent<UILabel>();
+        label.color = color;
+        go.AddComponent<AccumulatedNumber>();
+        return go.AddComponent<TextAnimation>();
+    }
+
+    /// <summary>
+    /// Reads the screen size and sets the resize factor: the screen height over the reference
+    /// height of 768, never below 1; in a battle (inGame) also at most the width over 1024, so the
+    /// bottom panel fits. The UI root then spans the screen in UI units.
+    /// </summary>
+    public static void UpdateResizeKoef(bool inGame = false) {
+        screenWidth = Screen.width;
+        screenHeight = Screen.height;
+        float koef = screenHeight / ReferenceHeight;
+        if (inGame) koef = Mathf.Min(koef, screenWidth / ReferenceWidth);
+        resizeKoef = Mathf.Max(1f, koef);
+        if (UIRoot2D != null) {
+            UIRoot2D.manualHeight = Mathf.RoundToInt(screenHeight / resizeKoef);
+        }
+    }
+
+    /// <summary>
+    /// Scales the immediate-mode GUI by the resize factor.
+    /// </summary>
+    public static void SetGuiMatrix() {
+        GUI.matrix = Matrix4x4.TRS(Vector3.zero, Quaternion.identity, new Vector3(resizeKoef, resizeKoef, 1f));
+    }
+
+    public static void TakeScreenshot() {
+        if (GuiPrefabs != null) GuiPrefabs.TakeScreenshot();
+    }
+
+    #endregion
+
+    #region Resource listeners
+
+    public static void AddResourceListener(IResourcesListener listener) {
+        if (!resourceListeners.Contains(listener)) resourceListeners.Add(listener);
+    }
+
+    public static void RemoveResourceListener(IResourcesListener listener) {
+        resourceListeners.Remove(listener);
+    }
+
+    /// <summary>
+    /// Every registered gold/ruby/lives display shows the current amounts again.
+    /// </summary>
+    public static void UpdateResourceListeners() {
+        resourceListeners.RemoveAll(l => l == null);
+        foreach (IResourcesListener listener in resourceListeners.ToArray()) {
+            listener.UpdateResources();
+        }
+    }
+
+    #endregion
+
+    #region Short-cuts, language and duel notices
+
+    /// <summary>
+    /// The key hints show the current key bindings and the ShowShortcuts choice.
+    /// </summary>
+    public static void SyncShortCuts() {
+        foreach (ShortCutObject shortCut in UnityEngine.Object.FindObjectsOfType(typeof(ShortCutObject))) {
+            shortCut.Sync(true);
+        }
+    }
+
+    public static bool ShowLanguagesPopup(Action onChange, LanguagePickerPopup prefab) {
+        if (prefab == null || PopupPanel == null) return false;
+        LanguagePickerPopup popup = CreatePopup(prefab);
+        popup.onClose = onChange;
+        popup.StartAnimation();
+        return true;
+    }
+
+    internal static void SetDuelIconsPanel(LanguageSelectorSmall panel) {
+        duelIconsPanel = panel;
+        panel.SetDuelFriendUid(duelFriendUid);
+        panel.SetDuelInvitationFriendUid(duelInvitationFriendUid);
+    }
+
+    /// <summary>
+    /// The friend this player waits on for a duel (null: none); the small menu shows its notice.
+    /// </summary>
+    public static void SetDuelFriendUid(string uid) {
+        duelFriendUid = uid;
+        if (duelIconsPanel != null) duelIconsPanel.SetDuelFriendUid(uid);
+    }
+
+    public static void SetDuelInvitationFriendUid(string uid) {
+        duelInvitationFriendUid = uid;
+        if (duelIconsPanel != null) duelIconsPanel.SetDuelInvitationFriendUid(uid);
+    }
+
+    #endregion
+
+    #region Popups
+
+    static T LoadPopupPrefab<T>() where T : IngamePopup {
+        return Resources.Load<T>(PopupPath + typeof(T).Name);
+    }
+
+    /// <summary>
+    /// A new popup of class T under the popup panel, from the given prefab, the Resources prefab,
+    /// or a bare object holding T. It is active (awake) and not yet shown.
+    /// </summary>
+    static T CreatePopup<T>(T prefab = null) where T : IngamePopup {
+        CheckOrAddUIRoot();
+        if (prefab == null) prefab = LoadPopupPrefab<T>();
+        GameObject go;
+        if (prefab != null) {
+            go = NGUITools.AddChild(PopupPanel, prefab.gameObject);
+        } else {
+            go = NGUITools.AddChild(PopupPanel);
+            go.name = typeof(T).Name;
+        }
+        NGUITools.SetActive(go, true);
+        T popup = go.GetComponent<T>();
+        if (popup == null) popup = go.AddComponent<T>();
+        return popup;
+    }
+
+    static T ShowPopup<T>(Action onClose = null) where T : IngamePopup {
+        T popup = CreatePopup<T>();
+        if (onClose != null) popup.onClose = onClose;
+        popup.StartAnimation();
+        return popup;
+    }
+
+    /// <summary>
+    /// Runs the action (which opens a popup) once no popup is open; queued actions run in order.
+    /// </summary>
+    public static void AddPopupQueue(Action showPopup) {
+        popupQueue.Enqueue(showPopup);
+        ProcessPopupQueue();
+    }
+
+    static void ProcessPopupQueue() {
+        while (popupQueue.Count > 0 && !IngamePopup.PopupsShown()) {
+            popupQueue.Dequeue()();
+        }
+    }
+
+    public static void ConfirmPopup(string header, string buttonText, Action onConfirm = null) {
+        ConfirmPopup popup = CreatePopup<ConfirmPopup>();
+        popup.Init(header, buttonText, onConfirm);
+        popup.StartAnimation();
+    }
+
+    public static void MessagePopup(string header) {
+        MessagePopup popup = CreatePopup<MessagePopup>();
+        popup.Init(header);
+        popup.StartAnimation();
+    }
+
+    public static void DestroyConfirmPopup(Building building) {
+        DestroyConfirmPopup popup = CreatePopup<DestroyConfirmPopup>();
+        popup.SetBuilding(building);
+        popup.StartAnimation();
+    }
+
+    public static void ShowSkirmishPopup() {
+        ShowPopup<SkirmishPopup>();
+    }
+
+    /// <summary>
+    /// The multiplayer choices: quick play, creating a game, the game list and connecting by
+    /// address.
+    /// </summary>
+    public static void ShowMultiplayerMenuPopup() {
+        if (MainMenu.GetInstance() != null) MainMenu.GetInstance().MultiplayerMenu();
+        List<SmallPopupButton> buttons = new List<SmallPopupButton> {
+            new SmallPopupButton(Localization.Get("QuickPlay"), SmallPopupButton.ButtonType.Green, () => ShowPopup<QuickPlayPopup>()),
+            new SmallPopupButton(Localization.Get("CreateGame"), SmallPopupButton.ButtonType.Green, ShowCreateMultiplayerGamePopup),
+            new SmallPopupButton(Localization.Get("GameList"), SmallPopupButton.ButtonType.Green, ShowGameListPopupPopup),
+            new SmallPopupButton(Localization.Get("ConnectIp"), SmallPopupButton.ButtonType.Green, () => ShowPopup<ConnectIpPopup>()),
+        };
+        SmallPopup.CallSmallPopup(PopupPanel.transform, Localization.Get("Multiplayer"), string.Empty, string.Empty, string.Empty, null, buttons);
+    }
+
+    public static void ShowCreateMultiplayerGamePopup() {
+        ShowPopup<CreateMultiplayerGamePopup>();
+    }
+
+    public static void ShowGameListPopupPopup() {
+        ShowPopup<GameListPopup>();
+    }
+
+    public static void ShowQuickPlayConnectingPopup(string playerName, Race race) {
+        QuickPlayConnectingPopup popup = CreatePopup<QuickPlayConnectingPopup>();
+        popup.SetPlayer(playerName, race);
+        popup.StartAnimation();
+    }
+
+    public static void ShowWaitingForServerPlayerPopup(string playerName, Race race, string map, string serverName) {
+        WaitingForServerPlayerPopup popup = CreatePopup<WaitingForServerPlayerPopup>();
+        popup.SetPlayer(playerName, race, map, serverName);
+        popup.StartAnimation();
+    }
+
+    public static void ShowKeyboardSettingsPopup() {
+        ShowPopup<KeyboardSettingsPopup>();
+    }
+
+    public static void OpenReportPopup() {
+        ShowPopup<ReportBugPopup>();
+    }
+
+    public static void GiftCardPopup(Action onClose) {
+        ShowPopup<GiftCardPopup>(onClose);
+    }
+
+    /// <summary>
+    /// The ruby shop; onClose runs when it closes (after a purchase or not).
+    /// </summary>
+    public static void OpenPaymentWindow(Action onClose = null) {
+        ShowPopup<BuyScreenNew>(onClose);
+    }
+
+    public static void OpenGoldBigPaymentWindow() {
+        ShowPopup<BuyGoldBigScreenNew>();
+    }
+
+    /// <summary>
+    /// Offers rubies for the gold missing to pay goldPrice; onConvert runs after the exchange.
+    /// </summary>
+    public static void OpenGoldPaymentWindow(int goldPrice, string descrKey, Action onClose, Action onConvert = null) {
+        BuyGoldScreenNew popup = CreatePopup<BuyGoldScreenNew>();
+        popup.onConvert = onConvert;
+        popup.onClose = onClose;
+        popup.SetDescrKey(descrKey);
+        popup.SetGold(goldPrice);
+        popup.StartAnimation();
+    }
+
+    public static void ShowLifeAndVipPopup(Action onClose = null) {
+        LifePopup popup = CreatePopup<LifePopup>();
+        popup.onClose = onClose;
+        popup.SetMissingLives();
+        popup.StartAnimation();
+    }
+
+    public static void OpenShareInfoPopup() {
+        if (shareInfoPopup != null && shareInfoPopup.IsActive()) return;
+        shareInfoPopup = ShowPopup<WaitingForSharePopup>();
+    }
+
+    public static void CloseShareInfoPopup() {
+        if (shareInfoPopup != null) shareInfoPopup.Close();
+        shareInfoPopup = null;
+    }
+
+    public static void OpenPopupUnblockPopup(string browserName) {
+        Debug.Log("Popup blocked in browser " + browserName);
+        ShowPopup<PopupBlockedPopup>();
+    }
+
+    public static void ShowDailyPopup(BonusResponse bonus, Action onClose) {
+        DailyBonusPopup popup = CreatePopup<DailyBonusPopup>();
+        popup.SetBonus(bonus);
+        popup.onClose = onClose;
+        popup.StartAnimation();
+    }
+
+    public static void ShowBonusRubyPopup(BonusResponse bonus, Action onClose) {
+        BonusPopupRuby popup = CreatePopup<BonusPopupRuby>();
+        popup.SetBonus(bonus);
+        popup.onClose = onClose;
+        popup.StartAnimation();
+    }
+
+    public static void ShowBonusStarsPopup(BonusResponse bonus, Action onClose) {
+        BonusPopupStars popup = CreatePopup<BonusPopupStars>();
+        popup.SetBonus(bonus);
+        popup.onClose = onClose;
+        popup.StartAnimation();
+    }
+
+    public static void ShowBonusGoldPopup(BonusResponse bonus, Action onClose) {
+        BonusPopupGold popup = CreatePopup<BonusPopupGold>();
+        popup.SetBonus(bonus);
+        popup.onClose = onClose;
+        popup.StartAnimation();
+    }
+
+    public static void ShowBonusLifePopup(BonusResponse bonus, Action onClose) {
+        BonusPopupLife popup = CreatePopup<BonusPopupLife>();
+        popup.SetBonus(bonus);
+        popup.onClose = onClose;
+        popup.StartAnimation();
+    }
+
+    public static void ShowBonusArtifactPopup(BonusResponse bonus, Action onClose) {
+        BonusPopupArtifact popup = CreatePopup<BonusPopupArtifact>();
+        popup.SetBonus(bonus);
+        popup.onClose = onClose;
+        popup.StartAnimation();
+    }
+
+    /// <summary>
+    /// A gift from a friend: the received item with its sender.
+    /// </summary>
+    public static void ShowReceivedGiftPopup(GiftResponse gift, Action onClose) {
+        ShowSmallItemPopup(gift.type.ToString().ToLower() + "-icon", string.Format(Localization.Get("GiftReceived"), gift.sender), onClose);
+    }
+
+    /// <summary>
+    /// A life for one friend; when gifts can't be sent yet, the timer popup says when they can.
+    /// </summary>
+    public static void SendGiftPopup(Action onSent, FriendInfo friend) {
+        if (!Session.IntegrationServiceExists()) return;
+        if (!Session.IntegrationService.LoginData.CanGiftsBeSentNow) {
+            ShowPopup<GiftNotSentTimerPopup>();
+            return;
+        }
+        Session.IntegrationService.GiveGiftRequest(new List<FriendInfo> { friend }, GiftType.LIFE);
+        ShowPopup<GiftSentPopup>();
+        if (onSent != null) onSent();
+    }
+
+    /// <summary>
+    /// Lets the player pick friends to send a life each; onClose runs when the choice closes.
+    /// </summary>
+    public static void SendMassGift(Action onClose = null) {
+        if (!Session.IntegrationServiceExists()) {
+            if (onClose != null) onClose();
+            return;
+        }
+        InviteFriendsPopup popup = CreatePopup<InviteFriendsPopup>();
+        popup.SetFriends(Session.IntegrationService.GetFriends());
+        popup.inviteAction = friends => {
+            Session.IntegrationService.GiveGiftRequest(friends, GiftType.LIFE);
+            ShowPopup<MultipleGiftSentPopup>();
+        };
+        popup.onClose = onClose;
+        popup.StartAnimation();
+    }
+
+    public static void CreateDuelPopup(FriendInfo friend, Action onClose) {
+        CreateDuelPopup popup = CreatePopup<CreateDuelPopup>();
+        popup.SetFriendInfo(friend);
+        popup.onClose = onClose;
+        popup.StartAnimation();
+    }
+
+    public static void FriendProfilePopup(FriendInfo friend, Action onClose) {
+        FriendProfilePopup popup = CreatePopup<FriendProfilePopup>();
+        popup.SetFriendInfo(friend);
+        popup.onClose = onClose;
+        popup.StartAnimation();
+    }
+
+    public static void DuelRequestPopup(string friendUid) {
+        DuelRequestPopup popup = CreatePopup<DuelRequestPopup>();
+        popup.SetFriendUid(friendUid);
+        popup.StartAnimation();
+    }
+
+    public static void WaitingDuelPopup(string friendUid, Action onClose) {
+        WaitingDuelPopup popup = CreatePopup<WaitingDuelPopup>();
+        popup.SetFriendUid(friendUid);
+        popup.onClose = onClose;
+        popup.StartAnimation();
+    }
+
+    public static void OpenSkillPickPopup(bool withParticles = false, Action onTerminate = null) {
+        SkillPickPanel popup = CreatePopup<SkillPickPanel>();
+        popup.SetSessionPlayer(Session.sessionPlayer);
+        popup.onTerminate = onTerminate;
+        popup.StartCustomAnimation(withParticles);
+    }
+
+    public static void OpenSkillInfoPopup(SessionPlayer player, Action onClose) {
+        SkillInfoPopup popup = CreatePopup<SkillInfoPopup>();
+        popup.SetSessionPlayer(player);
+        popup.onClose = onClose;
+        popup.StartAnimation();
+    }
+
+    public static void ShowSmallItemPopup(string spriteName, string text, Action onClose = null) {
+        SmallItemPopup popup = CreatePopup<SmallItemPopup>();
+        popup.SetItem(spriteName, text);
+        popup.onClose = onClose;
+        popup.StartAnimation();
+    }
+
+    public static void ShowSmallUnitPopup(MonsterKind monsterKind, SessionPlayer player, Action onClose = null) {
+        SmallUnitPopup popup = CreatePopup<SmallUnitPopup>();
+        popup.SetPlayer(player);
+        popup.SetMonsterKind(monsterKind);
+        popup.onClose = onClose;
+        popup.StartAnimation();
+    }
+
+    public static void ShowSmallSpellPopup(SpellKind spellKind, SessionPlayer player, Action onClose = null) {
+        SmallSpellPopup popup = CreatePopup<SmallSpellPopup>();
+        popup.SetPlayer(player);
+        popup.spellKind = spellKind;
+        popup.UpdatePopupContents();
+        popup.onClose = onClose;
+        popup.StartAnimation();
+    }
+
+    public static void ShowSmallBuildingPopup(BuildingKind buildingKind, SessionPlayer player, Action onClose = null) {
+        SmallBuildingPopup popup = CreatePopup<SmallBuildingPopup>();
+        popup.SetPlayer(player);
+        popup.buildingKind = buildingKind;
+        popup.UpdatePopupContents();
+        popup.onClose = onClose;
+        popup.StartAnimation();
+    }
+
+    public static void ShowSmallUnitInfoPopup(MonsterKind monsterKind, SessionPlayer player, int level) {
+        SmallUnitInfoPopup popup = CreatePopup<SmallUnitInfoPopup>();
+        popup.SetPlayer(player);
+        popup.SetLevel(level);
+        popup.SetMonsterKind(monsterKind);
+        popup.StartAnimation();
+    }
+
+    public static void ShowSmallBuildingInfoPopup(BuildingKind buildingKind, SessionPlayer player, int level) {
+        SmallBuildingInfoPopup popup = CreatePopup<SmallBuildingInfoPopup>();
+        popup.SetPlayer(player);
+        popup.SetLevel(level);
+        popup.SetBuildingKind(buildingKind);
+        popup.StartAnimation();
+    }
+
+    /// <summary>
+    /// Offers to share a unit just unlocked or upgraded.
+    /// </summary>
+    public static void ShowShareUnitPopup(MonsterKind monsterKind, int level) {
+        if (!Session.IntegrationServiceExists() || !Session.IntegrationService.CanShare()) return;
+        List<SmallPopupButton> buttons = new List<SmallPopupButton> {
+            new SmallPopupButton(Localization.Get("Share"), SmallPopupButton.ButtonType.Green, () => {
+                if (level > 1) Session.IntegrationService.ShareUpgrade(monsterKind, level, false);
+                else Session.IntegrationService.ShareUnlock(monsterKind, false);
+            }),
+            new SmallPopupButton(Localization.Get("Close"), SmallPopupButton.ButtonType.Red, null),
+        };
+        SmallPopup.CallSmallPopup(PopupPanel.transform, Localization.Get(monsterKind.ToString()),
+            SdUtils.GetSpriteName(monsterKind, "icon90"), string.Empty, Localization.Get("ShareUnit"), null, buttons);
+    }
+
+    /// <summary>
+    /// The items a level or upgrade brought; with nothing to show no popup opens and onClose runs
+    /// at once.
+    /// </summary>
+    public static void ShowNewItemsPopup(PopupEventType type, Dictionary<BuildingKind, int> buildings, Dictionary<SpellKind, int> spells,
+            Dictionary<MonsterKind, int> units, List<Artifact> artifacts = null, Action onClose = null) {
+        bool any = (buildings != null && buildings.Count > 0) || (spells != null && spells.Count > 0)
+            || (units != null && units.Count > 0) || (artifacts != null && artifacts.Count > 0);
+        if (!any) {
+            if (onClose != null) onClose();
+            return;
+        }
+        NewItemsPopup popup = CreatePopup<NewItemsPopup>();
+        if (buildings != null) popup.buildingList = new Dictionary<BuildingKind, int>(buildings);
+        if (spells != null) popup.spellList = new Dictionary<SpellKind, int>(spells);
+        if (units != null) popup.unitList = new Dictionary<MonsterKind, int>(units);
+        if (artifacts != null) popup.artifactList = new List<Artifact>(artifacts);
+        popup.SetType(type);
+        popup.onClose = onClose;
+        popup.StartAnimation();
+    }
+
+    /// <summary>
+    /// The end-of-battle statistics, with a button for each next step given: main menu, upgrades
+    /// and playing again.
+    /// </summary>
+    public static void ShowStatisticsPopup(StatisticsFinishState state, Action toMainMenu, Action toUpgrades, Action restart, string reason) {
+        Debug.Log("Statistics " + state + ": " + reason);
+        SessionPlayer player = Session.sessionPlayer;
+        string stats = player != null && player.gameInfo != null ? player.gameInfo.GenerateStats() : string.Empty;
+        List<SmallPopupButton> buttons = new List<SmallPopupButton>();
+        if (toMainMenu != null) buttons.Add(new SmallPopupButton(Localization.Get("MainMenu"), SmallPopupButton.ButtonType.Green, toMainMenu));
+        if (toUpgrades != null) buttons.Add(new SmallPopupButton(Localization.Get("Upgrades"), SmallPopupButton.ButtonType.Green, toUpgrades));
+        if (restart != null) buttons.Add(new SmallPopupButton(Localization.Get("Restart"), SmallPopupButton.ButtonType.Green, restart));
+        if (buttons.Count == 0) buttons.Add(new SmallPopupButton(Localization.Get("Close"), SmallPopupButton.ButtonType.Green, null));
+        SmallPopup.CallSmallPopup(PopupPanel.transform, Localization.Get("Statistics" + state), string.Empty, string.Empty, stats, null, buttons);
+    }
+
+    /// <summary>
+    /// Loads the level. A player without a difficulty picks one first; with showUpgradeScreen the
+    /// upgrade screen comes first when there is something to upgrade. False when there is no
+    /// level.
+    /// </summary>
+    public static bool ShowDifficultySelectorOrLoadLevel(LevelConfig level, bool showUpgradeScreen = false) {
+        if (level == null) return false;
+        SessionPlayer player = Session.sessionPlayer;
+        if (showUpgradeScreen && player != null && player.CanShowUpgradeScreen()) {
+            Session.CurrentLevel = level;
+            Session.LoadScene("UpgradeScreen");
+            return true;
+        }
+        if (player != null && player.DifficultyLevel == DifficultyLevel.None) {
+            List<SmallPopupButton> buttons = new List<SmallPopupButton>();
+            foreach (DifficultyLevel difficulty in Enum.GetValues(typeof(DifficultyLevel))) {
+                if (difficulty == DifficultyLevel.None) continue;
+                DifficultyLevel chosen = difficulty;
+                buttons.Add(new SmallPopupButton(Localization.Get(chosen.ToString()), SmallPopupButton.ButtonType.Green, () => {
+                    player.DifficultyLevel = chosen;
+                    Session.SelectedDifficultyLevel = chosen;
+                    Session.LoadLevel(level);
+                }));
+            }
+            SmallPopup.CallSmallPopup(PopupPanel.transform, Localization.Get("Difficulty"), string.Empty, string.Empty,
+                Localization.Get("SelectDifficulty"), null, buttons, true);
+            return true;
+        }
+        if (player != null) Session.SelectedDifficultyLevel = player.DifficultyLevel;
+        Session.LoadLevel(level);
+        return true;
+    }
+
+    #endregion
+
+    #region Artifact popups
+
+    public static void ShowArtifactMenuPopup(Artifact artifact) {
+        ArtifactMenuPopup popup = CreatePopup<ArtifactMenuPopup>();
+        popup.SetArtifact(artifact);
+        popup.StartAnimation();
+    }
+
+    /// <summary>
+    /// Reports an artifact action (repair, sell, sharpen, equip). onClose runs when it closes;
+    /// onRetry, when given, adds a button that closes it and runs onRetry.
+    /// </summary>
+    public static void ShowArtifactPopup(Artifact artifact, Action onClose, ArtifactPopup.PopupType type, string header, string descr, string icon,
+            bool showArtifact = true, bool autoShare = false, Action onRetry = null) {
+        ArtifactPopup popup = CreatePopup<ArtifactPopup>();
+        popup.SetContents(artifact, type, header, descr, icon, showArtifact, onRetry);
+        popup.onClose = onClose;
+        popup.StartAnimation();
+        if (autoShare && Session.IntegrationServiceExists() && Session.IntegrationService.CanShare()) {
+            Session.IntegrationService.ShareCollectArtifact(artifact, true);
+        }
+    }
+
+    public static void ShowCollectArtifactPopup(Artifact artifact, ArtifactCollectType collectType) {
+        ArtifactPopup popup = CreatePopup<ArtifactPopup>();
+        popup.SetContents(artifact, ArtifactPopup.PopupType.ArtifactCollected, Localization.Get("ArtifactCollected" + collectType),
+            Localization.Get(artifact.ArtifactKind.ToString()), string.Empty, true, null);
+        popup.StartAnimation();
+    }
+
+    public static void ShowArtifactBuyPopup(ArtifactInShop item, ArtifactShopItemSlot slot, ArtifactSlot artifactSlot, int position) {
+        SpecialOfferPopup popup = CreatePopup<SpecialOfferPopup>();
+        popup.SetArtifact(item);
+        popup.StartAnimation();
+    }
+
+    public static void OpenRepairPopup(Artifact artifact, Action onRepairSuccess, Action onClose) {
+        RepairPopup popup = CreatePopup<RepairPopup>();
+        popup.SetArtifact(artifact);
+        popup.onRepairSuccess = onRepairSuccess;
+        popup.onClose = onClose;
+        popup.StartAnimation();
+    }
+
+    public static void OpenSellPopup(Artifact artifact, Action onClose) {
+        SellPopup popup = CreatePopup<SellPopup>();
+        popup.SetArtifact(artifact);
+        popup.onClose = onClose;
+        popup.StartAnimation();
+    }
+
+    public static void ShowSharpenPopup(Artifact artifact, Action onProcessDone) {
+        SharpenPopup popup = CreatePopup<SharpenPopup>();
+        popup.SetArtifact(artifact);
+        popup.SetAction(onProcessDone);
+        popup.StartAnimation();
+    }
+
+    /// <summary>
+    /// The backpack is full: offers a slot for rubies. After buying, the artifact (if any) is
+    /// collected and onBought runs.
+    /// </summary>
+    public static void OpenBuySlotPopup(Artifact artifact, Action onBought = null) {
+        SessionPlayer player = Session.sessionPlayer;
+        List<SmallPopupButton> buttons = new List<SmallPopupButton> {
+            new SmallPopupButton(string.Format(Localization.Get("BuySlot"), player != null ? RubySetup.GetSlotPrice(player.BackpackSize) : 0),
+                SmallPopupButton.ButtonType.Green, () => {
+                if (player != null && player.BuyArtifactSlot()) {
+                    if (artifact != null) player.CollectArtifactRaw(artifact, false);
+                    if (onBought != null) onBought();
+                }
+            }),
+            new SmallPopupButton(Localization.Get("Close"), SmallPopupButton.ButtonType.Red, null),
+        };
+        SmallPopup.CallSmallPopup(PopupPanel.transform, Localization.Get("BackpackFull"), "slot-icon", string.Empty,
+            Localization.Get("BuySlotDescr"), null, buttons);
+    }
+
+    #endregion
+
+    #region Floating texts
+
+    public static TextAnimation SpawnDamageText(Vector3 worldPosition) {
+        return GuiPrefabs != null ? SpawnText(GuiPrefabs.floatingTextRedPrefab, worldPosition, null) : null;
+    }
+
+    public static TextAnimation SpawnExpText(Vector3 worldPosition) {
+        return GuiPrefabs != null ? SpawnText(GuiPrefabs.floatingTextPurplePrefab, worldPosition, null) : null;
+    }
+
+    /// <summary>
+    /// The gathered resources float up over the place they were picked, e.g. "+5 [gold]".
+    /// </summary>
+    public static TextAnimation SpawnYellowText(Vector3 worldPosition, GameResources resources) {
+        if (GuiPrefabs == null) return null;
+        System.Text.StringBuilder text = new System.Text.StringBuilder();
+        foreach (KeyValuePair<ResourceType, int> pair in resources) {
+            if (pair.Value == 0) continue;
+            if (text.Length > 0) text.Append(' ');
+            text.Append(pair.Value > 0 ? "+" : string.Empty).Append(pair.Value).Append(" [").Append(pair.Key.ToString().ToLower()).Append(']');
+        }
+        return SpawnText(GuiPrefabs.floatingTextPrefab, worldPosition, text.ToString());
+    }
+
+    static TextAnimation SpawnText(TextAnimation prefab, Vector3 worldPosition, string text) {
+        if (prefab == null || PanelCenter == null || GuiCamera == null || The.camera == null) return null;
+        TextAnimation animation = NGUITools.AddChild(PanelCenter, prefab.gameObject).GetComponent<TextAnimation>();
+        Vector3 screen = The.camera.WorldToScreenPoint(worldPosition);
+        Vector3 uiPosition = GuiCamera.ScreenToWorldPoint(new Vector3(screen.x, screen.y, 0f));
+        animation.transform.position = new Vector3(uiPosition.x, uiPosition.y, animation.transform.position.z);
+        if (text != null) animation.SetText(text);
+        return animation;
+    }
+
+    #endregion
+
+    /// <summary>
+    /// Lives on the UI root and opens queued popups once the screen is free of popups.
+    /// </summary>
+    class Ticker : MonoBehaviour {
+        void Update() {
+            ProcessPopupQueue();
+        }
+    }
+}

@@ -1,0 +1,19 @@
+using System;
+using System.Collections.Generic;
+
+/// <summary>
+/// What one build holds: its flags, its text and voice languages, and when and how it was built.
+/// </summary>
+[Serializable]
+public class ProjectConfig
+{
+    public BuildFlags Flags;
+    public List<Language> Languages = new List<Language>();
+    public List<Language> AudioLanguages = new List<Language>();
+    public string BuildDate = string.Empty;
+    public string BuildConfig = string.Empty;
+
+    public bool HasFlag(BuildFlags flag) {
+        return (Flags & flag) == flag && flag != BuildFlags.None;
+    }
+}

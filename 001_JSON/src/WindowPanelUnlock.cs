@@ -1,0 +1,88 @@
+using UnityEngine;
+
+/// <summary>
+/// The upgrade screen's window with a tab per kind of upgrade (units, spells, buildings, hero
+/// equipment, shop, skills) over the world map (Levels). One tab's panel shows at a time.
+/// </summary>
+public class WindowPanelUnlock : MonoBehaviour {
+    public enum PanelType {
+        Levels,
+        Units,
+        Spells,
+        Build,
+        Hero,
+        Shop,
+        Skills,
+    }
+
+    public TopMenu topMenu;
+    public GameObject unitsPanel;
+    public GameObject spellsPanel;
+    public GameObject buildPanel;
+    public GameObject heroPanel;
+    public GameObject shopPanel;
+    public SkillInfoScreen skillInfoScreen;
+    public UISprite background;
+
+    PanelType currentPanel = PanelType.Levels;
+
+    void Awake() {
+        if (skillInfoScreen != null) skillInfoScreen.windowPanelUnlock = this;
+    }
+
+    public void GoToPanel(PanelType panel) {
+        currentPanel = panel;
+        SetShown(unitsPanel, panel == PanelType.Units);
+        SetShown(spellsPanel, panel == PanelType.Spells);
+        SetShown(buildPanel, panel == PanelType.Build);
+        SetShown(heroPanel, panel == PanelType.Hero);
+        SetShown(shopPanel, panel == PanelType.Shop);
+        if (skillInfoScreen != null) SetShown(skillInfoScreen.gameObject, panel == PanelType.Skills);
+        if (background != null) NGUITools.SetActive(background.gameObject, panel != PanelType.Levels);
+        if (topMenu != null) topMenu.ActivateMenu(panel);
+
+        // The map and its overlay show only on the Levels tab.
+        if (WorldMap.GetInstance() != null) {
+            if (panel == PanelType.Levels) WorldMap.GetInstance().FadeIn();
+            else WorldMap.GetInstance().FadeOut();
+        }
+        if (panel == PanelType.Skills) RefreshSkillPoints();
+        NotifyResources();
+    }
+
+    static void SetShown(GameObject panel, bool shown) {
+        if (panel != null) NGUITools.SetActive(panel, shown);
+    }
+
+    /// <summary>
+    /// The amounts and the unlock buttons of the shown tab follow the player's wealth.
+    /// </summary>
+    public void NotifyResources() {
+        GuiBase.UpdateResourceListeners();
+        foreach (DefaultUnlockButton button in GetComponentsInChildren<DefaultUnlockButton>()) {
+            button.GetNewState();
+        }
+        RefreshSkillPoints();
+    }
+
+    /// <summary>
+    /// The free skill points in the top menu and on the skills tab.
+    /// </summary>
+    public void RefreshSkillPoints() {
+        SessionPlayer player = Session.sessionPlayer;
+        if (player == null) return;
+        if (topMenu != null && topMenu.freeSkillPoints != null) {
+            topMenu.freeSkillPoints.text = player.CurrentSkillPoints.ToString();
+        }
+        if (skillInfoScreen != null && currentPanel == PanelType.Skills) skillInfoScreen.RefreshSkillPoints();
+    }
+
+    /// <summary>
+    /// The window fills the screen below the 140 units of the top bar.
+    /// </summary>
+    public void Resize() {
+        if (background == null) return;
+        background.width = Mathf.RoundToInt(GuiBase.screenWidth / GuiBase.resizeKoef);
+        background.height = Mathf.RoundToInt(GuiBase.screenHeight / GuiBase.resizeKoef - 140f);
+    }
+}
