@@ -25,7 +25,10 @@ public class GameLogic : MonoBehaviour
     /// </summary>
     public float HeroRespawnDelay = 10;
 
-    public static bool WasHacked;
+    // The hacking state the save checks keep (PintHelper), as the save and prefs code reads it.
+    public static bool WasHacked {
+        get { return PintHelper.WasHacked; }
+    }
 
     internal GameGUI gui;
     internal InputManager inputManager;

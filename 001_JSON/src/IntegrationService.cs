@@ -3067,7 +3067,7 @@ public class IntegrationService : SingletonScript, PlayerWealth, IntegrationCall
 		paymentService.CallStreamPublish(ShareFunctions.GetShareObjectUpgradeBuilding(buildingKind, level), automatic);
 	}
 
-	public void UpdateLastLevel(int index, Campaign currentCampaign, bool win)
+	public void UpdateLastLevel(int index, Campaign currentCampaign, bool win = false)
 	{
 		StartCoroutine(SendPostRequest(GetLevelDoneRequest(index, currentCampaign, win), request =>
 		{

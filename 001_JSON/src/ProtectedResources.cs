@@ -54,7 +54,7 @@ public class ProtectedResources : GameResources
         int copy;
         if (!check.TryGetValue(type, out copy) || ~(copy ^ checkMask) != value)
         {
-            GameLogic.WasHacked = true;
+            PintHelper.Hacking++;
         }
         return value;
     }

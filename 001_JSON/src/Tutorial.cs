@@ -270,7 +270,7 @@ internal abstract class Tutorial : NativeScenario
         }
     }
 
-    protected IEnumerator Tutorial7_Reinforcements(bool showHints)
+    protected IEnumerator Tutorial7_Reinforcements(bool showHints = true)
     {
         // This never returns on its own; the caller has to stop it.
         while (true)

@@ -160,6 +160,7 @@ namespace UnityEngine {
             foreach (Component c in src.components) {
                 if (c is Transform || c.destroyed) continue;
                 Component n = (Component)NewInstance(c.GetType());
+                if (n == null) continue;
                 n.owner = dst;
                 FillEmpty(n);
                 Behaviour b = c as Behaviour;

@@ -6,18 +6,23 @@ using UnityEngine;
 public class Localization : MonoBehaviour {
     const string DefaultLanguage = "English";
     static Localization mInstance;
+    static bool mMadeHere;
 
     // The language files; each TextAsset is named after its language.
     public TextAsset[] languages;
     protected string mLanguage;
     readonly Dictionary<string, string> mDictionary = new Dictionary<string, string>();
 
-    // The live instance; one is made (and kept across scenes) when the scene holds none.
+    // The live instance; a plain one is made (and kept across scenes) when the scene holds none, and gives way to the
+    // scene's own Localization when that one wakes up.
     public static Localization instance {
         get {
             if (mInstance == null) {
                 mInstance = Object.FindObjectOfType<Localization>();
-                if (mInstance == null) mInstance = new GameObject("_Localization").AddComponent<Localization>();
+                if (mInstance == null) {
+                    mInstance = new GameObject("_Localization").AddComponent<Localization>();
+                    mMadeHere = true;
+                }
             }
             return mInstance;
         }
@@ -50,10 +55,14 @@ public class Localization : MonoBehaviour {
 
     void Awake() {
         if (mInstance != null && mInstance != this) {
-            Destroy(gameObject);
-            return;
+            if (!mMadeHere) {
+                Destroy(gameObject);
+                return;
+            }
+            Destroy(mInstance.gameObject);
         }
         mInstance = this;
+        mMadeHere = false;
         DontDestroyOnLoad(gameObject);
         Load(DetectLanguage());
     }

@@ -293,7 +293,7 @@ public class TweenHeight : UITweener {
     }
 }
 
-// Shows its label's text a few characters at a time (markup such as [ff0000] appears whole), then removes itself.
+// Shows its label's text a few characters at a time (markup such as [ff0000] takes no time), then removes itself.
 public class TypewriterEffect : MonoBehaviour {
     public int charsPerSecond = 40;
     UILabel mLabel;
@@ -326,9 +326,16 @@ public class TypewriterEffect : MonoBehaviour {
         }
         // One character at once, then charsPerSecond.
         int due = Mathf.FloorToInt(mTime * Mathf.Max(1, charsPerSecond)) + 1;
-        for (; mTyped < due && mOffset < mFullText.Length; mTyped++) {
+        while (mOffset < mFullText.Length) {
             System.Text.RegularExpressions.Match m = NGUIText.Symbol.Match(mFullText, mOffset);
-            mOffset = m.Success && m.Index == mOffset ? mOffset + m.Length : mOffset + 1;
+            if (m.Success && m.Index == mOffset) {
+                mOffset += m.Length;
+            } else if (mTyped < due) {
+                mOffset++;
+                mTyped++;
+            } else {
+                break;
+            }
         }
         mShown = mFullText.Substring(0, mOffset);
         mLabel.text = mShown;
