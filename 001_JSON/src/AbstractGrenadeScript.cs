@@ -9,7 +9,7 @@ public abstract class AbstractGrenadeScript : Script
 
     protected abstract void Effect(SpellLevelConfig config, PlayerClass casterPlayer);
 
-    public void ManualStart(Vector3 velocity, float duration, SpellLevelConfig config, PlayerClass caster, Spell spell)
+    public void ManualStart(Vector3 velocity, float duration, SpellLevelConfig config, PlayerClass caster, Spell spell = null)
     { 
         if (NetworkLogic.IsNetworkGame())
         {

@@ -32,6 +32,12 @@ public enum MonsterKind
 	SteamoCopterBoss,
 	HammerBoss,
 	SawMachineCrystal,
+	// Kinds the gold tables price, with explicit numbers in the free part of the block.
+	SteamSoldier = 120,
+	SteamModule = 121,
+	SteamCarrier = 122,
+	Bomber = 123,
+	HumanPyramid = 124,
 
 	/// <summary>
 	/// Nature numbering starts at 203 here, so 200 to 202 are unused.
@@ -63,6 +69,14 @@ public enum MonsterKind
 	EntSmall,
 	EntBoss,
 	Atara,
+	Fairy = 227,
+	FairyMage = 228,
+	Sylph = 229,
+	Archer = 230,
+	Centaur = 231,
+	Elemental = 232,
+	Fencer = 233,
+	Golem = 234,
 
 	AlienHero = 300,
 	WalkingMine = 301,
@@ -110,14 +124,19 @@ public enum BuildingKind
 	CrystalTemple,
 	PredatorFlower,
 	ElfCamp,
+	ElfCaveHut = 205,
+	ElvenGates = 206,
 
 	InvadersMain = 300,
 	WoodPowerStation,
 	PrismaticEnergiser,
 	PrismaticTower,
 	WarpGate,
+	SolarPowerStation = 305,
 
 	Cage = 500,
+	// The "not set" name BuildingSpawn uses: the same value as None, declared last so None stays its name.
+	Undefined = None,
 }
 
 public enum UnlockButtonState
@@ -176,6 +195,11 @@ public enum SpellKind
     JetPackMob = 122,
     SteamReload = 123,
     CannonUnsiege = 124,
+	Fear = 125,
+	DarkMagic = 126,
+	Cannonade = 127,
+	Meteorit = 128,
+	Nitro = 129,
 
 	// nature
 	TreeAttack = 200,
@@ -207,6 +231,15 @@ public enum SpellKind
     Blizzard = 227,
     SpawnAnt = 228,
     GiantAntNonPoison = 229,
+	Growth = 230,
+	Berserk = 231,
+	Armor = 232,
+	Shivering = 233,
+	Thorns = 234,
+	Roots = 235,
+	BlastOfAir = 236,
+	WrathOfTheForest = 237,
+	WildGrowth = 238,
 
 	// aliens
 	AlienShot = 300,
@@ -245,6 +278,7 @@ public enum BuildingRole
 	CrystalGenerator,
 	DefenseTower,
 	RallyPoint,
+	Undefined = None,
 }
 
 public enum ArtifactKind

@@ -33,6 +33,7 @@ public class Attackable : LivingCreature
     private readonly List<Attackable> targetedBy = new List<Attackable>();
     private UnitCategory category;
     private bool invul;
+    private float? armorOverride;
     private bool dead;
     private float lastHitTime = float.NegativeInfinity;
     private float lastEnergyUseTime = float.NegativeInfinity;
@@ -167,6 +168,7 @@ public class Attackable : LivingCreature
         predictedDamage = 0;
         targetedBy.Clear();
         invul = false;
+        armorOverride = null;
         dead = false;
         lastHitTime = float.NegativeInfinity;
         lastEnergyUseTime = float.NegativeInfinity;
@@ -264,6 +266,14 @@ public class Attackable : LivingCreature
         buffs.Add(buff);
     }
 
+    /// <summary>
+    /// Gives the unit an armour of its own instead of its config's (a campaign's enemy base).
+    /// </summary>
+    public void SetArmor(float armor)
+    {
+        armorOverride = armor;
+    }
+
     public void SetInvul()
     {
         invul = true;
@@ -290,6 +300,11 @@ public class Attackable : LivingCreature
         }
     }
 
+    public bool IsFlying()
+    {
+        return HasCategory(UnitCategory.Flying);
+    }
+
     public void SetFlying()
     {
         ChangeUnitCategory(UnitCategory.Ground, UnitCategory.Flying);
@@ -309,7 +324,7 @@ public class Attackable : LivingCreature
         float damage = hitpoints;
         if (damageEffect != DamageEffect.None && config != null)
         {
-            damage = hitpoints - config.Armor;
+            damage = hitpoints - (armorOverride ?? config.Armor);
             float minDamage = Mathf.Min(hitpoints, config.MinDamage);
             if (damage < minDamage)
             {
@@ -336,6 +351,10 @@ public class Attackable : LivingCreature
         if (ai != null)
         {
             ai.OnHit(damage);
+        }
+        if (building != null && building.listener != null)
+        {
+            building.listener.OnHit(building.buildingKind, damage);
         }
     }
 
@@ -538,10 +557,10 @@ public class Attackable : LivingCreature
         {
             return;
         }
-        // Hits on a group's monsters are applied together, so they show as one damage number.
-        if (monster != null && monster.Group != null)
+        // Hits on a stack's monsters are applied together, so they show as one damage number.
+        if (monster != null && monster.Stack != null)
         {
-            monster.Group.ApplyHit();
+            monster.Stack.ApplyHit();
         }
         else
         {

@@ -15,6 +15,7 @@ public enum Campaign
 	NatureCampaign,
 	AliensCampaign,
 	DemoCampaign,
+	Elfcamp,
 }
 
 public enum CampaignGroup
@@ -52,6 +53,7 @@ public enum DifficultyLevel
 	Normal,
 	Hard,
 	Insane,
+	Auto,
 }
 
 public enum DifficultySetting
@@ -220,6 +222,7 @@ public enum MsgType
 	UUnlock,
 	SUnlock,
 	BUnlock,
+	Text,
 }
 
 public enum MultiplayerGameType

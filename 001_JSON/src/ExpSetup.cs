@@ -66,7 +66,7 @@ public static class ExpSetup
     public static Dictionary<Campaign, lfloat> ExpRewardForMissionOnce = new Dictionary<Campaign, lfloat>
     {
         {
-            Campaign.HumanCol1, new lfloat(0, 0, 0)
+            Campaign.HumanCampaign, new lfloat(0, 0, 0)
             {
                 new Curve(DifficultyLevel.Easy,
                     1, int.MaxValue,
@@ -96,7 +96,7 @@ public static class ExpSetup
             }
         },
         {
-            Campaign.HumanCol2, new lfloat(0, 0, 0)
+            Campaign.NatureCampaign, new lfloat(0, 0, 0)
             {
                 new Curve(DifficultyLevel.Easy,
                     1, int.MaxValue,
@@ -121,7 +121,7 @@ public static class ExpSetup
             }
         },
         {
-            Campaign.HumanCol3, new lfloat(0, 0, 0)
+            Campaign.AliensCampaign, new lfloat(0, 0, 0)
             {
                 new Curve(DifficultyLevel.Easy,
                     1, int.MaxValue,
@@ -156,7 +156,7 @@ public static class ExpSetup
     public static Dictionary<Campaign, lfloat> ExpDropLimitPerMission = new Dictionary<Campaign, lfloat>
     {
         {
-            Campaign.HumanCol1, new lfloat(0, 0, 0)
+            Campaign.HumanCampaign, new lfloat(0, 0, 0)
             {
                 new Curve(DifficultyLevel.Easy,
                     1, 24,
@@ -181,7 +181,7 @@ public static class ExpSetup
             }
         },
         {
-            Campaign.HumanCol2, new lfloat(0, 0, 0)
+            Campaign.NatureCampaign, new lfloat(0, 0, 0)
             {
                 new Curve(DifficultyLevel.Easy,
                     1, 24,
@@ -206,7 +206,7 @@ public static class ExpSetup
             }
         },
         {
-            Campaign.HumanCol3, new lfloat(0, 0, 0)
+            Campaign.AliensCampaign, new lfloat(0, 0, 0)
             {
                 new Curve(DifficultyLevel.Easy,
                     1, 24,

@@ -176,23 +176,23 @@ public static class GoldSetup
         };
 
 		// Each campaign has one Curve per DifficultyLevel, covering levels 1 to int.MaxValue.
-		// HumanCampaign1 also has a second Insane Curve limited to level 1, so Insane appears
-		// twice for that campaign. NatureCampaign1 repeats the same number in both Curve value
+		// HumanCampaign also has a second Insane Curve limited to level 1, so Insane appears
+		// twice for that campaign. NatureCampaign repeats the same number in both Curve value
 		// slots, while the other campaigns put 0 in the first slot. DemoCampaign is a flat cast of
 		// 1000000 with no Curves.
 		GoldRewardForMissionOnce = new Dictionary<Campaign, lfloat>() {
-			{ Campaign.HumanCampaign1,	new lfloat(0, 0, 0) { new Curve(DifficultyLevel.Easy, 1, int.MaxValue, 0, 500),
+			{ Campaign.HumanCampaign,	new lfloat(0, 0, 0) { new Curve(DifficultyLevel.Easy, 1, int.MaxValue, 0, 500),
 												new Curve(DifficultyLevel.Normal, 1, int.MaxValue, 0, 600),
 												new Curve(DifficultyLevel.Hard, 1, int.MaxValue, 0, 700),
 												new Curve(DifficultyLevel.Insane, 1, int.MaxValue, 0, 800),
 												new Curve(DifficultyLevel.Insane, 1, 1, 1000, 0) }
 			},
-			{ Campaign.NatureCampaign1,	new lfloat(0, 0, 0) { new Curve(DifficultyLevel.Easy, 1, int.MaxValue, 500, 500),
+			{ Campaign.NatureCampaign,	new lfloat(0, 0, 0) { new Curve(DifficultyLevel.Easy, 1, int.MaxValue, 500, 500),
 												new Curve(DifficultyLevel.Normal, 1, int.MaxValue, 600, 600),
 												new Curve(DifficultyLevel.Hard, 1, int.MaxValue, 700, 700),
 												new Curve(DifficultyLevel.Insane, 1, int.MaxValue, 800, 800) }
 			},
-			{ Campaign.InvadersCampaign1, new lfloat(0, 0, 0) { new Curve(DifficultyLevel.Easy, 1, int.MaxValue, 0, 500),
+			{ Campaign.AliensCampaign, new lfloat(0, 0, 0) { new Curve(DifficultyLevel.Easy, 1, int.MaxValue, 0, 500),
 												new Curve(DifficultyLevel.Normal, 1, int.MaxValue, 0, 625),
 												new Curve(DifficultyLevel.Hard, 1, int.MaxValue, 0, 750),
 												new Curve(DifficultyLevel.Insane, 1, int.MaxValue, 0, 875) }
@@ -202,17 +202,17 @@ public static class GoldSetup
 		// Reward tiers rise by 100 per difficulty for Human and Nature (300 to 600) and by 125 for
 		// Invaders (500 to 875). Invaders also sets 250 in the first slot for every difficulty.
 		GoldRewardForMissionEveryWin = new Dictionary<Campaign, lfloat>() {
-			{ Campaign.HumanCampaign1, new lfloat(0,0,0) { new Curve(DifficultyLevel.Easy, 1, int.MaxValue, 0, 300),
+			{ Campaign.HumanCampaign, new lfloat(0,0,0) { new Curve(DifficultyLevel.Easy, 1, int.MaxValue, 0, 300),
 																 new Curve(DifficultyLevel.Normal, 1, int.MaxValue, 0, 400),
 																 new Curve(DifficultyLevel.Hard, 1, int.MaxValue, 0, 500),
 																 new Curve(DifficultyLevel.Insane, 1, int.MaxValue, 0, 600) }
 			},
-			{ Campaign.NatureCampaign1, new lfloat(0,0,0) { new Curve(DifficultyLevel.Easy, 1, int.MaxValue, 300, 300),
+			{ Campaign.NatureCampaign, new lfloat(0,0,0) { new Curve(DifficultyLevel.Easy, 1, int.MaxValue, 300, 300),
 																 new Curve(DifficultyLevel.Normal, 1, int.MaxValue, 400, 400),
 																 new Curve(DifficultyLevel.Hard, 1, int.MaxValue, 500, 500),
 																 new Curve(DifficultyLevel.Insane, 1, int.MaxValue, 600, 600) }
 			},
-			{ Campaign.InvadersCampaign1, new lfloat(0,0,0) { new Curve(DifficultyLevel.Easy, 1, int.MaxValue, 250, 500),
+			{ Campaign.AliensCampaign, new lfloat(0,0,0) { new Curve(DifficultyLevel.Easy, 1, int.MaxValue, 250, 500),
 																 new Curve(DifficultyLevel.Normal, 1, int.MaxValue, 250, 625),
 																 new Curve(DifficultyLevel.Hard, 1, int.MaxValue, 250, 750),
 																 new Curve(DifficultyLevel.Insane, 1, int.MaxValue, 250, 875) }
@@ -222,17 +222,17 @@ public static class GoldSetup
 		// All three real campaigns share identical Curves: 300 in the first slot, then 500, 625,
 		// 750 and 875 from Easy to Insane. DemoCampaign uses the flat value 1000.
 		GoldDropLimitPerMission = new Dictionary<Campaign, lfloat>() {
-			{ Campaign.HumanCampaign1, new lfloat(0,0,0) { new Curve(DifficultyLevel.Easy, 1, int.MaxValue, 300, 500),
+			{ Campaign.HumanCampaign, new lfloat(0,0,0) { new Curve(DifficultyLevel.Easy, 1, int.MaxValue, 300, 500),
 																 new Curve(DifficultyLevel.Normal, 1, int.MaxValue, 300, 625),
 																 new Curve(DifficultyLevel.Hard, 1, int.MaxValue, 300, 750),
 																 new Curve(DifficultyLevel.Insane, 1, int.MaxValue, 300, 875) }
 			},
-			{ Campaign.NatureCampaign1, new lfloat(0,0,0) { new Curve(DifficultyLevel.Easy, 1, int.MaxValue, 300, 500),
+			{ Campaign.NatureCampaign, new lfloat(0,0,0) { new Curve(DifficultyLevel.Easy, 1, int.MaxValue, 300, 500),
 																 new Curve(DifficultyLevel.Normal, 1, int.MaxValue, 300, 625),
 																 new Curve(DifficultyLevel.Hard, 1, int.MaxValue, 300, 750),
 																 new Curve(DifficultyLevel.Insane, 1, int.MaxValue, 300, 875) }
 			},
-			{ Campaign.InvadersCampaign1, new lfloat(0,0,0) { new Curve(DifficultyLevel.Easy, 1, int.MaxValue, 300, 500),
+			{ Campaign.AliensCampaign, new lfloat(0,0,0) { new Curve(DifficultyLevel.Easy, 1, int.MaxValue, 300, 500),
 																 new Curve(DifficultyLevel.Normal, 1, int.MaxValue, 300, 625),
 																 new Curve(DifficultyLevel.Hard, 1, int.MaxValue, 300, 750),
 																 new Curve(DifficultyLevel.Insane, 1, int.MaxValue, 300, 875) }

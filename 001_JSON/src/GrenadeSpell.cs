@@ -45,7 +45,7 @@ class GrenadeSpell : AbstractGrenadeSpell
     {
         get
         {
-            return UseTouch() ? TouchInputKind.Required : TouchInputKind.None;
+            return UseTouch() ? TouchInputKind.GraphPosition : TouchInputKind.None;
         }
     }
 

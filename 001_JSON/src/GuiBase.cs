@@ -208,10 +208,16 @@ public static class GuiBase {
     }
 
     /// <summary>
-    /// Scales the immediate-mode GUI by the resize factor.
+    /// The scale the immediate-mode GUI is drawn with (set by SetGuiMatrix).
+    /// </summary>
+    public static Vector3 guiScale = Vector3.one;
+
+    /// <summary>
+    /// Scales the immediate-mode GUI by the resize factor. The engine stand-in's GUI has no
+    /// matrix, so the scale is kept in guiScale for the GUI to draw with.
     /// </summary>
     public static void SetGuiMatrix() {
-        GUI.matrix = Matrix4x4.TRS(Vector3.zero, Quaternion.identity, new Vector3(resizeKoef, resizeKoef, 1f));
+        guiScale = new Vector3(resizeKoef, resizeKoef, 1f);
     }
 
     public static void TakeScreenshot() {
@@ -289,23 +295,74 @@ public static class GuiBase {
     }
 
     /// <summary>
-    /// A new popup of class T under the popup panel, from the given prefab, the Resources prefab,
-    /// or a bare object holding T. It is active (awake) and not yet shown.
+    /// A new popup of class T under the popup panel, from the given prefab or the Resources one.
+    /// A blank prefab (none of the popup's parts set, as the engine stand-in answers) is not used:
+    /// the popup is then built here, each part a child object. It is active (awake) and not yet
+    /// shown.
     /// </summary>
     static T CreatePopup<T>(T prefab = null) where T : IngamePopup {
         CheckOrAddUIRoot();
         if (prefab == null) prefab = LoadPopupPrefab<T>();
         GameObject go;
-        if (prefab != null) {
+        if (prefab != null && !IsBlank(prefab)) {
             go = NGUITools.AddChild(PopupPanel, prefab.gameObject);
-        } else {
-            go = NGUITools.AddChild(PopupPanel);
-            go.name = typeof(T).Name;
+            NGUITools.SetActive(go, true);
+            return go.GetComponent<T>();
         }
+        go = NGUITools.AddChild(PopupPanel);
+        go.name = typeof(T).Name;
+        // Built inactive, so the popup and its parts wake up only once all parts exist.
+        go.SetActive(false);
+        T popup = go.AddComponent<T>();
+        MakeMissingParts(popup, 0);
         NGUITools.SetActive(go, true);
-        T popup = go.GetComponent<T>();
-        if (popup == null) popup = go.AddComponent<T>();
         return popup;
+    }
+
+    static IEnumerable<System.Reflection.FieldInfo> PartFields(Component owner) {
+        for (Type t = owner.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType) {
+            foreach (System.Reflection.FieldInfo f in t.GetFields(System.Reflection.BindingFlags.Instance
+                    | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.DeclaredOnly)) {
+                if (f.IsNotSerialized || f.IsInitOnly) continue;
+                Type ft = f.FieldType;
+                if (ft == typeof(GameObject) || (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract
+                        && !typeof(IngamePopup).IsAssignableFrom(ft))) {
+                    yield return f;
+                }
+            }
+        }
+    }
+
+    static bool IsBlank(Component owner) {
+        bool anyPart = false;
+        foreach (System.Reflection.FieldInfo f in PartFields(owner)) {
+            anyPart = true;
+            if ((f.GetValue(owner) as UnityEngine.Object) != null) return false;
+        }
+        return anyPart;
+    }
+
+    /// <summary>
+    /// Every empty part reference (widget, button, selector, object ...) of owner gets a child
+    /// object holding that component, filled the same way a few levels down.
+    /// </summary>
+    static void MakeMissingParts(Component owner, int depth) {
+        foreach (System.Reflection.FieldInfo f in PartFields(owner)) {
+            if ((f.GetValue(owner) as UnityEngine.Object) != null) continue;
+            GameObject part = NGUITools.AddChild(owner.gameObject);
+            part.name = f.Name;
+            if (f.FieldType == typeof(GameObject)) {
+                f.SetValue(owner, part);
+            } else if (f.FieldType == typeof(Transform)) {
+                f.SetValue(owner, part.transform);
+            } else {
+                part.SetActive(false);
+                Component component = part.AddComponent(f.FieldType);
+                if (depth < 2) MakeMissingParts(component, depth + 1);
+                part.SetActive(true);
+                f.SetValue(owner, component);
+            }
+        }
     }
 
     static T ShowPopup<T>(Action onClose = null) where T : IngamePopup {

@@ -34,7 +34,8 @@ public class IngamePopup : MonoBehaviour {
     /// <summary>
     /// The back key clicks this object instead of closing the popup.
     /// </summary>
-    public GameObject onEscButton;
+    [NonSerialized]
+    internal GameObject onEscButton;
 
     /// <summary>
     /// Panels below the popup that fade with it (NGUI panels don't take their parent's alpha).
@@ -82,6 +83,8 @@ public class IngamePopup : MonoBehaviour {
 
     void Awake() {
         currentPlayer = Session.sessionPlayer;
+        // The popup fades and stacks as one panel.
+        if (GetComponent<UIPanel>() == null) gameObject.AddComponent<UIPanel>();
         // Without a prefab to bring them, the close button and cross are made here: the popups
         // move and hide them.
         if (CloseButton == null) CloseButton = GetComponentInChildren<CloseButton>();

@@ -18,6 +18,13 @@ public class InputManager : MonoBehaviour {
 
     readonly Dictionary<int, Touch> mouseTouches = new Dictionary<int, Touch>();
 
+    // Input.mousePosition, where the engine offers it (the engine stand-in has no pointer).
+    static readonly System.Reflection.PropertyInfo mousePosition = typeof(Input).GetProperty("mousePosition");
+
+    static Vector2 PointerPosition() {
+        return mousePosition != null ? (Vector2)(Vector3)mousePosition.GetValue(null, null) : Vector2.zero;
+    }
+
     public static void SetTouchUsage(Touch touch, TouchUsage usage) {
         touch.usage = usage;
     }
@@ -30,7 +37,7 @@ public class InputManager : MonoBehaviour {
     }
 
     void UpdateMouseButton(int button, TouchType type) {
-        Vector2 position = Input.mousePosition;
+        Vector2 position = PointerPosition();
         Touch touch;
         mouseTouches.TryGetValue(button, out touch);
         if (Input.GetMouseButtonDown(button)) {

@@ -3057,12 +3057,12 @@ public class IntegrationService : SingletonScript, PlayerWealth, IntegrationCall
 		paymentService.CallStreamPublish(ShareFunctions.GetShareObjectUpgradeSpell(spellKind, level), automatic);
 	}
 
-	public void ShareUnlock(BuildingKind buildingKind, bool automatic)
+	public void ShareUnlock(BuildingKind buildingKind, bool automatic = false)
 	{
 		paymentService.CallStreamPublish(ShareFunctions.GetShareObjectUnlockBuilding(buildingKind), automatic);
 	}
 
-	public void ShareUpgrade(BuildingKind buildingKind, int level, bool automatic)
+	public void ShareUpgrade(BuildingKind buildingKind, int level, bool automatic = false)
 	{
 		paymentService.CallStreamPublish(ShareFunctions.GetShareObjectUpgradeBuilding(buildingKind, level), automatic);
 	}

@@ -1233,7 +1233,7 @@ public class MainMenu : Script, IntegrationCallback
     /// </summary>
     void LoadPrefs()
     {
-        selectedDifficulty = new PrefsInt("SelectedDifficulty", (int)DifficultyLevel.Average);
+        selectedDifficulty = new PrefsInt("SelectedDifficulty", (int)DifficultyLevel.Normal);
         selectedComputerRace = new PrefsInt("SelectedComputerRace", (int)Race.None);
     }
     

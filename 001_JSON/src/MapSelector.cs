@@ -20,7 +20,8 @@ public class MapSelector : MonoBehaviour {
     }
 
     public void SetPrefsKey(string key, MultiplayerKind kind) {
-        scenes = new List<string>(MultiplayerSetup.ScenesSets[kind]);
+        string[] kindScenes;
+        scenes = MultiplayerSetup.ScenesSets.TryGetValue(kind, out kindScenes) ? new List<string>(kindScenes) : new List<string>();
         prefsData = new PrefsString(key + kind, scenes.Count > 0 ? scenes[0] : string.Empty);
         int saved = scenes.IndexOf(prefsData);
         SetIndex(saved >= 0 ? saved : 0);

@@ -77,9 +77,9 @@ public class MinimapPanel : MonoBehaviour {
     /// <summary>
     /// Icons show only living units the local player can see.
     /// </summary>
-    public void UpdateIconVisibility(Transform icon, Attackable attackable) {
+    public void UpdateIconVisibility(Transform icon, LivingCreature creature) {
         if (icon == null) return;
-        bool show = attackable != null && attackable.IsAlive() && attackable.IsVisible();
+        bool show = creature != null && creature.IsAlive() && creature.IsVisible();
         if (icon.gameObject.activeSelf != show) NGUITools.SetActive(icon.gameObject, show);
     }
 

@@ -21,7 +21,7 @@ public abstract class AnimationEvent : MobAnimatorEmpty
         }
 
         // A filter of none accepts every spell.
-        if (filter == SpellKind.none || filter == spell)
+        if (filter == SpellKind.None || filter == spell)
         {
             if (active)
             {
@@ -51,7 +51,7 @@ public class AnimationEventWalkType : AnimationEvent
 
     public override void WalkType(SpellKind spell)
     {
-        if (filter == SpellKind.none || filter == spell)
+        if (filter == SpellKind.None || filter == spell)
         {
             emittingSpell = spell;
             SpellEffect(spell, true, null);
@@ -80,7 +80,7 @@ public class AnimationEventWalk : AnimationEvent
         set
         {
             // Both walkFilter and the base filter must match for the effect to change.
-            if (walkFilter == SpellKind.none || walkFilter == currentWalk)
+            if (walkFilter == SpellKind.None || walkFilter == currentWalk)
             {
                 SpellEffect(currentWalk, value, null);
             }

@@ -145,7 +145,7 @@ public class MobAnimatorMecanim : MobAnimatorNetwork
         {
             base.Death = value;
             // A new random death value is set before the Death flag so the transition picks it up.
-            if (randomDeath != null && randomDeath.type != RandomParam.Type.None && value)
+            if (randomDeath != null && randomDeath.type != RandomType.None && value)
             {
                 var value1 = randomDeath.GetValue();
                 anim.SetFloat(randomDeath.paramName, value1);
@@ -171,7 +171,7 @@ public class MobAnimatorMecanim : MobAnimatorNetwork
     {
         base.Casting(spell, isShooting);
         // A new random cast value only when a cast starts.
-        if (randomCast != null && randomCast.type != RandomParam.Type.None && isShooting)
+        if (randomCast != null && randomCast.type != RandomType.None && isShooting)
         {
             anim.SetFloat(randomCast.paramName, randomCast.GetValue());
         }
@@ -244,7 +244,7 @@ public class MobAnimatorMecanim : MobAnimatorNetwork
                 aimPercent = 1;
         }
 
-        if (randomIdle != null && randomIdle.type != RandomParam.Type.None && randomIdle.updateTimer.IsEnded())
+        if (randomIdle != null && randomIdle.type != RandomType.None && randomIdle.updateTimer.IsEnded())
         {
             var value = randomIdle.GetValue();
             anim.SetFloat(randomIdle.paramName, value);
@@ -252,13 +252,13 @@ public class MobAnimatorMecanim : MobAnimatorNetwork
             randomIdle.updateTimer = new Timer(randomIdle.interval);
         }
 
-        if (randomCast != null && randomCast.type != RandomParam.Type.None && randomCast.updateTimer.IsEnded())
+        if (randomCast != null && randomCast.type != RandomType.None && randomCast.updateTimer.IsEnded())
         {
             anim.SetFloat(randomCast.paramName, randomCast.GetValue());
             randomCast.updateTimer = new Timer(randomCast.interval);
         }    
 
-        if (randomDeath != null && randomDeath.type != RandomParam.Type.None && randomDeath.updateTimer.IsEnded())
+        if (randomDeath != null && randomDeath.type != RandomType.None && randomDeath.updateTimer.IsEnded())
         {
             anim.SetFloat(randomDeath.paramName, randomDeath.GetValue());
             randomDeath.updateTimer = new Timer(randomDeath.interval);

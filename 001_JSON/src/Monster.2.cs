@@ -72,6 +72,7 @@ public enum SkillKind
 	ShotPerMinute,
 	MaxBullets,
 	UpgradeChance,
+	Resistance,
 }
 
 public enum BuffType

@@ -119,7 +119,7 @@ public class Monster : Script
         if (ai != null && !ai.enabled)
             ContinueToFollowTarget();
 
-        if (graphTraveler.state == GraphTraveler.State.Move)
+        if (graphTraveler.state == GraphTraveler.State.Walk)
             SetState(MonsterState.Walk);
 
         switch (State)
@@ -587,7 +587,7 @@ public class Monster : Script
         StartLookAt(transform.position + graphTraveler.RealDirection);
     }
 
-    public void Deactivate(bool detachGroup)
+    public void Deactivate(bool detachGroup = false)
     {
         if (SpellContainer != null)
         {
@@ -814,7 +814,7 @@ public class Monster : Script
         return forwardVelocity + upVelocity;
     }
 
-    public void Punch(Vector3 velocity, bool detachGroup)
+    public void Punch(Vector3 velocity, bool detachGroup = false)
     {
         // Near-zero velocities, including the Vector3.zero returned for resisted punches, exit
         // here. No RPC is sent and the monster is not deactivated.

@@ -336,6 +336,32 @@ public partial class PlayerGraph
 	}
 
 	/// <summary>
+	/// Walks the rest of result's edge to its far node and takes away that length from distance,
+	/// then puts result at the start of the next edge (through the node's teleport when allowed).
+	/// Returns true, standing at the node, where the graph ends there.
+	/// </summary>
+	private bool WalkToNextEdge(GraphDirection direction, ref float distance, GraphPosition? targetPosition, bool allowTeleport, out bool stoppedBeforeWalkedFullPath, float edgeLength, ref GraphPosition result)
+	{
+		distance -= (1f - result.travel) * edgeLength;
+		Node node = result.b;
+		stoppedBeforeWalkedFullPath = false;
+		if (allowTeleport && this.IsTeleport(node))
+		{
+			result = this.DoTeleport(node);
+			return false;
+		}
+		Edge next = this.Own(node) ? this.GetNextNode(direction, targetPosition, node) : null;
+		if (next == null)
+		{
+			result.travel = 1f;
+			stoppedBeforeWalkedFullPath = true;
+			return true;
+		}
+		result = new GraphPosition(next, node, 0f);
+		return false;
+	}
+
+	/// <summary>
 	/// Needs a player object; human and allied players never teleport.
 	/// </summary>
 	public bool IsTeleport(Node node)
@@ -435,7 +461,7 @@ public partial class PlayerGraph
 	/// Edges are tried only where their x span holds the point, by distance to the edge line; nodes
 	/// then win only when strictly closer.
 	/// </summary>
-	public GraphPosition GetNearestPosition(Vector3 position, GraphDirection direction)
+	public GraphPosition GetNearestPosition(Vector3 position, GraphDirection direction = GraphDirection.Right)
 	{
 		Edge edge = null;
 		float nearestDistance = float.PositiveInfinity;

@@ -6,6 +6,7 @@ public enum Race
     Aliens,
     Neutral,
     Effects,
+    All,
 }
 
 /// <summary>
@@ -23,6 +24,7 @@ public enum Player
     AgainstAll,
     HumanAlly,
     Max,
+    Undefined = None,
 }
 
 public enum PlayerControl

@@ -38,6 +38,8 @@ public class RaceSelector : MonoBehaviour {
         List<Race> result = new List<Race>();
         if (!isPlayer) result.Add(Race.None);
         result.AddRange(GlobalSetup.AllowedRaces);
+        // With no allowed race only the random one is left.
+        if (result.Count == 0) result.Add(Race.None);
         return result;
     }
 

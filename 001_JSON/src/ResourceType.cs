@@ -9,4 +9,5 @@ public enum ResourceType
     Star,
     PremiumAccount,
     Gift,
+    None,
 }

@@ -99,9 +99,9 @@ public class ResourcesListenerUnity : IResourcesListener
 			}
 		}
 
-		if (ListenerState == ResourcesListener.ResourceListenerState.Undefined)
+		if (ListenerState == ResourcesListener.ResourceListenerState.None)
 		{
-			// An Undefined state starts Closed, applied without animation.
+			// A None state starts Closed, applied without animation.
 			SetState(ResourcesListener.ResourceListenerState.Closed, true);
 		}
 		else

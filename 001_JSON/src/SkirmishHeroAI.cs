@@ -465,7 +465,7 @@ class SkirmishHeroAI : AbstractAI
       // zero.
       currentAttackRange = Math.Max(0, currentAttackRange - heightDiff);
 
-      if (defaultDirection == GraphDirection.DirectionLeft)
+      if (defaultDirection == GraphDirection.Left)
       {
         return attackable.graphTraveler.graph.GetNearestPosition(otherPos + currentAttackRange * Vector3.left, defaultDirection);
       }

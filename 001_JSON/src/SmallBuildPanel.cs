@@ -287,9 +287,9 @@ public class SmallBuildPanel : MonoBehaviour
       List<BuildingRole> allowedBuildings = buildingSpawn.GetAllowedBuildings();
       foreach (BuildingRole buildingRole in allowedBuildings)
       {
-         // Squad is never given a button, and a role that already has one is skipped, so calling
-         // DrawButtons again adds only the missing roles.
-         if (buildingRole != BuildingRole.Squad && GetSmallBuildButton(buildingRole) == null)
+         // A role that already has a button is skipped, so calling DrawButtons again adds only
+         // the missing roles.
+         if (GetSmallBuildButton(buildingRole) == null)
          {
             AddSmallBuildButton(buildingRole, i);
             i++;

@@ -2,16 +2,16 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-[Serializable]
-public class TextureState {
-    public WidgetState state;
-    public Texture texture;
-}
-
 /// <summary>
 /// Gives a UITexture a texture per widget state (normal, active ...).
 /// </summary>
 public class TextureStates : MonoBehaviour {
+    [Serializable]
+    public class TextureState {
+        public WidgetState state;
+        public Texture texture;
+    }
+
     public List<TextureState> statesList = new List<TextureState>();
     public WidgetState state;
 

@@ -79,6 +79,15 @@ public static class TiersSetup
         return Upto(Monsters, race, maxTier);
     }
 
+    /// <summary>
+    /// All the race's units, in the comparer's order.
+    /// </summary>
+    public static IEnumerable<MonsterKind> GetMonsters(Race race, IComparer<MonsterKind> order) {
+        var result = Upto(Monsters, race, int.MaxValue);
+        result.Sort(order);
+        return result;
+    }
+
     public static IEnumerable<SpellKind> GetSpells(Race race, int maxTier) {
         return Upto(Spells, race, maxTier);
     }

@@ -1,12 +1,15 @@
 using UnityEngine;
 
 /// <summary>
-/// A countdown on game time (Time.time). A timer made with no duration has already ended.
+/// A countdown on game time (Time.time), which may be sped up. A timer made with no duration has
+/// already ended.
 /// </summary>
 public class Timer
 {
-    private readonly float startTime;
     private readonly float duration;
+    private float anchorTime;
+    private float doneAtAnchor;
+    private float speed = 1;
 
     public Timer() : this(0)
     {
@@ -19,20 +22,39 @@ public class Timer
     public Timer(float duration, float completed = 0)
     {
         this.duration = duration;
-        startTime = Time.time - Mathf.Clamp01(completed) * duration;
+        anchorTime = Time.time;
+        doneAtAnchor = Mathf.Clamp01(completed) * duration;
+    }
+
+    /// <summary>
+    /// Seconds of the duration run so far.
+    /// </summary>
+    private float Done
+    {
+        get { return doneAtAnchor + (Time.time - anchorTime) * speed; }
+    }
+
+    /// <summary>
+    /// From now on the timer runs k times faster.
+    /// </summary>
+    public void Speedup(float k)
+    {
+        doneAtAnchor = Done;
+        anchorTime = Time.time;
+        speed *= k;
     }
 
     public bool IsEnded()
     {
-        return Time.time >= startTime + duration;
+        return Done >= duration;
     }
 
     /// <summary>
-    /// Seconds left, never below zero.
+    /// Seconds left (of real game time, after any speed-up), never below zero.
     /// </summary>
     public float Left()
     {
-        return Mathf.Max(0, startTime + duration - Time.time);
+        return Mathf.Max(0, (duration - Done) / speed);
     }
 
     /// <summary>
@@ -50,6 +72,6 @@ public class Timer
         {
             return 1;
         }
-        return Mathf.Clamp01((Time.time - startTime) / duration);
+        return Mathf.Clamp01(Done / duration);
     }
 }

@@ -571,7 +571,7 @@ public class UI : Script
 		// says. On a 1080-wide screen that edge band is x < 54 or x > 1026.
 		if ((uiStatus == UIStatus.Normal || uiStatus == UIStatus.BuildingMode || uiStatus == UIStatus.WaitForSpellTarget) &&
 			IsHeroMoveArea(touch.position) && !The.ui.IsOnGuiElement(touch.position) &&
-			((touch.type == TouchType.Direct || touch.type == TouchType.MouseLeft) && touch.usage == TouchUsage.Free) ||
+			((touch.type == TouchType.Finger || touch.type == TouchType.MouseLeft) && touch.usage == TouchUsage.Free) ||
 			((touch.usage == usage)
 			|| (touch.usage == TouchUsage.Spell && (touch.position.x < Screen.width * 0.05f || touch.position.x > Screen.width * 0.95f))))
 		{

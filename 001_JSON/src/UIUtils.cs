@@ -56,7 +56,7 @@ public static class UIUtils {
     /// <summary>
     /// Turns every button on the object and below it on or off.
     /// </summary>
-    public static void SetEnabled(Transform t, bool enabled) {
+    public static void SetEnabled(this Transform t, bool enabled) {
         if (t == null) return;
         foreach (UIButton button in t.GetComponentsInChildren<UIButton>(true)) {
             button.isEnabled = enabled;

@@ -169,6 +169,13 @@ public static class Utils {
     }
 
     /// <summary>
+    /// A random value among the allowed ones.
+    /// </summary>
+    public static T GetRandomEnum<T>(List<T> allowed) {
+        return allowed[random.Next(allowed.Count)];
+    }
+
+    /// <summary>
     /// Characters beyond ASCII become \uXXXX, so the text survives transports that only keep ASCII.
     /// </summary>
     public static string EncodeNonAsciiCharacters(string value) {

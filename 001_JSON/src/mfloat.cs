@@ -46,6 +46,11 @@ public class mfloat
         return modifier;
     }
 
+    public void RemoveModifier(Modifier modifier)
+    {
+        modifiers.Remove(modifier);
+    }
+
     public float GetValue()
     {
         modifiers.RemoveAll(m => !m.IsActive());

@@ -11,6 +11,7 @@ namespace UnityEngine {
         RSAPublicKeyMismatch = 21, ConnectionBanned = 22, InvalidPassword = 23, NATTargetNotConnected = 69,
         NATTargetConnectionLost = 71, NATPunchthroughFailed = 73
     }
+    public enum NetworkDisconnection { LostConnection = 20, Disconnected = 19 }
     public enum MasterServerEvent { RegistrationFailedGameName = 0, RegistrationFailedGameType = 1, RegistrationFailedNoServer = 2, RegistrationSucceeded = 3, HostListReceived = 4 }
     public enum ConnectionTesterStatus {
         Error = -2, Undetermined = -1, PublicIPIsConnectable = 2, PublicIPPortBlocked = 3, PublicIPNoServerStarted = 4,
@@ -47,6 +48,8 @@ namespace UnityEngine {
 
     public struct NetworkMessageInfo {
         public NetworkPlayer sender { get; internal set; }
+        public double timestamp { get; internal set; }
+        public NetworkView networkView { get; internal set; }
     }
 
     public sealed class HostData {

@@ -10,6 +10,8 @@ namespace UnityEngine {
     public class Renderer : Component {
         Material[] materials_ = new Material[0];
         public bool enabled { get; set; } = true;
+        // Nothing is culled here: an enabled renderer on an active object counts as on screen.
+        public bool isVisible { get { return enabled && gameObject != null && gameObject.activeInHierarchy; } }
         public bool castShadows { get; set; }
         public bool receiveShadows { get; set; }
         public Rendering.ShadowCastingMode shadowCastingMode { get; set; }

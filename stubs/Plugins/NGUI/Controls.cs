@@ -143,8 +143,7 @@ public class UIToggle : UIWidgetContainer {
             mIsActive = value;
             UIToggle before = current;
             current = this;
-            EventDelegate.Execute(onChange);
-            current = before;
+            try { EventDelegate.Execute(onChange); } finally { current = before; }
         }
     }
 }
@@ -164,8 +163,7 @@ public class UIProgressBar : UIWidgetContainer {
             if (before == this.value || current == this) return;
             UIProgressBar old = current;
             current = this;
-            EventDelegate.Execute(onChange);
-            current = old;
+            try { EventDelegate.Execute(onChange); } finally { current = old; }
         }
     }
 }
@@ -242,8 +240,7 @@ public class UIInput : MonoBehaviour {
     void Notify(List<EventDelegate> list) {
         UIInput before = current;
         current = this;
-        EventDelegate.Execute(list);
-        current = before;
+        try { EventDelegate.Execute(list); } finally { current = before; }
     }
 }
 
@@ -261,8 +258,7 @@ public class UIPopupList : UIWidgetContainer {
             if (value == null) return;
             UIPopupList before = current;
             current = this;
-            EventDelegate.Execute(onChange);
-            current = before;
+            try { EventDelegate.Execute(onChange); } finally { current = before; }
         }
     }
 }

@@ -82,13 +82,16 @@ public abstract class UITweener : MonoBehaviour {
         current = this;
         List<EventDelegate> running = onFinished;
         onFinished = new List<EventDelegate>();
-        if (running != null) {
+        try {
             EventDelegate.Execute(running);
-            foreach (EventDelegate d in running) {
-                if (!d.oneShot && !onFinished.Contains(d)) onFinished.Add(d);
+        } finally {
+            if (running != null) {
+                foreach (EventDelegate d in running) {
+                    if (!d.oneShot && !onFinished.Contains(d)) onFinished.Add(d);
+                }
             }
+            current = before;
         }
-        current = before;
     }
 
     // Applies the eased factor through OnUpdate.
