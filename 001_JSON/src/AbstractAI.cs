@@ -6,10 +6,8 @@ using UnityEngine;
 /// (a unit with no mind of its own) it does nothing. Disable stops the AI's coroutines; Enable
 /// starts it again.
 /// </summary>
-public class AbstractAI : MonoBehaviour
-{
-    public enum AiType
-    {
+public class AbstractAI : MonoBehaviour {
+    public enum AiType {
         None,
         AbstractAI,
         MobAI,
@@ -31,69 +29,56 @@ public class AbstractAI : MonoBehaviour
 
     private bool started;
 
-    public virtual AiType GetAI()
-    {
+    public virtual AiType GetAI() {
         return AiType.AbstractAI;
     }
 
-    public virtual void ManualAwake()
-    {
+    public virtual void ManualAwake() {
         AiRunning = false;
         AllowMove = true;
         started = false;
     }
 
-    public virtual void ManualStart(bool isIdle)
-    {
-        if (monster == null)
-        {
+    public virtual void ManualStart(bool isIdle) {
+        if (monster == null) {
             monster = GetComponent<Monster>();
         }
-        if (attackable == null)
-        {
+        if (attackable == null) {
             attackable = GetComponent<Attackable>();
         }
-        if (SpellContainer == null && monster != null)
-        {
+        if (SpellContainer == null && monster != null) {
             SpellContainer = monster.SpellContainer;
         }
         started = true;
     }
 
-    public virtual void RunAI()
-    {
+    public virtual void RunAI() {
         AiRunning = true;
     }
 
-    public virtual bool IsIdle()
-    {
+    public virtual bool IsIdle() {
         return false;
     }
 
     /// <summary>
     /// The unit was hit; AIs that wait for enemies wake up.
     /// </summary>
-    public virtual void OnHit(float damage)
-    {
+    public virtual void OnHit(float damage) {
     }
 
-    public bool IsAlive()
-    {
+    public bool IsAlive() {
         return monster != null ? monster.IsAlive() : Attackable.IsAlive(attackable);
     }
 
-    public void Disable()
-    {
+    public void Disable() {
         enabled = false;
         StopAllCoroutines();
         AiRunning = false;
     }
 
-    public void Enable()
-    {
+    public void Enable() {
         enabled = true;
-        if (started && !AiRunning && IsAlive())
-        {
+        if (started && !AiRunning && IsAlive()) {
             RunAI();
         }
     }
@@ -102,29 +87,23 @@ public class AbstractAI : MonoBehaviour
     /// The best target of the spell that the unit sees: within the attack range, or with
     /// inAttackRange false anywhere in its vision range.
     /// </summary>
-    public Attackable SearchTarget(Spell spell, bool inAttackRange = true)
-    {
-        if (attackable == null || spell == null || The.Cells == null)
-        {
+    public Attackable SearchTarget(Spell spell, bool inAttackRange = true) {
+        if (attackable == null || spell == null || The.Cells == null) {
             return null;
         }
         float range = spell.config.AttackRange;
-        if (!inAttackRange && attackable.config != null)
-        {
+        if (!inAttackRange && attackable.config != null) {
             range = Mathf.Max(range, attackable.config.VisionRange);
         }
         Attackable best = null;
-        foreach (var candidate in The.Cells.GetAttackablesInRange(spell.TargetPlayers, attackable.Position, range))
-        {
-            if (!spell.CanBeTargeted(candidate))
-            {
+        foreach (var candidate in The.Cells.GetAttackablesInRange(spell.TargetPlayers, attackable.Position, range)) {
+            if (!spell.CanBeTargeted(candidate)) {
                 continue;
             }
             bool fits = inAttackRange
                 ? spell.IsInRangeAndVision(candidate)
                 : The.gameLogic == null || The.gameLogic.IsVisible(attackable.player, candidate, attackable);
-            if (fits && (best == null || spell.IsBetterTarget(candidate, best)))
-            {
+            if (fits && (best == null || spell.IsBetterTarget(candidate, best))) {
                 best = candidate;
             }
         }
@@ -135,30 +114,24 @@ public class AbstractAI : MonoBehaviour
     /// Tries the spells at the target: Casting when one casts (or already does), NotInAngle when
     /// one could but the unit must turn first.
     /// </summary>
-    public CastResult TryCastSpells(Attackable target, out Spell currentSpell)
-    {
+    public CastResult TryCastSpells(Attackable target, out Spell currentSpell) {
         currentSpell = null;
         CastResult result = CastResult.DoNotCasting;
-        if (SpellContainer == null)
-        {
+        if (SpellContainer == null) {
             return result;
         }
         bool canWalk = true;
         bool canTurn = true;
-        foreach (var spell in new List<Spell>(SpellContainer.allSpells))
-        {
-            if (spell == null)
-            {
+        foreach (var spell in new List<Spell>(SpellContainer.allSpells)) {
+            if (spell == null) {
                 continue;
             }
             CastResult spellResult = TryCastSpell(target, spell, ref canWalk, ref canTurn);
-            if (spellResult == CastResult.Casting)
-            {
+            if (spellResult == CastResult.Casting) {
                 currentSpell = spell;
                 return CastResult.Casting;
             }
-            if (spellResult == CastResult.NotInAngle && result == CastResult.DoNotCasting)
-            {
+            if (spellResult == CastResult.NotInAngle && result == CastResult.DoNotCasting) {
                 currentSpell = spell;
                 result = CastResult.NotInAngle;
             }
@@ -170,28 +143,22 @@ public class AbstractAI : MonoBehaviour
     /// Tries one spell at the target. canWalk is cleared when the cast keeps the unit standing,
     /// canTurn when the unit must turn towards the target first.
     /// </summary>
-    public CastResult TryCastSpell(Attackable target, Spell spell, ref bool canWalk, ref bool canTurn)
-    {
-        if (spell.IsCasting())
-        {
+    public CastResult TryCastSpell(Attackable target, Spell spell, ref bool canWalk, ref bool canTurn) {
+        if (spell.IsCasting()) {
             canWalk &= spell.config.CanWalkAndCast;
             return CastResult.Casting;
         }
-        if (target == null || !spell.CanCast() || !spell.IsInRangeAndVision(target))
-        {
+        if (target == null || !spell.CanCast() || !spell.IsInRangeAndVision(target)) {
             return CastResult.DoNotCasting;
         }
-        if (spell.WantsTarget && !spell.CanBeTargeted(target))
-        {
+        if (spell.WantsTarget && !spell.CanBeTargeted(target)) {
             return CastResult.DoNotCasting;
         }
-        if (!spell.IsInAngle(target.transform))
-        {
+        if (!spell.IsInAngle(target.transform)) {
             canTurn = false;
             return CastResult.NotInAngle;
         }
-        if (spell.Cast(spell.WantsTarget ? target : null, true))
-        {
+        if (spell.Cast(spell.WantsTarget ? target : null, true)) {
             canWalk &= spell.config.CanWalkAndCast;
             return CastResult.Casting;
         }

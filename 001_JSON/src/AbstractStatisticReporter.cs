@@ -65,7 +65,7 @@ class SplunkUdpReporter : AbstractStatisticReporter
         IPHostEntry host;
         IPAddress address;
 
-        host = Dns.GetHostEntry("logger.stats.example");
+        host = Dns.GetHostEntry(GlobalSetup.StatisticsHost);
 
         address = host.AddressList[0];
 

@@ -4,8 +4,7 @@ using UnityEngine;
 /// A floating number (damage, experience) that keeps adding new amounts while it is fresh, so a
 /// burst of hits shows as one number.
 /// </summary>
-public class AccumulatedNumber : MonoBehaviour
-{
+public class AccumulatedNumber : MonoBehaviour {
     /// <summary>
     /// Seconds after the last addition during which further amounts join this number.
     /// </summary>
@@ -14,29 +13,24 @@ public class AccumulatedNumber : MonoBehaviour
     private float total;
     private float lastAddTime = float.NegativeInfinity;
 
-    public void Add(float value)
-    {
+    public void Add(float value) {
         total += value;
         lastAddTime = Time.time;
         UILabel label = GetComponentInChildren<UILabel>();
-        if (label != null)
-        {
+        if (label != null) {
             label.text = Mathf.RoundToInt(total).ToString();
         }
     }
 
-    public bool IsExpired()
-    {
+    public bool IsExpired() {
         return Time.time > lastAddTime + accumulateTime;
     }
 
     /// <summary>
     /// Moves the number over the given world position, as it was placed when spawned.
     /// </summary>
-    public void UpdatePosition(Vector3 worldPosition)
-    {
-        if (The.camera == null || GuiBase.GuiCamera == null)
-        {
+    public void UpdatePosition(Vector3 worldPosition) {
+        if (The.camera == null || GuiBase.GuiCamera == null) {
             return;
         }
         Vector3 screen = The.camera.WorldToScreenPoint(worldPosition);

@@ -176,8 +176,8 @@ public class ActivateFlamethrower : AttackSpell
     {
         //модификация для огнемета
         if (otherMob.config == null) { throw new System.Exception("U moba " + otherMob.name + " netu configa!"); }
-        // The friendly-fire check applies only to spells of kind AttackSpell.
-        if (config.Kind == SpellKind.AttackSpell && !config.FriendlyFire && player.IsFriend(otherMob.player)) {
+        // The friendly-fire check applies only to positive (attacking) spells, as in FlameThrower.
+        if (config.Kind == SpellComp.Positive && !config.FriendlyFire && player.IsFriend(otherMob.player)) {
             return false;
         }
         // Exclusions are checked first, so a unit in both lists is rejected. A unit that matches

@@ -6,8 +6,7 @@ using UnityEngine;
 /// categories, damage predicted by attackers, invulnerability, the killer and the resources it
 /// drops. Hits add up during a frame and are applied at its end (ApplyHit).
 /// </summary>
-public class Attackable : LivingCreature
-{
+public class Attackable : LivingCreature {
     internal UnitLevelConfig config;
     internal Monster monster;
     internal Building building;
@@ -27,7 +26,7 @@ public class Attackable : LivingCreature
 
     private float hp;
     private float maxHp;
-    private float energy;
+    private readonly mfloat energy = new mfloat(0, MMode.MultiplyAll);
     private float hitAccumulator;
     private float predictedDamage;
     private readonly List<Attackable> targetedBy = new List<Attackable>();
@@ -38,78 +37,64 @@ public class Attackable : LivingCreature
     private float lastHitTime = float.NegativeInfinity;
     private float lastEnergyUseTime = float.NegativeInfinity;
 
-    public override bool IsNetworkOwner
-    {
+    public override bool IsNetworkOwner {
         get { return isNetworkOwner; }
         set { isNetworkOwner = value; }
     }
 
-    public float HP
-    {
+    public float HP {
         get { return hp; }
         set { hp = Mathf.Min(value, maxHp); }
     }
 
-    public float MaxHP
-    {
+    public float MaxHP {
         get { return maxHp; }
         set { maxHp = value; }
     }
 
-    public float HpPercent
-    {
+    public float HpPercent {
         get { return maxHp > 0.0001f ? Mathf.Clamp01(hp / maxHp) : 0; }
     }
 
     /// <summary>
     /// Hit points once the hits of this frame are applied.
     /// </summary>
-    public float HpWithAccumulator
-    {
+    public float HpWithAccumulator {
         get { return hp - hitAccumulator; }
     }
 
-    public float Energy
-    {
+    public mfloat Energy {
         get { return energy; }
     }
 
-    public float EnergyPercent
-    {
-        get { return MaxEnergy > 0.0001f ? Mathf.Clamp01(energy / MaxEnergy) : 1; }
+    public float EnergyPercent {
+        get { return MaxEnergy > 0.0001f ? Mathf.Clamp01(energy.GetValue() / MaxEnergy) : 1; }
     }
 
-    private float MaxEnergy
-    {
+    private float MaxEnergy {
         get { return config != null ? config.MaxEnergy : 0; }
     }
 
-    public UnitCategory Category
-    {
+    public UnitCategory Category {
         get { return category; }
     }
 
     /// <summary>
     /// Units whose energy is their ammunition show it as bullets.
     /// </summary>
-    public bool ShowBullets
-    {
+    public bool ShowBullets {
         get { return monster != null && monster.ShowBullets(); }
     }
 
-    public static bool IsAlive(Attackable attackable)
-    {
+    public static bool IsAlive(Attackable attackable) {
         return attackable != null && attackable.IsAlive();
     }
 
-    public override bool IsAlive()
-    {
-        if (dead || hp <= 0)
-        {
+    public override bool IsAlive() {
+        if (dead || hp <= 0) {
             return false;
         }
-        if (monster != null && !monster.IsAlive())
-        {
+        if (monster != null && !monster.IsAlive()) {
             return false;
         }
         return building == null || building.IsAlive();
@@ -118,43 +103,35 @@ public class Attackable : LivingCreature
     /// <summary>
     /// The hits of this frame bring it down: its monster or building dies on the next update.
     /// </summary>
-    public bool IsAlmostDead()
-    {
+    public bool IsAlmostDead() {
         return !invul && HpWithAccumulator <= 0.0001f;
     }
 
-    public bool IsPredictedAlive()
-    {
+    public bool IsPredictedAlive() {
         return IsAlive() && GetPredictedHP() > 0.0001f;
     }
 
-    public float GetPredictedHP()
-    {
+    public float GetPredictedHP() {
         return HpWithAccumulator - predictedDamage;
     }
 
-    public float GetPredictedHPPercent()
-    {
+    public float GetPredictedHPPercent() {
         return maxHp > 0.0001f ? Mathf.Clamp01(GetPredictedHP() / maxHp) : 0;
     }
 
-    public bool IsHero()
-    {
+    public bool IsHero() {
         return monster != null && monster.IsHero;
     }
 
-    public bool IsCurrentPlayerHero()
-    {
+    public bool IsCurrentPlayerHero() {
         return IsHero() && The.Players != null && player == The.Players.Local;
     }
 
-    public override bool HasCategory(UnitCategory unitCategory)
-    {
+    public override bool HasCategory(UnitCategory unitCategory) {
         return (category & unitCategory) == unitCategory;
     }
 
-    public new void ManualAwake()
-    {
+    public new void ManualAwake() {
         base.ManualAwake();
         healthBar = GetComponent<HealthBar>();
         monster = GetComponent<Monster>();
@@ -163,7 +140,7 @@ public class Attackable : LivingCreature
         killer = null;
         hp = 0;
         maxHp = 0;
-        energy = 0;
+        energy.SetBaseValue(0);
         hitAccumulator = 0;
         predictedDamage = 0;
         targetedBy.Clear();
@@ -178,29 +155,24 @@ public class Attackable : LivingCreature
     /// <summary>
     /// isOwner: this peer runs the unit (always false outside network games).
     /// </summary>
-    public void ManualStart(bool isOwner)
-    {
+    public void ManualStart(bool isOwner) {
         base.ManualStart();
         isNetworkOwner = isOwner;
         dead = false;
-        if (hitTarget == null)
-        {
+        if (hitTarget == null) {
             hitTarget = gameObject;
         }
-        if (config != null)
-        {
+        if (config != null) {
             category = config.Category;
             AutoHealSpeed = config.AutoHealSpeed;
-            energy = Mathf.Min(config.InitialEnergy, config.MaxEnergy);
+            energy.SetBaseValue(Mathf.Min(config.InitialEnergy, config.MaxEnergy));
         }
-        if (The.Cells != null)
-        {
+        if (The.Cells != null) {
             The.Cells.Add(this);
         }
     }
 
-    public void SetConfig(UnitLevelConfig newConfig)
-    {
+    public void SetConfig(UnitLevelConfig newConfig) {
         float percent = HpPercent;
         config = newConfig;
         maxHp = newConfig.MaxHP;
@@ -209,18 +181,15 @@ public class Attackable : LivingCreature
         RestoreCategory();
     }
 
-    public void SetPlayer(PlayerClass newPlayer)
-    {
+    public void SetPlayer(PlayerClass newPlayer) {
         player = newPlayer;
-        if (healthBar != null && healthBar.attackable != null)
-        {
+        if (healthBar != null && healthBar.attackable != null) {
             // Recolours the bar for the new side.
             healthBar.ManualStart();
         }
     }
 
-    public void SetMaxHP(float value)
-    {
+    public void SetMaxHP(float value) {
         maxHp = value;
         hp = Mathf.Min(hp, maxHp);
     }
@@ -228,85 +197,71 @@ public class Attackable : LivingCreature
     /// <summary>
     /// Sets both the maximum and the current hit points, for scripted scenes.
     /// </summary>
-    public void SetMaxHpCinematic(float value)
-    {
+    public void SetMaxHpCinematic(float value) {
         maxHp = value;
         hp = value;
     }
 
-    public void AddHP(float value)
-    {
-        if (IsAlive())
-        {
+    public void AddHP(float value) {
+        if (IsAlive()) {
             hp = Mathf.Min(maxHp, hp + value);
         }
     }
 
-    public void SetEnergy(float value)
-    {
-        energy = Mathf.Clamp(value, 0, MaxEnergy);
+    public void SetEnergy(float value) {
+        energy.SetBaseValue(Mathf.Max(0, value));
     }
 
     /// <summary>
     /// Spends energy (a spell's cast cost); false when there is not enough.
     /// </summary>
-    internal bool ConsumeEnergy(float value)
-    {
-        if (energy + 0.0001f < value)
-        {
+    internal bool ConsumeEnergy(float value) {
+        float current = energy.GetValue();
+        if (current + 0.0001f < value) {
             return false;
         }
-        energy = Mathf.Max(0, energy - value);
+        energy.SetBaseValue(Mathf.Max(0, current - value));
         lastEnergyUseTime = Time.time;
         return true;
     }
 
-    public void AddBuff(Buff buff)
-    {
+    public void AddBuff(Buff buff) {
         buffs.Add(buff);
     }
 
     /// <summary>
     /// Gives the unit an armour of its own instead of its config's (a campaign's enemy base).
     /// </summary>
-    public void SetArmor(float armor)
-    {
+    public void SetArmor(float armor) {
         armorOverride = armor;
     }
 
-    public void SetInvul()
-    {
+    public void SetInvul() {
         invul = true;
         category |= UnitCategory.Invul;
     }
 
-    public void ClearInvul()
-    {
+    public void ClearInvul() {
         invul = false;
         category &= ~UnitCategory.Invul;
     }
 
-    public void ChangeUnitCategory(UnitCategory from, UnitCategory to)
-    {
+    public void ChangeUnitCategory(UnitCategory from, UnitCategory to) {
         category = (category & ~from) | to;
     }
 
-    public void RestoreCategory()
-    {
+    public void RestoreCategory() {
         category = config != null ? config.Category : UnitCategory.None;
-        if (invul)
-        {
+        if (invul) {
             category |= UnitCategory.Invul;
         }
     }
 
-    public bool IsFlying()
-    {
+    public bool IsFlying() {
         return HasCategory(UnitCategory.Flying);
     }
 
-    public void SetFlying()
-    {
+    public void SetFlying() {
         ChangeUnitCategory(UnitCategory.Ground, UnitCategory.Flying);
     }
 
@@ -315,112 +270,97 @@ public class Attackable : LivingCreature
     /// poison, pass it), buffs may change the rest, and the damage is applied at the end of the
     /// frame. damageSelfGraph is the side of the attacker.
     /// </summary>
-    public void Hit(float hitpoints, DamageEffect damageEffect, Attackable hitter, PlayerClass damageSelfGraph = null)
-    {
-        if (invul || !IsAlive() || hitpoints <= 0)
-        {
+    public void Hit(float hitpoints, DamageEffect damageEffect, Attackable hitter, PlayerClass damageSelfGraph = null) {
+        if (invul || !IsAlive() || hitpoints <= 0) {
             return;
         }
         float damage = hitpoints;
-        if (damageEffect != DamageEffect.None && config != null)
-        {
+        if (damageEffect != DamageEffect.None && config != null) {
             damage = hitpoints - (armorOverride ?? config.Armor);
             float minDamage = Mathf.Min(hitpoints, config.MinDamage);
-            if (damage < minDamage)
-            {
+            if (damage < minDamage) {
                 damage = minDamage;
             }
         }
         damage = buffs.OnAttacked(damage);
-        if (damage <= 0)
-        {
+        if (damage <= 0) {
             return;
         }
-        if (hitter != null && hitter.buffs != null)
-        {
+        if (hitter != null && hitter.buffs != null) {
             hitter.buffs.OnAttack();
         }
 
         bool wasAlive = HpWithAccumulator > 0.0001f;
         hitAccumulator += damage;
         lastHitTime = Time.time;
-        if (wasAlive && HpWithAccumulator <= 0.0001f && hitter != null)
-        {
+        if (wasAlive && HpWithAccumulator <= 0.0001f && hitter != null) {
             killer = hitter;
         }
-        if (ai != null)
-        {
+        if (ai != null) {
             ai.OnHit(damage);
         }
-        if (building != null && building.listener != null)
-        {
+        if (building != null && building.listener != null) {
             building.listener.OnHit(building.buildingKind, damage);
         }
     }
 
-    public void HitWithConfig(SpellLevelConfig spellConfig, PlayerClass attacker)
-    {
+    public void HitWithConfig(SpellLevelConfig spellConfig, PlayerClass attacker) {
         Hit(spellConfig.GetDamage(this), spellConfig.DamageEffects, null, attacker);
     }
 
     /// <summary>
     /// Applies the hits of this frame and answers the damage taken.
     /// </summary>
-    public float ApplyHit()
-    {
+    public float ApplyHit() {
         float damage = Mathf.Min(hitAccumulator, Mathf.Max(0, hp));
         hp -= hitAccumulator;
         hitAccumulator = 0;
         return damage;
     }
 
-    public void PredictHit(float damage, Attackable attacker)
-    {
+    public void PredictHit(float damage, Attackable attacker) {
         predictedDamage += damage;
     }
 
-    public void UnpredictHit(float damage, Attackable attacker)
-    {
+    public void UnpredictHit(float damage, Attackable attacker) {
         predictedDamage = Mathf.Max(0, predictedDamage - damage);
     }
 
     /// <summary>
     /// An attacker chose this unit as its target.
     /// </summary>
-    public void PredictTarget(Attackable attacker)
-    {
+    public void PredictTarget(Attackable attacker) {
         targetedBy.Add(attacker);
     }
 
-    public void UnpredictTarget(Attackable attacker)
-    {
+    public void UnpredictTarget(Attackable attacker) {
         targetedBy.Remove(attacker);
     }
 
     /// <summary>
-    /// How many attackers have this unit as their target.
+    /// How many living attackers other than the given one have this unit as their target.
     /// </summary>
-    internal int TargetedByCount
-    {
-        get
-        {
-            targetedBy.RemoveAll(a => a == null || !a.IsAlive());
-            return targetedBy.Count;
+    internal int CountAttackers(Attackable except) {
+        targetedBy.RemoveAll(a => a == null || !a.IsAlive());
+        int count = 0;
+        foreach (var attacker in targetedBy) {
+            if (attacker != except) {
+                count++;
+            }
         }
+        return count;
     }
 
     /// <summary>
     /// The unit is out of the fight: it leaves the field registry and stops healing.
     /// </summary>
-    public void Die()
-    {
+    public void Die() {
         dead = true;
         AutoHealEnabled = false;
         hitAccumulator = 0;
         predictedDamage = 0;
         targetedBy.Clear();
-        if (The.Cells != null)
-        {
+        if (The.Cells != null) {
             The.Cells.Remove(this);
         }
     }
@@ -428,47 +368,37 @@ public class Attackable : LivingCreature
     /// <summary>
     /// The killer's side earns the experience a kill of this monster is worth.
     /// </summary>
-    internal void OnKill(Monster victim, bool giveExp)
-    {
+    internal void OnKill(Monster victim, bool giveExp) {
         lfloat reward;
-        if (giveExp && ExpSetup.RewardForKillMonster.TryGetValue(victim.MonsterKind, out reward))
-        {
+        if (giveExp && ExpSetup.RewardForKillMonster.TryGetValue(victim.MonsterKind, out reward)) {
             GiveKillExperience(reward.GetIntValue(victim.level));
         }
     }
 
-    internal void OnKill(Building victim)
-    {
+    internal void OnKill(Building victim) {
         lfloat reward;
-        if (ExpSetup.RewardForKillBuilding.TryGetValue(victim.buildingKind, out reward))
-        {
+        if (ExpSetup.RewardForKillBuilding.TryGetValue(victim.buildingKind, out reward)) {
             GiveKillExperience(reward.GetIntValue(victim.level));
         }
     }
 
-    private void GiveKillExperience(int exp)
-    {
+    private void GiveKillExperience(int exp) {
         if (exp <= 0 || player == null || player.sessionPlayer == null || !player.UseCampaignProgress
-            || The.Players == null || player != The.Players.Local)
-        {
+            || The.Players == null || player != The.Players.Local) {
             return;
         }
-        if (The.gameLogic != null && !The.gameLogic.ExpGainEnabled)
-        {
+        if (The.gameLogic != null && !The.gameLogic.ExpGainEnabled) {
             return;
         }
-        if (Session.GameType == GameType.Campaign)
-        {
+        if (Session.GameType == GameType.Campaign) {
             // Kills earn at most the mission's limit.
             lfloat limit;
-            if (ExpSetup.ExpDropLimitPerMission.TryGetValue(Session.CurrentCampaignConfig.Campaign, out limit))
-            {
+            if (ExpSetup.ExpDropLimitPerMission.TryGetValue(Session.CurrentCampaignConfig.Campaign, out limit)) {
                 int left = limit.GetIntValue(Session.GetCurrentLevelIndex()) - player.gameInfo.ExpForKillsWithoutBonusses;
                 exp = Mathf.Min(exp, left);
             }
         }
-        if (exp > 0)
-        {
+        if (exp > 0) {
             player.sessionPlayer.AddExpUsingWisdom(exp, true);
         }
     }
@@ -477,31 +407,24 @@ public class Attackable : LivingCreature
     /// On death a unit may drop resources: for each resource, with its drop chance, a share of
     /// its buy cost plus a fixed amount.
     /// </summary>
-    public void TryDropResources(GameResources buyCost)
-    {
-        if (config == null || config.DropChance == null || The.gameLogic == null || graphTraveler == null)
-        {
+    public void TryDropResources(GameResources buyCost) {
+        if (config == null || config.DropChance == null || The.gameLogic == null || graphTraveler == null) {
             return;
         }
-        foreach (var pair in config.DropChance)
-        {
-            if (Random.value >= pair.Value)
-            {
+        foreach (var pair in config.DropChance) {
+            if (Random.value >= pair.Value) {
                 continue;
             }
             float percent, absolute;
-            if (config.DropPercent == null || !config.DropPercent.TryGetValue(pair.Key, out percent))
-            {
+            if (config.DropPercent == null || !config.DropPercent.TryGetValue(pair.Key, out percent)) {
                 percent = 0;
             }
-            if (config.DropAbsolute == null || !config.DropAbsolute.TryGetValue(pair.Key, out absolute))
-            {
+            if (config.DropAbsolute == null || !config.DropAbsolute.TryGetValue(pair.Key, out absolute)) {
                 absolute = 0;
             }
             int cost = buyCost != null && buyCost.ContainsKey(pair.Key) ? buyCost[pair.Key] : 0;
             int amount = Mathf.RoundToInt(cost * percent + absolute);
-            if (amount > 0)
-            {
+            if (amount > 0) {
                 The.gameLogic.DropResource(pair.Key, amount, graphTraveler.graphPosition, 1);
             }
         }
@@ -510,11 +433,9 @@ public class Attackable : LivingCreature
     /// <summary>
     /// Instantiates a resource effect on every peer, pinned to this unit for duration seconds.
     /// </summary>
-    public Transform NetworkInstatiateAndPin(string resourcePath, float duration)
-    {
+    public Transform NetworkInstatiateAndPin(string resourcePath, float duration) {
         var prefab = Resources.Load(resourcePath, typeof(Transform)) as Transform;
-        if (prefab == null)
-        {
+        if (prefab == null) {
             Debug.LogError("No prefab " + resourcePath);
             return null;
         }
@@ -526,44 +447,35 @@ public class Attackable : LivingCreature
         return effect;
     }
 
-    private new void Update()
-    {
+    private new void Update() {
         base.Update();
-        if (!IsAlive())
-        {
+        if (!IsAlive()) {
             return;
         }
         buffs.Update();
-        if (config == null)
-        {
+        if (config == null) {
             return;
         }
         // Hit points come back after AutoHealDelay without hits; energy after EnergyRegenDelay
         // without spending (slower when wounded, for units whose regeneration depends on HP).
-        if (AutoHealEnabled && AutoHealSpeed > 0 && Time.time > lastHitTime + config.AutoHealDelay && hp < maxHp)
-        {
+        if (AutoHealEnabled && AutoHealSpeed > 0 && Time.time > lastHitTime + config.AutoHealDelay && hp < maxHp) {
             hp = Mathf.Min(maxHp, hp + AutoHealSpeed * Time.deltaTime);
         }
-        if (config.EnergyRegenSpeed > 0 && Time.time > lastEnergyUseTime + config.EnergyRegenDelay && energy < config.MaxEnergy)
-        {
+        float current = energy.GetValue();
+        if (config.EnergyRegenSpeed > 0 && Time.time > lastEnergyUseTime + config.EnergyRegenDelay && current < config.MaxEnergy) {
             float speed = config.EnergyRegenSpeed * (config.EnergyRegenDependOnHp ? HpPercent : 1);
-            energy = Mathf.Min(config.MaxEnergy, energy + speed * Time.deltaTime);
+            energy.SetBaseValue(Mathf.Min(config.MaxEnergy, current + speed * Time.deltaTime));
         }
     }
 
-    private void LateUpdate()
-    {
-        if (hitAccumulator <= 0)
-        {
+    private void LateUpdate() {
+        if (hitAccumulator <= 0) {
             return;
         }
         // Hits on a stack's monsters are applied together, so they show as one damage number.
-        if (monster != null && monster.Stack != null)
-        {
+        if (monster != null && monster.Stack != null) {
             monster.Stack.ApplyHit();
-        }
-        else
-        {
+        } else {
             ApplyHit();
         }
     }

@@ -6,10 +6,8 @@ using UnityEngine;
 /// resources, generates resources while working, shoots with its spells, and is destroyed when its
 /// hit points run out or its owner removes it.
 /// </summary>
-public class Building : Script
-{
-    public enum State
-    {
+public class Building : Script {
+    public enum State {
         Construction,
         Upgrading,
         Working,
@@ -37,19 +35,16 @@ public class Building : Script
 
     private bool destroyed;
 
-    public static bool IsAlive(Building building)
-    {
+    public static bool IsAlive(Building building) {
         return building != null && Attackable.IsAlive(building.attackable);
     }
 
-    public bool IsAlive()
-    {
+    public bool IsAlive() {
         return !destroyed;
     }
 
     public void ConfigureBuilding(PlayerClass player, string buildingName, BuildingPrefabConfig prefabConfig, BuildingConfig config,
-        BuildingLevelConfig levelConfig, Vector3 localPosition, Node node, bool immediate, int level)
-    {
+        BuildingLevelConfig levelConfig, Vector3 localPosition, Node node, bool immediate, int level) {
         name = buildingName;
         this.prefabConfig = prefabConfig;
         this.config = config;
@@ -73,64 +68,57 @@ public class Building : Script
         attackable.HP = attackable.MaxHP;
         attackable.ClearVisibility();
 
-        if (graphTraveler != null)
-        {
-            graphTraveler.ManualAwake();
-            graphTraveler.config = levelConfig.UnitLevelConfig;
-            graphTraveler.player = player;
-            attackable.graphTraveler = graphTraveler;
+        // The unit's position is read through its traveler; a building stands on its slot's node.
+        if (graphTraveler == null) {
+            graphTraveler = gameObject.AddComponent<GraphTraveler>();
+        }
+        graphTraveler.ManualAwake();
+        graphTraveler.config = levelConfig.UnitLevelConfig;
+        graphTraveler.player = player;
+        attackable.graphTraveler = graphTraveler;
+        if (player.MobGraph != null && node != null) {
             graphTraveler.ManualStart(player.MobGraph, node, localPosition, VolumeKind._3D);
             // A building never walks, nor is it carried by a teleport.
             graphTraveler.state = GraphTraveler.State.Other;
-        }
-        else
-        {
+        } else {
+            graphTraveler.enabled = false;
             transform.position = (node != null ? node.transform.position : transform.position) + localPosition;
         }
 
         attackable.ManualStart(player == The.Players.Local && NetworkLogic.IsNetworkGame());
         attackable.enabled = true;
-        if (healthBar != null)
-        {
+        if (healthBar != null) {
             healthBar.ManualStart();
             healthBar.enabled = true;
         }
 
         SpellContainer = new SpellContainer(attackable, null, player);
-        foreach (var spellConfig in config.SpellConfig)
-        {
+        foreach (var spellConfig in config.SpellConfig) {
             var spellPrefab = PrefabLibrary.GetSpellPrefabConfig(spellConfig.SpellKind, true);
-            if (spellPrefab != null)
-            {
+            if (spellPrefab != null) {
                 SpellContainer.AddSpell(spellConfig.MakeLevel(level), spellPrefab);
             }
         }
 
-        if (The.gameLogic != null && The.gameLogic.gui != null && player == The.Players.Local)
-        {
+        if (The.gameLogic != null && The.gameLogic.gui != null && player == The.Players.Local) {
             listener = The.gameLogic.gui.CreateBuildingButtonListener(buildingKind, Spawn, this);
         }
     }
 
     [RPC]
-    private void ConfigureBuildingRPC(NetworkPlayer sender, string buildingName, int kind, Vector3 localPosition, int nodeId, bool immediate, int level)
-    {
+    private void ConfigureBuildingRPC(NetworkPlayer sender, string buildingName, int kind, Vector3 localPosition, int nodeId, bool immediate, int level) {
         var player = The.Players.GetPlayer(sender);
         var buildingKind = (BuildingKind)kind;
         var node = The.Graph.GetNode(nodeId);
         ConfigureBuilding(player, buildingName, PrefabLibrary.GetBuildingPrefabConfig(buildingKind), BuildingsSetup.GetBuildingConfig(buildingKind),
             BuildingsSetup.GetBuildingLevelConfig(buildingKind, level), localPosition, node, immediate, level);
         var spawn = node.GetComponent<BuildingSpawn>();
-        if (spawn != null)
-        {
+        if (spawn != null) {
             spawn.building = this;
         }
-        if (immediate)
-        {
+        if (immediate) {
             ImmediateBuild();
-        }
-        else
-        {
+        } else {
             StartBuilding();
         }
     }
@@ -139,95 +127,77 @@ public class Building : Script
     /// Construction starts: the building grows from a tenth of its hit points over the
     /// construction time.
     /// </summary>
-    public void StartBuilding()
-    {
+    public void StartBuilding() {
         SetState(State.Construction);
         upgradeProcess = new Timer(config.ConstructionTime);
         attackable.HP = attackable.MaxHP * 0.1f;
-        if (listener != null)
-        {
+        if (listener != null) {
             listener.OnUpgradeStart();
         }
     }
 
-    public void ImmediateBuild()
-    {
+    public void ImmediateBuild() {
         upgradeProcess = new Timer();
         attackable.HP = attackable.MaxHP;
         FinishConstruction(false);
     }
 
-    private void FinishConstruction(bool manually)
-    {
+    private void FinishConstruction(bool manually) {
         SetState(State.Working);
-        if (The.Players != null && attackable.player == The.Players.Local)
-        {
+        if (The.Players != null && attackable.player == The.Players.Local) {
             attackable.player.gameInfo.BuildingBuilt(this);
         }
-        if (listener != null)
-        {
+        if (listener != null) {
             listener.OnBuildingReady(manually);
         }
     }
 
-    public GameResources GetIngameUpgradeCost()
-    {
+    public GameResources GetIngameUpgradeCost() {
         return levelConfig.UpgradeIngameCost;
     }
 
-    public bool IsMaxLevel()
-    {
+    public bool IsMaxLevel() {
         int maxLevel = Spawn != null ? Spawn.GetMaxLevel(buildingKind, attackable.player) : config.MaxLevel;
         return level >= Mathf.Min(maxLevel, config.MaxLevel);
     }
 
-    public bool IsConstructionOrUpgrading()
-    {
+    public bool IsConstructionOrUpgrading() {
         return state == State.Construction || state == State.Upgrading;
     }
 
-    public bool IsAllowedToUpgrade()
-    {
+    public bool IsAllowedToUpgrade() {
         return IsAlive(this) && state == State.Working && !IsMaxLevel();
     }
 
     /// <summary>
     /// Pays the upgrade and starts it; false when it is not allowed or not affordable.
     /// </summary>
-    public bool StartUpgrade()
-    {
-        if (!IsAllowedToUpgrade() || !attackable.player.Consume(GetIngameUpgradeCost()))
-        {
+    public bool StartUpgrade() {
+        if (!IsAllowedToUpgrade() || !attackable.player.Consume(GetIngameUpgradeCost())) {
             return false;
         }
         SetState(State.Upgrading);
         upgradeProcess = new Timer(levelConfig.UpgradeTime);
-        if (listener != null)
-        {
+        if (listener != null) {
             listener.OnUpgradeStart();
         }
         return true;
     }
 
-    private void FinishUpgrade()
-    {
+    private void FinishUpgrade() {
         level++;
         levelConfig = BuildingsSetup.GetBuildingLevelConfig(buildingKind, level);
         buildingRole = levelConfig.BuildingRole;
         attackable.SetConfig(levelConfig.UnitLevelConfig);
-        foreach (var spell in SpellContainer.allSpells)
-        {
-            foreach (var spellConfig in config.SpellConfig)
-            {
-                if (spellConfig.SpellKind == spell.spellKind)
-                {
+        foreach (var spell in SpellContainer.allSpells) {
+            foreach (var spellConfig in config.SpellConfig) {
+                if (spellConfig.SpellKind == spell.spellKind) {
                     spell.config = spellConfig.MakeLevel(level);
                 }
             }
         }
         SetState(State.Working);
-        if (listener != null)
-        {
+        if (listener != null) {
             listener.OnUpgradeFinish();
         }
     }
@@ -235,15 +205,12 @@ public class Building : Script
     /// <summary>
     /// What the building generates in the given seconds, by resource.
     /// </summary>
-    public Dictionary<ResourceType, float> GetResourcesGenerationAmount(float seconds)
-    {
+    public Dictionary<ResourceType, float> GetResourcesGenerationAmount(float seconds) {
         var result = new Dictionary<ResourceType, float>();
-        if (levelConfig == null || levelConfig.ResourceGenerationSpeed == null || config.ResourceGenerationPeriod <= 0.0001f)
-        {
+        if (levelConfig == null || levelConfig.ResourceGenerationSpeed == null || config.ResourceGenerationPeriod <= 0.0001f) {
             return result;
         }
-        foreach (var pair in levelConfig.ResourceGenerationSpeed)
-        {
+        foreach (var pair in levelConfig.ResourceGenerationSpeed) {
             result[pair.Key] = pair.Value * seconds / config.ResourceGenerationPeriod;
         }
         return result;
@@ -253,56 +220,43 @@ public class Building : Script
     /// The building is destroyed; destroyOwn when its owner removes it (sold or used up), which
     /// earns nothing for an enemy.
     /// </summary>
-    public void Die(bool destroyOwn)
-    {
-        if (destroyed)
-        {
+    public void Die(bool destroyOwn) {
+        if (destroyed) {
             return;
         }
         destroyed = true;
 
-        if (NetworkLogic.IsNetworkGame() && attackable.IsNetworkOwner)
-        {
+        if (NetworkLogic.IsNetworkGame() && attackable.IsNetworkOwner) {
             GetComponent<NetworkView>().RPC("DieRPC", RPCMode.Others, destroyOwn);
         }
 
-        if (The.Players != null)
-        {
-            if (attackable.player == The.Players.Local)
-            {
+        if (The.Players != null) {
+            if (attackable.player == The.Players.Local) {
                 The.Players.Local.gameInfo.BuildingLost(this);
-            }
-            else if (!destroyOwn && The.Players.Local.IsEnemy(attackable.player))
-            {
+            } else if (!destroyOwn && The.Players.Local.IsEnemy(attackable.player)) {
                 The.Players.Local.gameInfo.BuildingKilled(this);
             }
         }
-        if (!destroyOwn && attackable.killer != null)
-        {
+        if (!destroyOwn && attackable.killer != null) {
             attackable.killer.OnKill(this);
         }
-        if (!destroyOwn)
-        {
+        if (!destroyOwn) {
             attackable.TryDropResources(config.ConstructionCost);
         }
 
         SpellContainer.CancelSpellsForced();
         attackable.buffs.Died();
         attackable.Die();
-        if (graphTraveler != null)
-        {
+        if (graphTraveler != null) {
             graphTraveler.Die();
         }
-        if (listener != null)
-        {
+        if (listener != null) {
             listener.OnDestroyBuilding(destroyOwn);
         }
-        if (Spawn != null)
-        {
+        if (Spawn != null) {
             Spawn.OnBuildingDie();
         }
-        if (prefabConfig != null && prefabConfig.Explosion != null && !destroyOwn)
-        {
+        if (prefabConfig != null && prefabConfig.Explosion != null && !destroyOwn) {
             Instantiate(prefabConfig.Explosion, transform.position, Quaternion.identity);
         }
         SpellContainer.RemoveAll();
@@ -312,58 +266,46 @@ public class Building : Script
     /// <summary>
     /// The owner removes the building from its slot.
     /// </summary>
-    public void DestroyOwnBuilding()
-    {
+    public void DestroyOwnBuilding() {
         Die(true);
     }
 
     [RPC]
-    private void DieRPC(bool destroyOwn)
-    {
+    private void DieRPC(bool destroyOwn) {
         Die(destroyOwn);
     }
 
-    private void SetState(State newState)
-    {
-        if (state == newState)
-        {
+    private void SetState(State newState) {
+        if (state == newState) {
             return;
         }
         state = newState;
-        if (listener != null)
-        {
+        if (listener != null) {
             listener.OnBuildingStateChanged(newState);
         }
     }
 
-    private void Update()
-    {
-        if (destroyed || attackable == null)
-        {
+    private void Update() {
+        if (destroyed || attackable == null) {
             return;
         }
-        if (attackable.IsAlmostDead())
-        {
-            if (!NetworkLogic.IsNetworkGame() || attackable.IsNetworkOwner)
-            {
+        if (attackable.IsAlmostDead()) {
+            if (!NetworkLogic.IsNetworkGame() || attackable.IsNetworkOwner) {
                 Die(false);
             }
             return;
         }
 
-        switch (state)
-        {
+        switch (state) {
             case State.Construction:
                 // The hit points grow with the construction.
                 attackable.AddHP(attackable.MaxHP * 0.9f * Time.deltaTime / Mathf.Max(config.ConstructionTime, 0.0001f));
-                if (upgradeProcess.IsEnded())
-                {
+                if (upgradeProcess.IsEnded()) {
                     FinishConstruction(false);
                 }
                 break;
             case State.Upgrading:
-                if (upgradeProcess.IsEnded())
-                {
+                if (upgradeProcess.IsEnded()) {
                     FinishUpgrade();
                 }
                 break;
@@ -372,8 +314,7 @@ public class Building : Script
                 break;
         }
 
-        if (listener != null)
-        {
+        if (listener != null) {
             listener.UpdateCooldownPercent(IsConstructionOrUpgrading() ? upgradeProcess.GetCompletePercent() : 0);
             listener.UpdateHealthPercent(attackable.HpPercent);
         }
@@ -382,29 +323,22 @@ public class Building : Script
     /// <summary>
     /// A working building casts its spells at the best enemy in range.
     /// </summary>
-    private void Shoot()
-    {
-        if (SpellContainer == null || !attackable.IsOwner)
-        {
+    private void Shoot() {
+        if (SpellContainer == null || !attackable.IsOwner) {
             return;
         }
-        foreach (var spell in SpellContainer.allSpells)
-        {
-            if (spell == null || !spell.CanCast())
-            {
+        foreach (var spell in SpellContainer.allSpells) {
+            if (spell == null || !spell.CanCast()) {
                 continue;
             }
             Attackable target = null;
-            foreach (var candidate in The.Cells.GetAttackablesInRange(spell.TargetPlayers, attackable.Position, spell.config.AttackRange))
-            {
+            foreach (var candidate in The.Cells.GetAttackablesInRange(spell.TargetPlayers, attackable.Position, spell.config.AttackRange)) {
                 if (spell.CanBeTargeted(candidate) && spell.IsInRangeAndVision(candidate)
-                    && (target == null || spell.IsBetterTarget(candidate, target)))
-                {
+                    && (target == null || spell.IsBetterTarget(candidate, target))) {
                     target = candidate;
                 }
             }
-            if (target != null)
-            {
+            if (target != null) {
                 spell.Cast(spell.WantsTarget ? target : null, true);
             }
         }

@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>
 /// Every building kind: its role for its race, hit points, costs, upgrades and income by level.
 /// Wood comes from the wood generator and crystals from the crystal generator; defence towers
-/// shoot.
+/// shoot. The campaigns' extra buildings (role None) are never picked by role.
 /// </summary>
 public static class BuildingsSetup
 {
@@ -22,12 +22,15 @@ public static class BuildingsSetup
         Add(Crystal(BuildingKind.CrystalTemple, Race.Nature));
         Add(Tower(BuildingKind.PredatorFlower, Race.Nature, SpellKind.TreeAttack));
         Add(Rally(BuildingKind.ElfCamp, Race.Nature));
+        Add(Make(BuildingKind.ElfCaveHut, Race.Nature, BuildingRole.None, 5, 1200, 10));
+        Add(Make(BuildingKind.ElvenGates, Race.Nature, BuildingRole.None, 5, 1200, 10));
 
         Add(Main(BuildingKind.InvadersMain, Race.Aliens));
         Add(Wood(BuildingKind.WoodPowerStation, Race.Aliens));
         Add(Crystal(BuildingKind.PrismaticEnergiser, Race.Aliens));
         Add(Tower(BuildingKind.PrismaticTower, Race.Aliens, SpellKind.AlienGunShot));
         Add(Rally(BuildingKind.WarpGate, Race.Aliens));
+        Add(Make(BuildingKind.SolarPowerStation, Race.Aliens, BuildingRole.None, 5, 1000, 10));
 
         Add(Make(BuildingKind.Cage, Race.Neutral, BuildingRole.None, 1, 1500, 0));
     }
@@ -72,9 +75,12 @@ public static class BuildingsSetup
         return Buildings.TryGetValue(buildingKind, out config) ? config.MaxLevel : 1;
     }
 
+    /// <summary>
+    /// The race's buildings that have a role.
+    /// </summary>
     internal static IEnumerable<BuildingKind> GetBuildingKinds(Race race) {
         foreach (var config in Buildings.Values) {
-            if (config.UnitConfig.Race == race) {
+            if (config.UnitConfig.Race == race && config.BuildingRole != BuildingRole.None) {
                 yield return config.BuildingKind;
             }
         }

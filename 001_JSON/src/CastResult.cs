@@ -1,8 +1,7 @@
 /// <summary>
 /// What an AI's attempt to cast on its target gave.
 /// </summary>
-public enum CastResult
-{
+public enum CastResult {
     DoNotCasting,
     Casting,
     NotInAngle,

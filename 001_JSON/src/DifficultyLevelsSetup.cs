@@ -48,6 +48,7 @@ public static class DifficultyLevelsSetup
                 { DifficultySetting.HeroDefaultSpellDelay, -0.3f },
             }
         },
+        { DifficultyLevel.Auto, new Settings() },
     };
 
     /// <summary>

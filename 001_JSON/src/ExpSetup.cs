@@ -264,7 +264,7 @@ public static class ExpSetup
     public static Dictionary<MonsterKind, lfloat> RewardForKillMonster =
         new Dictionary<MonsterKind, lfloat>()
         {
-            // HumanCol1 Invaders
+            // HumanCampaign Invaders
             { MonsterKind.SteamHero, 250},
             { MonsterKind.RevoGirl, 50},
             { MonsterKind.Hammer, 50},
@@ -273,7 +273,7 @@ public static class ExpSetup
             { MonsterKind.Cannon, 300},
             { MonsterKind.SteamTank, 500},
             { MonsterKind.Airship, 1500},
-            // HumanCol2 Wood
+            // NatureCampaign Wood
             { MonsterKind.Elf, 250},
             { MonsterKind.ElfArcher, 50},
             { MonsterKind.Scorpion, 50},
@@ -282,7 +282,7 @@ public static class ExpSetup
             { MonsterKind.Druid, 300},
             { MonsterKind.Ent, 500},
             { MonsterKind.Dragon, 1500},
-            // HumanCol3 Alien
+            // AliensCampaign Alien
             { MonsterKind.AlienHero, 250},
             { MonsterKind.AlienHeroEnemy, 250},
             { MonsterKind.WalkingMine, 50},

@@ -34,6 +34,12 @@ public class GameResources : IEnumerable<KeyValuePair<ResourceType, int>>
         }
     }
 
+    // Cloner copies config fields through their Clone.
+    public GameResources Clone()
+    {
+        return new GameResources(this);
+    }
+
     /// <summary>
     /// A share of another amount, each type truncated: 100 wood at 0.25 gives 25.
     /// </summary>

@@ -14,6 +14,17 @@ public class GameResourcesLevel : IEnumerable<KeyValuePair<ResourceType, lfloat>
     {
     }
 
+    // Cloner copies config fields through their Clone.
+    public GameResourcesLevel Clone()
+    {
+        GameResourcesLevel clone = new GameResourcesLevel();
+        foreach (var pair in values)
+        {
+            clone.Add(pair.Key, lfloat.Clone(pair.Value));
+        }
+        return clone;
+    }
+
     /// <summary>
     /// Wood, crystal and, when given, gold; a null keeps that resource out of the table.
     /// </summary>

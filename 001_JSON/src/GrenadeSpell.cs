@@ -257,7 +257,7 @@ class GrenadeSpell : AbstractGrenadeSpell
         }
     }
 
-    public bool AimAt(Attackable victim, bool forcePrediction)
+    public bool AimAt(Attackable victim, bool forcePrediction = false)
     {
         if (victim == null)
         {

@@ -267,10 +267,13 @@ public static class GuiBase {
         return true;
     }
 
+    /// <summary>
+    /// The small menu that shows the duel notices; it shows those already pending.
+    /// </summary>
     internal static void SetDuelIconsPanel(LanguageSelectorSmall panel) {
         duelIconsPanel = panel;
-        panel.SetDuelFriendUid(duelFriendUid);
-        panel.SetDuelInvitationFriendUid(duelInvitationFriendUid);
+        if (!string.IsNullOrEmpty(duelFriendUid)) panel.SetDuelFriendUid(duelFriendUid);
+        if (!string.IsNullOrEmpty(duelInvitationFriendUid)) panel.SetDuelInvitationFriendUid(duelInvitationFriendUid);
     }
 
     /// <summary>
@@ -414,13 +417,13 @@ public static class GuiBase {
     /// </summary>
     public static void ShowMultiplayerMenuPopup() {
         if (MainMenu.GetInstance() != null) MainMenu.GetInstance().MultiplayerMenu();
-        List<SmallPopupButton> buttons = new List<SmallPopupButton> {
-            new SmallPopupButton(Localization.Get("QuickPlay"), SmallPopupButton.ButtonType.Green, () => ShowPopup<QuickPlayPopup>()),
-            new SmallPopupButton(Localization.Get("CreateGame"), SmallPopupButton.ButtonType.Green, ShowCreateMultiplayerGamePopup),
-            new SmallPopupButton(Localization.Get("GameList"), SmallPopupButton.ButtonType.Green, ShowGameListPopupPopup),
-            new SmallPopupButton(Localization.Get("ConnectIp"), SmallPopupButton.ButtonType.Green, () => ShowPopup<ConnectIpPopup>()),
-        };
-        SmallPopup.CallSmallPopup(PopupPanel.transform, Localization.Get("Multiplayer"), string.Empty, string.Empty, string.Empty, null, buttons);
+        ShowChoices(Localization.Get("Multiplayer"), string.Empty, new List<KeyValuePair<string, Action>> {
+            Choice("QuickPlay", () => ShowPopup<QuickPlayPopup>()),
+            Choice("CreateGame", ShowCreateMultiplayerGamePopup),
+            Choice("GameList", ShowGameListPopupPopup),
+            Choice("ConnectIp", () => ShowPopup<ConnectIpPopup>()),
+            Choice("Close", null),
+        });
     }
 
     public static void ShowCreateMultiplayerGamePopup() {
@@ -676,15 +679,13 @@ public static class GuiBase {
     /// </summary>
     public static void ShowShareUnitPopup(MonsterKind monsterKind, int level) {
         if (!Session.IntegrationServiceExists() || !Session.IntegrationService.CanShare()) return;
-        List<SmallPopupButton> buttons = new List<SmallPopupButton> {
-            new SmallPopupButton(Localization.Get("Share"), SmallPopupButton.ButtonType.Green, () => {
+        ShowChoices(Localization.Get(monsterKind.ToString()), Localization.Get("ShareUnit"), new List<KeyValuePair<string, Action>> {
+            Choice("Share", () => {
                 if (level > 1) Session.IntegrationService.ShareUpgrade(monsterKind, level, false);
                 else Session.IntegrationService.ShareUnlock(monsterKind, false);
             }),
-            new SmallPopupButton(Localization.Get("Close"), SmallPopupButton.ButtonType.Red, null),
-        };
-        SmallPopup.CallSmallPopup(PopupPanel.transform, Localization.Get(monsterKind.ToString()),
-            SdUtils.GetSpriteName(monsterKind, "icon90"), string.Empty, Localization.Get("ShareUnit"), null, buttons);
+            Choice("Close", null),
+        });
     }
 
     /// <summary>
@@ -717,12 +718,12 @@ public static class GuiBase {
         Debug.Log("Statistics " + state + ": " + reason);
         SessionPlayer player = Session.sessionPlayer;
         string stats = player != null && player.gameInfo != null ? player.gameInfo.GenerateStats() : string.Empty;
-        List<SmallPopupButton> buttons = new List<SmallPopupButton>();
-        if (toMainMenu != null) buttons.Add(new SmallPopupButton(Localization.Get("MainMenu"), SmallPopupButton.ButtonType.Green, toMainMenu));
-        if (toUpgrades != null) buttons.Add(new SmallPopupButton(Localization.Get("Upgrades"), SmallPopupButton.ButtonType.Green, toUpgrades));
-        if (restart != null) buttons.Add(new SmallPopupButton(Localization.Get("Restart"), SmallPopupButton.ButtonType.Green, restart));
-        if (buttons.Count == 0) buttons.Add(new SmallPopupButton(Localization.Get("Close"), SmallPopupButton.ButtonType.Green, null));
-        SmallPopup.CallSmallPopup(PopupPanel.transform, Localization.Get("Statistics" + state), string.Empty, string.Empty, stats, null, buttons);
+        List<KeyValuePair<string, Action>> choices = new List<KeyValuePair<string, Action>>();
+        if (toMainMenu != null) choices.Add(Choice("MainMenu", toMainMenu));
+        if (toUpgrades != null) choices.Add(Choice("Upgrades", toUpgrades));
+        if (restart != null) choices.Add(Choice("Restart", restart));
+        if (choices.Count == 0) choices.Add(Choice("Close", null));
+        ShowChoices(Localization.Get("Statistics" + state), stats, choices);
     }
 
     /// <summary>
@@ -739,23 +740,67 @@ public static class GuiBase {
             return true;
         }
         if (player != null && player.DifficultyLevel == DifficultyLevel.None) {
-            List<SmallPopupButton> buttons = new List<SmallPopupButton>();
+            List<KeyValuePair<string, Action>> choices = new List<KeyValuePair<string, Action>>();
             foreach (DifficultyLevel difficulty in Enum.GetValues(typeof(DifficultyLevel))) {
                 if (difficulty == DifficultyLevel.None) continue;
                 DifficultyLevel chosen = difficulty;
-                buttons.Add(new SmallPopupButton(Localization.Get(chosen.ToString()), SmallPopupButton.ButtonType.Green, () => {
+                choices.Add(Choice(chosen.ToString(), () => {
                     player.DifficultyLevel = chosen;
                     Session.SelectedDifficultyLevel = chosen;
                     Session.LoadLevel(level);
                 }));
             }
-            SmallPopup.CallSmallPopup(PopupPanel.transform, Localization.Get("Difficulty"), string.Empty, string.Empty,
-                Localization.Get("SelectDifficulty"), null, buttons, true);
+            ShowChoices(Localization.Get("Difficulty"), Localization.Get("SelectDifficulty"), choices);
             return true;
         }
         if (player != null) Session.SelectedDifficultyLevel = player.DifficultyLevel;
         Session.LoadLevel(level);
         return true;
+    }
+
+    static KeyValuePair<string, Action> Choice(string key, Action action) {
+        return new KeyValuePair<string, Action>(Localization.Get(key), action);
+    }
+
+    /// <summary>
+    /// A popup with a header, a text and a button per choice (one under another); a button closes
+    /// the popup and then runs its action.
+    /// </summary>
+    static IngamePopup ShowChoices(string header, string text, List<KeyValuePair<string, Action>> choices) {
+        CheckOrAddUIRoot();
+        GameObject go = NGUITools.AddChild(PopupPanel);
+        go.name = "ChoicePopup";
+        IngamePopup popup = go.AddComponent<IngamePopup>();
+        AddLabel(go, "Header", header, 150f);
+        AddLabel(go, "Text", text, 100f);
+        float y = 40f;
+        foreach (KeyValuePair<string, Action> choice in choices) {
+            GameObject button = NGUITools.AddChild(go);
+            button.name = "Choice";
+            button.transform.localPosition = new Vector3(0f, y, 0f);
+            UISprite background = button.AddComponent<UISprite>();
+            background.width = 240;
+            background.height = 40;
+            BoxCollider box = button.AddComponent<BoxCollider>();
+            box.size = new Vector3(240f, 40f, 0f);
+            button.AddComponent<UIButton>();
+            AddLabel(button, "Label", choice.Key, 0f);
+            Action action = choice.Value;
+            UIEventListener.Get(button).onClick = b => {
+                popup.Close();
+                if (action != null) action();
+            };
+            y -= 44f;
+        }
+        popup.StartAnimation();
+        return popup;
+    }
+
+    static void AddLabel(GameObject parent, string name, string text, float y) {
+        GameObject go = NGUITools.AddChild(parent);
+        go.name = name;
+        go.transform.localPosition = new Vector3(0f, y, 0f);
+        go.AddComponent<UILabel>().text = text;
     }
 
     #endregion
@@ -824,18 +869,16 @@ public static class GuiBase {
     /// </summary>
     public static void OpenBuySlotPopup(Artifact artifact, Action onBought = null) {
         SessionPlayer player = Session.sessionPlayer;
-        List<SmallPopupButton> buttons = new List<SmallPopupButton> {
-            new SmallPopupButton(string.Format(Localization.Get("BuySlot"), player != null ? RubySetup.GetSlotPrice(player.BackpackSize) : 0),
-                SmallPopupButton.ButtonType.Green, () => {
+        string buyText = string.Format(Localization.Get("BuySlot"), player != null ? RubySetup.GetSlotPrice(player.BackpackSize) : 0);
+        ShowChoices(Localization.Get("BackpackFull"), Localization.Get("BuySlotDescr"), new List<KeyValuePair<string, Action>> {
+            new KeyValuePair<string, Action>(buyText, () => {
                 if (player != null && player.BuyArtifactSlot()) {
                     if (artifact != null) player.CollectArtifactRaw(artifact, false);
                     if (onBought != null) onBought();
                 }
             }),
-            new SmallPopupButton(Localization.Get("Close"), SmallPopupButton.ButtonType.Red, null),
-        };
-        SmallPopup.CallSmallPopup(PopupPanel.transform, Localization.Get("BackpackFull"), "slot-icon", string.Empty,
-            Localization.Get("BuySlotDescr"), null, buttons);
+            Choice("Close", null),
+        });
     }
 
     #endregion

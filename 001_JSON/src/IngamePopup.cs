@@ -114,7 +114,9 @@ public class IngamePopup : MonoBehaviour {
     }
 
     void Update() {
-        if (!closed && IsTopPopup() && Utils.BackButtonWasPressed()) {
+        // A closing popup only finishes its fade.
+        if (closed) return;
+        if (IsTopPopup() && Utils.BackButtonWasPressed()) {
             if (onEscButton != null) {
                 UIEventListener listener = onEscButton.GetComponent<UIEventListener>();
                 if (listener != null && listener.onClick != null) listener.onClick(onEscButton);

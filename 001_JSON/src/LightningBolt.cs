@@ -4,8 +4,7 @@ using UnityEngine;
 /// A jagged bolt drawn from a source (a transform plus an offset) to this object, redrawn with new
 /// jitter every frame by the LineRenderer on it.
 /// </summary>
-public class LightningBolt : MonoBehaviour
-{
+public class LightningBolt : MonoBehaviour {
     public int segments = 12;
     public float jitter = 0.3f;
 
@@ -15,8 +14,7 @@ public class LightningBolt : MonoBehaviour
 
     internal Vector3[] points;
 
-    public void ManualStart(Transform from, Vector3 offset)
-    {
+    public void ManualStart(Transform from, Vector3 offset) {
         source = from;
         sourceOffset = offset;
         line = GetComponent<LineRenderer>();
@@ -24,34 +22,27 @@ public class LightningBolt : MonoBehaviour
         Redraw();
     }
 
-    private void Update()
-    {
-        if (points != null)
-        {
+    private void Update() {
+        if (points != null) {
             Redraw();
         }
     }
 
-    private void Redraw()
-    {
+    private void Redraw() {
         Vector3 start = (source != null ? source.position : transform.position) + sourceOffset;
         Vector3 end = transform.position;
         int last = points.Length - 1;
-        for (int i = 0; i <= last; i++)
-        {
+        for (int i = 0; i <= last; i++) {
             Vector3 point = Vector3.Lerp(start, end, (float)i / last);
             // Both ends stay fixed; the points between are shaken.
-            if (i > 0 && i < last)
-            {
+            if (i > 0 && i < last) {
                 point += Random.insideUnitSphere * jitter;
             }
             points[i] = point;
         }
-        if (line != null)
-        {
+        if (line != null) {
             line.SetVertexCount(points.Length);
-            for (int i = 0; i < points.Length; i++)
-            {
+            for (int i = 0; i < points.Length; i++) {
                 line.SetPosition(i, points[i]);
             }
         }

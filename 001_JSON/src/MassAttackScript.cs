@@ -6,27 +6,21 @@ using UnityEngine;
 /// pulses, DelayBetweenShots apart, each hitting the enemies around it, then removes itself.
 /// The blizzard and the eruption add their own effects to the pulses.
 /// </summary>
-public class MassAttackScript : MonoBehaviour
-{
+public class MassAttackScript : MonoBehaviour {
     public float InitialDelay;
     public float DelayBetweenShots = 1f;
     public int ShotAmount = 1;
 
-    public virtual void ManualStart(SpellLevelConfig config, PlayerClass player)
-    {
+    public virtual void ManualStart(SpellLevelConfig config, PlayerClass player) {
         StartCoroutine(Pulses(config, player));
     }
 
-    private IEnumerator Pulses(SpellLevelConfig config, PlayerClass player)
-    {
+    private IEnumerator Pulses(SpellLevelConfig config, PlayerClass player) {
         yield return new WaitForSeconds(InitialDelay);
         Vector3 center = transform.position;
-        for (int i = 0; i < ShotAmount; i++)
-        {
-            foreach (var a in The.Cells.GetAttackablesInRange(player.Enemies, center, config.AttackRange2))
-            {
-                if (config.FitCategory(player, a) && InRange(config, a, center))
-                {
+        for (int i = 0; i < ShotAmount; i++) {
+            foreach (var a in The.Cells.GetAttackablesInRange(player.Enemies, center, config.AttackRange2)) {
+                if (config.FitCategory(player, a) && InRange(config, a, center)) {
                     a.HitWithConfig(config, player);
                 }
             }
@@ -38,8 +32,7 @@ public class MassAttackScript : MonoBehaviour
     /// <summary>
     /// True when the unit's body reaches within AttackRange2 of the centre, on the ground plane.
     /// </summary>
-    protected bool InRange(SpellLevelConfig config, Attackable attackable, Vector3 center)
-    {
+    protected bool InRange(SpellLevelConfig config, Attackable attackable, Vector3 center) {
         Vector3 delta = attackable.Position - center;
         delta.y = 0;
         float halfWidth = attackable.config != null ? attackable.config.HalfWidth : 0;

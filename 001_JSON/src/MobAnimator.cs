@@ -12,7 +12,7 @@ public abstract class MobAnimator : Script
 
 	public abstract void Casting(SpellKind spell, bool isShooting);
 
-	public abstract void Shooting(SpellKind spell, bool isShooting, Attackable target = null);
+	public abstract void Shooting(SpellKind spell, bool isShooting = true, Attackable target = null);
 
 	public abstract void CurrentSpell(SpellKind spell);
 

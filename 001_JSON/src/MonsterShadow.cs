@@ -4,18 +4,15 @@ using UnityEngine;
 /// A unit's blob shadow: it stays on the ground under the unit while the unit jumps, flies or
 /// falls, and shrinks with the height.
 /// </summary>
-public class MonsterShadow : MonoBehaviour
-{
+public class MonsterShadow : MonoBehaviour {
     private Vector3 initialScale;
     private bool started;
 
     /// <summary>
     /// groundY is the height of the unit's place on the graph.
     /// </summary>
-    public void ManualUpdate(float groundY)
-    {
-        if (!started)
-        {
+    public void ManualUpdate(float groundY) {
+        if (!started) {
             started = true;
             initialScale = transform.localScale;
         }

@@ -192,9 +192,12 @@ public abstract class NativeScenario : MonoBehaviour
         return this.Spawn(monsterKind, player, node, idle, GetMonsterWaveLevel(playerEnum, monsterKind, forceLevel ?? level), checkAllowSpawn);
     }
 
-    public Monster SpawnHero(Player player, Node spawn = null)
+    public Monster SpawnHero(Player player, Node spawn = null, Vector3? offset = null)
     {
-        return The.Players.GetPlayer(player).AddHero(spawn);
+        // A null offset keeps the one the spawn computed, as Monster does for its own offset.
+        var spawned = The.Players.GetPlayer(player).AddHero(spawn);
+        if (spawned != null && offset != null) spawned.graphTraveler.offset = offset.Value;
+        return spawned;
     }
 
     public bool IsDeadOnce(Monster monster)

@@ -5,26 +5,21 @@ using UnityEngine;
 /// Keeps dead units hidden for reuse instead of destroying them, when UsePool is on. With it off
 /// (the default) a removed unit is destroyed on every peer.
 /// </summary>
-public static class ObjectPool
-{
+public static class ObjectPool {
     public static bool UsePool = false;
 
     private static readonly List<GameObject> pooled = new List<GameObject>();
 
-    public static void NetworkDestroy(GameObject gameObject)
-    {
-        if (gameObject == null)
-        {
+    public static void NetworkDestroy(GameObject gameObject) {
+        if (gameObject == null) {
             return;
         }
-        if (!UsePool)
-        {
+        if (!UsePool) {
             NetworkLogic.NetworkDestroy(gameObject);
             return;
         }
         gameObject.SetActive(false);
-        if (!pooled.Contains(gameObject))
-        {
+        if (!pooled.Contains(gameObject)) {
             pooled.Add(gameObject);
         }
     }
@@ -32,11 +27,9 @@ public static class ObjectPool
     /// <summary>
     /// Hides every pooled object (on a level change).
     /// </summary>
-    public static void HideAll()
-    {
+    public static void HideAll() {
         pooled.RemoveAll(o => o == null);
-        foreach (var gameObject in pooled)
-        {
+        foreach (var gameObject in pooled) {
             gameObject.SetActive(false);
         }
     }
@@ -44,12 +37,9 @@ public static class ObjectPool
     /// <summary>
     /// Destroys the pooled objects to free memory.
     /// </summary>
-    public static void Clear()
-    {
-        foreach (var gameObject in pooled)
-        {
-            if (gameObject != null)
-            {
+    public static void Clear() {
+        foreach (var gameObject in pooled) {
+            if (gameObject != null) {
                 Object.Destroy(gameObject);
             }
         }

@@ -229,9 +229,20 @@ public class PlayerClass
         }
     }
 
-    public static int NormResource(int value)
+    // A cost as one number, crystal weighing double, as SkirmishHeroAI weighs a spell's cost.
+    public static float NormResource(GameResources cost)
     {
-        return Math.Max(0, value);
+        return cost[ResourceType.Wood] + cost[ResourceType.Crystal] * 2 + cost[ResourceType.Energy];
+    }
+
+    public static float NormResource(Dictionary<ResourceType, float> cost)
+    {
+        float value;
+        float sum = 0;
+        if (cost.TryGetValue(ResourceType.Wood, out value)) sum += value;
+        if (cost.TryGetValue(ResourceType.Crystal, out value)) sum += value * 2;
+        if (cost.TryGetValue(ResourceType.Energy, out value)) sum += value;
+        return sum;
     }
 
     public void Increase(ResourceType type, int amount)

@@ -7,4 +7,8 @@ using System;
 [Serializable]
 public class ResourceSpeed
 {
+    public ResourceSpeed Clone()
+    {
+        return new ResourceSpeed();
+    }
 }

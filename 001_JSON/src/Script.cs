@@ -4,17 +4,14 @@ using UnityEngine;
 /// Base of the game's behaviours: component look-ups that must succeed and prefab instancing by
 /// resource name.
 /// </summary>
-public class Script : MonoBehaviour
-{
+public class Script : MonoBehaviour {
     /// <summary>
     /// The component of this object that the script cannot work without; its absence is logged
     /// as an error.
     /// </summary>
-    public T GetComponentAssert<T>() where T : Component
-    {
+    public T GetComponentAssert<T>() where T : Component {
         T component = GetComponent<T>();
-        if (component == null)
-        {
+        if (component == null) {
             Debug.LogError(string.Format("{0} needs a {1} component", name, typeof(T).Name));
         }
         return component;
@@ -23,11 +20,9 @@ public class Script : MonoBehaviour
     /// <summary>
     /// Instantiates the resource prefab of the given name and returns its transform.
     /// </summary>
-    protected Transform InstantiatePrefab(string prefabName)
-    {
+    protected Transform InstantiatePrefab(string prefabName) {
         var prefab = Resources.Load(prefabName, typeof(GameObject)) as GameObject;
-        if (prefab == null)
-        {
+        if (prefab == null) {
             Debug.LogError("No prefab " + prefabName);
             return null;
         }

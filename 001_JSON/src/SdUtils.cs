@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 
-internal class SdUtils
+internal static class SdUtils
 {
 	static RealTimer lastMemoryCleanTimer = new RealTimer();
 	static int CleanNumber;
@@ -209,7 +209,7 @@ internal class SdUtils
 		SetPosition(sprite.transform, newPos);
 	}
 
-	public static void SetPosition(UnityEngine.UI.Image sprite, Vector2 newPos)
+	public static void SetPosition(this UnityEngine.UI.Image sprite, Vector2 newPos)
 	{
 		SetPosition(sprite.transform, newPos);
 	}
@@ -229,12 +229,12 @@ internal class SdUtils
 		SetPosition(sprite.transform, newPos);
 	}
 
-	public static void SetPosition(UnityEngine.UI.Text sprite, Vector2 newPos)
+	public static void SetPosition(this UnityEngine.UI.Text sprite, Vector2 newPos)
 	{
 		SetPosition(sprite.transform, newPos);
 	}
 
-	public static void SetPosition(GameObject sprite, Vector2 newPos)
+	public static void SetPosition(this GameObject sprite, Vector2 newPos)
 	{
 		SetPosition(sprite.transform, newPos);
 	}
@@ -258,7 +258,7 @@ internal class SdUtils
 		SetPosition(t, new Vector2(x, y));
 	}
 
-	public static void SetPosition(UnityEngine.UI.Image sprite, int x, int y)
+	public static void SetPosition(this UnityEngine.UI.Image sprite, int x, int y)
 	{
 		Transform t = sprite.transform;
 		SetPosition(t, new Vector2(x, y));

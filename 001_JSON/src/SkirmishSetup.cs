@@ -16,6 +16,7 @@ public static class SkirmishSetup
         { DifficultyLevel.Normal, new GameResources(250, 0) },
         { DifficultyLevel.Hard, new GameResources(250, 0) },
         { DifficultyLevel.Insane, new GameResources(200, 0) },
+        { DifficultyLevel.Auto, new GameResources(250, 0) },
     };
 
     public static Dictionary<DifficultyLevel, GameResources> InitialComputerResources = new Dictionary<DifficultyLevel, GameResources> {
@@ -24,6 +25,7 @@ public static class SkirmishSetup
         { DifficultyLevel.Normal, new GameResources(250, 0) },
         { DifficultyLevel.Hard, new GameResources(350, 50) },
         { DifficultyLevel.Insane, new GameResources(500, 100) },
+        { DifficultyLevel.Auto, new GameResources(250, 0) },
     };
 
     /// <summary>

@@ -8,8 +8,7 @@ using UnityEngine;
 /// touch spell's target is chosen), then runs SpellAction, which ends with DoCooldown. While a
 /// spell casts, its container lets no other spell start (AllowNextSpell).
 /// </summary>
-public abstract class Spell : MonoBehaviour
-{
+public abstract class Spell : MonoBehaviour {
     internal SpellKind spellKind;
     internal SpellLevelConfig config;
     internal SpellContainer spellContainer;
@@ -36,31 +35,24 @@ public abstract class Spell : MonoBehaviour
     private SpellPrefabConfig prefab;
     private Attackable actionTarget;
 
-    public SpellPrefabConfig prefabConfig
-    {
-        get
-        {
-            if (prefab == null)
-            {
+    public SpellPrefabConfig prefabConfig {
+        get {
+            if (prefab == null) {
                 prefab = GetComponent<SpellPrefabConfig>();
             }
             return prefab;
         }
     }
 
-    internal SpellState spellState
-    {
+    internal SpellState spellState {
         get { return state; }
-        set
-        {
-            if (state == value)
-            {
+        set {
+            if (state == value) {
                 return;
             }
             SpellState old = state;
             state = value;
-            if (listener != null)
-            {
+            if (listener != null) {
                 listener.SpellStateChanged(old, value);
             }
         }
@@ -68,14 +60,12 @@ public abstract class Spell : MonoBehaviour
 
     #region what the subclasses change
 
-    public virtual void ManualStart(SpellContainer spellContainer, PlayerClass player, Attackable caster, MobAnimator animator)
-    {
+    public virtual void ManualStart(SpellContainer spellContainer, PlayerClass player, Attackable caster, MobAnimator animator) {
         this.spellContainer = spellContainer;
         this.player = player;
         this.caster = caster;
         this.animator = animator;
-        if (prefabConfig != null)
-        {
+        if (prefabConfig != null) {
             spellKind = prefabConfig.SpellKind;
         }
         state = SpellState.Idle;
@@ -87,83 +77,68 @@ public abstract class Spell : MonoBehaviour
     /// <summary>
     /// Whether the spell is aimed at a unit (the AI and the UI look one up before casting).
     /// </summary>
-    public virtual bool WantsTarget
-    {
+    public virtual bool WantsTarget {
         get { return true; }
     }
 
     /// <summary>
     /// Whether only a living caster can cast it (false for spells of the player, such as builds).
     /// </summary>
-    public virtual bool RequiresCaster
-    {
+    public virtual bool RequiresCaster {
         get { return true; }
     }
 
-    public virtual TouchInputKind RequiresTouchInput
-    {
+    public virtual TouchInputKind RequiresTouchInput {
         get { return TouchInputKind.None; }
     }
 
     /// <summary>
     /// Several entries of the spell may wait in the queue.
     /// </summary>
-    public virtual bool AllowDuplication
-    {
+    public virtual bool AllowDuplication {
         get { return false; }
     }
 
-    protected virtual bool UsePrediction
-    {
+    protected virtual bool UsePrediction {
         get { return false; }
     }
 
-    public virtual SpellKind animatorSpellKind
-    {
+    public virtual SpellKind animatorSpellKind {
         get { return spellKind; }
     }
 
-    public virtual GameResources CastCost
-    {
+    public virtual GameResources CastCost {
         get { return config.CastCost; }
     }
 
     /// <summary>
     /// The time from which it may be cast again, counting the cooldown of its cooldown group.
     /// </summary>
-    public virtual float DelayTillNextAttack
-    {
-        get
-        {
+    public virtual float DelayTillNextAttack {
+        get {
             float group = spellContainer != null ? spellContainer.GetGroupCooldown(config.ColldownGroup) : 0;
             return Mathf.Max(delayTillNextAttack, group);
         }
         set { delayTillNextAttack = value; }
     }
 
-    public virtual bool CanBeTargeted(Attackable victim)
-    {
+    public virtual bool CanBeTargeted(Attackable victim) {
         return Attackable.IsAlive(victim) && FitCategory(victim);
     }
 
-    public virtual bool FitCategory(Attackable otherMob)
-    {
+    public virtual bool FitCategory(Attackable otherMob) {
         return config.FitCategory(player, otherMob);
     }
 
-    internal virtual bool IsBetterTarget(Attackable a, Attackable b)
-    {
+    internal virtual bool IsBetterTarget(Attackable a, Attackable b) {
         return DefaultIsBetterTarget(a, b);
     }
 
-    public virtual bool CheckCaster(bool isAutomatic = false)
-    {
-        if (!RequiresCaster)
-        {
+    public virtual bool CheckCaster(bool isAutomatic = false) {
+        if (!RequiresCaster) {
             return true;
         }
-        if (!Attackable.IsAlive(caster))
-        {
+        if (!Attackable.IsAlive(caster)) {
             return false;
         }
         return caster.monster == null || caster.monster.IsActive();
@@ -172,38 +147,31 @@ public abstract class Spell : MonoBehaviour
     /// <summary>
     /// Answers whether the spell goes into a queue that holds queueSize entries.
     /// </summary>
-    public virtual bool OnEnqueue(int queueSize)
-    {
+    public virtual bool OnEnqueue(int queueSize) {
         return true;
     }
 
     /// <summary>
     /// The player takes the spell out of the queue (a second click); false keeps it queued.
     /// </summary>
-    public virtual bool OnManualDequeue()
-    {
+    public virtual bool OnManualDequeue() {
         return true;
     }
 
     /// <summary>
     /// The queue hands the spell on to be cast.
     /// </summary>
-    public virtual void OnAutoDequeue()
-    {
+    public virtual void OnAutoDequeue() {
     }
 
-    protected virtual void StartSpellAnimation()
-    {
-        if (animator != null)
-        {
+    protected virtual void StartSpellAnimation() {
+        if (animator != null) {
             animator.Casting(animatorSpellKind, true);
         }
     }
 
-    protected virtual void AnimateShooting(Attackable victim = null)
-    {
-        if (animator != null)
-        {
+    protected virtual void AnimateShooting(Attackable victim = null) {
+        if (animator != null) {
             animator.Casting(animatorSpellKind, false);
             animator.Shooting(animatorSpellKind, true, victim);
         }
@@ -212,14 +180,11 @@ public abstract class Spell : MonoBehaviour
     /// <summary>
     /// What the spell does to the target; the default spell does its damage.
     /// </summary>
-    protected internal virtual void Effect(Vector3 casterPosition, Vector3 targetPosition, Attackable theTarget)
-    {
+    protected internal virtual void Effect(Vector3 casterPosition, Vector3 targetPosition, Attackable theTarget) {
         UnpredictTarget(theTarget);
-        if (theTarget != null)
-        {
+        if (theTarget != null) {
             float damage = GetDamage(theTarget);
-            if (damage > 0.0001f)
-            {
+            if (damage > 0.0001f) {
                 theTarget.Hit(damage, config.DamageEffects, caster, player);
             }
         }
@@ -228,15 +193,12 @@ public abstract class Spell : MonoBehaviour
     /// <summary>
     /// Runs once the cast time is over: the effect on the target, then the cooldown.
     /// </summary>
-    protected virtual IEnumerator SpellAction(Attackable target)
-    {
-        if (spellState != SpellState.Casting)
-        {
+    protected virtual IEnumerator SpellAction(Attackable target) {
+        if (spellState != SpellState.Casting) {
             UnpredictTarget(target);
             yield break;
         }
-        if (WantsTarget && !Attackable.IsAlive(target))
-        {
+        if (WantsTarget && !Attackable.IsAlive(target)) {
             UnpredictTarget(target);
             StopShooting();
             yield break;
@@ -244,43 +206,35 @@ public abstract class Spell : MonoBehaviour
         Vector3 casterPosition = caster != null ? caster.transform.position : Vector3.zero;
         Vector3 targetPosition = target != null ? target.Position : casterPosition;
         DoEffectWithAnimation(target, casterPosition, targetPosition);
-        if (caster != null && prefabConfig != null && prefabConfig.attackSound != null)
-        {
+        if (caster != null && prefabConfig != null && prefabConfig.attackSound != null) {
             prefabConfig.attackSound.Play(caster.transform.position);
         }
         StartCoroutine(EndShotAnimation());
         yield return StartCoroutine(DoCooldown());
     }
 
-    private IEnumerator EndShotAnimation()
-    {
+    private IEnumerator EndShotAnimation() {
         yield return new WaitForSeconds(0.2f);
-        if (animator != null && spellState != SpellState.Casting)
-        {
+        if (animator != null && spellState != SpellState.Casting) {
             animator.Shooting(animatorSpellKind, false);
         }
     }
 
-    protected virtual void PredictTarget(Attackable someTarget)
-    {
+    protected virtual void PredictTarget(Attackable someTarget) {
     }
 
-    protected virtual void UnpredictTarget(Attackable someTarget)
-    {
+    protected virtual void UnpredictTarget(Attackable someTarget) {
     }
 
-    public virtual void UnpredictAllTargets()
-    {
+    public virtual void UnpredictAllTargets() {
     }
 
     /// <summary>
     /// Stops the cast: nothing happens, the cost is not given back, and the container may cast
     /// again.
     /// </summary>
-    public virtual void Cancel()
-    {
-        if (spellState == SpellState.Casting)
-        {
+    public virtual void Cancel() {
+        if (spellState == SpellState.Casting) {
             StopAllCoroutines();
             spellState = Time.time < DelayTillNextAttack ? SpellState.Cooldown : SpellState.Idle;
         }
@@ -293,11 +247,9 @@ public abstract class Spell : MonoBehaviour
     /// <summary>
     /// The spell leaves its container (its caster died or it is removed).
     /// </summary>
-    public virtual void CancelRemove()
-    {
+    public virtual void CancelRemove() {
         Cancel();
-        if (spellContainer != null)
-        {
+        if (spellContainer != null) {
             spellContainer.RemoveFromQueue(this);
         }
     }
@@ -305,10 +257,8 @@ public abstract class Spell : MonoBehaviour
     /// <summary>
     /// The button of a spell being cast is pressed again.
     /// </summary>
-    public virtual void ToggleCast()
-    {
-        if (spellState == SpellState.Casting && (!ActionIsAllowed || config.CanCancelCast))
-        {
+    public virtual void ToggleCast() {
+        if (spellState == SpellState.Casting && (!ActionIsAllowed || config.CanCancelCast)) {
             Cancel();
         }
     }
@@ -316,52 +266,43 @@ public abstract class Spell : MonoBehaviour
     /// <summary>
     /// A touch spell starts waiting for its target.
     /// </summary>
-    public virtual void Activated()
-    {
+    public virtual void Activated() {
         actionTarget = null;
     }
 
-    public virtual bool ProcessGraphTouchInput(GraphPosition position)
-    {
+    public virtual bool ProcessGraphTouchInput(GraphPosition position) {
         return false;
     }
 
     /// <summary>
     /// A touch at a screen point: the best target near it becomes the spell's target.
     /// </summary>
-    public void ProcessScreenTouchInput(Vector2 position)
-    {
-        if (The.camera != null)
-        {
+    public void ProcessScreenTouchInput(Vector2 position) {
+        if (The.camera != null) {
             actionTarget = GetBestAttackableNearRay(The.camera.ScreenPointToRay(position), 3f);
         }
     }
 
-    protected virtual Attackable GetBestVictim()
-    {
+    protected virtual Attackable GetBestVictim() {
         Vector3 center = caster != null ? caster.Position : Vector3.zero;
         IEnumerable<Attackable> candidates = caster != null
             ? The.Cells.GetAttackablesInRange(TargetPlayers, center, config.AttackRange)
             : OfTargetPlayers(The.Cells.GetAllUnits());
         Attackable best = null;
-        foreach (var candidate in candidates)
-        {
+        foreach (var candidate in candidates) {
             if (CanBeTargeted(candidate) && (caster == null || IsInRangeAndVision(candidate))
-                && (best == null || IsBetterTarget(candidate, best)))
-            {
+                && (best == null || IsBetterTarget(candidate, best))) {
                 best = candidate;
             }
         }
         return best;
     }
 
-    public virtual List<KeyValuePair<string, string>> ToPopup(SpellLevelConfig currentConfig, SpellKind kind)
-    {
+    public virtual List<KeyValuePair<string, string>> ToPopup(SpellLevelConfig currentConfig, SpellKind kind) {
         return ToPopupBase(currentConfig);
     }
 
-    public virtual KeyValuePair<string, string> GetPopupParam(SpellParamKind spellParamKind, float value)
-    {
+    public virtual KeyValuePair<string, string> GetPopupParam(SpellParamKind spellParamKind, float value) {
         return new KeyValuePair<string, string>(spellParamKind.ToString(), Utils.NormSigned(value));
     }
 
@@ -369,37 +310,31 @@ public abstract class Spell : MonoBehaviour
 
     #region casting
 
-    public bool IsCasting()
-    {
+    public bool IsCasting() {
         return spellState == SpellState.Casting;
     }
 
     /// <summary>
     /// Not casting and with its cooldown over.
     /// </summary>
-    public bool IsIdle()
-    {
+    public bool IsIdle() {
         return spellState != SpellState.Casting && Time.time >= DelayTillNextAttack - 0.0001f;
     }
 
-    public bool IsInQueue
-    {
+    public bool IsInQueue {
         get { return spellContainer != null && spellContainer.GetQueueSize(this) > 0; }
     }
 
-    public float CastTime
-    {
+    public float CastTime {
         get { return config.CastTime; }
     }
 
-    public bool CanCastIgnoringMoneyCheck()
-    {
+    public bool CanCastIgnoringMoneyCheck() {
         return enabled && spellState != SpellState.Casting && Time.time >= DelayTillNextAttack
             && spellContainer != null && spellContainer.AllowNextSpell && CheckCaster(false);
     }
 
-    public bool CanCast(bool isAutomatic = false)
-    {
+    public bool CanCast(bool isAutomatic = false) {
         return CanCastIgnoringMoneyCheck() && CheckCaster(isAutomatic) && player != null && player.Fits(CastCost, caster);
     }
 
@@ -407,25 +342,19 @@ public abstract class Spell : MonoBehaviour
     /// Casts at the target (which a spell that wants one must be given); ignoreCost casts for
     /// free. False when the spell cannot be cast now.
     /// </summary>
-    public bool Cast(Attackable target = null, bool isAutomatic = false, bool ignoreCost = false)
-    {
-        if (!CanCastIgnoringMoneyCheck() || !CheckCaster(isAutomatic))
-        {
+    public bool Cast(Attackable target = null, bool isAutomatic = false, bool ignoreCost = false) {
+        if (!CanCastIgnoringMoneyCheck() || !CheckCaster(isAutomatic)) {
             return false;
         }
-        if (WantsTarget && RequiresTouchInput == TouchInputKind.None && (target == null || !CanBeTargeted(target)))
-        {
+        if (WantsTarget && RequiresTouchInput == TouchInputKind.None && (target == null || !CanBeTargeted(target))) {
             return false;
         }
-        if (!ignoreCost)
-        {
+        if (!ignoreCost) {
             GameResources cost = CastCost;
-            if (!player.Fits(cost, caster) || !player.Consume(cost))
-            {
+            if (!player.Fits(cost, caster) || !player.Consume(cost)) {
                 return false;
             }
-            if (cost != null && cost[ResourceType.Energy] > 0 && caster != null)
-            {
+            if (cost != null && cost[ResourceType.Energy] > 0 && caster != null) {
                 caster.ConsumeEnergy(cost[ResourceType.Energy]);
             }
         }
@@ -436,8 +365,7 @@ public abstract class Spell : MonoBehaviour
         CastTimeEnded = null;
         ActionIsAllowed = RequiresTouchInput == TouchInputKind.None;
         actionTarget = null;
-        if (caster != null && caster.monster != null && caster.monster.State != MonsterState.Death)
-        {
+        if (caster != null && caster.monster != null && caster.monster.State != MonsterState.Death) {
             caster.monster.SetState(MonsterState.Casting);
         }
         PredictTarget(target);
@@ -446,38 +374,30 @@ public abstract class Spell : MonoBehaviour
         return true;
     }
 
-    private IEnumerator CastRoutine(Attackable target)
-    {
+    private IEnumerator CastRoutine(Attackable target) {
         // A touch spell waits for the player to choose where it goes.
-        while (!ActionIsAllowed)
-        {
-            if (spellState != SpellState.Casting)
-            {
+        while (!ActionIsAllowed) {
+            if (spellState != SpellState.Casting) {
                 yield break;
             }
-            if (!CheckCaster(false))
-            {
+            if (!CheckCaster(false)) {
                 Cancel();
                 yield break;
             }
             yield return null;
         }
-        if (actionTarget != null)
-        {
+        if (actionTarget != null) {
             target = actionTarget;
         }
 
-        if (config.CastTime > 0.0001f)
-        {
+        if (config.CastTime > 0.0001f) {
             yield return new WaitForSeconds(config.CastTime);
         }
-        if (spellState != SpellState.Casting)
-        {
+        if (spellState != SpellState.Casting) {
             UnpredictTarget(target);
             yield break;
         }
-        if (!CheckCaster(false))
-        {
+        if (!CheckCaster(false)) {
             Cancel();
             yield break;
         }
@@ -488,17 +408,14 @@ public abstract class Spell : MonoBehaviour
     /// <summary>
     /// Lets a touch spell go on, at the given target when there is one.
     /// </summary>
-    public void AllowAction(Attackable target = null)
-    {
-        if (target != null)
-        {
+    public void AllowAction(Attackable target = null) {
+        if (target != null) {
             actionTarget = target;
         }
         ActionIsAllowed = true;
     }
 
-    protected void DoEffectWithAnimation(Attackable target, Vector3 casterPosition, Vector3 targetPosition)
-    {
+    protected void DoEffectWithAnimation(Attackable target, Vector3 casterPosition, Vector3 targetPosition) {
         AnimateShooting(target);
         Effect(casterPosition, targetPosition, target);
     }
@@ -509,38 +426,31 @@ public abstract class Spell : MonoBehaviour
     /// next spell at once. The spell is Idle again when the cooldown is over (at once with
     /// expires, otherwise once IsIdle allows it).
     /// </summary>
-    protected IEnumerator DoCooldown(float? cooldown = null, bool expires = false, bool ignoreWithdrawTime = false, bool comboCharge = false)
-    {
+    protected IEnumerator DoCooldown(float? cooldown = null, bool expires = false, bool ignoreWithdrawTime = false, bool comboCharge = false) {
         ++CastCount;
-        if (cooldown == null)
-        {
+        if (cooldown == null) {
             cooldown = config.CooldownDelay;
         }
-        if (CastTimeEnded == null || ignoreWithdrawTime)
-        {
+        if (CastTimeEnded == null || ignoreWithdrawTime) {
             CastTimeEnded = Time.time;
         }
         float next = CastTimeEnded.Value + cooldown.Value;
         DelayTillNextAttack = next;
         VisualCooldownSize = next - Time.time;
-        if (config.ColldownGroup != SpellCooldownGroup.None)
-        {
+        if (config.ColldownGroup != SpellCooldownGroup.None) {
             spellContainer.SetGroupCooldown(config.ColldownGroup, Time.time + config.GlobalCooldown);
         }
         spellState = SpellState.Cooldown;
-        if (!comboCharge)
-        {
+        if (!comboCharge) {
             spellContainer.AllowNextSpell = true;
         }
 
         float left = next - Time.time;
-        if (left > 0.0001f)
-        {
+        if (left > 0.0001f) {
             yield return new WaitForSeconds(left);
         }
         CastTimeEnded = null;
-        if (spellState == SpellState.Cooldown && (expires || IsIdle()))
-        {
+        if (spellState == SpellState.Cooldown && (expires || IsIdle())) {
             spellState = SpellState.Idle;
         }
     }
@@ -548,19 +458,15 @@ public abstract class Spell : MonoBehaviour
     /// <summary>
     /// The shooting is over: the animations stop and the container may cast again.
     /// </summary>
-    protected virtual void StopShooting()
-    {
-        if (animator != null)
-        {
+    protected virtual void StopShooting() {
+        if (animator != null) {
             animator.Shooting(animatorSpellKind, false);
             animator.Casting(animatorSpellKind, false);
         }
-        if (spellState == SpellState.Casting)
-        {
+        if (spellState == SpellState.Casting) {
             spellState = Time.time < DelayTillNextAttack ? SpellState.Cooldown : SpellState.Idle;
         }
-        if (spellContainer != null)
-        {
+        if (spellContainer != null) {
             spellContainer.AllowNextSpell = true;
         }
     }
@@ -568,10 +474,8 @@ public abstract class Spell : MonoBehaviour
     /// <summary>
     /// Stops shooting, after the shot's animation has had a moment when waitAnimation.
     /// </summary>
-    protected IEnumerator StopShootingRoutine(bool waitAnimation = true)
-    {
-        if (waitAnimation)
-        {
+    protected IEnumerator StopShootingRoutine(bool waitAnimation = true) {
+        if (waitAnimation) {
             yield return new WaitForSeconds(0.2f);
         }
         StopShooting();
@@ -581,42 +485,34 @@ public abstract class Spell : MonoBehaviour
     /// Waits until the animator's parameter reaches the value (an animation event), at most a
     /// second.
     /// </summary>
-    protected IEnumerator WaitForAnimationFloat(string paramName, float value)
-    {
+    protected IEnumerator WaitForAnimationFloat(string paramName, float value) {
         var timeout = new Timer(1f);
-        while (animator != null && !animator.FitsFloat(paramName, value) && !timeout.IsEnded())
-        {
+        while (animator != null && !animator.FitsFloat(paramName, value) && !timeout.IsEnded()) {
             yield return null;
         }
     }
 
-    public float GetCooldownPercent()
-    {
+    public float GetCooldownPercent() {
         float left = DelayTillNextAttack - Time.time;
-        if (left <= 0 || VisualCooldownSize <= 0.0001f)
-        {
+        if (left <= 0 || VisualCooldownSize <= 0.0001f) {
             return 0;
         }
         return Mathf.Clamp01(left / VisualCooldownSize);
     }
 
-    public int GetCooldownSeconds()
-    {
+    public int GetCooldownSeconds() {
         return Mathf.Max(0, Mathf.CeilToInt(DelayTillNextAttack - Time.time));
     }
 
     /// <summary>
     /// LateUpdate, as several spells have an Update of their own.
     /// </summary>
-    private void LateUpdate()
-    {
-        if (spellState == SpellState.Cooldown && IsIdle())
-        {
+    private void LateUpdate() {
+        if (spellState == SpellState.Cooldown && IsIdle()) {
             spellState = SpellState.Idle;
         }
         // The container has no update of its own: its spells run its queue.
-        if (spellContainer != null)
-        {
+        if (spellContainer != null) {
             spellContainer.ProcessQueue();
         }
     }
@@ -629,19 +525,14 @@ public abstract class Spell : MonoBehaviour
     /// The sides the spell may hit: the friends of its player for a spell on friends, else its
     /// enemies.
     /// </summary>
-    public List<PlayerClass> TargetPlayers
-    {
-        get
-        {
-            if (config.Kind != SpellTarget.OnFriend)
-            {
+    public List<PlayerClass> TargetPlayers {
+        get {
+            if (config.Kind != SpellTarget.OnFriend) {
                 return player.Enemies;
             }
             var result = new List<PlayerClass>();
-            foreach (var side in The.Players.players.Values)
-            {
-                if (side == player || player.IsFriend(side))
-                {
+            foreach (var side in The.Players.players.Values) {
+                if (side == player || player.IsFriend(side)) {
                     result.Add(side);
                 }
             }
@@ -649,15 +540,13 @@ public abstract class Spell : MonoBehaviour
         }
     }
 
-    private List<Attackable> OfTargetPlayers(List<Attackable> units)
-    {
+    private List<Attackable> OfTargetPlayers(List<Attackable> units) {
         var sides = TargetPlayers;
         units.RemoveAll(u => !sides.Contains(u.player));
         return units;
     }
 
-    public virtual float GetDamage(Attackable target)
-    {
+    public virtual float GetDamage(Attackable target) {
         return config.GetDamage(target);
     }
 
@@ -665,16 +554,13 @@ public abstract class Spell : MonoBehaviour
     /// Within the attack range (times k, from body to body, not nearer than MinAttackRange), where
     /// the target will be in time seconds if it walks on.
     /// </summary>
-    public bool IsInRange(Attackable target, float time = 0, float k = 1)
-    {
-        if (target == null)
-        {
+    public bool IsInRange(Attackable target, float time = 0, float k = 1) {
+        if (target == null) {
             return false;
         }
         Vector3 from = caster != null ? caster.Position : (player != null && player.Main != null ? player.Main.transform.position : target.Position);
         Vector3 to = target.Position;
-        if (time > 0 && target.graphTraveler != null && target.graphTraveler.state == GraphTraveler.State.Walk)
-        {
+        if (time > 0 && target.graphTraveler != null && target.graphTraveler.state == GraphTraveler.State.Walk) {
             to += target.graphTraveler.RealDirection.normalized * target.graphTraveler.GetSpeed() * time;
         }
         float distance = Vector3.Distance(from, to);
@@ -683,26 +569,22 @@ public abstract class Spell : MonoBehaviour
         return gap <= config.AttackRange * k + 0.0001f && distance >= config.MinAttackRange;
     }
 
-    public bool IsInRangeAndVision(Attackable target, float k = 1)
-    {
+    public bool IsInRangeAndVision(Attackable target, float k = 1) {
         return IsInRange(target, 0, k) && (The.gameLogic == null || The.gameLogic.IsVisible(player, target, caster));
     }
 
     /// <summary>
     /// Whether the caster faces the target within MaxFireAngle (always, without a limit).
     /// </summary>
-    public bool IsInAngle(Transform target)
-    {
-        if (caster == null || target == null || config.MaxFireAngle <= 0.0001f)
-        {
+    public bool IsInAngle(Transform target) {
+        if (caster == null || target == null || config.MaxFireAngle <= 0.0001f) {
             return true;
         }
         Vector3 forward = caster.transform.forward;
         Vector3 direction = target.position - caster.transform.position;
         forward.y = 0;
         direction.y = 0;
-        if (direction.sqrMagnitude < 0.0001f || forward.sqrMagnitude < 0.0001f)
-        {
+        if (direction.sqrMagnitude < 0.0001f || forward.sqrMagnitude < 0.0001f) {
             return true;
         }
         return Vector3.Angle(forward, direction) <= config.MaxFireAngle;
@@ -711,20 +593,16 @@ public abstract class Spell : MonoBehaviour
     /// <summary>
     /// The target the spell may hit nearest to a ray (a touch), within maxDistance of it.
     /// </summary>
-    public Attackable GetBestAttackableNearRay(Ray ray, float maxDistance)
-    {
+    public Attackable GetBestAttackableNearRay(Ray ray, float maxDistance) {
         Attackable best = null;
         float bestDistance = float.PositiveInfinity;
-        foreach (var candidate in OfTargetPlayers(The.Cells.GetAllUnits()))
-        {
-            if (!CanBeTargeted(candidate))
-            {
+        foreach (var candidate in OfTargetPlayers(The.Cells.GetAllUnits())) {
+            if (!CanBeTargeted(candidate)) {
                 continue;
             }
             float distance = MathUtils.DistanceToLine(ray, candidate.Position);
             if (distance <= maxDistance && (distance < bestDistance - 0.0001f
-                || (Mathf.Abs(distance - bestDistance) <= 0.0001f && IsBetterTarget(candidate, best))))
-            {
+                || (Mathf.Abs(distance - bestDistance) <= 0.0001f && IsBetterTarget(candidate, best)))) {
                 best = candidate;
                 bestDistance = distance;
             }
@@ -733,23 +611,28 @@ public abstract class Spell : MonoBehaviour
     }
 
     /// <summary>
-    /// Prefers the spell's prioritized category, then the better target by distance and hit
-    /// points.
+    /// Prefers the spell's prioritized category, then (for melee) the less crowded of two targets
+    /// about as near, then the better target by distance and hit points.
     /// </summary>
-    public bool DefaultIsBetterTarget(Attackable a, Attackable b)
-    {
-        if (b == null)
-        {
+    public bool DefaultIsBetterTarget(Attackable a, Attackable b) {
+        if (b == null) {
             return true;
         }
         UnitCategory prioritized = config.PrioritizedCategory;
-        if (prioritized != UnitCategory.None)
-        {
+        if (prioritized != UnitCategory.None) {
             bool ap = a.HasCategory(prioritized);
             bool bp = b.HasCategory(prioritized);
-            if (ap != bp)
-            {
+            if (ap != bp) {
                 return ap;
+            }
+        }
+        if (config.SpellRange == SpellRange.Melee && caster != null) {
+            // Melee attackers spread over the targets about as near to them.
+            int aAttackers = a.CountAttackers(caster);
+            int bAttackers = b.CountAttackers(caster);
+            float nearer = Vector3.Distance(caster.Position, a.Position) - Vector3.Distance(caster.Position, b.Position);
+            if (aAttackers != bAttackers && Mathf.Abs(nearer) < 1f) {
+                return aAttackers < bAttackers;
             }
         }
         return CompareByDistanceAndHp(caster, player, a, b);
@@ -759,23 +642,18 @@ public abstract class Spell : MonoBehaviour
     /// True when a is the better target: nearer to the caster (without one, further into the
     /// player's side); within half a unit of the same distance, the one with less HP.
     /// </summary>
-    public static bool CompareByDistanceAndHp(Attackable caster, PlayerClass player, Attackable a, Attackable b)
-    {
+    public static bool CompareByDistanceAndHp(Attackable caster, PlayerClass player, Attackable a, Attackable b) {
         float da, db;
-        if (caster != null)
-        {
+        if (caster != null) {
             da = Vector3.Distance(caster.Position, a.Position);
             db = Vector3.Distance(caster.Position, b.Position);
-        }
-        else
-        {
+        } else {
             // The player's side lies behind its walking direction.
             float direction = player != null ? Graph.GetDirection(player.DefaultDirection) : 1;
             da = a.Position.x * direction;
             db = b.Position.x * direction;
         }
-        if (Mathf.Abs(da - db) > 0.5f)
-        {
+        if (Mathf.Abs(da - db) > 0.5f) {
             return da < db;
         }
         return a.HP < b.HP;
@@ -785,31 +663,25 @@ public abstract class Spell : MonoBehaviour
 
     #region popup
 
-    protected List<KeyValuePair<string, string>> ToPopupBase(SpellLevelConfig currentConfig)
-    {
+    protected List<KeyValuePair<string, string>> ToPopupBase(SpellLevelConfig currentConfig) {
         var result = new List<KeyValuePair<string, string>>();
-        if (currentConfig.AttackRange > 0.0001f)
-        {
+        if (currentConfig.AttackRange > 0.0001f) {
             toList("AttackRange", currentConfig.AttackRange, result);
         }
-        if (currentConfig.CastTime > 0.0001f)
-        {
+        if (currentConfig.CastTime > 0.0001f) {
             toList("CastTime", currentConfig.CastTime, result);
         }
-        if (currentConfig.CooldownDelay > 0.0001f)
-        {
+        if (currentConfig.CooldownDelay > 0.0001f) {
             toList("CooldownDelay", currentConfig.CooldownDelay, result);
         }
         return result;
     }
 
-    protected static void toList(string paramName, float value, List<KeyValuePair<string, string>> result)
-    {
+    protected static void toList(string paramName, float value, List<KeyValuePair<string, string>> result) {
         toList(paramName, value.ToString("0.##"), result);
     }
 
-    protected static void toList(string paramName, string value, List<KeyValuePair<string, string>> result)
-    {
+    protected static void toList(string paramName, string value, List<KeyValuePair<string, string>> result) {
         result.Add(new KeyValuePair<string, string>(Localization.Get(paramName), value));
     }
 

@@ -6,8 +6,7 @@ using UnityEngine;
 /// of spells waiting to be cast. Only one spell casts at a time: a cast closes AllowNextSpell and
 /// the spell's cooldown opens it again; scripted scenes close it to keep a unit from casting.
 /// </summary>
-public class SpellContainer
-{
+public class SpellContainer {
     public List<Spell> allSpells = new List<Spell>();
 
     internal bool AllowNextSpell = true;
@@ -19,8 +18,7 @@ public class SpellContainer
     private readonly Dictionary<SpellCooldownGroup, float> groupCooldowns = new Dictionary<SpellCooldownGroup, float>();
     private int lastQueueFrame = -1;
 
-    public SpellContainer(Attackable caster, MobAnimator animator, PlayerClass player)
-    {
+    public SpellContainer(Attackable caster, MobAnimator animator, PlayerClass player) {
         this.caster = caster;
         this.animator = animator;
         this.player = player;
@@ -29,14 +27,10 @@ public class SpellContainer
     /// <summary>
     /// The unit's default attack.
     /// </summary>
-    public Spell DefaultSpell
-    {
-        get
-        {
-            foreach (var spell in allSpells)
-            {
-                if (spell != null && spell.config != null && spell.config.DefaultAttack)
-                {
+    public Spell DefaultSpell {
+        get {
+            foreach (var spell in allSpells) {
+                if (spell != null && spell.config != null && spell.config.DefaultAttack) {
                     return spell;
                 }
             }
@@ -47,23 +41,19 @@ public class SpellContainer
     /// <summary>
     /// Adds the spell of the prefab at the given level, on its own object under the caster.
     /// </summary>
-    public void AddSpell(SpellLevelConfig config, SpellPrefabConfig prefab)
-    {
-        if (prefab == null)
-        {
+    public void AddSpell(SpellLevelConfig config, SpellPrefabConfig prefab) {
+        if (prefab == null) {
             Debug.LogError("No spell prefab for " + config);
             return;
         }
         var instance = (SpellPrefabConfig)Object.Instantiate(prefab);
         instance.gameObject.SetActive(true);
-        if (caster != null)
-        {
+        if (caster != null) {
             instance.transform.parent = caster.transform;
             instance.transform.localPosition = Vector3.zero;
         }
         var spell = instance.GetComponent<Spell>();
-        if (spell == null)
-        {
+        if (spell == null) {
             Debug.LogError("Spell prefab " + prefab.SpellKind + " has no Spell");
             Object.Destroy(instance.gameObject);
             return;
@@ -73,24 +63,18 @@ public class SpellContainer
         spell.ManualStart(this, player, caster, animator);
     }
 
-    public Spell Get(SpellKind spellKind)
-    {
-        foreach (var spell in allSpells)
-        {
-            if (spell != null && spell.spellKind == spellKind)
-            {
+    public Spell Get(SpellKind spellKind) {
+        foreach (var spell in allSpells) {
+            if (spell != null && spell.spellKind == spellKind) {
                 return spell;
             }
         }
         return null;
     }
 
-    public bool IsCasting()
-    {
-        foreach (var spell in allSpells)
-        {
-            if (spell != null && spell.IsCasting())
-            {
+    public bool IsCasting() {
+        foreach (var spell in allSpells) {
+            if (spell != null && spell.IsCasting()) {
                 return true;
             }
         }
@@ -100,18 +84,14 @@ public class SpellContainer
     /// <summary>
     /// When the default attack may be cast again (Time.time).
     /// </summary>
-    public float GetDelayTillNextAttack()
-    {
+    public float GetDelayTillNextAttack() {
         var defaultSpell = DefaultSpell;
-        if (defaultSpell != null)
-        {
+        if (defaultSpell != null) {
             return defaultSpell.DelayTillNextAttack;
         }
         float result = float.PositiveInfinity;
-        foreach (var spell in allSpells)
-        {
-            if (spell != null)
-            {
+        foreach (var spell in allSpells) {
+            if (spell != null) {
                 result = Mathf.Min(result, spell.DelayTillNextAttack);
             }
         }
@@ -121,20 +101,17 @@ public class SpellContainer
     /// <summary>
     /// Whether the unit would go after this target with its default attack.
     /// </summary>
-    public bool CanBeAggroed(Attackable target)
-    {
+    public bool CanBeAggroed(Attackable target) {
         var defaultSpell = DefaultSpell;
         return target != null && defaultSpell != null && !defaultSpell.config.DisableAggro && defaultSpell.CanBeTargeted(target);
     }
 
-    internal float GetGroupCooldown(SpellCooldownGroup group)
-    {
+    internal float GetGroupCooldown(SpellCooldownGroup group) {
         float until;
         return group != SpellCooldownGroup.None && groupCooldowns.TryGetValue(group, out until) ? until : 0;
     }
 
-    internal void SetGroupCooldown(SpellCooldownGroup group, float until)
-    {
+    internal void SetGroupCooldown(SpellCooldownGroup group, float until) {
         groupCooldowns[group] = Mathf.Max(GetGroupCooldown(group), until);
     }
 
@@ -144,27 +121,21 @@ public class SpellContainer
     /// Puts the spell in the queue, if it agrees and is not there yet (unless it may be there
     /// several times); it is cast as soon as it can be.
     /// </summary>
-    public bool Enqueue(Spell spell)
-    {
-        if (!spell.AllowDuplication && queue.Contains(spell))
-        {
+    public bool Enqueue(Spell spell) {
+        if (!spell.AllowDuplication && queue.Contains(spell)) {
             return false;
         }
-        if (!spell.OnEnqueue(queue.Count))
-        {
+        if (!spell.OnEnqueue(queue.Count)) {
             return false;
         }
         queue.Add(spell);
         return true;
     }
 
-    public int GetQueueSize(Spell spell)
-    {
+    public int GetQueueSize(Spell spell) {
         int count = 0;
-        foreach (var queued in queue)
-        {
-            if (queued == spell)
-            {
+        foreach (var queued in queue) {
+            if (queued == spell) {
                 count++;
             }
         }
@@ -174,23 +145,17 @@ public class SpellContainer
     /// <summary>
     /// Takes the spell out of the queue and stops it if it is being cast.
     /// </summary>
-    public void Cancel(Spell spell)
-    {
+    public void Cancel(Spell spell) {
         RemoveFromQueue(spell);
-        if (spell.IsCasting())
-        {
+        if (spell.IsCasting()) {
             spell.Cancel();
         }
     }
 
-    internal void RemoveFromQueue(Spell spell, bool onlyFirst = false)
-    {
-        if (onlyFirst)
-        {
+    internal void RemoveFromQueue(Spell spell, bool onlyFirst = false) {
+        if (onlyFirst) {
             queue.Remove(spell);
-        }
-        else
-        {
+        } else {
             queue.RemoveAll(s => s == spell);
         }
     }
@@ -198,11 +163,9 @@ public class SpellContainer
     /// <summary>
     /// Takes the first spell out of the queue (null when it is empty), for the caller to cast.
     /// </summary>
-    public Spell Dequeue()
-    {
+    public Spell Dequeue() {
         queue.RemoveAll(s => s == null);
-        if (queue.Count == 0)
-        {
+        if (queue.Count == 0) {
             return null;
         }
         Spell spell = queue[0];
@@ -216,34 +179,27 @@ public class SpellContainer
     /// its caster's best target, and dropped when there is none). The local hero's queue is left
     /// to the UI.
     /// </summary>
-    internal void ProcessQueue()
-    {
+    internal void ProcessQueue() {
         // Every spell of the container asks; the queue is run once a frame.
-        if (lastQueueFrame == Time.frameCount)
-        {
+        if (lastQueueFrame == Time.frameCount) {
             return;
         }
         lastQueueFrame = Time.frameCount;
         queue.RemoveAll(s => s == null);
         // The local player's hero has its queue taken by the UI (Dequeue).
-        if (queue.Count == 0 || !AllowNextSpell || (caster != null && caster.IsCurrentPlayerHero()))
-        {
+        if (queue.Count == 0 || !AllowNextSpell || (caster != null && caster.IsCurrentPlayerHero())) {
             return;
         }
         Spell spell = queue[0];
-        if (!spell.CanCast(true))
-        {
+        if (!spell.CanCast(true)) {
             return;
         }
         Attackable target = null;
-        if (spell.WantsTarget && spell.RequiresTouchInput == TouchInputKind.None)
-        {
-            if (spell.caster != null && spell.caster.ai != null)
-            {
+        if (spell.WantsTarget && spell.RequiresTouchInput == TouchInputKind.None) {
+            if (spell.caster != null && spell.caster.ai != null) {
                 target = spell.caster.ai.SearchTarget(spell, false);
             }
-            if (target == null)
-            {
+            if (target == null) {
                 queue.RemoveAt(0);
                 return;
             }
@@ -261,16 +217,12 @@ public class SpellContainer
     /// Before the unit walks: casts that allow it are stopped; false when a cast can neither go on
     /// while walking nor be stopped.
     /// </summary>
-    public bool CancelSpellsOnWalk()
-    {
-        foreach (var spell in allSpells.ToArray())
-        {
-            if (spell == null || !spell.IsCasting() || spell.config.CanWalkAndCast)
-            {
+    public bool CancelSpellsOnWalk() {
+        foreach (var spell in allSpells.ToArray()) {
+            if (spell == null || !spell.IsCasting() || spell.config.CanWalkAndCast) {
                 continue;
             }
-            if (!spell.config.CanCancelCast)
-            {
+            if (!spell.config.CanCancelCast) {
                 return false;
             }
             spell.Cancel();
@@ -281,25 +233,19 @@ public class SpellContainer
     /// <summary>
     /// Stops every cast and empties the queue (the unit dies or is thrown).
     /// </summary>
-    public void CancelSpellsForced()
-    {
+    public void CancelSpellsForced() {
         queue.Clear();
-        foreach (var spell in allSpells.ToArray())
-        {
-            if (spell != null && spell.IsCasting())
-            {
+        foreach (var spell in allSpells.ToArray()) {
+            if (spell != null && spell.IsCasting()) {
                 spell.Cancel();
             }
         }
         AllowNextSpell = true;
     }
 
-    public void CancelSpellsOnRemove()
-    {
-        foreach (var spell in allSpells.ToArray())
-        {
-            if (spell != null)
-            {
+    public void CancelSpellsOnRemove() {
+        foreach (var spell in allSpells.ToArray()) {
+            if (spell != null) {
                 spell.CancelRemove();
             }
         }
@@ -309,35 +255,26 @@ public class SpellContainer
     /// <summary>
     /// Removes the spells that only a living caster casts.
     /// </summary>
-    public void RemoveMonsterSpells()
-    {
-        foreach (var spell in allSpells.ToArray())
-        {
-            if (spell == null || spell.RequiresCaster)
-            {
+    public void RemoveMonsterSpells() {
+        foreach (var spell in allSpells.ToArray()) {
+            if (spell == null || spell.RequiresCaster) {
                 Remove(spell);
             }
         }
     }
 
-    public void SetCaster(Attackable newCaster)
-    {
+    public void SetCaster(Attackable newCaster) {
         caster = newCaster;
-        foreach (var spell in allSpells)
-        {
-            if (spell != null)
-            {
+        foreach (var spell in allSpells) {
+            if (spell != null) {
                 spell.caster = newCaster;
             }
         }
     }
 
-    public void RemoveAll()
-    {
-        foreach (var spell in allSpells.ToArray())
-        {
-            if (spell != null)
-            {
+    public void RemoveAll() {
+        foreach (var spell in allSpells.ToArray()) {
+            if (spell != null) {
                 spell.CancelRemove();
             }
             Remove(spell);
@@ -348,12 +285,9 @@ public class SpellContainer
     /// <summary>
     /// Destroys every spell object (a unit going back to the pool).
     /// </summary>
-    public void DestroyAll()
-    {
-        foreach (var spell in allSpells)
-        {
-            if (spell != null)
-            {
+    public void DestroyAll() {
+        foreach (var spell in allSpells) {
+            if (spell != null) {
                 Object.Destroy(spell.gameObject);
             }
         }
@@ -361,11 +295,9 @@ public class SpellContainer
         queue.Clear();
     }
 
-    private void Remove(Spell spell)
-    {
+    private void Remove(Spell spell) {
         allSpells.Remove(spell);
-        if (spell != null)
-        {
+        if (spell != null) {
             queue.RemoveAll(s => s == spell);
             Object.Destroy(spell.gameObject);
         }

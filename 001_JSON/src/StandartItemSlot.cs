@@ -35,4 +35,10 @@ public abstract class StandartItemSlot : MonoBehaviour
 			}
 		}
 	}
+
+	public static void SetDraggedArtifact(Artifact artifact)
+	{
+		ArtifactItemSlots.draggedArtifact = artifact;
+		ArtifactItemSlots.SyncAllArtifacts();
+	}
 }

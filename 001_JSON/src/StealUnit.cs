@@ -37,9 +37,9 @@ public class StealUnit : AttackSpell
         theTarget.ai.Disable();
         theTarget.graphTraveler.StopMove();
         theTarget.graphTraveler.FlyAndDelegate(
-          host: 1, // 1 - first host
-          speed: 3,
-          arrivedAction: delegate()
+          flyTime: 1,
+          liftSpeed: 3,
+          action: delegate()
           {
               theTarget.monster.Destroy();
           }

@@ -76,6 +76,7 @@ public class UnitUnlockButton : DefaultUnlockButton
 	
 	protected internal override void GetNewState()
 	{
+		UnlockButtonState newState;
 		SetConfigs();
 		if (maxLevel > 0) {
 			if (currentLevel < maxLevel) {

@@ -1,6 +1,5 @@
 // Stand-in for the Boomlagoon JSON plug-in's JSONValue (not the plug-in): one JSON value of the kinds JSONValueType names.
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using System.Text.Encodings.Web;

@@ -98,7 +98,7 @@ namespace HTTP
 
         private async Task Fetch() {
             try {
-                using (var message = new HttpRequestMessage(new HttpMethod(method), uri)) {
+                using (var message = new HttpRequestMessage(new HttpMethod(method.ToUpperInvariant()), uri)) {
                     if (bytes != null) message.Content = new ByteArrayContent(bytes);
                     foreach (var header in headers) {
                         if (!message.Headers.TryAddWithoutValidation(header.Key, header.Value) && message.Content != null) {
