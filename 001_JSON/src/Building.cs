@@ -101,7 +101,12 @@ public class Building : Script {
         }
 
         if (The.gameLogic != null && The.gameLogic.gui != null && player == The.Players.Local) {
-            listener = The.gameLogic.gui.CreateBuildingButtonListener(buildingKind, Spawn, this);
+            // The HUD button is for show: a battle goes on without it.
+            try {
+                listener = The.gameLogic.gui.CreateBuildingButtonListener(buildingKind, Spawn, this);
+            } catch (System.Exception exception) {
+                Debug.LogException(exception);
+            }
         }
     }
 
