@@ -1,0 +1,77 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+// The engine stand-in and the scripts keep static state, so tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Each test starts on a fresh engine: no objects, time at zero, an empty PlayerPrefs folder of its own.
+public abstract class EngineTest : IDisposable {
+    protected EngineTest() {
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N")));
+        EngineLoop.Reset();
+    }
+
+    public virtual void Dispose() {
+        EngineLoop.Reset();
+    }
+
+    // Runs frames until the condition holds, or fails after the given game seconds.
+    protected static void RunUntil(Func<bool> condition, float seconds = 30f, bool realTime = false) {
+        var watch = Stopwatch.StartNew();
+        while (!condition()) {
+            Assert.True(watch.Elapsed.TotalSeconds < seconds, "condition not reached in " + seconds + " s");
+            EngineLoop.RunFor(0.05f, realTime);
+        }
+    }
+}
+
+// The game-server stand-in on free loopback ports, started once for the tests that use it; the scripts' addresses
+// are pointed at it.
+public sealed class GameServerFixture : IDisposable {
+    readonly Process process;
+    public readonly string Url;
+
+    public GameServerFixture() {
+        Url = "http://127.0.0.1:" + FreePort();
+        var start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "GameServer.dll") + "\" --urls " + Url) {
+            RedirectStandardOutput = true,
+            RedirectStandardError = true,
+            UseShellExecute = false,
+        };
+        start.Environment["GAME_MASTER_SERVER_URLS"] = "http://127.0.0.1:" + FreePort();
+        start.Environment["GAME_STATS_UDP"] = "127.0.0.1:" + FreePort();
+        process = Process.Start(start);
+        using (var client = new System.Net.Http.HttpClient()) {
+            for (int i = 0; ; i++) {
+                try {
+                    client.GetStringAsync(Url + "/lobbies").Wait();
+                    break;
+                } catch (AggregateException) when (i < 100) {
+                    Thread.Sleep(100);
+                }
+            }
+        }
+        GlobalSetup.LobbyServersUrl = Url + "/lobbies";
+        GlobalSetup.LobbyServerAddress = Url + "/rest/";
+        GlobalSetup.LobbyServerAddressPayments = GlobalSetup.LobbyServerAddress;
+    }
+
+    static int FreePort() {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        return port;
+    }
+
+    public void Dispose() {
+        if (!process.HasExited) process.Kill();
+        process.Dispose();
+    }
+}
