@@ -4,15 +4,18 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 
 public static class Scenes {
-    // One line a scene: its objects, separated by commas, each the scripts on it, joined by '+'.
+    // One line a scene: its objects, separated by commas, each the scripts on it, joined by '+' (with "Field:" before
+    // them when the scene's scripts reference that object in a field).
     static readonly Dictionary<string, string> Map = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase) {
-        { "Logo", "LogoScene+ScreenManager" },
-        { "Loader", "LoaderUI" },
-        { "LoaderNoComix", "LoaderUI" },
-        { "MainMenu", "IntegrationService, MainMenu+ScreenManager, NetworkView+Multiplayer, NetworkView+Ping" },
+        { "Logo", "LogoScene+ScreenManager, CustomLocalization" },
+        { "Loader", "LoaderUI, DownloadingLabel:UILabel" },
+        { "LoaderNoComix", "LoaderUI, DownloadingLabel:UILabel" },
+        { "MainMenu", "CustomLocalization, IntegrationService, MainMenu+ScreenManager, NetworkView+Multiplayer, NetworkView+Ping" },
+        { "MainMenuAdditive", "" },
         { "Loading", "Loading" },
         { "LoadingVersus", "LoadingVersus" },
         { "UpgradeScreen", "UpgradeScreen" },
@@ -36,15 +39,16 @@ public static class Scenes {
 
     public static Type Script(string name) {
         return Type.GetType("UnityEngine." + name + ", UnityEngine")
-            ?? AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetTypes().FirstOrDefault(t => string.Equals(t.Name, name, StringComparison.OrdinalIgnoreCase) && typeof(Component).IsAssignableFrom(t))).FirstOrDefault(t => t != null);
+            ?? new[] { typeof(LogoScene).Assembly }.Concat(AppDomain.CurrentDomain.GetAssemblies()).Select(a => a.GetTypes().FirstOrDefault(t => string.Equals(t.Name, name, StringComparison.OrdinalIgnoreCase) && typeof(Component).IsAssignableFrom(t))).FirstOrDefault(t => t != null);
     }
 
     public static List<Component> Open(string scene) {
         var objects = new List<GameObject>();
         var created = new List<Component>();
-        foreach (string obj in Of(scene).Split(',')) {
-            var names = obj.Split('+').Select(n => n.Trim()).ToArray();
-            var go = new GameObject(names.Last());
+        foreach (string obj in Of(scene).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries)) {
+            string[] field = obj.Split(':');
+            var names = field.Last().Split('+').Select(n => n.Trim()).ToArray();
+            var go = new GameObject(field.Length > 1 ? field[0].Trim() : names.Last());
             go.SetActive(false);
             foreach (string name in names) {
                 Type type = Script(name);
@@ -52,12 +56,18 @@ public static class Scenes {
                     Debug.LogError("Scene " + scene + ": no script " + name);
                     continue;
                 }
-                Component c = go.GetComponent(type) ?? go.AddComponent(type);
-                EngineLoop.FillSceneReferences(c);
-                created.Add(c);
+                created.Add(go.GetComponent(type) ?? go.AddComponent(type));
             }
             objects.Add(go);
+            // "Field:Scripts" is an object the scene's scripts reference in their field of that name.
+            if (field.Length > 1) {
+                foreach (Component c in created) {
+                    FieldInfo f = c.GetType().GetField(field[0].Trim(), BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+                    if (f != null) f.SetValue(c, f.FieldType == typeof(GameObject) ? (object)go : go.GetComponent(f.FieldType));
+                }
+            }
         }
+        foreach (Component c in created) EngineLoop.FillSceneReferences(c);
         foreach (GameObject go in objects) go.SetActive(true);
         return created;
     }
@@ -69,6 +79,12 @@ public static class Program {
         EngineLoop.SceneLoader = name => Scenes.Open(name);
         Application.LoadLevel("Logo");
         EngineLoop.RunFor(seconds, true);
+        MainMenu menu = MainMenu.GetInstance();
+        if (menu != null) {
+            IntegrationService service = UnityEngine.Object.FindObjectOfType<IntegrationService>();
+            Debug.Log("Main menu: state " + typeof(MainMenu).GetField("state", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(menu)
+                + (service != null && service.IsAuthorized() ? ", logged in by device id " + GlobalSetup.DeviceID + (service.IsLoggedIn() ? " and e-mail" : "") : ", not logged in"));
+        }
         Debug.Log("Stopped after " + Time.realtimeSinceStartup.ToString("0.0", CultureInfo.InvariantCulture) + " s");
         return 0;
     }

@@ -27,8 +27,6 @@ public class AbstractAI : MonoBehaviour {
     /// </summary>
     internal bool AllowMove = true;
 
-    private bool started;
-
     public virtual AiType GetAI() {
         return AiType.AbstractAI;
     }
@@ -36,7 +34,6 @@ public class AbstractAI : MonoBehaviour {
     public virtual void ManualAwake() {
         AiRunning = false;
         AllowMove = true;
-        started = false;
     }
 
     public virtual void ManualStart(bool isIdle) {
@@ -49,7 +46,6 @@ public class AbstractAI : MonoBehaviour {
         if (SpellContainer == null && monster != null) {
             SpellContainer = monster.SpellContainer;
         }
-        started = true;
     }
 
     public virtual void RunAI() {
@@ -78,7 +74,8 @@ public class AbstractAI : MonoBehaviour {
 
     public void Enable() {
         enabled = true;
-        if (started && !AiRunning && IsAlive()) {
+        // An AI is ready to run once it has the unit's spells.
+        if (!AiRunning && SpellContainer != null && IsAlive()) {
             RunAI();
         }
     }

@@ -266,9 +266,11 @@ public class Attackable : LivingCreature {
     }
 
     /// <summary>
-    /// A hit: armour takes its part of direct damage (effects with no visual, such as burning or
-    /// poison, pass it), buffs may change the rest, and the damage is applied at the end of the
-    /// frame. damageSelfGraph is the side of the attacker.
+    /// A hit: armour takes its share of direct damage (effects with no visual, such as burning or
+    /// poison, pass it): an armour of A lets 100 / (100 + A) through, so armour 25 takes a fifth
+    /// and no armour value makes a unit immune; the unit's MinDamage always gets through. Buffs may
+    /// change the rest, and the damage is applied at the end of the frame. damageSelfGraph is the
+    /// side of the attacker.
     /// </summary>
     public void Hit(float hitpoints, DamageEffect damageEffect, Attackable hitter, PlayerClass damageSelfGraph = null) {
         if (invul || !IsAlive() || hitpoints <= 0) {
@@ -276,7 +278,8 @@ public class Attackable : LivingCreature {
         }
         float damage = hitpoints;
         if (damageEffect != DamageEffect.None && config != null) {
-            damage = hitpoints - (armorOverride ?? config.Armor);
+            float armor = Mathf.Max(0, armorOverride ?? config.Armor);
+            damage = hitpoints * 100 / (100 + armor);
             float minDamage = Mathf.Min(hitpoints, config.MinDamage);
             if (damage < minDamage) {
                 damage = minDamage;
@@ -425,7 +428,12 @@ public class Attackable : LivingCreature {
             int cost = buyCost != null && buyCost.ContainsKey(pair.Key) ? buyCost[pair.Key] : 0;
             int amount = Mathf.RoundToInt(cost * percent + absolute);
             if (amount > 0) {
-                The.gameLogic.DropResource(pair.Key, amount, graphTraveler.graphPosition, 1);
+                // A pickup that cannot be made must not stop the death that drops it.
+                try {
+                    The.gameLogic.DropResource(pair.Key, amount, graphTraveler.graphPosition, 1);
+                } catch (System.Exception exception) {
+                    Debug.LogException(exception);
+                }
             }
         }
     }

@@ -46,6 +46,10 @@ public class Building : Script {
     public void ConfigureBuilding(PlayerClass player, string buildingName, BuildingPrefabConfig prefabConfig, BuildingConfig config,
         BuildingLevelConfig levelConfig, Vector3 localPosition, Node node, bool immediate, int level) {
         name = buildingName;
+        // An instance of a prefab kept inactive starts inactive too.
+        if (!gameObject.activeSelf) {
+            gameObject.SetActive(true);
+        }
         this.prefabConfig = prefabConfig;
         this.config = config;
         this.levelConfig = levelConfig;

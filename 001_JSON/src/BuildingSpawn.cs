@@ -176,7 +176,8 @@ public class BuildingSpawn : Spawn
         }
         
         // Created even when the initial building failed to spawn, so the slot still gets its GUI.
-        listener = The.gameLogic.gui.CreateBuildingSpawnListener(this);
+        // Without the HUD's panel prefab the slot has no panel; the listener's callers allow that.
+        if (The.gameLogic.gui.SmallBuildPanelPrefab != null) listener = The.gameLogic.gui.CreateBuildingSpawnListener(this);
     }
 
     /// <summary>

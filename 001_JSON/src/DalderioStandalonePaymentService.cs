@@ -56,6 +56,15 @@ public class DalderioStandalonePaymentService : StandalonePaymentService
 	{
 	}
 
+	/// <summary>
+	/// No social network here: the friend list is the one the server keeps for this player.
+	/// </summary>
+	public override void OnAuthorized()
+	{
+		base.OnAuthorized();
+		Session.IntegrationService.StartFriendsRequest();
+	}
+
 	public override void InviteFriends()
 	{
 		Debug.Log("Inviting friends is not supported by " + GetPartnerName());

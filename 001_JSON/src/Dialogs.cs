@@ -62,11 +62,12 @@ public class Dialogs : MonoBehaviour
     }
 
 	/// <summary>
-	/// Cancels every registered dialog, not only the one currently on screen.
+	/// Cancels every registered dialog, not only the one currently on screen. A copy is walked
+	/// because Cancel closes the dialog, which takes it off the list.
 	/// </summary>
 	public static void SkipCurrentSession()
     {
-		foreach (Dialog cancelDialog in singleton.dialogs)
+		foreach (Dialog cancelDialog in new List<Dialog>(singleton.dialogs))
 			cancelDialog.Cancel();
     }
 }

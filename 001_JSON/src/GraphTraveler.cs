@@ -106,7 +106,8 @@ public class GraphTraveler : Script
         UpdateShadow();
     }
     public void SetIcon(string iconName) {
-        if (icon == null) {
+        // A level without the HUD has no minimap to show icons on.
+        if (icon == null && GameUIPanel.GetMinimapPanel() != null) {
             var panel = GameUIPanel.GetMinimapPanel();
             icon = panel.AddIcon(iconName);
             UpdateIconPosition();
@@ -162,12 +163,12 @@ public class GraphTraveler : Script
     public void UpdateIconPosition()
     {
         var panel = GameUIPanel.GetMinimapPanel();
-        panel.UpdateIconPosition(icon, transform);
+        if (panel != null) panel.UpdateIconPosition(icon, transform);
     }
     void UpdateIconVisibility()
     {
         var panel = GameUIPanel.GetMinimapPanel();
-        panel.UpdateIconVisibility(icon, attackable);
+        if (panel != null) panel.UpdateIconVisibility(icon, attackable);
     }
 
     /// <summary>

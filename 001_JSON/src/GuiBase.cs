@@ -322,11 +322,20 @@ public static class GuiBase {
         return popup;
     }
 
+    /// <summary>
+    /// A prefab reference as the engine stand-in answers it (blank: none of its parts set) gets its
+    /// parts built in place, as popups without a prefab get them; the prefab is returned.
+    /// </summary>
+    internal static T Prefab<T>(T prefab) where T : Component {
+        if (prefab != null && IsBlank(prefab)) MakeMissingParts(prefab, 0);
+        return prefab;
+    }
+
     static IEnumerable<System.Reflection.FieldInfo> PartFields(Component owner) {
         for (Type t = owner.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType) {
             foreach (System.Reflection.FieldInfo f in t.GetFields(System.Reflection.BindingFlags.Instance
                     | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.DeclaredOnly)) {
-                if (f.IsNotSerialized || f.IsInitOnly) continue;
+                if (f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly) continue;
                 Type ft = f.FieldType;
                 if (ft == typeof(GameObject) || (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract
                         && !typeof(IngamePopup).IsAssignableFrom(ft))) {
@@ -350,10 +359,22 @@ public static class GuiBase {
     /// object holding that component, filled the same way a few levels down.
     /// </summary>
     static void MakeMissingParts(Component owner, int depth) {
+        // Lists of parts the prefab would have filled start empty.
+        for (Type t = owner.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType) {
+            foreach (System.Reflection.FieldInfo f in t.GetFields(System.Reflection.BindingFlags.Instance
+                    | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.DeclaredOnly)) {
+                if (f.GetValue(owner) == null && f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>)) {
+                    f.SetValue(owner, Activator.CreateInstance(f.FieldType));
+                }
+            }
+        }
         foreach (System.Reflection.FieldInfo f in PartFields(owner)) {
             if ((f.GetValue(owner) as UnityEngine.Object) != null) continue;
             GameObject part = NGUITools.AddChild(owner.gameObject);
             part.name = f.Name;
+            // A container part (a panel, a list's contents) fades and clips as a panel.
+            bool container = f.Name.IndexOf("panel", StringComparison.OrdinalIgnoreCase) >= 0;
+            if (container && (f.FieldType == typeof(GameObject) || f.FieldType == typeof(Transform))) part.AddComponent<UIPanel>();
             if (f.FieldType == typeof(GameObject)) {
                 f.SetValue(owner, part);
             } else if (f.FieldType == typeof(Transform)) {
@@ -361,6 +382,8 @@ public static class GuiBase {
             } else {
                 part.SetActive(false);
                 Component component = part.AddComponent(f.FieldType);
+                // A button is drawn by its own sprite (its tween target), which its state tints.
+                if (component is UIButton) part.AddComponent<UISprite>();
                 if (depth < 2) MakeMissingParts(component, depth + 1);
                 part.SetActive(true);
                 f.SetValue(owner, component);
@@ -465,8 +488,15 @@ public static class GuiBase {
         ShowPopup<BuyScreenNew>(onClose);
     }
 
+    /// <summary>
+    /// The gold packs for rubies: one pack button per exchange rate.
+    /// </summary>
     public static void OpenGoldBigPaymentWindow() {
-        ShowPopup<BuyGoldBigScreenNew>();
+        BuyGoldBigScreenNew popup = CreatePopup<BuyGoldBigScreenNew>();
+        while (popup.buyGold.Count < RubySetup.GoldExchangeRates.Count) {
+            popup.buyGold.Add(NGUITools.AddChild<BuyGoldButton>(popup.gameObject));
+        }
+        popup.StartAnimation();
     }
 
     /// <summary>
@@ -837,7 +867,9 @@ public static class GuiBase {
 
     public static void ShowArtifactBuyPopup(ArtifactInShop item, ArtifactShopItemSlot slot, ArtifactSlot artifactSlot, int position) {
         SpecialOfferPopup popup = CreatePopup<SpecialOfferPopup>();
+        popup.SetOffer(new OfferSetup.Offer { OfferKind = OfferSetup.OfferKind.Artifact, ArtifactKind = item.ArtifactKind, ArtifactLevel = item.Level });
         popup.SetArtifact(item);
+        UIEventListener.Get(popup.BuyButton).onClick = go => popup.Buy();
         popup.StartAnimation();
     }
 

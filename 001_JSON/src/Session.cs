@@ -3,6 +3,9 @@ using System.Collections.Generic;
 using UnityEngine;
 using Random = UnityEngine.Random;
 
+// The tests reach the scripts' internal classes (Session, The ...) as the scripts do.
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Game.Tests")]
+
 /// <summary>
 /// Static session state: the current game type, level and save, scene loading with an optional
 /// preloaded second scene, a short error log, and the language selection.

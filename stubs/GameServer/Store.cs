@@ -24,6 +24,7 @@ public class Player {
     public Dictionary<string, int> Campaigns = new();
     public List<Record> Records = new();
 }
+public record BonusReply(string _t, string bonusId, string bonusType, string rewardType, int amount, int day, bool completed);
 public class BonusState { public long LastDay; public int Chain, Count; }
 public class Gift { public string? Sender, Uid, Type; }
 public class Friend { public string Uid = ""; public string? Name, LastName, Photo; }
@@ -195,15 +196,17 @@ public class Store {
             p.Version = S(q, "version") ?? p.Version; p.Ip = S(q, "ip") ?? p.Ip;
         }
         p.LastSeen = Now;
-        return NewToken(p, init);
+        // The daily bonus of the day comes with the first log-in of that day.
+        var daily = ReportBonus(p, new JsonObject { ["bonusId"] = "chainedBonus" }) as BonusReply;
+        return NewToken(p, init, daily != null && daily.completed ? new List<BonusReply> { daily } : null);
     }
 
-    object NewToken(Player p, bool withUserId = false) {
+    object NewToken(Player p, bool withUserId = false, List<BonusReply>? bonuses = null) {
         string token = Guid.NewGuid().ToString("N");
         p.Tokens.Add(token);
         if (p.Tokens.Count > 5) p.Tokens.RemoveAt(0);
         double giftAfter = Math.Max(0, p.LastGiftAt + 24 * 3600_000L - Now) / 1000.0;
-        return new { _t = "LoginToken", loginToken = token, giftAfter = p.LastGiftAt == 0 || giftAfter == 0 ? (double?)null : giftAfter, userId = withUserId ? p.Id : (long?)null };
+        return new { _t = "LoginToken", loginToken = token, bonuses, giftAfter = p.LastGiftAt == 0 || giftAfter == 0 ? (double?)null : giftAfter, userId = withUserId ? p.Id : (long?)null };
     }
 
     object Register(Player p, JsonObject q) {
@@ -295,7 +298,7 @@ public class Store {
         }
         var reward = def.Rewards[state.Chain % def.Rewards.Count];
         if (grant) Credit(p, reward.Type, reward.Amount);
-        return new { _t = "BonusResponse", bonusId = id, bonusType = def.Type, rewardType = reward.Type, amount = reward.Amount, day = state.Chain, completed = grant };
+        return new BonusReply("BonusResponse", id, def.Type, reward.Type, reward.Amount, state.Chain, grant);
     }
 
     public object AddGiftCard(JsonObject q) {
@@ -328,7 +331,10 @@ public class Store {
         int sent = 0;
         foreach (var uid in Strings(q, "uids")) {
             if (ByUid(uid) is not Player to || to == p) continue;
-            to.PendingGifts.Add(new Gift { Sender = p.Nick ?? p.Uid, Uid = p.Uid, Type = S(q, "giftType") ?? "LIFE" });
+            string type = S(q, "giftType") ?? "LIFE";
+            to.PendingGifts.Add(new Gift { Sender = p.Nick ?? p.Uid, Uid = p.Uid, Type = type });
+            // The receiver's client only shows the gift; the life it brings is credited here.
+            if (type == "LIFE") to.Wealth["LIVES"] = Math.Min(MaxLives, Lives(to) + 1);
             sent++;
         }
         p.LastGiftAt = Now;

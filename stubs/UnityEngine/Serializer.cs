@@ -18,6 +18,7 @@ namespace UnityEngine {
                 || t == typeof(Transform) || t == typeof(GameObject) || t == typeof(object);
         }
 
+        static bool NotSerialized(FieldInfo f) { return f.IsDefined(typeof(NonSerializedAttribute), false); }
         static bool IsBackingField(FieldInfo f) { return f.Name.StartsWith("<") && f.Name.EndsWith("k__BackingField"); }
 
         // Fields the engine would serialize: public or [SerializeField], not static/readonly/[NonSerialized], of a serializable type.
@@ -28,7 +29,7 @@ namespace UnityEngine {
             List<FieldInfo> l = new List<FieldInfo>();
             for (Type t = type; t != null && !IsCore(t); t = t.BaseType) {
                 foreach (FieldInfo f in t.GetFields(Flags)) {
-                    if (f.IsStatic || f.IsLiteral || f.IsNotSerialized) continue;
+                    if (f.IsStatic || f.IsLiteral || NotSerialized(f)) continue;
                     bool backing = withBacking && IsBackingField(f);
                     if (f.IsInitOnly && !backing) continue;
                     if (!(f.IsPublic || backing || f.IsDefined(typeof(SerializeField), true))) continue;
@@ -115,7 +116,7 @@ namespace UnityEngine {
         internal static void FillReferences(Component c) {
             for (Type t = c.GetType(); t != null && !IsCore(t); t = t.BaseType) {
                 foreach (FieldInfo f in t.GetFields(Flags)) {
-                    if (f.IsStatic || f.IsInitOnly || f.IsNotSerialized || !typeof(Object).IsAssignableFrom(f.FieldType)) continue;
+                    if (f.IsStatic || f.IsInitOnly || NotSerialized(f) || !typeof(Object).IsAssignableFrom(f.FieldType)) continue;
                     if (!(f.IsPublic || f.IsDefined(typeof(SerializeField), true))) continue;
                     if ((Object)f.GetValue(c) != null) continue;
                     Object p = Placeholder(f.FieldType, f.Name);
@@ -188,7 +189,7 @@ namespace UnityEngine {
             lock (allFieldCache) if (allFieldCache.TryGetValue(type, out r)) return r;
             List<FieldInfo> l = new List<FieldInfo>();
             for (Type t = type; t != null && !IsCore(t); t = t.BaseType) {
-                foreach (FieldInfo f in t.GetFields(Flags)) if (!f.IsStatic && !f.IsLiteral && !f.IsInitOnly && !f.IsNotSerialized) l.Add(f);
+                foreach (FieldInfo f in t.GetFields(Flags)) if (!f.IsStatic && !f.IsLiteral && !f.IsInitOnly && !NotSerialized(f)) l.Add(f);
             }
             r = l.ToArray();
             lock (allFieldCache) allFieldCache[type] = r;
