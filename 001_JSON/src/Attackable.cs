@@ -480,8 +480,9 @@ public class Attackable : LivingCreature {
         if (hitAccumulator <= 0) {
             return;
         }
-        // Hits on a stack's monsters are applied together, so they show as one damage number.
-        if (monster != null && monster.Stack != null) {
+        // Hits on a stack's monsters are applied together, so they show as one damage number. A monster
+        // that left its group (RemoveMonster clears Group, not Stack) takes its own.
+        if (monster != null && monster.Group != null && monster.Stack != null) {
             monster.Stack.ApplyHit();
         } else {
             ApplyHit();

@@ -18,6 +18,8 @@ public class CreateDuelPopup : IngamePopup
             Session.IntegrationService.DuelCancelRequest();
             Close();
         };
+        // The popup stands for the challenge being made: it has only a cancel button.
+        StartDuel();
     }
 
 

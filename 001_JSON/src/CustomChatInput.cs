@@ -62,11 +62,16 @@ public class CustomChatInput : MonoBehaviour
         return theDate.ToString("HH:mm:ss tt");
     }
 
+    int lastShownId;
+
     /// <summary>
     /// Message types other than these three are silently dropped.
     /// </summary>
     void AddMessage(ChatMsg msg)
     {
+        // A poll in flight while sending brings the same lines as the send's reply: each shows once.
+        if (msg.id <= lastShownId) return;
+        lastShownId = msg.id;
         switch (msg.type)
         {
             case MsgType.MGame:

@@ -64,6 +64,7 @@ public class GameGUI : Script
     {
         // Both resources must be loaded here. AnimatePrice uses priceCostPrefab, and Update moves
         // aimPoint every frame once the game starts.
+        GuiBase.CheckOrAddUIRoot();
         priceCostPrefab = Resources.Load("PriceCost", typeof (Transform)) as Transform;
         aimPoint = Instantiate(Resources.Load("AimPoint/AimPoint", typeof (Transform))) as Transform;
         aimPoint.gameObject.SetActive(false);

@@ -271,6 +271,9 @@ public class GameLogic : MonoBehaviour
             foreach (var side in MainSides())
             {
                 if (!side.IsOwner) continue;
+                // Each side starts with its race's default attack researched, so its hero can shoot.
+                List<SpellKind> spells;
+                if (MultiplayerSetup.InitialSpells.TryGetValue(side.Race, out spells)) side.ResearchDefaultAttack(spells);
                 side.AddHero();
                 if (side.Control == PlayerControl.Computer && side.skirmishAI == null)
                 {

@@ -16,14 +16,15 @@ public class GameResources : IEnumerable<KeyValuePair<ResourceType, int>>
     }
 
     /// <summary>
-    /// Only the types with an amount get an entry.
+    /// Only the types with an amount get an entry. Energy comes last: the heroes' shots cost
+    /// (0, 0, 0, 1), one energy (a bullet) a shot.
     /// </summary>
-    public GameResources(int wood, int crystal, int energy = 0, int gold = 0)
+    public GameResources(int wood, int crystal, int gold = 0, int energy = 0)
     {
         if (wood != 0) Set(ResourceType.Wood, wood);
         if (crystal != 0) Set(ResourceType.Crystal, crystal);
-        if (energy != 0) Set(ResourceType.Energy, energy);
         if (gold != 0) Set(ResourceType.Gold, gold);
+        if (energy != 0) Set(ResourceType.Energy, energy);
     }
 
     public GameResources(GameResources other)

@@ -148,7 +148,28 @@ public static class GoldSetup
 			{ MonsterKind.Elemental,					new lfloat(2500, 2500, 0) { new Curve(1, 1, 47500, 0) } },
 			{ MonsterKind.Fencer,					    new lfloat(2000, 2000, 0) { new Curve(1, 1, 38000, 0) } },
 			{ MonsterKind.Druid,				        new lfloat(5000, 5000, 0) { new Curve(1, 1, 145000, 0) } },
-			{ MonsterKind.Golem,					    new lfloat(250, 250, 0) { new Curve(1, 1, -250, 0) } }
+			{ MonsterKind.Golem,					    new lfloat(250, 250, 0) { new Curve(1, 1, -250, 0) } },
+			// The units the campaigns' tiers hold, priced as the kinds above of the same tier.
+			{ MonsterKind.RevoGirl, new lfloat(250, 250, 0) { new Curve(1, 1, -250, 0) } },
+			{ MonsterKind.ElfArcher, new lfloat(250, 250, 0) { new Curve(1, 1, -250, 0) } },
+			{ MonsterKind.AlienWithGun, new lfloat(250, 250, 0) { new Curve(1, 1, -250, 0) } },
+			{ MonsterKind.Hammer, new lfloat(250, 250, 0) { new Curve(1, 1, 2250, 0) } },
+			{ MonsterKind.Scorpion, new lfloat(250, 250, 0) { new Curve(1, 1, 2250, 0) } },
+			{ MonsterKind.WalkingMine, new lfloat(250, 250, 0) { new Curve(1, 1, 2250, 0) } },
+			{ MonsterKind.SawMachine, new lfloat(500, 500, 0) { new Curve(1, 1, 9500, 0) } },
+			{ MonsterKind.SteamoCopter, new lfloat(500, 500, 0) { new Curve(1, 1, 9500, 0) } },
+			{ MonsterKind.GiantAnt, new lfloat(500, 500, 0) { new Curve(1, 1, 9500, 0) } },
+			{ MonsterKind.Mastadont, new lfloat(500, 500, 0) { new Curve(1, 1, 9500, 0) } },
+			{ MonsterKind.Interceptor, new lfloat(500, 500, 0) { new Curve(1, 1, 9500, 0) } },
+			{ MonsterKind.DeathBall, new lfloat(500, 500, 0) { new Curve(1, 1, 9500, 0) } },
+			{ MonsterKind.Cannon, new lfloat(1000, 1000, 0) { new Curve(1, 1, 14000, 0) } },
+			{ MonsterKind.Eagle, new lfloat(1000, 1000, 0) { new Curve(1, 1, 14000, 0) } },
+			{ MonsterKind.Ent, new lfloat(1000, 1000, 0) { new Curve(1, 1, 14000, 0) } },
+			{ MonsterKind.Disenergizer, new lfloat(1000, 1000, 0) { new Curve(1, 1, 14000, 0) } },
+			{ MonsterKind.MindController, new lfloat(1000, 1000, 0) { new Curve(1, 1, 14000, 0) } },
+			{ MonsterKind.Airship, new lfloat(2500, 2500, 0) { new Curve(1, 1, 47500, 0) } },
+			{ MonsterKind.Dragon, new lfloat(2500, 2500, 0) { new Curve(1, 1, 47500, 0) } },
+			{ MonsterKind.Ufo, new lfloat(2500, 2500, 0) { new Curve(1, 1, 47500, 0) } }
 		};
 
 		// Healing is given as the literal 0 instead of a constructed lfloat, so it relies on a

@@ -154,8 +154,25 @@ public static class GuiBase {
         prefabs.floatingTextPrefab = AddFloatingText(templates, "FloatingText", Color.yellow);
         prefabs.floatingTextRedPrefab = AddFloatingText(templates, "FloatingTextRed", Color.red);
         prefabs.floatingTextPurplePrefab = AddFloatingText(templates, "FloatingTextPurple", new Color(0.7f, 0.4f, 1f));
+        AddSmallPopupPrefabs();
 
         holder.SetActive(true);
+    }
+
+    /// <summary>
+    /// SmallPopup and SmallPopupButton load their prefabs from Resources by path as plain objects:
+    /// the blank ones the engine stand-in answers get the popup script and its parts, and the
+    /// button's background, label, collider and button.
+    /// </summary>
+    static void AddSmallPopupPrefabs() {
+        GameObject popup = ((Transform)Resources.Load(PopupPath + "SmallPopup", typeof(Transform))).gameObject;
+        if (popup.GetComponent<SmallPopup>() == null) MakeMissingParts(popup.AddComponent<SmallPopup>(), 0);
+        GameObject button = ((Transform)Resources.Load(PopupPath + "SmallPopupButton", typeof(Transform))).gameObject;
+        if (button.GetComponent<UIButton>() != null) return;
+        AddTemplate(button, "ButtonBg").AddComponent<UISprite>();
+        AddTemplate(button, "ButtonLabel").AddComponent<UILabel>();
+        button.AddComponent<BoxCollider>();
+        button.AddComponent<UIButton>();
     }
 
     static GameObject AddPanel(GameObject root, string name, int depth) {
@@ -260,8 +277,11 @@ public static class GuiBase {
     }
 
     public static bool ShowLanguagesPopup(Action onChange, LanguagePickerPopup prefab) {
-        if (prefab == null || PopupPanel == null) return false;
         LanguagePickerPopup popup = CreatePopup(prefab);
+        // A language button picks its language when clicked.
+        foreach (LanguageButton button in popup.GetComponentsInChildren<LanguageButton>()) {
+            UIEventListener.Get(button.gameObject).onClick = go => button.SetLanguage();
+        }
         popup.onClose = onChange;
         popup.StartAnimation();
         return true;
@@ -372,20 +392,26 @@ public static class GuiBase {
             if ((f.GetValue(owner) as UnityEngine.Object) != null) continue;
             GameObject part = NGUITools.AddChild(owner.gameObject);
             part.name = f.Name;
+            // A template the popup copies (a "...Prefab" part) stays hidden itself.
+            bool template = f.Name.EndsWith("Prefab");
             // A container part (a panel, a list's contents) fades and clips as a panel.
             bool container = f.Name.IndexOf("panel", StringComparison.OrdinalIgnoreCase) >= 0;
             if (container && (f.FieldType == typeof(GameObject) || f.FieldType == typeof(Transform))) part.AddComponent<UIPanel>();
             if (f.FieldType == typeof(GameObject)) {
+                part.SetActive(!template);
                 f.SetValue(owner, part);
             } else if (f.FieldType == typeof(Transform)) {
+                part.SetActive(!template);
                 f.SetValue(owner, part.transform);
             } else {
                 part.SetActive(false);
                 Component component = part.AddComponent(f.FieldType);
-                // A button is drawn by its own sprite (its tween target), which its state tints.
+                // A button is drawn by its own sprite (its tween target), which its state tints; a
+                // label can fit a background to its text.
                 if (component is UIButton) part.AddComponent<UISprite>();
+                if (component is UILabel) part.AddComponent<LabelSizeListener>();
                 if (depth < 2) MakeMissingParts(component, depth + 1);
-                part.SetActive(true);
+                part.SetActive(!template);
                 f.SetValue(owner, component);
             }
         }

@@ -1088,7 +1088,9 @@ public class PlayerClass
         if (current == null || !current.CanMove()) return;
         if (!manualMoving || current.graphTraveler.state != GraphTraveler.State.Walk || current.graphTraveler.WantDirection != direction)
         {
-            current.StartMove(direction, false);
+            // A non-automatic start walks two frames and is not renewed by the same call again, so
+            // the hero walks on by itself until Update sees the calls stop.
+            current.StartMove(direction, true);
         }
         manualMoving = true;
         manualMoveFrame = Time.frameCount;
@@ -1314,6 +1316,8 @@ public class PlayerClass
         if (defaults != null && defaults.ContainsKey(side))
         {
             result = defaults[side].Clone();
+            // As Players does for the computer's default: the bare default gets its progress entries.
+            result.CheckHero();
         }
         else
         {
@@ -1323,6 +1327,8 @@ public class PlayerClass
         {
             result.Merge(levelPlayers[side]);
         }
+        // The hero's skill values its config is made from (GetHeroConfigRaw reads them).
+        result.RecalculateSkills();
         return result;
     }
 
