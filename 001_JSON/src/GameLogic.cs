@@ -697,12 +697,14 @@ public class GameLogic : MonoBehaviour
         int index = 0;
         foreach (var drop in drops)
         {
-            if (drop.Value == null || Random.value >= drop.Value.GetValue(level)) continue;
+            // Only a kind the player doesn't own drops; it gets its serial (0 marks an empty slot) as a new artifact.
+            var owner = The.Players.Local.sessionPlayer;
+            if (drop.Value == null || !owner.CanDropArtifact(drop.Key) || Random.value >= drop.Value.GetValue(level)) continue;
             var prefab = Resources.Load("ArtifactObject", typeof(ArtifactObject)) as ArtifactObject;
             if (prefab == null) return;
             var artifactObject = Object.Instantiate(prefab) as ArtifactObject;
             artifactObject.gameObject.SetActive(true);
-            artifactObject.ManualStart(new Artifact(drop.Key, Math.Max(1, level), 0), position, index++);
+            artifactObject.ManualStart(owner.CreateArtifact(drop.Key, Math.Max(1, level)), position, index++);
         }
     }
 

@@ -49,9 +49,8 @@ public static class GoldSetup
 	public static Dictionary<BuildingKind, DropConfig> BuildingDrop;
 
 	/// <summary>
-	/// Looks up MonsterUpgradeCost, not a separate unlock table. Many MonsterKind values that
-	/// appear in MonsterDrop, such as RevoGirl or Hammer, have no entry there and take the error
-	/// path below.
+	/// Looks up MonsterUpgradeCost, not a separate unlock table. MonsterKind values without an
+	/// entry there (the small and boss variants) take the error path below.
 	/// </summary>
 	public static int MonsterUnlockCost(MonsterKind monster)
 	{
@@ -114,6 +113,8 @@ public static class GoldSetup
 			{ BuildingKind.CrystalTemple,		    new lfloat(0, 10000, 0) },
 			{ BuildingKind.PredatorFlower,		    new lfloat(5000, 5000, 0) },
 			{ BuildingKind.ElfCamp,		            new lfloat(10000, 5000, 0) },
+			{ BuildingKind.ElfCaveHut,		        new lfloat(0, 0, 0) },
+			{ BuildingKind.ElvenGates,		        new lfloat(0, 0, 0) },
 
 	#endregion
 
@@ -124,6 +125,7 @@ public static class GoldSetup
 			{ BuildingKind.PrismaticEnergiser,		new lfloat(0, 5000, 0) },
 			{ BuildingKind.PrismaticTower,		    new lfloat(5000, 5000, 0) },
 			{ BuildingKind.WarpGate,		        new lfloat(10000, 5000, 0) },
+			{ BuildingKind.SolarPowerStation,		new lfloat(0, 0, 0) },
 
 	#endregion
 		};
@@ -342,6 +344,9 @@ public static class GoldSetup
 			{ BuildingKind.PrismaticTower,     new DropConfig {} },
 			{ BuildingKind.WarpGate,           new DropConfig {} },
 			{ BuildingKind.Cage,               new DropConfig {} },
+			{ BuildingKind.ElfCaveHut,         new DropConfig {} },
+			{ BuildingKind.ElvenGates,         new DropConfig {} },
+			{ BuildingKind.SolarPowerStation,  new DropConfig {} },
 		};
 	}
 }
