@@ -524,7 +524,8 @@ public class BuildingSpawn : Spawn
             }
             isAllowed = atLeastOneAllowed;
         }
-        if (isAllowed && upgradeButton == null)
+        // The slot's button sits on the HUD's minimap; a level without the HUD has none.
+        if (isAllowed && upgradeButton == null && GameUIPanel.GetMinimapPanel() != null)
         {
             upgradeButton = The.gameLogic.gui.CreateBuildingSlotButton(this);
         }

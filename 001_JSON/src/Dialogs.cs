@@ -67,7 +67,7 @@ public class Dialogs : MonoBehaviour
 	/// </summary>
 	public static void SkipCurrentSession()
     {
-		foreach (Dialog cancelDialog in singleton.dialogs)
+		foreach (Dialog cancelDialog in new List<Dialog>(singleton.dialogs))
 			cancelDialog.Cancel();
     }
 }

@@ -278,9 +278,9 @@ public static class GuiBase {
 
     public static bool ShowLanguagesPopup(Action onChange, LanguagePickerPopup prefab) {
         LanguagePickerPopup popup = CreatePopup(prefab);
-        // A language button picks its language when clicked.
+        // A language button picks its language when clicked (the template it is copied from is none).
         foreach (LanguageButton button in popup.GetComponentsInChildren<LanguageButton>()) {
-            UIEventListener.Get(button.gameObject).onClick = go => button.SetLanguage();
+            if (button != popup.LangaugeButtonPrefab) UIEventListener.Get(button.gameObject).onClick = go => button.SetLanguage();
         }
         popup.onClose = onChange;
         popup.StartAnimation();
@@ -392,16 +392,12 @@ public static class GuiBase {
             if ((f.GetValue(owner) as UnityEngine.Object) != null) continue;
             GameObject part = NGUITools.AddChild(owner.gameObject);
             part.name = f.Name;
-            // A template the popup copies (a "...Prefab" part) stays hidden itself.
-            bool template = f.Name.EndsWith("Prefab");
             // A container part (a panel, a list's contents) fades and clips as a panel.
             bool container = f.Name.IndexOf("panel", StringComparison.OrdinalIgnoreCase) >= 0;
             if (container && (f.FieldType == typeof(GameObject) || f.FieldType == typeof(Transform))) part.AddComponent<UIPanel>();
             if (f.FieldType == typeof(GameObject)) {
-                part.SetActive(!template);
                 f.SetValue(owner, part);
             } else if (f.FieldType == typeof(Transform)) {
-                part.SetActive(!template);
                 f.SetValue(owner, part.transform);
             } else {
                 part.SetActive(false);
@@ -411,7 +407,7 @@ public static class GuiBase {
                 if (component is UIButton) part.AddComponent<UISprite>();
                 if (component is UILabel) part.AddComponent<LabelSizeListener>();
                 if (depth < 2) MakeMissingParts(component, depth + 1);
-                part.SetActive(!template);
+                part.SetActive(true);
                 f.SetValue(owner, component);
             }
         }

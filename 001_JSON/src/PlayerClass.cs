@@ -86,6 +86,8 @@ public class PlayerClass
         gameInfo = new GameInfo();
         sessionPlayer.player = this;
         sessionPlayer.gameInfo = gameInfo;
+        // The skill values the hero's config and spells read (GetHeroConfigRaw, GetSkillValue).
+        sessionPlayer.RecalculateSkills();
         UnitBuildContainer = new UnitBuildSpells(this);
         CustomSpellContainer = new SpellContainer(null, null, this);
         Vision = new VisionMap();
@@ -1327,8 +1329,6 @@ public class PlayerClass
         {
             result.Merge(levelPlayers[side]);
         }
-        // The hero's skill values its config is made from (GetHeroConfigRaw reads them).
-        result.RecalculateSkills();
         return result;
     }
 

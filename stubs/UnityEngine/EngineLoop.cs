@@ -47,6 +47,7 @@ namespace UnityEngine {
         }
 
         public static void Reset() {
+            NetworkTransport.Shutdown();
             foreach (GameObject go in gameObjects.ToArray()) if (go.transform.parent == null) DestroyNow(go);
             gameObjects.Clear(); behaviours.Clear(); running.Clear(); invokes.Clear();
             destroyQueue.Clear(); delayedDestroys.Clear(); pendingLoads.Clear();
@@ -71,6 +72,7 @@ namespace UnityEngine {
             for (int i = delayedDestroys.Count - 1; i >= 0; i--) {
                 if (delayedDestroys[i].Value <= Time.gameTime) { QueueDestroy(delayedDestroys[i].Key); delayedDestroys.RemoveAt(i); }
             }
+            NetworkTransport.Pump();
             RunStarts();
             if (Time.fixedDeltaTime > 0f) {
                 while (Time.fixedTimeNow + Time.fixedDeltaTime <= Time.gameTime) {

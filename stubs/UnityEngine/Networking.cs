@@ -1,5 +1,6 @@
-// Stand-in for the Unity engine's legacy networking (not the engine): for now plain holders that compile and
-// answer "not connected"; no message leaves this program.
+// Stand-in for the Unity engine's legacy networking (not the engine): Network, NetworkView with [RPC] calls, the
+// players and view ids, and MasterServer. Copies of the program on this machine really connect (NetworkTransport:
+// TCP over loopback); the master server is the game-server stand-in (MasterServerClient: HTTP).
 using System;
 using System.Collections.Generic;
 
@@ -12,6 +13,7 @@ namespace UnityEngine {
         NATTargetConnectionLost = 71, NATPunchthroughFailed = 73
     }
     public enum NetworkDisconnection { LostConnection = 20, Disconnected = 19 }
+    public enum NetworkPeerType { Disconnected = 0, Server = 1, Client = 2, Connecting = 3 }
     public enum MasterServerEvent { RegistrationFailedGameName = 0, RegistrationFailedGameType = 1, RegistrationFailedNoServer = 2, RegistrationSucceeded = 3, HostListReceived = 4 }
     public enum ConnectionTesterStatus {
         Error = -2, Undetermined = -1, PublicIPIsConnectable = 2, PublicIPPortBlocked = 3, PublicIPNoServerStarted = 4,
@@ -22,11 +24,12 @@ namespace UnityEngine {
     [AttributeUsage(AttributeTargets.Method)]
     public sealed class RPC : Attribute { }
 
+    // A peer: the server is 0, clients 1, 2, ...; -1 is this program while it is not connected.
     public struct NetworkPlayer : IEquatable<NetworkPlayer> {
         internal int index;
         internal NetworkPlayer(int index) { this.index = index; }
-        public string ipAddress { get { return "127.0.0.1"; } }
-        public int port { get { return 0; } }
+        public string ipAddress { get { return NetworkTransport.IpOf(index); } }
+        public int port { get { return NetworkTransport.PortOf(index); } }
         public bool Equals(NetworkPlayer o) { return index == o.index; }
         public override bool Equals(object o) { return o is NetworkPlayer && Equals((NetworkPlayer)o); }
         public override int GetHashCode() { return index; }
@@ -35,6 +38,7 @@ namespace UnityEngine {
         public override string ToString() { return index.ToString(); }
     }
 
+    // 0 is unassigned; scene views have ids < 0, allocated ids carry their owner (NetworkTransport.AllocateViewId).
     public struct NetworkViewID : IEquatable<NetworkViewID> {
         internal int id;
         public static NetworkViewID unassigned { get { return new NetworkViewID(); } }
@@ -43,7 +47,10 @@ namespace UnityEngine {
         public override int GetHashCode() { return id; }
         public static bool operator ==(NetworkViewID a, NetworkViewID b) { return a.id == b.id; }
         public static bool operator !=(NetworkViewID a, NetworkViewID b) { return a.id != b.id; }
-        public override string ToString() { return "ViewID " + id; }
+        public override string ToString() {
+            if (id == 0) return "Unassigned ViewID";
+            return id < 0 ? "SceneID: " + (-id) : "AllocatedID: " + (id & ((1 << 22) - 1)) + " owner " + NetworkTransport.OwnerOf(id);
+        }
     }
 
     public struct NetworkMessageInfo {
@@ -62,47 +69,87 @@ namespace UnityEngine {
     }
 
     public class NetworkView : Behaviour {
-        static int lastId;
-        public NetworkViewID viewID { get; set; } = new NetworkViewID { id = ++lastId };
-        public int group { get; set; }
-        public bool isMine { get { return true; } }
-        public void RPC(string name, RPCMode mode, params object[] args) { }
-        public void RPC(string name, NetworkPlayer target, params object[] args) { }
-        public static NetworkView Find(NetworkViewID viewID) {
-            foreach (Object o in EngineLoop.FindObjects(typeof(NetworkView), false)) if (((NetworkView)o).viewID == viewID) return (NetworkView)o;
-            return null;
+        // Set by the constructor and copied by Instantiate: a copy finds a number not its own and takes an allocated
+        // id; a view made any other way is a scene view, with the id every copy of the program gives it.
+        int bornAs;
+        [NonSerialized] internal int id;
+
+        public NetworkView() { bornAs = GetHashCode(); }
+
+        public NetworkViewID viewID {
+            get {
+                if (id == 0 && owner != null && !NetworkTransport.IsAsset(owner)) {
+                    if (IsCopy) id = NetworkTransport.AllocateViewId(); else NetworkTransport.ResolveSceneViews();
+                }
+                return new NetworkViewID { id = id };
+            }
+            set { id = value.id; }
         }
+        internal bool IsCopy { get { return bornAs != GetHashCode(); } }
+        internal bool HasId(int value) { return id == value; }
+        public int group { get; set; }
+        public bool isMine {
+            get { return NetworkTransport.role == NetworkTransport.Role.None || NetworkTransport.OwnerOf(viewID.id) == NetworkTransport.playerIndex; }
+        }
+        public void RPC(string name, RPCMode mode, params object[] args) { NetworkTransport.Send(this, name, (int)mode, 0, args); }
+        public void RPC(string name, NetworkPlayer target, params object[] args) { NetworkTransport.Send(this, name, -1, target.index, args); }
+        public static NetworkView Find(NetworkViewID viewID) { return NetworkTransport.FindView(viewID); }
     }
 
     public static class Network {
-        public static NetworkPlayer player { get { return new NetworkPlayer(0); } }
-        public static NetworkPlayer[] connections { get { return new NetworkPlayer[0]; } }
-        public static bool isServer { get; private set; }
-        public static bool isClient { get; private set; }
+        public static NetworkPlayer player { get { return new NetworkPlayer(NetworkTransport.playerIndex); } }
+        public static NetworkPlayer[] connections { get { return Array.ConvertAll(NetworkTransport.Connections(), i => new NetworkPlayer(i)); } }
+        public static bool isServer { get { return NetworkTransport.role == NetworkTransport.Role.Server; } }
+        public static bool isClient { get { return NetworkTransport.role == NetworkTransport.Role.Client; } }
+        public static NetworkPeerType peerType {
+            get {
+                switch (NetworkTransport.role) {
+                    case NetworkTransport.Role.Server: return NetworkPeerType.Server;
+                    case NetworkTransport.Role.Client: return NetworkPeerType.Client;
+                    case NetworkTransport.Role.Connecting: return NetworkPeerType.Connecting;
+                    default: return NetworkPeerType.Disconnected;
+                }
+            }
+        }
         public static string natFacilitatorIP { get; set; } = "127.0.0.1";
         public static int natFacilitatorPort { get; set; } = 50005;
-        public static NetworkConnectionError InitializeServer(int connections, int listenPort, bool useNat) { return NetworkConnectionError.CreateSocketOrThreadFailure; }
-        public static NetworkConnectionError Connect(string IP, int remotePort) { return NetworkConnectionError.ConnectionFailed; }
-        public static NetworkConnectionError Connect(string GUID) { return NetworkConnectionError.ConnectionFailed; }
-        public static NetworkConnectionError Connect(HostData hostData) { return NetworkConnectionError.ConnectionFailed; }
-        public static void Disconnect() { isServer = isClient = false; }
-        public static void CloseConnection(NetworkPlayer target, bool sendDisconnectionNotification) { }
+
+        public static NetworkConnectionError InitializeServer(int connections, int listenPort, bool useNat) {
+            return NetworkTransport.StartServer(connections, listenPort, useNat);
+        }
+        public static NetworkConnectionError Connect(string IP, int remotePort) { return NetworkTransport.StartClient(IP, remotePort); }
+        // By a host's GUID: the address comes from the master server's host list (no NAT on loopback).
+        public static NetworkConnectionError Connect(string GUID) {
+            HostData h = MasterServerClient.HostByGuid(GUID);
+            if (h == null || h.ip.Length == 0) return NetworkConnectionError.NATTargetNotConnected;
+            return NetworkTransport.StartClient(h.ip[0], h.port);
+        }
+        public static NetworkConnectionError Connect(HostData hostData) {
+            if (hostData == null) return NetworkConnectionError.IncorrectParameters;
+            if (hostData.useNat) return Connect(hostData.guid);
+            return NetworkTransport.StartClient(hostData.ip.Length > 0 ? hostData.ip[0] : "", hostData.port);
+        }
+        public static void Disconnect() { NetworkTransport.Disconnect(); }
+        public static void CloseConnection(NetworkPlayer target, bool sendDisconnectionNotification) {
+            NetworkTransport.CloseConnection(target.index, sendDisconnectionNotification);
+        }
+        // This machine talks over loopback, where every port it listens on can be reached.
         public static ConnectionTesterStatus TestConnection() { return ConnectionTesterStatus.PublicIPIsConnectable; }
         public static ConnectionTesterStatus TestConnectionNAT() { return ConnectionTesterStatus.PublicIPIsConnectable; }
-        public static void SetLevelPrefix(int prefix) { }
-        public static void RemoveRPCs(NetworkPlayer playerToRemove) { }
-        public static void DestroyPlayerObjects(NetworkPlayer playerToDestroy) { }
+        public static void SetLevelPrefix(int prefix) { NetworkTransport.levelPrefix = prefix; }
+        public static void RemoveRPCs(NetworkPlayer playerToRemove) { NetworkTransport.RemoveRPCs(playerToRemove.index); }
+        public static void DestroyPlayerObjects(NetworkPlayer playerToDestroy) { NetworkTransport.DestroyPlayerObjects(playerToDestroy.index); }
+        public static NetworkViewID AllocateViewID() { return new NetworkViewID { id = NetworkTransport.AllocateViewId() }; }
     }
 
     public static class MasterServer {
-        static readonly List<HostData> hosts = new List<HostData>();
         public static string ipAddress { get; set; } = "127.0.0.1";
         public static int port { get; set; } = 23466;
         public static void RegisterHost(string gameTypeName, string gameName) { RegisterHost(gameTypeName, gameName, ""); }
-        public static void RegisterHost(string gameTypeName, string gameName, string comment) { }
-        public static void UnregisterHost() { }
-        public static void RequestHostList(string gameTypeName) { }
-        public static HostData[] PollHostList() { return hosts.ToArray(); }
-        public static void ClearHostList() { hosts.Clear(); }
+        public static void RegisterHost(string gameTypeName, string gameName, string comment) { MasterServerClient.Register(gameTypeName, gameName, comment); }
+        public static void UnregisterHost() { MasterServerClient.Unregister(); }
+        public static void RequestHostList(string gameTypeName) { MasterServerClient.RequestHosts(gameTypeName); }
+        public static HostData[] PollHostList() { return MasterServerClient.Hosts(); }
+        public static void ClearHostList() { MasterServerClient.ClearHosts(); }
     }
 }

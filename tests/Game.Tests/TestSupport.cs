@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -10,11 +11,16 @@ using Xunit;
 // The engine stand-in and the scripts keep static state, so tests run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Each test starts on a fresh engine: no objects, time at zero, an empty PlayerPrefs folder of its own.
+// Each test starts on a fresh engine (no objects, time at zero, an empty PlayerPrefs folder of its own) with no player,
+// integration service or singleton left from the test before.
 public abstract class EngineTest : IDisposable {
     protected EngineTest() {
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N")));
         EngineLoop.Reset();
+        EngineLoop.SceneLoader = null;
+        ((System.Collections.IDictionary)typeof(SingletonScript).GetField("singletons", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+        Session.sessionPlayer = null;
+        Session.IntegrationService = null;
     }
 
     public virtual void Dispose() {

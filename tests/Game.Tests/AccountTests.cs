@@ -1,0 +1,153 @@
+using System;
+using Boomlagoon.JSON;
+using UnityEngine;
+using Xunit;
+
+// Jobs 2, 4 and 12: accounts, server saves and their merge, the daily bonus and gift cards, against the server stand-in.
+public class AccountTests : EngineTest, IClassFixture<GameServerFixture> {
+    readonly GameServerFixture server;
+
+    public AccountTests(GameServerFixture server) {
+        this.server = server;
+        StartTests.NewDevice();
+    }
+
+    string Post(string url, JsonObject body, string token) {
+        return StartTests.Post(server, url, body.ToString(), token);
+    }
+
+    // A player of another device, with an e-mail account and a server save of the given bonus gold.
+    void OtherAccount(string email, string password, int bonusGold) {
+        string token = StartTests.Token(StartTests.Post(server, "auth/login", "{\"uid\":\"" + email + "\"}"));
+        Post("account/register", new JsonObject { { "email", email }, { "password", Convert.ToBase64String(Encryption.Hash(password)) } }, token);
+        UploadSave(token, null, bonusGold);
+    }
+
+    // Another device's save of the player, made after the save of hash lastHash; its hash.
+    string UploadSave(string token, string lastHash, int bonusGold) {
+        SessionPlayer save = SessionPlayer.CreateDefaultSave(Campaign.HumanCampaign);
+        save.AddBonusGold(bonusGold);
+        string hash;
+        string text = save.GetSaveTextAndHash(out hash);
+        var body = new JsonObject { { "data", Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(text)) }, { "desc", "other" },
+            { "currentSaveHash", hash }, { "format", GlobalSetup.CurrentSaveFormatVersion } };
+        if (lastHash != null) body.Add("lastSaveHash", lastHash);
+        Assert.Contains("SaveLogInfo", Post("save", body, token));
+        return hash;
+    }
+
+    string ServerSaveHash(IntegrationService service) {
+        string reply = Post("save/info", new JsonObject(), service.CurrentAuth.loginToken);
+        return reply.Contains("NoSavesFound") ? null : JsonObject.Parse(reply).GetString("saveHash");
+    }
+
+    // The program starts again on this device: same prefs and device id, nothing else of the last run.
+    static void Restart() {
+        EngineLoop.Reset();
+        StartTests.NewDevice(true);
+    }
+
+    [Fact]
+    public void RegisterLogOutAndLogInWithAnotherEmailSwitchesToThatAccountsSave() {
+        OtherAccount("other@test.example", "secret", 700);
+        IntegrationService service = StartTests.OpenMainMenu();
+        bool registered = false;
+        service.Register("me@test.example", "mine", () => registered = true, s => { });
+        RunUntil(() => registered);
+        Assert.True(service.IsLoggedIn());
+
+        string registeredToken = service.CurrentAuth.loginToken;
+        MainMenu.GetInstance().Logout();
+        Assert.False(service.HasCredintials());
+        RunUntil(() => service.CurrentAuth.loginToken != registeredToken);
+        bool switched = false;
+        service.Login("other@test.example", "secret", () => switched = true, s => { });
+        RunUntil(() => switched && Session.Save != null);
+        Assert.True(service.IsLoggedIn());
+        Assert.Equal(700, (int)Session.Save.BonusGold);
+    }
+
+    [Fact]
+    public void LogInWithAWrongPasswordIsRefusedAndForgetsTheCredentials() {
+        OtherAccount("refused@test.example", "secret", 0);
+        IntegrationService service = StartTests.OpenMainMenu();
+        string deviceToken = service.CurrentAuth.loginToken;
+
+        service.Login("refused@test.example", "wrong", () => { }, s => { });
+        RunUntil(() => StartTests.MenuState() == MainMenu.MainMenuState.Login);
+        Assert.False(service.HasCredintials());
+        Assert.Equal(deviceToken, service.CurrentAuth.loginToken);
+    }
+
+    [Fact]
+    public void ServerSaveDiffersFromAChangedLocalSaveSoTheMergeDialogOffersBothAndTheServerOneIsTaken() {
+        IntegrationService service = StartTests.OpenMainMenu();
+        Session.Save = SessionPlayer.CreateDefaultSave(Campaign.HumanCampaign);
+        Session.SaveToServer();
+        string hash = null;
+        RunUntil(() => (hash = ServerSaveHash(service)) != null);
+        Assert.Equal(PlayerPrefs.GetString(SessionPlayer.SaveFileHash(string.Empty, SessionPlayer.RWMode.Read)), hash);
+        // Both change: the server save from another device, the local one here.
+        UploadSave(service.CurrentAuth.loginToken, hash, 300);
+        Session.Save.AddBonusGold(50);
+        Session.SoftSave();
+
+        Restart();
+        Application.LoadLevel("MainMenu");
+        Transform shown = null;
+        RunUntil(() => GuiBase.PanelCenter != null && (shown = GuiBase.PanelCenter.transform.FindChild("MergeDialog(Clone)")) != null
+            && shown.FindChild("Button2").FindChild("Label").GetComponent<UILabel>().text != Localization.Get("Loading"));
+
+        shown.FindChild("Button2").gameObject.SendMessage("OnClick");
+        RunUntil(() => Session.IntegrationService.Ready && Session.Save != null && Session.Save.BonusGold == 300);
+        Assert.Equal(300, (int)SessionPlayer.LoadProgressRaw(string.Empty).BonusGold);
+    }
+
+    [Fact]
+    public void StartDownloadsAServerSaveNewerThanTheLocalAndUploadsALocalSaveNewerThanTheServers() {
+        IntegrationService service = StartTests.OpenMainMenu();
+        Session.Save = SessionPlayer.CreateDefaultSave(Campaign.HumanCampaign);
+        Session.SaveToServer();
+        string hash = null;
+        RunUntil(() => (hash = ServerSaveHash(service)) != null && service.Ready);
+
+        // Only the server save changed (another device): the start brings it down.
+        string other = UploadSave(service.CurrentAuth.loginToken, hash, 900);
+        Restart();
+        service = StartTests.OpenMainMenu();
+        Assert.Equal(900, (int)Session.Save.BonusGold);
+
+        // Only the local save changed: the start sends it up.
+        Session.Save.AddBonusGold(50);
+        Session.SoftSave();
+        Restart();
+        service = StartTests.OpenMainMenu();
+        RunUntil(() => ServerSaveHash(service) != other);
+        Assert.Equal(950, (int)SessionPlayer.LoadProgressFromBytes(ServerSaveHash(service),
+            System.Text.Encoding.UTF8.GetBytes(Post("save/load", new JsonObject(), service.CurrentAuth.loginToken))).BonusGold);
+    }
+
+    [Fact]
+    public void DailyBonusComesOnceADayAndAGiftCardGivesItsGoldOnce() {
+        // A gift card made by whoever runs the server.
+        string card = "CARD-" + Guid.NewGuid().ToString("N");
+        StartTests.Post(server, "../admin/giftCards", new JsonObject { { "serial", card }, { "rewardType", "GOLD" }, { "amount", 2500 } }.ToString());
+        IntegrationService service = StartTests.OpenMainMenu();
+        Session.Save = SessionPlayer.CreateDefaultSave(Campaign.HumanCampaign);
+        Session.SoftSave();
+        UnityEngine.Object.FindObjectOfType<DailyBonusPopup>().Close();
+
+        for (int i = 0; i < 2; i++) {
+            GuiBase.GiftCardPopup(null);
+            GiftCardPopup popup = UnityEngine.Object.FindObjectOfType<GiftCardPopup>();
+            popup.message.value = card;
+            popup.ActivateGiftCard();
+            RunUntil(() => UnityEngine.Object.FindObjectOfType<GiftCardPopup>() == null && (i == 0 ? Session.Save.BonusGold == 3500 : UnityEngine.Object.FindObjectOfType<ConfirmPopup>() != null));
+        }
+        Assert.Equal(3500, (int)Session.LoadSave(false).BonusGold);
+
+        Restart();
+        StartTests.OpenMainMenu();
+        Assert.Null(UnityEngine.Object.FindObjectOfType<DailyBonusPopup>());
+    }
+}

@@ -1,0 +1,236 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// What a level scene holds, built as the test's input: a row of linked waypoints with the sides' main buildings
+// on slots at both ends and a free slot beside each, and the unit, building and spell prefabs the loading scene
+// registers through PrefabLibrary.Add (a spell's class is the one named after it or after what it does; the heroes'
+// energy shots carry HeroDefaultSpell, as SkirmishHeroAI takes them), the health bars and pickups of Resources.
+public static class BattleMap {
+    public static Node[] Build(int count = 5) {
+        var nodes = new Node[count];
+        for (int i = 0; i < count; i++) {
+            nodes[i] = new GameObject("Node" + i).AddComponent<Node>();
+            nodes[i].transform.position = new Vector3(i * 10, 0, 0);
+            nodes[i].NodeKind = NodeKind.Waypoint;
+            if (i > 0) nodes[i - 1].Next = nodes[i];
+        }
+        Slot(nodes[0], "Human", BuildingRole.Main);
+        Slot(nodes[count - 1], "Computer", BuildingRole.Main);
+        Slot(nodes[1], "Human", BuildingRole.Undefined);
+        Slot(nodes[count - 2], "Computer", BuildingRole.Undefined);
+        // The health bars' prefabs hold a renderer and material, the pickups' an animated child, the aim point an animation.
+        Resources.Load<Transform>("AimPoint/AimPoint").gameObject.AddComponent<Animation>();
+        foreach (var bar in new[] { "HealthBarRed", "HealthBarGreen", "HealthBarGray", "HealthBarBlack", "BulletBarBlue", "BulletBarBlack", "EnergyBarBlue", "EnergyBarBlack" }) {
+            Resources.Load<GameObject>("HealthBar/" + bar).AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
+        }
+        foreach (ResourceType type in Enum.GetValues(typeof(ResourceType))) {
+            new GameObject("Model").AddComponent<Animation>().transform.parent = Resources.Load<DroppedResource>("DroppedResource" + type).transform;
+        }
+        var config = new GameObject("Prefabs").AddComponent<PrefabConfig>();
+        config.Monsters = Enum.GetValues(typeof(MonsterKind)).Cast<MonsterKind>().Select(kind => {
+            var unit = Prefab<UnitPrefabConfig>(kind, typeof(Monster), typeof(Attackable), typeof(GraphTraveler), typeof(HealthBar), typeof(MobAnimatorEmpty));
+            unit.MonsterKind = kind;
+            return unit;
+        }).ToList();
+        config.Buildings = Enum.GetValues(typeof(BuildingKind)).Cast<BuildingKind>().Select(kind => {
+            var building = Prefab<BuildingPrefabConfig>(kind, typeof(Building), typeof(Attackable), typeof(GraphTraveler), typeof(HealthBar));
+            building.BuildingKind = kind;
+            return building;
+        }).ToList();
+        var spellTypes = typeof(Spell).Assembly.GetTypes().Where(t => typeof(Spell).IsAssignableFrom(t) && !t.IsAbstract).ToList();
+        config.Spells = Enum.GetValues(typeof(SpellKind)).Cast<SpellKind>().Select(kind => {
+            var type = spellTypes.FirstOrDefault(t => t.Name == kind.ToString() || t.Name == kind + "Spell");
+            if (kind == SpellKind.BuildUnit) type = typeof(UnitBuildNormalSpell);
+            if (kind == SpellKind.SteamReload || kind == SpellKind.CopterReload) type = typeof(ReloadSpell);
+            if (type == null) type = kind == SpellKind.Lightning || kind == SpellKind.AlienShot ? typeof(HeroDefaultSpell) : typeof(NormalAttack);
+            var spell = Prefab<SpellPrefabConfig>(kind, type);
+            spell.SpellKind = kind;
+            return spell;
+        }).ToList();
+        PrefabLibrary.Add(config);
+        new GameObject("Main Camera").AddComponent<Camera>().tag = "MainCamera";
+        return nodes;
+    }
+
+    // What the level's HUD holds: the counters' screen places pickups fly to, the level-up particles, the win screen.
+    public static void Hud(GameGUI gui) {
+        foreach (ResourceType type in Enum.GetValues(typeof(ResourceType))) gui.resourcePositions[type] = Vector2.zero;
+        gui.LevelUpParticlesMeshPrefab = Resources.Load<TweenScale>("LevelUpParticles").gameObject;
+        gui.WinScreenNewPrefab = GuiBase.Prefab(Resources.Load<WinScreenNew>("WinScreenNew"));
+        foreach (var star in new[] { gui.WinScreenNewPrefab.star1, gui.WinScreenNewPrefab.star2, gui.WinScreenNewPrefab.star3, gui.WinScreenNewPrefab.star4 }) {
+            star.gameObject.AddComponent<UISprite>();
+        }
+    }
+
+    // The game-server stand-in has a type named as the scripts' Player, so the side goes by name.
+    public static BuildingSpawn Slot(Node node, string side, BuildingRole initial) {
+        node.gameObject.AddComponent<Slot>();
+        var spawn = node.gameObject.AddComponent<BuildingSpawn>();
+        spawn.AllowedBuildings = new List<BuildingRole>();
+        spawn.BuildingLevelLimit = new List<BuildingLevelLimit>();
+        var owner = typeof(BuildingSpawn).GetField("InitialPlayer");
+        owner.SetValue(spawn, Enum.Parse(owner.FieldType, side));
+        spawn.InitialBuilding = initial;
+        return spawn;
+    }
+
+    // A prefab asset (not in the scene; its copies start active) holding the given parts.
+    static T Prefab<T>(object name, params Type[] parts) where T : Component {
+        var prefab = Resources.Load<T>("Test/" + name);
+        foreach (var part in parts) prefab.gameObject.AddComponent(part);
+        return prefab;
+    }
+}
+
+public class BattleTests : EngineTest {
+    // A skirmish level as the scene runs it: the sides made as the menu makes them, the map, then GameLogic.
+    internal static PlayerClass StartSkirmish(bool computerAi = true) {
+        Session.GameType = GameType.Skirmish;
+        The.CreateCustomPlayers();
+        The.Players.CreateSkirmishPlayers(Race.Human, Race.Nature, "Tester", DifficultyLevel.Normal);
+        BattleMap.Build();
+        BattleMap.Hud(new GameObject("GameLogic").AddComponent<GameLogic>().gui);
+        EngineLoop.RunFrames(3);
+        Assert.True(The.gameLogic.GameStarted);
+        if (!computerAi) The.gameLogic.RemoveSkimishAI(The.Players.Local.Enemy);
+        return The.Players.Local;
+    }
+
+    // Both sides played by SkirmishAI on a small map, until one main building falls: each side builds on its free
+    // slot, its units walk, fight and die, and the game ends with one main building standing.
+    [Fact]
+    public void SkirmishAiSidesFightUntilAMainBuildingFalls() {
+        var local = StartSkirmish();
+        var enemy = local.Enemy;
+        Assert.NotNull(local.Main);
+        Assert.NotNull(enemy.Main);
+        Assert.NotNull(enemy.skirmishAI);
+        The.gameLogic.AddComputerAI(local, new SkirmishConfig());
+        var units = new HashSet<Attackable>();
+        var buildings = new HashSet<Building>();
+        for (int t = 0; t < 900 && !The.gameLogic.GameEnded; t++) {
+            EngineLoop.RunFor(1f);
+            foreach (var unit in The.Cells.GetAllUnits()) if (unit.monster != null) units.Add(unit);
+            foreach (var spawn in The.gameLogic.buildingSpawns) if (spawn.building != null && spawn.building.buildingRole != BuildingRole.Main) buildings.Add(spawn.building);
+        }
+        Assert.True(The.gameLogic.GameEnded);
+        Assert.True(local.Main == null ^ enemy.Main == null);
+        Assert.Contains(units, u => !u.monster.IsHero && u.player == local);
+        Assert.Contains(units, u => !u.monster.IsHero && u.player == enemy);
+        Assert.Contains(units, u => !Attackable.IsAlive(u));
+        Assert.Contains(buildings, b => b.attackable.player == local);
+        Assert.Contains(buildings, b => b.attackable.player == enemy);
+    }
+
+    // Armour takes its share of a hit (100 / (100 + armour) gets through), effects without a visual pass it,
+    // an invulnerable unit takes nothing, and a unit out of HP dies.
+    [Fact]
+    public void HitsLoseTheirShareToArmourAndKill() {
+        var local = StartSkirmish(false);
+        var unit = The.gameLogic.AddMonster(local.Enemy, MonsterKind.Mastadont).attackable;
+        EngineLoop.RunFrames(2);
+        float hp = unit.HP, armor = unit.config.Armor;
+        Assert.True(armor > 0);
+        unit.Hit(100, DamageEffect.Blood, null);
+        EngineLoop.RunFrames(1);
+        Assert.Equal(hp - 100 * 100 / (100 + armor), unit.HP, 2);
+        unit.Hit(10, DamageEffect.None, null);
+        EngineLoop.RunFrames(1);
+        Assert.Equal(hp - 100 * 100 / (100 + armor) - 10, unit.HP, 2);
+        unit.SetInvul();
+        unit.Hit(1000, DamageEffect.None, null);
+        EngineLoop.RunFrames(1);
+        Assert.True(unit.HP > 0);
+        unit.ClearInvul();
+        unit.Hit(100000, DamageEffect.None, null);
+        EngineLoop.RunFor(1f);
+        Assert.False(Attackable.IsAlive(unit));
+        Assert.DoesNotContain(unit, The.Cells.GetAllUnits());
+    }
+
+    // A unit's attack strikes its target after the cast time and can't be cast again until its cooldown is over;
+    // the hero's shot, cast as its HUD button casts it (UI.TryCastSpell), costs a bullet of energy.
+    [Fact]
+    public void SpellsHitThenCoolDown() {
+        var local = StartSkirmish(false);
+        var unit = The.gameLogic.AddMonster(local, TiersSetup.GetMonsters(Race.Human, 1).First(), local.DefaultSpawn, true);
+        var target = The.gameLogic.AddMonster(local.Enemy, MonsterKind.Mastadont, local.DefaultSpawn, true);
+        unit.ai.enabled = target.ai.enabled = local.Hero.ai.enabled = false;
+        EngineLoop.RunFrames(2);
+        var spell = unit.SpellContainer.DefaultSpell;
+        float hp = target.attackable.HP;
+        Assert.True(spell.Cast(target.attackable));
+        EngineLoop.RunFor(spell.config.CastTime + 0.1f);
+        Assert.True(target.attackable.HP < hp);
+        Assert.Equal(1, spell.CastCount);
+        Assert.False(spell.Cast(target.attackable));
+        EngineLoop.RunFor(spell.config.CooldownDelay);
+        Assert.True(spell.Cast(target.attackable));
+
+        var shot = local.Hero.SpellContainer.DefaultSpell;
+        float energy = local.Hero.attackable.Energy;
+        Assert.True(The.ui.TryCastSpell(shot));
+        Assert.Equal(1, shot.CastCount);
+        Assert.Equal(energy - 1, local.Hero.attackable.Energy, 2);
+        Assert.False(shot.CanCast());
+    }
+
+    // The main building's income fills the stock; a unit is researched, then bought through its build spell: each
+    // is paid for, and the unit comes out.
+    [Fact]
+    public void IncomeFillsTheStockAndResearchAndUnitsSpendIt() {
+        var local = StartSkirmish(false);
+        int wood = local.Resources[ResourceType.Wood];
+        EngineLoop.RunFor(10f);
+        Assert.True(local.Resources[ResourceType.Wood] > wood);
+        local.Increase(new GameResources(1000, 1000));
+        var kind = Enum.GetValues(typeof(MonsterKind)).Cast<MonsterKind>().First(k => local.IsAvailableForResearch(k));
+        wood = local.Resources[ResourceType.Wood];
+        Assert.True(local.ResearchMonster(kind));
+        Assert.Equal(wood - local.GetMonsterResearchCost(kind)[ResourceType.Wood], local.Resources[ResourceType.Wood]);
+        RunUntil(() => local.IsMonsterResearched(kind), 60f);
+        wood = local.Resources[ResourceType.Wood];
+        Assert.True(local.BuildMonster(kind));
+        Assert.Equal(wood - local.GetMonsterBuyCost(kind)[ResourceType.Wood], local.Resources[ResourceType.Wood]);
+        RunUntil(() => The.gameLogic.FindAnyMonster(local.player, kind) != null, 30f);
+    }
+
+    // A building bought on the free slot is paid for, constructed and then works; destroyed by its owner, the slot
+    // is free again.
+    [Fact]
+    public void BuildingIsBoughtConstructedAndDestroyedByItsOwner() {
+        var local = StartSkirmish(false);
+        local.Enemy.Hero.ai.enabled = false;
+        local.Increase(new GameResources(5000, 5000));
+        var slot = The.gameLogic.buildingSpawns.First(b => b.building == null && b.IsAllowedToBuidNow(BuildingRole.WoodGenerator, local));
+        int wood = local.Resources[ResourceType.Wood];
+        slot.Build(BuildingRole.WoodGenerator, local);
+        Assert.Equal(Building.State.Construction, slot.building.state);
+        Assert.True(local.Resources[ResourceType.Wood] < wood);
+        RunUntil(() => slot.building.state == Building.State.Working, 30f);
+        slot.building.DestroyOwnBuilding();
+        EngineLoop.RunFrames(2);
+        Assert.Null(slot.building);
+        Assert.True(slot.IsAllowedToBuidNow(BuildingRole.WoodGenerator, local));
+    }
+
+    // A level's waves on the computer's main building: each group comes when the building's HP falls under its threshold.
+    [Fact]
+    public void WaveComesWhenTheComputerMainFallsUnderItsThreshold() {
+        var local = StartSkirmish(false);
+        var main = local.Enemy.Main.attackable;
+        var config = WavesSetup.GetConfig("level02");
+        The.gameLogic.waves.StartWaves(config);
+        Func<MonsterKind, int> count = kind => The.Cells.GetAllUnits().Count(u => u.monster != null && u.monster.MonsterKind == kind);
+        var first = config.ComputerMainTriggerWaves.OrderByDescending(w => w.HpThreshold).ToList();
+        EngineLoop.RunFor(2f);
+        Assert.Equal(0, count(first[0].MonsterKind));
+        main.Hit(main.HP * (1 - first[0].HpThreshold) + 1, DamageEffect.None, null);
+        EngineLoop.RunFor(2f);
+        Assert.True(count(first[0].MonsterKind) > 0);
+        Assert.Equal(0, count(first[1].MonsterKind));
+    }
+}

@@ -1,0 +1,117 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+public class DuelChatTests : EngineTest, IClassFixture<GameServerFixture> {
+    public DuelChatTests(GameServerFixture server) { }
+
+    static string NewId(string name) { return name + "-" + System.Guid.NewGuid().ToString("N"); }
+
+    // Ann on this device, with Bob (another device, whose login token is returned) as her friend.
+    static IntegrationService AnnAndFriendBob(string annId, string bobId, out string bob) {
+        bob = ServerPlayers.Other(bobId, "Bob");
+        ServerPlayers.Post(new SyncFriendsRequest(new List<SyncFriend> { new SyncFriend(bobId, "Bob", null, null) }), ServerPlayers.Other(annId, "Ann"));
+        var service = ServerPlayers.LogIn(annId);
+        ServerPlayers.Until(() => service.FriendExists(bobId));
+        return service;
+    }
+
+    // The menus' small panel, which shows the duel notices.
+    static LanguageSelectorSmall SmallMenu() {
+        var go = new GameObject("LanguageSelectorSmall");
+        go.SetActive(false);
+        var menu = ServerPlayers.WithParts(go.AddComponent<LanguageSelectorSmall>());
+        menu.duelWaitingButton.gameObject.SetActive(false);
+        menu.duelInvitationWaitingButton.gameObject.SetActive(false);
+        go.SetActive(true);
+        return menu;
+    }
+
+    static string Invitation(string token) {
+        return ServerPlayers.Post(new DuelGetInvite(), token).GetString("uid");
+    }
+
+    // Opens the duel notice of the small menu once it shows, and accepts or declines the invitation.
+    static DuelRequestPopup Answer(LanguageSelectorSmall menu, bool accept) {
+        ServerPlayers.Until(() => menu.duelInvitationWaitingButton.gameObject.activeSelf, 60);
+        menu.duelInvitationWaitingButton.gameObject.SendMessage("OnClick");
+        var request = Object.FindObjectOfType<DuelRequestPopup>();
+        EngineLoop.Step();
+        (accept ? request.AcceptDuelButton : request.DeclineDuelButton).gameObject.SendMessage("OnClick");
+        ServerPlayers.Until(() => !menu.duelInvitationWaitingButton.gameObject.activeSelf);
+        return request;
+    }
+
+    [Fact]
+    public void DuelIsCreatedAndCancelledThenDeniedThenAcceptedStartedAndFinished() {
+        string annId = NewId("ann"), bobId = NewId("bob"), bob;
+        var service = AnnAndFriendBob(annId, bobId, out bob);
+        var menu = SmallMenu();
+
+        // Ann challenges Bob (the friend row's and the profile's duel button open this popup).
+        GuiBase.CreateDuelPopup(service.GetFriendInfo(bobId), null);
+        Assert.Equal("Bob", Object.FindObjectOfType<CreateDuelPopup>().FriendNameLabel.text);
+        ServerPlayers.Until(() => menu.duelWaitingButton.gameObject.activeSelf);
+        Assert.Equal(annId, Invitation(bob));
+        // The small menu's notice opens the waiting popup, which cancels the challenge.
+        menu.duelWaitingButton.gameObject.SendMessage("OnClick");
+        var waiting = Object.FindObjectOfType<WaitingDuelPopup>();
+        Assert.Equal("Bob", waiting.FriendNameLabel.text);
+        EngineLoop.Step();
+        waiting.CancelDuelButton.gameObject.SendMessage("OnClick");
+        ServerPlayers.Until(() => !menu.duelWaitingButton.gameObject.activeSelf);
+        Assert.Null(Invitation(bob));
+
+        // Bob challenges Ann: her ping brings the notice, whose popup declines, then (his second challenge) accepts.
+        ServerPlayers.Post(new DuelRequest(annId, GlobalSetup.NetworkProtocolVersion), bob);
+        var request = Answer(menu, false);
+        Assert.Equal("Bob", request.FriendNameLabel.text);
+        // A denied challenge is no longer Bob's to cancel.
+        Assert.Contains("NoDuel", ServerPlayers.PostText(new DuelCancel(), bob));
+        ServerPlayers.Post(new DuelRequest(annId, GlobalSetup.NetworkProtocolVersion), bob);
+        Answer(menu, true);
+
+        string started = null;
+        service.DuelStartRequest(www => started = www.www.ResponseText());
+        ServerPlayers.Until(() => started != null);
+        Assert.Contains("STARTED", started);
+        // Once Ann has finished it, Bob has no duel left to finish.
+        service.DuelFinishRequest();
+        EngineLoop.RunFor(1f, true);
+        Assert.Contains("NoDuel", ServerPlayers.PostText(new DuelFinish(), bob));
+    }
+
+    [Fact]
+    public void ChatSendsMyLinesAndShowsOthers() {
+        string annId = NewId("ann"), bobId = NewId("bob"), bob;
+        var service = AnnAndFriendBob(annId, bobId, out bob);
+        PlayerInfoResponse info = null;
+        service.RequestPlayerInfo(r => info = r);
+        ServerPlayers.Until(() => info != null);
+
+        var go = new GameObject("ChatInput");
+        go.SetActive(false);
+        var input = go.AddComponent<UIInput>();
+        input.label = new GameObject("InputLabel").AddComponent<UILabel>();
+        var chat = ServerPlayers.WithParts(go.AddComponent<CustomChatInput>());
+        input.onSubmit.Add(new EventDelegate(chat.OnSubmit));
+        go.SetActive(true);
+        EngineLoop.Step();
+        chat.Join();
+        ServerPlayers.Until(() => chat.textList.textLabel.text.Length > 0);
+        input.value = "hello";
+        input.Submit();
+        Assert.Equal(string.Empty, input.value);
+        // A poll goes out while the line is on its way.
+        EngineLoop.RunFor(1.1f);
+        string room = Localization.language;
+        ServerPlayers.Until(() => ServerPlayers.PostText(new GetChatRequest(0, room), bob).Contains("Ann: hello"));
+
+        ServerPlayers.Post(new SendMessageRequest(0, "Bob: hi Ann", room, MsgType.Msg), bob);
+        ServerPlayers.Until(() => chat.textList.textLabel.text.Contains("Bob: hi Ann"));
+        // Each line shows once, though sending and polling both bring it.
+        EngineLoop.RunFor(3f);
+        Assert.Single(System.Text.RegularExpressions.Regex.Matches(chat.textList.textLabel.text, "Ann: hello"));
+        Assert.Single(System.Text.RegularExpressions.Regex.Matches(chat.textList.textLabel.text, "Bob: hi Ann"));
+    }
+}

@@ -1,0 +1,120 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Job 11 and issue 8: the shop popups over the main menu, the payment service the factory picks, the request encoding.
+public class ShopTests : EngineTest, IClassFixture<GameServerFixture> {
+    public ShopTests(GameServerFixture server) { }
+
+    public override void Dispose() {
+        StandalonePaymentService.TestBillingAnswer = null;
+        base.Dispose();
+    }
+
+    // The main menu with the service logged in by device and a fresh save; the player gets the rubies given.
+    static IntegrationService StartWithRubies(int rubies) {
+        MenuTests.OpenMainMenu();
+        // The balances the server keeps arrive first.
+        EngineLoop.RunFor(1f, true);
+        Session.sessionPlayer = Session.Save = SessionPlayer.CreateDefaultSave(CampaignSetup.GetUnlockedByDefaultCampaigns().First().Campaign);
+        if (rubies > 0) Session.IntegrationService.Add(WealthType.RUBIES, rubies, TransactionType.BonusIncome);
+        return Session.IntegrationService;
+    }
+
+    // The popup of class T on top, once it and its buttons have animated in.
+    static T Shown<T>() where T : IngamePopup {
+        EngineLoop.RunFor(2f);
+        return Object.FindObjectsOfType(typeof(T)).Cast<T>().Last(p => p.IsActive());
+    }
+
+    static void Click(Component c) { c.gameObject.SendMessage("OnClick"); }
+
+    [Fact]
+    public void RubyPackBoughtInTheShopStaysUnpaidUnlessBillingPays() {
+        var service = StartWithRubies(0);
+        Assert.IsType<DalderioStandalonePaymentService>(service.PaymentService);
+
+        GuiBase.OpenPaymentWindow();
+        var shop = Shown<BuyScreenNew>();
+        Assert.Equal(service.PaymentService.ListAvailableRubiesPacks().Length, shop.buyRubyButtonList.Count);
+        Click(shop.buyRubyButtonList[0]);
+        EngineLoop.RunFor(1f);
+        Assert.Equal(0, service.Get(WealthType.RUBIES));
+        Assert.False(shop.IsActive());
+
+        var pack = service.PaymentService.ListAvailableRubiesPacks()[0];
+        StandalonePaymentService.TestBillingAnswer = item => item == pack;
+        GuiBase.OpenPaymentWindow();
+        Click(Shown<BuyScreenNew>().buyRubyButtonList[0]);
+        Assert.Equal(IntegrationService.GetItemValue(pack), service.Get(WealthType.RUBIES));
+    }
+
+    [Fact]
+    public void RubiesBuyGoldAndLivesButNotVip() {
+        var service = StartWithRubies(200);
+
+        // 25 gold missing: one ruby at 100 gold a ruby.
+        GuiBase.OpenGoldPaymentWindow(25, "YouNeedMoreGold", null);
+        Click(Shown<BuyGoldScreenNew>().exchangeButton.transform);
+        Assert.Equal(199, service.Get(WealthType.RUBIES));
+        Assert.Equal(100, Session.Save.CurrentGold);
+
+        // The 100-ruby pack of the big gold shop brings its bonus too.
+        GuiBase.OpenGoldBigPaymentWindow();
+        var packs = Shown<BuyGoldBigScreenNew>().buyGold;
+        Assert.Equal(RubySetup.GoldExchangeRates.Count, packs.Count);
+        Click(packs[2].transform.FindChild("PriceButton"));
+        Assert.Equal(99, service.Get(WealthType.RUBIES));
+        Assert.Equal(100 + 11000, Session.Save.CurrentGold);
+
+        Assert.True(service.Consume(WealthType.LIVES, 2, TransactionType.SpendLife));
+        GuiBase.ShowLifeAndVipPopup();
+        var lives = Shown<LifePopup>();
+        Click(lives.LiveButton);
+        Assert.Equal(RubySetup.MaxLives, service.Get(WealthType.LIVES));
+        Assert.Equal(99 - 2 * RubySetup.LifeToRubyRatio, service.Get(WealthType.RUBIES));
+
+        // VIP is a purchase: unpaid, it gives nothing.
+        GuiBase.ShowLifeAndVipPopup();
+        Click(Shown<LifePopup>().VipButton);
+        EngineLoop.RunFor(1f);
+        Assert.False(service.IsPremiumAccount());
+    }
+
+    [Fact]
+    public void SpecialOfferOfAGoldPackTakesItsRubies() {
+        var service = StartWithRubies(30);
+        var item = new ArtifactInShop { ArtifactKind = ArtifactsSetup.Artifacts.Keys.First(), Config = ArtifactsSetup.Artifacts.Values.First() };
+        GuiBase.ShowArtifactBuyPopup(item, null, ArtifactSlot.None, 0);
+        var offer = Shown<SpecialOfferPopup>();
+        offer.SetOffer(new OfferSetup.Offer { OfferKind = OfferSetup.OfferKind.Gold, GoldPack = GoldPack.Pack25 });
+        Click(offer.BuyButton.transform);
+        EngineLoop.RunFor(1f);
+        Assert.Equal(5, service.Get(WealthType.RUBIES));
+        Assert.Equal(2500, Session.Save.CurrentGold);
+
+        // Too few rubies for the next: the ruby shop opens instead.
+        Click(offer.BuyButton.transform);
+        Assert.Equal(2500, Session.Save.CurrentGold);
+        Assert.NotNull(Shown<BuyScreenNew>());
+    }
+
+    [Fact]
+    public void RequestEncodedAndReplyDecodedBackOrThrownAsError() {
+        var device = new DeviceAuthRequest("device-" + System.Guid.NewGuid().ToString("N"), "DUA", string.Empty);
+        var token = Send<LoginToken>(device);
+        Assert.False(string.IsNullOrEmpty(token.loginToken));
+
+        var wrong = new DeviceAuthRequest("x", "DUA", string.Empty) { email = "nobody@example.org", password = "p" };
+        var error = Assert.Throws<Error>(() => Send<LoginToken>(wrong));
+        Assert.Equal("LoginCredentialsWrong", error.error);
+    }
+
+    static T Send<T>(Request request) where T : class {
+        var www = WWWRequestEncoder.EncodeRequestWWWPost(request);
+        bool done = false;
+        www.www.Send(r => done = true);
+        RunUntil(() => done, 10f, true);
+        return WWWRequestEncoder.DecodeResponse<T>(www);
+    }
+}

@@ -1,0 +1,93 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class SkirmishEndlessTests : EngineTest, IClassFixture<GameServerFixture> {
+    public SkirmishEndlessTests(GameServerFixture server) { }
+
+    // The main menu's button that shows the key.
+    static GameObject MenuButton(string key) {
+        var panel = MainMenu.GetButtonPanel();
+        var label = panel == null ? null : panel.GetComponentsInChildren<UILocalize>().FirstOrDefault(l => l.key == key && l.transform.parent.gameObject.activeInHierarchy);
+        return label == null ? null : label.transform.parent.gameObject;
+    }
+
+    // Job 7: main menu → Skirmish → the popup's Play with the computer's race stepped to the next one: the sides are
+    // made with the chosen races, the map loads (the test builds what its scene holds), the computer plays its side
+    // with SkirmishAI and, against a player who does nothing, brings down the player's main building.
+    [Fact]
+    public void SkirmishFromTheMenuIsPlayedByTheComputerToTheEnd() {
+        EngineLoop.SceneLoader = scene => {
+            if (scene == "skirmish1") BattleMap.Build();
+            // The versus screen of the loading scene holds its parts.
+            foreach (var loading in Scenes.Open(scene).OfType<LoadingVersus>()) GuiBase.Prefab(loading.versusScreen);
+        };
+        Scenes.Open("MainMenu");
+        RunUntil(() => MenuButton("Skirmish") != null, 20f, true);
+        MenuButton("Skirmish").SendMessage("OnClick");
+        var popup = Object.FindObjectOfType<SkirmishPopup>();
+        popup.enemyRace.nextButton.SendMessage("OnClick");
+        Race mine = popup.myRace.GetRace(), enemy = popup.enemyRace.GetRace();
+        popup.SendMessage("Play"); // as the Play button's message calls it
+        RunUntil(() => Application.loadedLevelName == "LoadingVersus", 5f);
+        EngineLoop.RunFrames(2);
+        Object.FindObjectOfType<LoadingVersus>().versusScreen.PlayButton.SendMessage("OnClick");
+        RunUntil(() => Application.loadedLevelName == "skirmish1" && The.gameLogic != null && The.gameLogic.GameStarted, 10f);
+
+        var local = The.Players.Local;
+        Assert.Equal(GameType.Skirmish, Session.GameType);
+        Assert.Equal(mine, local.Race);
+        Assert.Equal(enemy, local.Enemy.Race);
+        Assert.NotNull(local.Enemy.skirmishAI);
+        Assert.Null(local.skirmishAI);
+        for (int t = 0; t < 900 && !The.gameLogic.GameEnded; t++) EngineLoop.RunFor(1f);
+        Assert.True(The.gameLogic.GameEnded);
+        Assert.Null(local.Main);
+        Assert.NotNull(local.Enemy.Main);
+    }
+
+    // Job 8: with the campaign's endless levels unlocked, the next endless level is chosen and loaded; its scenario
+    // (LevelEndless01) sends its monsters, and once the computer's main building falls the hero walks to the meeting
+    // point and the level is won: the completed endless count is saved and the next endless level is the second.
+    [Fact]
+    public void EndlessLevelIsChosenPlayedAndCounted() {
+        GlobalSetup.EncryptSave = true;
+        PintHelper.ClearHacking();
+        Session.IntegrationService = null;
+        Session.Save = Session.sessionPlayer = null;
+        Session.GameType = GameType.None;
+        var saved = SessionPlayer.CreateDefaultSave(Campaign.HumanCampaign);
+        saved.EndlessUnlocked[Campaign.HumanCampaign] = 1;
+        saved.SaveProgress(false);
+        Session.Save = Session.sessionPlayer = SessionPlayer.LoadProgress();
+        Session.sessionPlayer.DifficultyLevel = DifficultyLevel.Normal;
+        Session.GameType = GameType.Campaign;
+        EngineLoop.SceneLoader = scene => {
+            if (scene != "LevelEndless01") {
+                Scenes.Open(scene);
+                return;
+            }
+            // The scene's map, and its scenario's nodes: the hero's at the player's end, the monsters' near the other.
+            var nodes = BattleMap.Build();
+            var scenario = Scenes.Open(scene).OfType<NativeScenario>().First();
+            foreach (var field in scenario.GetType().GetFields().Where(f => f.FieldType == typeof(Node))) {
+                field.SetValue(scenario, field.Name == "HeroSpawn" ? nodes[0] : field.Name.StartsWith("Monster") ? nodes[3] : nodes[1]);
+            }
+            BattleMap.Hud(The.gameLogic.gui);
+        };
+
+        Session.ChooseEndlessLevel();
+        Assert.Equal("LevelEndless01", Session.CurrentLevel.Scene);
+        Assert.Equal(1, Session.CurrentLevel.EndlessIndex);
+        GuiBase.ShowDifficultySelectorOrLoadLevel(Session.CurrentLevel);
+        RunUntil(() => Application.loadedLevelName == "LevelEndless01" && The.gameLogic.GameStarted, 20f);
+        EngineLoop.RunFor(1f);
+        Assert.NotNull(The.gameLogic.FindAnyMonster(The.Players.Local.Enemy.player, MonsterKind.MastadontSmall));
+
+        var main = The.Players.Local.Enemy.Main.attackable;
+        main.Hit(main.HP * 2, DamageEffect.None, The.Players.Local.Hero.attackable);
+        RunUntil(() => The.gameLogic.GameEnded, 20f);
+        Assert.Equal(1, (int)SessionPlayer.LoadProgress().CompletedEndlessCount[Campaign.HumanCampaign]);
+        Assert.Equal("LevelEndless02", Session.GetNextEndlessLevel().Scene);
+    }
+}

@@ -1,0 +1,234 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.Net.Http;
+using System.Reflection;
+using System.Text;
+using Boomlagoon.JSON;
+using UnityEngine;
+using Xunit;
+
+// Players on the game-server stand-in: the one on this device logs in through IntegrationService as the main
+// menu starts it; others talk to the server over plain HTTP with the scripts' own request classes.
+static class ServerPlayers {
+    static readonly HttpClient Http = new HttpClient();
+
+    sealed class Callback : IntegrationCallback {
+        public void OnLoginFailed(string message) { }
+        public void OnConnectionFailed(string errorMessage) { }
+        public void OnAuthorizationSuccessSaveReady() { }
+        public void OnRubiesChanged() { }
+        public void OnLoadFromBackup() { }
+        public void OnFriendsReceived() { }
+        public void OnPaymentSystemInit() { }
+    }
+
+    // The device's player: the standalone service logs in with the device id it is given.
+    public static IntegrationService LogIn(string deviceId) {
+        // The scripts' singletons outlive a test's engine; the service of an earlier test must not block this one.
+        ((IDictionary)typeof(SingletonScript).GetField("singletons", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+        var go = new GameObject("IntegrationService");
+        go.AddComponent<DalderioStandalonePaymentService>().OverwriteUserId(deviceId);
+        var service = go.AddComponent<IntegrationService>();
+        service.StartSystem(new Callback());
+        Until(() => service.IsAuthorized() && service.Ready);
+        return service;
+    }
+
+    // What a prefab would hold: each empty widget, button or object reference of the component gets a child object
+    // holding it (filled the same way, one level down).
+    public static T WithParts<T>(T owner, int depth = 1) where T : Component {
+        for (var t = owner.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType) {
+            foreach (var f in t.GetFields(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly)) {
+                if (!typeof(Object).IsAssignableFrom(f.FieldType) || f.GetValue(owner) as Object != null || f.FieldType.IsAbstract) continue;
+                var part = new GameObject(f.Name);
+                part.transform.parent = owner.transform;
+                if (f.FieldType == typeof(GameObject)) { f.SetValue(owner, part); continue; }
+                if (!typeof(Component).IsAssignableFrom(f.FieldType)) continue;
+                var c = part.AddComponent(f.FieldType);
+                if (depth > 0 && !(c is IngamePopup)) WithParts(c, depth - 1);
+                f.SetValue(owner, c);
+            }
+        }
+        return owner;
+    }
+
+    public static void Until(System.Func<bool> condition, float seconds = 20f) {
+        var watch = System.Diagnostics.Stopwatch.StartNew();
+        while (!condition()) {
+            Assert.True(watch.Elapsed.TotalSeconds < seconds, "condition not reached in " + seconds + " s");
+            EngineLoop.RunFor(0.05f);
+        }
+    }
+
+    // Another player: logs in by its device id and returns its login token.
+    public static string Other(string deviceId, string nick) {
+        string token = Post(new DeviceAuthRequest(deviceId, "DUA", string.Empty), null).GetString("loginToken");
+        Post(new SyncMyInfoRequest(nick, null, null, 0, "English"), token);
+        return token;
+    }
+
+    public static JsonObject Post(Request request, string token) {
+        return JsonObject.Parse(PostText(request, token));
+    }
+
+    // A request sent with an array carries the array's items under "items", as WWWRequestEncoder sends it.
+    public static string PostText(Request request, string token, params AbstractRequest[] items) {
+        var body = JsonObject.Parse(request.Serialize());
+        if (items.Length > 0) {
+            var array = new JSONArray();
+            foreach (var item in items) array.Add(JsonObject.Parse(item.Serialize()));
+            body.Add("items", array);
+        }
+        var message = new HttpRequestMessage(HttpMethod.Post, GlobalSetup.LobbyServerAddress + request.url) {
+            Content = new StringContent(body.ToString(), Encoding.UTF8, "application/json")
+        };
+        if (token != null) message.Headers.Add("loginToken", token);
+        return Http.SendAsync(message).Result.Content.ReadAsStringAsync().Result;
+    }
+}
+
+public class SocialTests : EngineTest, IClassFixture<GameServerFixture> {
+    public SocialTests(GameServerFixture server) { }
+
+    static string NewId(string name) { return name + "-" + System.Guid.NewGuid().ToString("N"); }
+
+    [Fact]
+    public void FriendsListShowsAFriendsInfoAndSendsHimALife() {
+        string bobId = NewId("bob"), annId = NewId("ann");
+        string bob = ServerPlayers.Other(bobId, "Bob");
+        ServerPlayers.PostText(new ReportTransactionsRequest(), bob, new Transaction(WealthType.LIVES, -1, 4, TransactionType.SpendLife));
+        // The social network's friend list of Ann, as the server keeps it.
+        ServerPlayers.Post(new SyncFriendsRequest(new List<SyncFriend> { new SyncFriend(bobId, "Bob", null, "Smith") }), ServerPlayers.Other(annId, "Ann"));
+
+        var service = ServerPlayers.LogIn(annId);
+        ServerPlayers.Until(() => service.FriendExists(bobId));
+        var rowPrefab = new GameObject("FriendButton").AddComponent<FriendButton>();
+        EngineLoop.FillSceneReferences(rowPrefab);
+        var list = new GameObject("FriendList").AddComponent<FriendList>();
+        list.friendButtonPrefab = rowPrefab;
+        list.EnableFriends();
+        var row = list.GetComponentInChildren<FriendButton>();
+        ServerPlayers.Until(() => row.RatingLabel.text == "1200");
+        Assert.Equal("Bob\nSmith", row.FriendFullNameLabel.text);
+
+        EngineLoop.Step();
+        // Bob has lost a life, so the row offers a gift.
+        Assert.True(row.SendGiftButton.gameObject.activeSelf);
+        row.SendGiftButton.gameObject.SendMessage("OnClick");
+        Assert.False(service.LoginData.CanGiftsBeSentNow);
+        JsonObject ping = null;
+        ServerPlayers.Until(() => (ping = ServerPlayers.Post(new PingRequest(), bob)).GetArray("gifts") != null);
+        Assert.Equal(annId, System.Linq.Enumerable.First(ping.GetArray("gifts")).Obj.GetString("uid"));
+        Assert.Contains("\"type\":\"LIVES\",\"balance\":5", ServerPlayers.PostText(new GetWealthRequest(), bob));
+
+        row.ProfileButton.gameObject.SendMessage("OnClick");
+        var profile = Object.FindObjectOfType<FriendProfilePopup>();
+        Assert.Contains("1200", profile.StatsLabel.text);
+        Assert.Contains(bobId, profile.StatsLabel.text);
+    }
+
+    [Fact]
+    public void LeaguesPopupShowsMyLeagueAndDivisionAndProfileMyRating() {
+        string annId = NewId("ann");
+        ServerPlayers.Other(NewId("bob"), "Bob");
+        ServerPlayers.Other(annId, "Ann");
+        var service = ServerPlayers.LogIn(annId);
+        // The menu's Multiplayer asks the player's info first.
+        PlayerInfoResponse info = null;
+        service.RequestPlayerInfo(r => info = r);
+        ServerPlayers.Until(() => info != null);
+        Assert.Equal(League.Silver, (League)info.leagueId);
+
+        var go = new GameObject("LeaguesPopup");
+        go.SetActive(false);
+        var leagues = go.AddComponent<LeaguesPopup>();
+        leagues.leagueIcons = new List<LeagueIcon>();
+        foreach (League league in System.Enum.GetValues(typeof(League))) {
+            var icon = ServerPlayers.WithParts(new GameObject(league.ToString()).AddComponent<LeagueIcon>());
+            icon.league = league;
+            leagues.leagueIcons.Add(icon);
+        }
+        ServerPlayers.WithParts(leagues);
+        go.SetActive(true);
+        ServerPlayers.Until(() => leagues.playerTable.transform.childCount >= 2);
+        Assert.Equal("1200", leagues.myRankLabel.text);
+        Assert.Equal(Localization.Get("LeagueNameSilver"), leagues.leagueNameLabel.text);
+        Assert.Equal(WidgetState.Active, leagues.leagueIcons[(int)League.Silver].icon.state);
+        var names = new List<string>();
+        foreach (var row in leagues.playerTable.GetComponentsInChildren<LeaguePlayerRow>()) names.Add(row.playerName.text);
+        Assert.Contains("Ann", names);
+        Assert.Contains("Bob", names);
+
+        var profileGo = new GameObject("ProfilePanel");
+        profileGo.SetActive(false);
+        var profile = ServerPlayers.WithParts(profileGo.AddComponent<ProfilePanel>(), 2);
+        profileGo.SetActive(true);
+        profile.UpdateData();
+        ServerPlayers.Until(() => profile.rating.text == "[rank] 1200");
+        Assert.Equal("Ann", profile.myFriendButton.FriendFullNameLabel.text);
+    }
+
+    [Fact]
+    public void MassGiftGoesToTheCheckedFriendsAndGiftsThenWaitTheirIntervalEvenAfterLoggingInAgain() {
+        string annId = NewId("ann"), bobId = NewId("bob"), carlId = NewId("carl");
+        string bob = ServerPlayers.Other(bobId, "Bob"), carl = ServerPlayers.Other(carlId, "Carl");
+        ServerPlayers.Post(new SyncFriendsRequest(new List<SyncFriend> { new SyncFriend(bobId, "Bob", null, null), new SyncFriend(carlId, "Carl", null, null) }),
+            ServerPlayers.Other(annId, "Ann"));
+        var service = ServerPlayers.LogIn(annId);
+        ServerPlayers.Until(() => service.GetFriendsCount() == 2);
+
+        GuiBase.SendMassGift();
+        var invite = Object.FindObjectOfType<InviteFriendsPopup>();
+        EngineLoop.Step();
+        invite.sendGiftsButton.gameObject.SendMessage("OnClick");
+        foreach (string token in new[] { bob, carl }) {
+            ServerPlayers.Until(() => ServerPlayers.PostText(new PingRequest(), token).Contains(annId));
+        }
+        Assert.NotNull(Object.FindObjectOfType<MultipleGiftSentPopup>());
+
+        // A second gift within the interval is not sent, not even after logging in again.
+        GuiBase.SendGiftPopup(null, service.GetFriendInfo(bobId));
+        Assert.NotNull(Object.FindObjectOfType<GiftNotSentTimerPopup>());
+        Object.Destroy(service.gameObject);
+        service = ServerPlayers.LogIn(annId);
+        Assert.False(service.LoginData.CanGiftsBeSentNow);
+        Assert.DoesNotContain(annId, ServerPlayers.PostText(new PingRequest(), bob));
+
+        // Bob's gift reaches Ann with her ping: its popup names him.
+        ServerPlayers.Post(new GiftRequest(new List<string> { annId }, "DUA", GiftType.LIFE), bob);
+        SmallItemPopup received = null;
+        ServerPlayers.Until(() => (received = Object.FindObjectOfType<SmallItemPopup>()) != null, 60);
+        Assert.Equal(string.Format(Localization.Get("GiftReceived"), "Bob"), received.PopupName.text);
+    }
+
+    [Fact]
+    public void SharingOpensTheShareDialogAndSocialLogInLeavesThePlayerAsHeWas() {
+        string annId = NewId("ann");
+        var service = ServerPlayers.LogIn(annId);
+        // The win screen's share button: the share dialog opens on the partner's page.
+        var output = new System.IO.StringWriter();
+        var console = System.Console.Out;
+        System.Console.SetOut(output);
+        try {
+            service.ShareWin(3, DifficultyLevel.Hard, false);
+        } finally {
+            System.Console.SetOut(console);
+        }
+        Assert.Contains("OpenUrl http://www.facebook.com/sharer.php?", output.ToString());
+        Assert.Contains(WWW.EscapeURL(service.GetPartnerUrl()), output.ToString());
+
+        // The menus' social log-in button is there for a player who has played (has a save).
+        SessionPlayer.CreateDefaultSave(Campaign.HumanCampaign).SaveProgress(false);
+        var go = new GameObject("LoginWithFacebookPopup");
+        go.SetActive(false);
+        var popup = ServerPlayers.WithParts(go.AddComponent<LoginWithFacebookPopup>());
+        go.SetActive(true);
+        EngineLoop.Step();
+        // The social network's log-in (never logged in here) ends in a new log-in by the device.
+        var before = service.CurrentAuth;
+        popup.LoginButton.gameObject.SendMessage("OnClick");
+        ServerPlayers.Until(() => service.CurrentAuth != null && service.CurrentAuth != before);
+        Assert.Equal(annId, service.GetClientUid());
+        Assert.False(service.IsLoggedIn());
+    }
+}

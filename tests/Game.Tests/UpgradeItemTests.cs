@@ -1,0 +1,144 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class UpgradeItemTests : EngineTest {
+    public override void Dispose() {
+        MenuInput.Clear();
+        base.Dispose();
+    }
+
+    static SessionPlayer Player(int gold) {
+        var menu = MenuInput.Menu();
+        var player = SessionPlayer.CreateDefaultSave(Campaign.HumanCampaign);
+        player.Gold[Campaign.HumanCampaign] = gold;
+        Session.GameType = GameType.Campaign;
+        Session.Save = Session.sessionPlayer = player;
+        return player;
+    }
+
+    static T Child<T>(Component parent, string path) where T : Component {
+        var t = parent.transform;
+        foreach (string part in path.Split('/')) {
+            var child = t.FindChild(part);
+            if (child == null) {
+                child = NGUITools.AddChild(t.gameObject).transform;
+                child.name = part;
+            }
+            t = child;
+        }
+        return t.GetComponent<T>() ?? t.gameObject.AddComponent<T>();
+    }
+
+    // The unlock screen's unit button as its prefab holds it.
+    static UnitUnlockButton UnitButton(MonsterKind kind) {
+        var prefab = GuiBase.Prefab(Resources.Load<UnitUnlockButton>("UnitUnlockButton"));
+        Child<UISprite>(prefab, "TextureGameObject/Texture");
+        Child<UILabel>(prefab, "OtherIcons/LabelHealth");
+        Child<UILabel>(prefab, "OtherIcons/LabelTime");
+        prefab.gameObject.AddComponent<UIButtonScale>();
+        var button = NGUITools.AddChild(GuiBase.PanelCenter, prefab.gameObject).GetComponent<UnitUnlockButton>();
+        button.SetMonsterKind(kind);
+        return button;
+    }
+
+    // Job 9: the unlock screen's unit button → its popup → upgrade for gold: the unit goes up a level, the gold is
+    // paid and the progress saved.
+    [Fact]
+    public void UpgradeUnitForGold() {
+        GuiBase.CheckOrAddUIRoot();
+        var player = Player(5000);
+        int cost = player.GetNextMonsterUpgradeCost(MonsterKind.RevoGirl);
+        Assert.True(cost > 0);
+        var button = UnitButton(MonsterKind.RevoGirl);
+        Assert.Equal("1/" + MonstersSetup.GetMaxLevel(MonsterKind.RevoGirl), button.level.text);
+
+        MenuInput.Click(button.gameObject);
+        var popup = (SmallUnitPopup)Object.FindObjectOfType(typeof(SmallUnitPopup));
+        MenuInput.Click(popup.buttonUpgrade);
+
+        Assert.Equal(2, (int)player.MonsterLevel[MonsterKind.RevoGirl]);
+        Assert.Equal(5000 - cost, player.CurrentGold);
+        var saved = SessionPlayer.LoadProgress();
+        Assert.Equal(2, (int)saved.MonsterLevel[MonsterKind.RevoGirl]);
+        Assert.Equal(5000 - cost, saved.CurrentGold);
+    }
+
+    // A sell or repair popup's prefab: its success icon holds the tweens it plays.
+    static void PopupPrefab<T>(System.Func<T, GameObject> successIcon) where T : IngamePopup {
+        var prefab = GuiBase.Prefab(Resources.Load<T>("ui/Popup/" + typeof(T).Name));
+        successIcon(prefab).AddComponent<TweenAlpha>();
+        successIcon(prefab).AddComponent<TweenScale>();
+    }
+
+    // Job 10 (and issue 8's artifact sold and repaired through SessionPlayer): buy an artifact in the shop, equip a
+    // worn one with the equip button, repair it for gold and sell the bought one through their popups; gold,
+    // equipment and the saved progress follow.
+    [Fact]
+    public void BuyEquipRepairAndSellArtifacts() {
+        GuiBase.CheckOrAddUIRoot();
+        PopupPrefab<RepairPopup>(p => p.successIcon);
+        PopupPrefab<SellPopup>(p => p.successIcon);
+        var player = Player(5000);
+        var worn = player.CreateArtifact(ArtifactKind.PlatinumReactionCatalyst, 1);
+        worn.Durability = 0.5f;
+        Assert.True(player.CollectArtifactRaw(worn, false));
+
+        var shopSlot = new GameObject("ShopSlot").AddComponent<ArtifactShopItemSlot>();
+        var offer = new ArtifactInShop { ArtifactKind = ArtifactKind.PlatinumReactionCatalyst, Config = ArtifactsSetup.Artifacts[ArtifactKind.PlatinumReactionCatalyst] };
+        shopSlot.SetArtifactInShop(offer);
+        MenuInput.Click(shopSlot.gameObject);
+        MenuInput.Click(((SpecialOfferPopup)Object.FindObjectOfType(typeof(SpecialOfferPopup))).BuyButton);
+        int gold = 5000 - offer.GetPrice();
+        Assert.Equal(gold, player.CurrentGold);
+        var bought = player.GetArtifactList().Single(a => a.Serial != worn.Serial);
+
+        var equip = NGUITools.AddChild(GuiBase.PanelCenter, GuiBase.Prefab(Resources.Load<EquipButton>("EquipButton")).gameObject).GetComponent<EquipButton>();
+        equip.SetArtifact(worn);
+        MenuInput.Click(equip.gameObject);
+        Assert.True(player.IsEquipped(worn));
+        Assert.Equal(worn.Serial, SessionPlayer.LoadProgress().GetArtifactInSlot(ArtifactSlot.Hand, 0).Serial);
+
+        Assert.Equal(500, worn.GetRepairPriceGold()); // half the level's full repair price of 1000
+        GuiBase.OpenRepairPopup(worn, null, null);
+        MenuInput.Click(((RepairPopup)Object.FindObjectOfType(typeof(RepairPopup))).repairButtonGold.gameObject);
+        RunUntil(() => worn.Durability > 0.99f, 5);
+        gold -= 500;
+        Assert.Equal(gold, player.CurrentGold);
+
+        GuiBase.OpenSellPopup(bought, null);
+        MenuInput.Click(((SellPopup)Object.FindObjectOfType(typeof(SellPopup))).sharpenButtonGold.gameObject);
+        RunUntil(() => player.GetArtifact(bought.Serial) == null, 5);
+        gold += 250 * bought.Level; // the sell price table: 250 a level
+        Assert.Equal(gold, player.CurrentGold);
+
+        var saved = SessionPlayer.LoadProgress();
+        Assert.Equal(gold, saved.CurrentGold);
+        Assert.Null(saved.GetArtifact(bought.Serial));
+        Assert.Equal(1f, saved.GetArtifact(worn.Serial).Durability, 3);
+    }
+
+    // Job 10's drops: an artifact a unit drops is picked up as a new artifact of the player's (its own serial, in the
+    // backpack); a kind the player already owns doesn't drop again.
+    [Fact]
+    public void DroppedArtifactIsCollectedAsANewOne() {
+        var local = BattleTests.StartSkirmish(false);
+        Resources.Load<ArtifactObject>("ArtifactObject").gameObject.AddComponent<Animation>(); // its prefab's animation
+        var drops = new Dictionary<ArtifactKind, lfloat> { { ArtifactKind.PlatinumReactionCatalyst, (lfloat)1f } };
+        var player = local.sessionPlayer;
+        player.ArtifactSerialGenerator = 4;
+
+        The.gameLogic.TryDropArtifacts(drops, local.Hero.graphTraveler.graphPosition, 2);
+        var dropped = (ArtifactObject)Object.FindObjectOfType(typeof(ArtifactObject));
+        dropped.Collect(local);
+        var artifact = player.GetArtifactInSlot(ArtifactSlot.None, 0);
+        Assert.Equal(5, artifact.Serial);
+        Assert.Equal(2, artifact.Level);
+        Assert.True(artifact.IsOwnedBy(player));
+
+        EngineLoop.RunFrames(10);
+        The.gameLogic.TryDropArtifacts(drops, local.Hero.graphTraveler.graphPosition, 2);
+        Assert.Null(Object.FindObjectOfType(typeof(ArtifactObject)));
+    }
+}
