@@ -2,7 +2,8 @@ using System.Collections.Generic;
 
 /// <summary>
 /// The sides of the developer scenes (benchmark, bot wars, test levels): a human and a nature side
-/// with every unit, building and default attack of their race at level 1.
+/// with every unit and default attack of their race at level 1, and their buildings up to their top
+/// level (the main building's levels are the tiers).
 /// </summary>
 public static class DevSetup
 {
@@ -41,7 +42,7 @@ public static class DevSetup
             progress.MonsterLevel.Add(monster, 1);
         }
         foreach (var building in BuildingsSetup.GetBuildingKinds(race)) {
-            progress.BuildingLevel.Add(building, 1);
+            progress.BuildingLevel.Add(building, BuildingsSetup.GetMaxLevel(building));
         }
         foreach (var spell in MultiplayerSetup.InitialSpells[race]) {
             progress.HeroSpellLevel.Add(spell, 1);

@@ -46,7 +46,8 @@ public static class MultiplayerSetup
     public static Dictionary<Race, Dictionary<BuildingKind, int>> AllowedBuildings = new Dictionary<Race, Dictionary<BuildingKind, int>>();
 
     /// <summary>
-    /// Every race may use all of its tiers' units and spells and its buildings, at level 1.
+    /// Every race may use all of its tiers' units and spells at level 1, and its buildings up to
+    /// their top level (the main building's levels are the tiers).
     /// </summary>
     static MultiplayerSetup() {
         foreach (var race in HeroMonster.Keys) {
@@ -60,7 +61,7 @@ public static class MultiplayerSetup
             AllowedMobs.Add(race, mobs);
 
             var buildings = new Dictionary<BuildingKind, int>();
-            foreach (var building in BuildingsSetup.GetBuildingKinds(race)) buildings[building] = 1;
+            foreach (var building in BuildingsSetup.GetBuildingKinds(race)) buildings[building] = BuildingsSetup.GetMaxLevel(building);
             AllowedBuildings.Add(race, buildings);
         }
     }

@@ -69,7 +69,7 @@ public class NetworkLogic : MonoBehaviour
         Transform prefab;
         if (!prefabs.TryGetValue(prefabName, out prefab) || prefab == null)
         {
-            prefab = Resources.Load(prefabName, typeof(Transform)) as Transform;
+            prefab = PrefabLibrary.FindPrefab(prefabName) ?? Resources.Load(prefabName, typeof(Transform)) as Transform;
         }
         if (prefab == null)
         {

@@ -1201,7 +1201,7 @@ public class PlayerClass
         float front = 0;
         foreach (var attackable in The.Cells.GetAllUnitsForPlayer(this))
         {
-            if (attackable.monster == null || attackable.IsHero()) continue;
+            if (attackable.monster == null) continue;
             armyPower += attackable.HP;
             if (Mathf.Abs(width) > 0.0001f)
             {

@@ -206,6 +206,25 @@ public static class PrefabLibrary
     }
 
     /// <summary>
+    /// A unit or building prefab of the scenes' lists by its name, as a network peer names the prefab it made.
+    /// </summary>
+    public static Transform FindPrefab(string name)
+    {
+        foreach (var volume in monsters)
+        {
+            foreach (var unit in volume.Values)
+            {
+                if (unit != null && unit.name == name) return unit.transform;
+            }
+        }
+        foreach (var building in buildings.Values)
+        {
+            if (building != null && building.name == name) return building.transform;
+        }
+        return null;
+    }
+
+    /// <summary>
     /// Frees the unit prefabs loaded through ResourceBase; the scenes' own lists stay registered.
     /// </summary>
     public static void Purge()

@@ -3,7 +3,9 @@ using System.Collections.Generic;
 /// <summary>
 /// The hero skills of each campaign. A skill's value at level 0 is the hero's own stat (hit
 /// points, armour ...) or the neutral multiplier, and each level adds a step. The human hero fires
-/// bullets and reloads; the others spend energy that regenerates.
+/// bullets and reloads; the others spend energy that regenerates. A side without a campaign
+/// (skirmish, multiplayer, developer scenes) keeps its hero's own stats, earns no experience and has
+/// no skill levels: it has only the skills read during a battle, at their level-0 value.
 /// </summary>
 public static class SkillsSetup
 {
@@ -14,6 +16,12 @@ public static class SkillsSetup
         { Campaign.DemoCampaign, BulletHero() },
         { Campaign.NatureCampaign, EnergyHero() },
         { Campaign.AliensCampaign, EnergyHero() },
+        { Campaign.None, new Dictionary<SkillKind, SkillConfig> {
+            { SkillKind.ReloadSpeed, new SkillConfig { MaxLevel = 0, Value = 2f } },
+            { SkillKind.Luck, new SkillConfig { MaxLevel = 0, Value = 1f } },
+            { SkillKind.Wisdom, new SkillConfig { MaxLevel = 0, Value = 1f } },
+            { SkillKind.UpgradeChance, new SkillConfig { MaxLevel = 0, Value = 0f } },
+        } },
     };
 
     /// <summary>

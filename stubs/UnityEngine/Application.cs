@@ -64,8 +64,8 @@ namespace UnityEngine {
         // No browser here: the address is only written to the log.
         public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); }
 
-        public static void LoadLevel(string name) { EngineLoop.LoadScene(name, false); }
-        public static void LoadLevelAdditive(string name) { EngineLoop.LoadScene(name, true); }
+        public static void LoadLevel(string name) { EngineLoop.LoadSceneAsync(name, false); }
+        public static void LoadLevelAdditive(string name) { EngineLoop.LoadSceneAsync(name, true); }
         public static AsyncOperation LoadLevelAsync(string name) { return EngineLoop.LoadSceneAsync(name, false); }
     }
 }
@@ -75,7 +75,7 @@ namespace UnityEngine.SceneManagement {
 
     public static class SceneManager {
         public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
-        public static void LoadScene(string sceneName, LoadSceneMode mode) { EngineLoop.LoadScene(sceneName, mode == LoadSceneMode.Additive); }
+        public static void LoadScene(string sceneName, LoadSceneMode mode) { EngineLoop.LoadSceneAsync(sceneName, mode == LoadSceneMode.Additive); }
         public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) {
             return EngineLoop.LoadSceneAsync(sceneName, mode == LoadSceneMode.Additive);

@@ -244,13 +244,14 @@ namespace UnityEngine {
         }
 
         // ---- scenes ----
-        internal static void LoadScene(string name, bool additive) {
+        // Every load, async or not, is queued and done at the start of the next frame; an additive one keeps loadedLevelName.
+        static void LoadScene(string name, bool additive) {
             if (!additive) {
                 foreach (GameObject go in gameObjects.ToArray()) {
                     if (!go.destroyed && !go.isAsset && !go.keepOnLoad && go.transform.parent == null) DestroyNow(go);
                 }
             }
-            Application.loadedLevelNameValue = name;
+            if (!additive) Application.loadedLevelNameValue = name;
             if (SceneLoader != null) {
                 try { SceneLoader(name); } catch (Exception e) { Debug.LogException(e); }
             }

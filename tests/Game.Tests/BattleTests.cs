@@ -152,7 +152,7 @@ public class BattleTests : EngineTest {
     }
 
     // A unit's attack strikes its target after the cast time and can't be cast again until its cooldown is over;
-    // the hero's shot, cast as its HUD button casts it (UI.TryCastSpell), costs a bullet of energy.
+    // the hero's shot, cast as its HUD button casts it (UI.TryCastSpell), costs a bullet of energy, and its reload refills them.
     [Fact]
     public void SpellsHitThenCoolDown() {
         var local = StartSkirmish(false);
@@ -176,6 +176,12 @@ public class BattleTests : EngineTest {
         Assert.Equal(1, shot.CastCount);
         Assert.Equal(energy - 1, local.Hero.attackable.Energy, 2);
         Assert.False(shot.CanCast());
+        // Out of bullets, its reload (cast as the HUD casts it) refills them after the side's reload time.
+        EngineLoop.RunFor(0.5f);
+        local.Hero.attackable.SetEnergy(0);
+        Assert.True(The.ui.TryCastSpell(local.Hero.SpellContainer.Get(SpellKind.SteamReload)));
+        EngineLoop.RunFor(3f);
+        Assert.Equal(local.Hero.attackable.config.MaxEnergy, local.Hero.attackable.Energy, 2);
     }
 
     // The main building's income fills the stock; a unit is researched, then bought through its build spell: each
@@ -198,8 +204,8 @@ public class BattleTests : EngineTest {
         RunUntil(() => The.gameLogic.FindAnyMonster(local.player, kind) != null, 30f);
     }
 
-    // A building bought on the free slot is paid for, constructed and then works; destroyed by its owner, the slot
-    // is free again.
+    // A building bought on the free slot is paid for, constructed, upgraded and then works; the main building's upgrade
+    // researches the next tier; destroyed by its owner, the slot is free again.
     [Fact]
     public void BuildingIsBoughtConstructedAndDestroyedByItsOwner() {
         var local = StartSkirmish(false);
@@ -211,6 +217,10 @@ public class BattleTests : EngineTest {
         Assert.Equal(Building.State.Construction, slot.building.state);
         Assert.True(local.Resources[ResourceType.Wood] < wood);
         RunUntil(() => slot.building.state == Building.State.Working, 30f);
+        Assert.True(slot.building.StartUpgrade());
+        RunUntil(() => slot.building.state == Building.State.Working && slot.building.level == 2, 60f);
+        Assert.True(local.StartResearchTier());
+        RunUntil(() => local.GetCurrentTier() == 2, 60f);
         slot.building.DestroyOwnBuilding();
         EngineLoop.RunFrames(2);
         Assert.Null(slot.building);

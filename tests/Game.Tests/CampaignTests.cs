@@ -125,6 +125,7 @@ public class CampaignTests : EngineTest {
         menu.SetState(MainMenu.MainMenuState.Singleplayer);
         MenuInput.Click(MenuInput.CampaignSlot(Campaign.HumanCampaign));
         MenuInput.ClickChoice("Insane");
+        EngineLoop.Step();
         Assert.Equal(new[] { "Loading" }, MenuInput.Loaded);
         Assert.Equal("level01comix", Session.SceneToLoad);
         Assert.Equal("level01", Session.SceneToLoad2);
@@ -150,6 +151,7 @@ public class CampaignTests : EngineTest {
         Assert.Equal("level-map-locked", LevelButton(3).icon.spriteName);
         MenuInput.Loaded.Clear();
         MenuInput.Click(next.gameObject);
+        EngineLoop.Step();
         Assert.Equal(new[] { "Loading" }, MenuInput.Loaded);
         Assert.Equal("level02", Session.SceneToLoad);
     }

@@ -102,4 +102,20 @@ public class DevSceneTests : EngineTest, IClassFixture<GameServerFixture> {
         Assert.Matches("Mark: [0-9]+", report);
         Assert.Contains("units2 = ", report);
     }
+
+    // The Tests menu's BotWars (Session.LoadScene as its button calls it): both computer sides get money by their
+    // army's power (heroes count) and build units.
+    [Fact]
+    public void BotWarsSidesGetMoneyAndBuildUnits() {
+        Session.GameType = GameType.None;
+        EngineLoop.SceneLoader = scene => {
+            if (scene == "BotWars2") TestLevel.Build();
+            Scenes.Open(scene);
+        };
+        Session.LoadScene("BotWars2");
+        RunUntil(() => Application.loadedLevelName == "BotWars2" && The.gameLogic != null && The.gameLogic.GameStarted, 10f);
+        Assert.Equal(GameType.Dev, Session.GameType);
+        Func<PlayerClass, bool> built = side => The.Cells.GetAllUnitsForPlayer(side).Any(u => u.monster != null && !u.IsHero());
+        RunUntil(() => built(The.Players.Human) && built(The.Players.Computer), 30f);
+    }
 }
