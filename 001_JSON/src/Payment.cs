@@ -326,3 +326,17 @@ public delegate void ResponseCallback(WWWRequest request);
 /// Receives only the raw response bytes.
 /// </summary>
 public delegate void ResponseDataCallback(byte[] responseData);
+
+/// <summary>
+/// Reply to InitPayment: the external page where the player pays.
+/// </summary>
+public class Payment
+{
+	public string externalLink;
+
+	public static Payment DeserializeJson(Boomlagoon.JSON.JsonObject source)
+	{
+		if (source == null) return null;
+		return new Payment { externalLink = source.GetString("externalLink") };
+	}
+}
