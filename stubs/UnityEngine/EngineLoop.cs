@@ -72,8 +72,8 @@ namespace UnityEngine {
             for (int i = delayedDestroys.Count - 1; i >= 0; i--) {
                 if (delayedDestroys[i].Value <= Time.gameTime) { QueueDestroy(delayedDestroys[i].Key); delayedDestroys.RemoveAt(i); }
             }
-            NetworkTransport.Pump();
             RunStarts();
+            NetworkTransport.Pump();
             if (Time.fixedDeltaTime > 0f) {
                 while (Time.fixedTimeNow + Time.fixedDeltaTime <= Time.gameTime) {
                     Time.fixedTimeNow += Time.fixedDeltaTime;

@@ -96,7 +96,7 @@ public class AccountTests : EngineTest, IClassFixture<GameServerFixture> {
         Application.LoadLevel("MainMenu");
         Transform shown = null;
         RunUntil(() => GuiBase.PanelCenter != null && (shown = GuiBase.PanelCenter.transform.FindChild("MergeDialog(Clone)")) != null
-            && shown.FindChild("Button2").FindChild("Label").GetComponent<UILabel>().text != Localization.Get("Loading"));
+            && shown.FindChild("Button2").FindChild("Label").GetComponent<UILabel>().text != Localization.Get("Loading"), 30f, true);
 
         shown.FindChild("Button2").gameObject.SendMessage("OnClick");
         RunUntil(() => Session.IntegrationService.Ready && Session.Save != null && Session.Save.BonusGold == 300);

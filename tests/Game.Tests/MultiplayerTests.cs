@@ -1,0 +1,191 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using UnityEngine;
+using Xunit;
+
+// Job 17: two copies of the program on this machine. The other copy is this test assembly started as a program
+// (Main below), which plays its side through the main menu as a player would and prints the level it reached.
+public class MultiplayerTests : EngineTest, IClassFixture<GameServerFixture> {
+    readonly GameServerFixture server;
+
+    public MultiplayerTests(GameServerFixture server) { this.server = server; }
+
+    // The other program: `Game.Tests.dll create|quick <game server url> <port> [protocol]` creates a game from the
+    // menu's "Create game" popup on that port, or asks for one from the "Quick play" popup.
+    public static int Main(string[] args) {
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N")));
+        GlobalSetup.LobbyServersUrl = args[1] + "/lobbies";
+        GlobalSetup.LobbyServerAddressPayments = GlobalSetup.LobbyServerAddress = args[1] + "/rest/";
+        Multiplayer.ServerPort = int.Parse(args[2]);
+        if (args.Length > 3) GlobalSetup.NetworkProtocolVersion = int.Parse(args[3]);
+        OpenMenu(args[1]);
+        if (args[0] == "create") {
+            ClickChoice("CreateGame");
+            UnityEngine.Object.FindObjectOfType<CreateMultiplayerGamePopup>().Play(); // as its Play button calls it
+        } else {
+            ClickChoice("QuickPlay");
+            UnityEngine.Object.FindObjectOfType<QuickPlayPopup>().Play();
+        }
+        Console.WriteLine("PEER listening " + Network.isServer);
+        Console.Out.Flush();
+        try {
+            RunUntil(LevelStarted, args.Length > 3 ? 8f : 40f, true);
+        } catch (Exception e) {
+            Console.WriteLine("PEER failed " + e.Message);
+        }
+        if (LevelStarted()) EngineLoop.RunFor(2f, true);
+        Console.WriteLine("PEER level " + Application.loadedLevelName + " started " + LevelStarted() + " mains " + Mains());
+        return 0;
+    }
+
+    static bool LevelStarted() {
+        return The.gameLogic != null && The.gameLogic.GameStarted;
+    }
+
+    // The sides whose main building stands in this program's battle (each program makes its own side's).
+    static int Mains() {
+        return The.Players == null ? 0 : The.Players.players.Values.Count(p => p.Main != null);
+    }
+
+    // The main menu scene, a level scene with what it holds (the test builds the map), the versus screen with its parts.
+    static void OpenMenu(string serverUrl) {
+        EngineLoop.SceneLoader = scene => {
+            if (scene.StartsWith("skirmish")) {
+                // A network map's nodes and the units' and buildings' prefabs hold a NetworkView.
+                foreach (var node in BattleMap.Build()) node.gameObject.AddComponent<NetworkView>();
+                var prefabs = GameObject.Find("Prefabs").GetComponent<PrefabConfig>();
+                foreach (var prefab in prefabs.Monsters.Cast<Component>().Concat(prefabs.Buildings)) prefab.gameObject.AddComponent<NetworkView>();
+            }
+            foreach (var loading in Scenes.Open(scene).OfType<LoadingVersus>()) GuiBase.Prefab(loading.versusScreen).gameObject.SetActive(true);
+        };
+        Scenes.Open("MainMenu");
+        MasterServer.port = new Uri(serverUrl).Port; // the game server keeps the master server on each of its addresses
+        RunUntil(() => MenuButton("Multiplayer") != null, 20f, true);
+        MenuButton("Multiplayer").SendMessage("OnClick");
+    }
+
+    static GameObject MenuButton(string key) {
+        var panel = MainMenu.GetButtonPanel();
+        var label = panel == null ? null : panel.GetComponentsInChildren<UILocalize>().FirstOrDefault(l => l.key == key && l.transform.parent.gameObject.activeInHierarchy);
+        return label == null ? null : label.transform.parent.gameObject;
+    }
+
+    // A button of the multiplayer menu's choices.
+    static void ClickChoice(string key) {
+        var label = UnityEngine.Object.FindObjectsOfType(typeof(UILabel)).Cast<UILabel>().First(l => l.text == Localization.Get(key) && l.transform.parent.name == "Choice");
+        label.transform.parent.gameObject.SendMessage("OnClick");
+        EngineLoop.RunFrames(2);
+    }
+
+    static int FreePort() {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        return port;
+    }
+
+    // Starts the other program; answers its marked lines as they come.
+    static Process StartPeer(List<string> lines, params string[] args) {
+        var start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Game.Tests.dll") + "\" " + string.Join(" ", args)) {
+            RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false,
+        };
+        var process = Process.Start(start);
+        process.OutputDataReceived += (s, e) => { if (e.Data != null && e.Data.StartsWith("PEER")) lock (lines) lines.Add(e.Data); };
+        process.ErrorDataReceived += (s, e) => { };
+        process.BeginOutputReadLine();
+        process.BeginErrorReadLine();
+        return process;
+    }
+
+    static bool Said(List<string> lines, string prefix) {
+        lock (lines) return lines.Any(l => l.StartsWith(prefix));
+    }
+
+    // The other program creates a game (or asks for quick play); this one joins as join says, from the multiplayer
+    // menu. Answers the other program's last line.
+    string PlayAgainst(string role, Action<int> join, Func<bool> until, params string[] extra) {
+        int port = FreePort();
+        var lines = new List<string>();
+        using (var peer = StartPeer(lines, new[] { role, server.Url, port.ToString() }.Concat(extra).ToArray())) {
+            try {
+                OpenMenu(server.Url);
+                RunUntil(() => Said(lines, "PEER listening"), 25f, true);
+                Assert.True(role != "create" || Said(lines, "PEER listening True"));
+                join(port);
+                RunUntil(() => until() && Said(lines, "PEER level"), 25f, true);
+                lock (lines) return lines.Last();
+            } finally {
+                if (!peer.HasExited) peer.Kill();
+            }
+        }
+    }
+
+    // One program creates a game; this one connects to it by IP from the menu's "Connect by IP" popup. The
+    // handshake (ReceiveClientInfoRPC, ReceiveLevelRPC) gives both the same level, both load it, the client tells
+    // it is ready (OnClientReady) and the server starts the game on both sides.
+    [Fact]
+    public void CreatedGameIsJoinedByIpAndBothProgramsStartTheSameLevel() {
+        string peer = PlayAgainst("create", port => {
+            ClickChoice("ConnectIp");
+            var popup = UnityEngine.Object.FindObjectOfType<ConnectIpPopup>();
+            popup.serverIp.input.value = "127.0.0.1";
+            popup.serverPort.input.value = port.ToString();
+            popup.Play(); // as its Play button calls it
+        }, () => LevelStarted() && Mains() == 2);
+        Assert.Equal("Network2", The.Players.Local.player.ToString());
+        Assert.Equal("PEER level " + Application.loadedLevelName + " started True mains 2", peer);
+        Assert.StartsWith("skirmish", Application.loadedLevelName);
+    }
+
+    // The created game is registered with the master server (the game-server stand-in); this program finds it in
+    // the menu's game list and joins it with the row's button, and both start the same level.
+    [Fact]
+    public void CreatedGameIsFoundInTheGameListAndJoined() {
+        string peer = PlayAgainst("create", port => {
+            ClickChoice("GameList");
+            var popup = UnityEngine.Object.FindObjectOfType<GameListPopup>();
+            GameListTableRow row = null;
+            RunUntil(() => (row = popup.table.GetComponentsInChildren<GameListTableRow>().FirstOrDefault(r => r.IsEnabled())) != null, 10f, true);
+            Assert.Contains("skirmish", row.comment.text); // the game's description
+            row.joinButton.gameObject.SendMessage("OnClick");
+        }, () => LevelStarted() && Mains() == 2);
+        Assert.Equal("PEER level " + Application.loadedLevelName + " started True mains 2", peer);
+    }
+
+    // A program of another network protocol is told so by the server (WrongProtocolRPC): the popup shows the
+    // error, and no level is loaded on either side.
+    [Fact]
+    public void ClientOfAnotherProtocolIsRefused() {
+        ConnectIpPopup popup = null;
+        string peer = PlayAgainst("create", port => {
+            ClickChoice("ConnectIp");
+            popup = UnityEngine.Object.FindObjectOfType<ConnectIpPopup>();
+            popup.serverIp.input.value = "127.0.0.1";
+            popup.serverPort.input.value = port.ToString();
+            popup.Play();
+        }, () => popup.playButton.isEnabled, "2");
+        Assert.Contains("started False", peer);
+        Assert.True(The.gameLogic == null);
+        Assert.Contains(UnityEngine.Object.FindObjectsOfType(typeof(UILabel)).Cast<UILabel>(), l => l.text.Contains("server use protocol version 2, but you - 1"));
+    }
+
+    // Both programs ask for quick play: the game server's matchmaking pairs them and names the host, which creates
+    // the game under the match's id on the master server; the other finds it there and connects, and both start
+    // the same level.
+    [Fact]
+    public void QuickPlayMatchesTwoProgramsIntoOneLevel() {
+        string peer = PlayAgainst("quick", port => {
+            Multiplayer.ServerPort = FreePort();
+            ClickChoice("QuickPlay");
+            UnityEngine.Object.FindObjectOfType<QuickPlayPopup>().Play(); // as its Play button calls it
+        }, () => LevelStarted() && Mains() == 2);
+        Assert.Equal("PEER level " + Application.loadedLevelName + " started True mains 2", peer);
+        Assert.StartsWith("skirmish", Application.loadedLevelName);
+    }
+}
