@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
 
@@ -82,13 +80,6 @@ public class MultiplayerTests : EngineTest, IClassFixture<GameServerFixture> {
         EngineLoop.RunFrames(2);
     }
 
-    static int FreePort() {
-        var listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        return port;
-    }
 
     // Starts the other program; answers its marked lines as they come.
     static Process StartPeer(List<string> lines, params string[] args) {
@@ -110,7 +101,7 @@ public class MultiplayerTests : EngineTest, IClassFixture<GameServerFixture> {
     // The other program creates a game (or asks for quick play); this one joins as join says, from the multiplayer
     // menu. Answers the other program's last line.
     string PlayAgainst(string role, Action<int> join, Func<bool> until, params string[] extra) {
-        int port = FreePort();
+        int port = GameServerFixture.FreePort();
         var lines = new List<string>();
         using (var peer = StartPeer(lines, new[] { role, server.Url, port.ToString() }.Concat(extra).ToArray())) {
             try {
@@ -181,7 +172,7 @@ public class MultiplayerTests : EngineTest, IClassFixture<GameServerFixture> {
     [Fact]
     public void QuickPlayMatchesTwoProgramsIntoOneLevel() {
         string peer = PlayAgainst("quick", port => {
-            Multiplayer.ServerPort = FreePort();
+            Multiplayer.ServerPort = GameServerFixture.FreePort();
             ClickChoice("QuickPlay");
             UnityEngine.Object.FindObjectOfType<QuickPlayPopup>().Play(); // as its Play button calls it
         }, () => LevelStarted() && Mains() == 2);

@@ -68,7 +68,7 @@ public sealed class GameServerFixture : IDisposable {
         GlobalSetup.LobbyServerAddressPayments = GlobalSetup.LobbyServerAddress;
     }
 
-    static int FreePort() {
+    internal static int FreePort() {
         var listener = new TcpListener(IPAddress.Loopback, 0);
         listener.Start();
         int port = ((IPEndPoint)listener.LocalEndpoint).Port;
