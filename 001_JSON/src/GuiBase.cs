@@ -663,6 +663,14 @@ public static class GuiBase {
         popup.StartAnimation();
     }
 
+    public static void DuelPickRacePopup(string friendUid, string gameId, bool isHost) {
+        DuelPickRacePopup popup = CreatePopup<DuelPickRacePopup>();
+        popup.SetEnemyFriendUid(friendUid);
+        popup.SetGameId(gameId);
+        popup.SetHost(isHost);
+        popup.StartAnimation();
+    }
+
     public static void OpenSkillPickPopup(bool withParticles = false, Action onTerminate = null) {
         SkillPickPanel popup = CreatePopup<SkillPickPanel>();
         popup.SetSessionPlayer(Session.sessionPlayer);

@@ -801,6 +801,7 @@ public class IntegrationService : SingletonScript, PlayerWealth, IntegrationCall
 		StartCoroutine(SendPostRequest(DuelAccept(), request =>
 		{
 			Debug.Log("Sent duel accept");
+			StartDuel(GuiBase.duelInvitationFriendUid);
 			GuiBase.SetDuelInvitationFriendUid(null);
 		}));
 	}
@@ -816,6 +817,32 @@ public class IntegrationService : SingletonScript, PlayerWealth, IntegrationCall
 	public void DuelStartRequest(Action<WWWRequest> callback)
 	{
 		StartCoroutine(SendPostRequest(DuelStart(), callback));
+	}
+
+	/// <summary>
+	/// Both sides of an accepted duel ask for its game, whose host the server names, and pick their race.
+	/// </summary>
+	public void StartDuel(string friendUid)
+	{
+		DuelStartRequest(request =>
+		{
+			LobbyStatus lobbyStatus;
+			try
+			{
+				lobbyStatus = WWWRequestEncoder.DecodeResponse<LobbyStatus>(request);
+			}
+			catch (Error e)
+			{
+				Debug.LogError("Failed to start duel, error:" + e);
+				return;
+			}
+			WaitDuel(The.Multiplayer);
+			multiplayerState.gameId = lobbyStatus.gameId;
+			// The host's race pick sets the scene of this new level.
+			Session.CurrentLevel = new LevelConfig();
+			SetOpponentInfo(friendUid);
+			GuiBase.DuelPickRacePopup(friendUid, lobbyStatus.gameId, lobbyStatus.isHost);
+		});
 	}
 
 	private Request DuelDeny()
@@ -2079,6 +2106,7 @@ public class IntegrationService : SingletonScript, PlayerWealth, IntegrationCall
 		{
 			multiplayerState.gameState = GameState.Stopping;
 			multiplayerState.multiplayerCallback.OnMultiplayerEnded();
+			if (multiplayerState.GameType == MultiplayerGameType.Duel) DuelFinishRequest();
 			StartCoroutine(StopGameCoroutine(winner));
 		}
 	}

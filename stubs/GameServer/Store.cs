@@ -33,7 +33,7 @@ public class Reward { public string Type = "GOLD"; public int Amount; }
 public class BonusDef { public string Type = "PER_DAY"; public List<Reward> Rewards = new(); }
 public class GiftCard { public string RewardType = "GOLD"; public int Amount; public long UsedBy; }
 public class ChatLine { public int Id; public long Time, From; public string? Room, Text, Type; }
-public class Duel { public long FromId; public string? FromUid, ToUid, Ip, State; public int Protocol, AcceptProtocol; public bool Notified; public long At; }
+public class Duel { public long FromId; public string? FromUid, ToUid, Ip, State, GameId; public int Protocol, AcceptProtocol; public bool Notified, AcceptNotified; public long At; }
 public class Game { public string Id = ""; public List<long> Players = new(), Started = new(); public string State = "MATCHED"; public Dictionary<long, bool> Results = new(); }
 public class Stat { public string Source = ""; public long At; public string Text = ""; }
 public class QueueEntry { public string Token = ""; public long PlayerId, OpponentId, QueuedAt, LastPoll; public string? GameType, Ip, GameId; public int Protocol; public string State = "WAITING"; public bool IsHost; }
@@ -167,7 +167,7 @@ public class Store {
                 return invite == null ? new { _t = "DuelInvite" } : new { _t = "DuelInvite", uid = invite.FromUid, ip = invite.Ip, protocolVersion = invite.Protocol };
             case "integration/duel/accept": return MoveDuel(p, false, "ACCEPTED", (int)L(q, "protocol"), "INVITED");
             case "integration/duel/deny": return MoveDuel(p, false, "DENIED", 0, "INVITED");
-            case "integration/duel/start": return MoveDuel(p, null, "STARTED", 0, "ACCEPTED");
+            case "integration/duel/start": return StartDuel(p);
             case "integration/duel/finish": return MoveDuel(p, null, "FINISHED", 0, "ACCEPTED", "STARTED");
             case "integration/duel/cancel": return MoveDuel(p, true, "CANCELLED", 0, "INVITED", "ACCEPTED");
             case "chat/send": return SendChat(p, q);
@@ -318,13 +318,17 @@ public class Store {
         return new { _t = "ActivateGiftResponse", amount = card.Amount, rewardType = card.RewardType };
     }
 
-    // Ping: gifts sent to this player since the last ping, and a DuelCommand when a duel invitation waits.
+    // Ping: gifts sent to this player since the last ping, and a DuelCommand when a duel invitation waits or the
+    // inviter's duel was accepted.
     object Ping(Player p) {
         var gifts = p.PendingGifts.Select(g => new { _t = "GiftResponse", sender = g.Sender, uid = g.Uid, type = g.Type }).ToList();
         p.PendingGifts.Clear();
         var duel = Duels.LastOrDefault(d => d.ToUid == p.Uid && d.State == "INVITED" && !d.Notified);
         if (duel != null) duel.Notified = true;
-        return new { _t = "P", gifts = gifts.Count > 0 ? gifts : null, command = duel != null ? new { _t = "DuelCommand" } : null };
+        var accepted = Duels.LastOrDefault(d => d.FromId == p.Id && d.State == "ACCEPTED" && !d.AcceptNotified);
+        if (accepted != null) accepted.AcceptNotified = true;
+        return new { _t = "P", gifts = gifts.Count > 0 ? gifts : null,
+            command = duel != null || accepted != null ? new { _t = "DuelCommand", accepted = duel == null } : null };
     }
 
     object SendGifts(Player p, JsonObject q) {
@@ -397,6 +401,21 @@ public class Store {
         duel.State = next;
         if (protocol != 0) duel.AcceptProtocol = protocol;
         return new { state = next };
+    }
+
+    // Both sides of an accepted duel get its game, which the inviter hosts.
+    object StartDuel(Player p) {
+        var duel = Duels.LastOrDefault(d => (d.State == "ACCEPTED" || d.State == "STARTED") && (d.FromId == p.Id || d.ToUid == p.Uid));
+        var opponent = duel == null ? null : duel.FromId == p.Id ? ByUid(duel.ToUid) : ById(duel.FromId);
+        if (duel == null || opponent == null) return Err("NoDuel", "no duel to start");
+        if (duel.GameId == null) {
+            var game = new Game { Id = Guid.NewGuid().ToString("N"), Players = { duel.FromId, opponent.Id == duel.FromId ? p.Id : opponent.Id } };
+            Games.Add(game);
+            duel.GameId = game.Id;
+        }
+        duel.State = "STARTED";
+        return new { _t = "LobbyStatus", state = "MATCHED_READY", gameId = duel.GameId, isHost = duel.FromId == p.Id,
+            opponentInfo = new { name = opponent.Nick, photo = opponent.Photo, rating = opponent.Rating } };
     }
 
     object SendChat(Player p, JsonObject q) {

@@ -69,16 +69,34 @@ public class DuelChatTests : EngineTest, IClassFixture<GameServerFixture> {
         // A denied challenge is no longer Bob's to cancel.
         Assert.Contains("NoDuel", ServerPlayers.PostText(new DuelCancel(), bob));
         ServerPlayers.Post(new DuelRequest(annId, GlobalSetup.NetworkProtocolVersion), bob);
+        var multiplayer = new GameObject("Multiplayer").AddComponent<Multiplayer>();
         Answer(menu, true);
 
-        string started = null;
-        service.DuelStartRequest(www => started = www.www.ResponseText());
-        ServerPlayers.Until(() => started != null);
-        Assert.Contains("STARTED", started);
+        // Accepting opens the race pick of the duel's game, which Bob, who challenged, hosts; Ann joins it.
+        ServerPlayers.Until(() => Object.FindObjectOfType<DuelPickRacePopup>() != null);
+        var pick = Object.FindObjectOfType<DuelPickRacePopup>();
+        Assert.Equal("Bob", pick.enemyFriendButton.FriendFullNameLabel.text);
+        var bobGame = ServerPlayers.Post(new DuelStart(), bob);
+        Assert.True(bobGame.GetBoolean("isHost"));
+        pick.StartGameHuman();
+        Assert.Equal(bobGame.GetString("gameId"), multiplayer.gameId);
+        Assert.Equal(GameType.Network, Session.GameType);
         // Once Ann has finished it, Bob has no duel left to finish.
-        service.DuelFinishRequest();
-        EngineLoop.RunFor(1f, true);
-        Assert.Contains("NoDuel", ServerPlayers.PostText(new DuelFinish(), bob));
+        service.FinishMultiplayerGame(true);
+        ServerPlayers.Until(() => ServerPlayers.PostText(new DuelFinish(), bob).Contains("NoDuel"));
+        Object.DestroyImmediate(pick.gameObject);
+
+        // When Bob accepts Ann's challenge, her ping starts her side as the host.
+        GuiBase.CreateDuelPopup(service.GetFriendInfo(bobId), null);
+        ServerPlayers.Until(() => Invitation(bob) == annId);
+        ServerPlayers.Post(new DuelAccept(GlobalSetup.NetworkProtocolVersion), bob);
+        ServerPlayers.Until(() => Object.FindObjectOfType<DuelPickRacePopup>() != null, 60);
+        Assert.False(menu.duelWaitingButton.gameObject.activeSelf);
+        Multiplayer.ServerPort = GameServerFixture.FreePort();
+        Object.FindObjectOfType<DuelPickRacePopup>().StartGameHuman();
+        Assert.True(Network.isServer);
+        Assert.Equal(ServerPlayers.Post(new DuelStart(), bob).GetString("gameId"), multiplayer.gameId);
+        Network.Disconnect();
     }
 
     [Fact]
