@@ -14,7 +14,7 @@ public static class Scenes {
         { "Logo", "LogoScene+ScreenManager, CustomLocalization" },
         { "Loader", "LoaderUI, DownloadingLabel:UILabel" },
         { "LoaderNoComix", "LoaderUI, DownloadingLabel:UILabel" },
-        { "MainMenu", "CustomLocalization, IntegrationService, MainMenu+ScreenManager, AdditiveLoader:AdditiveLoader, NetworkView+Multiplayer, NetworkView+Ping" },
+        { "MainMenu", "CustomLocalization, IntegrationService, MainMenu+ScreenManager+AudioSource, AdditiveLoader:AdditiveLoader, NetworkView+Multiplayer, NetworkView+Ping" },
         { "MainMenuAdditive", "" },
         { "Loading", "Loading" },
         { "LoadingVersus", "LoadingVersus" },

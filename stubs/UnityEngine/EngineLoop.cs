@@ -56,7 +56,14 @@ namespace UnityEngine {
             PlayerPrefs.ResetCache();
             Resources.ResetCache();
             Application.loadedLevelNameValue = "";
+            GUI.EndPass();
         }
+
+        // A player's input to the immediate-mode GUI in the next frame: a click on the control showing this text, and
+        // texts typed into its text fields in their order.
+        public static void Click(string text) { GUI.clicked = text; }
+
+        public static void Type(params string[] texts) { foreach (string t in texts) GUI.typed.Enqueue(t); }
 
         // The start calls this for the scene scripts it creates: each serialized reference still null gets a blank placeholder.
         public static void FillSceneReferences(Component c) { EngineSerializer.FillReferences(c); }
@@ -91,6 +98,7 @@ namespace UnityEngine {
             CallAll("LateUpdate");
             RunDestroyQueue();
             CallAll("OnGUI");
+            GUI.EndPass();
             ResumeCoroutines(typeof(WaitForEndOfFrame));
             RunDestroyQueue();
             if (QuitRequested && !quitHandled) {

@@ -1,5 +1,6 @@
-// Stand-in for the Unity engine's immediate-mode GUI (not the engine): nothing is drawn and no button is ever
-// pressed; text fields hand back the text they are given.
+// Stand-in for the Unity engine's immediate-mode GUI (not the engine): nothing is drawn. A player's input for the next
+// GUI pass is given through EngineLoop.Click and EngineLoop.Type: the control showing that text is clicked once, and
+// text fields, in the order they are laid out, get the typed texts; other text fields hand back the text they are given.
 using System;
 using System.Collections.Generic;
 
@@ -28,13 +29,26 @@ namespace UnityEngine {
     }
 
     public static class GUI {
+        internal static string clicked;
+        internal static readonly Queue<string> typed = new Queue<string>();
+
+        internal static bool Clicked(string text) {
+            if (clicked == null || text != clicked) return false;
+            clicked = null;
+            return true;
+        }
+
+        internal static string Typed(string text) { return typed.Count > 0 ? typed.Dequeue() : text; }
+
+        internal static void EndPass() { clicked = null; typed.Clear(); }
+
         static GUISkin current;
         public static GUISkin skin { get { if (current == null) current = ScriptableObject.CreateInstance<GUISkin>(); return current; } set { current = value; } }
         public static bool enabled { get; set; } = true;
         public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
-        public static bool Button(Rect position, string text) { return false; }
+        public static bool Button(Rect position, string text) { return Clicked(text); }
         public static bool Button(Rect position, Texture image) { return false; }
-        public static bool Button(Rect position, string text, GUIStyle style) { return false; }
+        public static bool Button(Rect position, string text, GUIStyle style) { return Clicked(text); }
         public static bool Button(Rect position, Texture image, GUIStyle style) { return false; }
     }
 
@@ -42,13 +56,16 @@ namespace UnityEngine {
         public static void Label(string text, params GUILayoutOption[] options) { }
         public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { }
         public static void Label(Texture image, params GUILayoutOption[] options) { }
-        public static bool Button(string text, params GUILayoutOption[] options) { return false; }
-        public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) { return false; }
-        public static string TextField(string text, params GUILayoutOption[] options) { return text; }
-        public static string TextArea(string text, params GUILayoutOption[] options) { return text; }
-        public static string PasswordField(string password, char maskChar, params GUILayoutOption[] options) { return password; }
-        public static bool Toggle(bool value, string text, params GUILayoutOption[] options) { return value; }
-        public static int SelectionGrid(int selected, string[] texts, int xCount, params GUILayoutOption[] options) { return selected; }
+        public static bool Button(string text, params GUILayoutOption[] options) { return GUI.Clicked(text); }
+        public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) { return GUI.Clicked(text); }
+        public static string TextField(string text, params GUILayoutOption[] options) { return GUI.Typed(text); }
+        public static string TextArea(string text, params GUILayoutOption[] options) { return GUI.Typed(text); }
+        public static string PasswordField(string password, char maskChar, params GUILayoutOption[] options) { return GUI.Typed(password); }
+        public static bool Toggle(bool value, string text, params GUILayoutOption[] options) { return GUI.Clicked(text) ? !value : value; }
+        public static int SelectionGrid(int selected, string[] texts, int xCount, params GUILayoutOption[] options) {
+            int i = Array.IndexOf(texts, GUI.clicked);
+            return i >= 0 && GUI.Clicked(texts[i]) ? i : selected;
+        }
         public static void Space(float pixels) { }
         public static void FlexibleSpace() { }
         public static void BeginHorizontal(params GUILayoutOption[] options) { }

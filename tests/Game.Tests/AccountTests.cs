@@ -47,22 +47,32 @@ public class AccountTests : EngineTest, IClassFixture<GameServerFixture> {
         StartTests.NewDevice(true);
     }
 
+    // Fills the immediate-mode form of the main menu with the texts and presses its button.
+    static void Submit(string button, params string[] texts) {
+        EngineLoop.Type(texts);
+        EngineLoop.Click(Localization.Get(button));
+        EngineLoop.Step();
+    }
+
     [Fact]
     public void RegisterLogOutAndLogInWithAnotherEmailSwitchesToThatAccountsSave() {
         OtherAccount("other@test.example", "secret", 700);
         IntegrationService service = StartTests.OpenMainMenu();
-        bool registered = false;
-        service.Register("me@test.example", "mine", () => registered = true, s => { });
-        RunUntil(() => registered);
+        MenuTests.ClosePopups();
+        MenuTests.MenuButton("Profile").SendMessage("OnClick");
+        MenuTests.MenuButton("Register").SendMessage("OnClick");
+        Submit("Register", "me@test.example", "mine", "mine");
+        RunUntil(() => StartTests.MenuState() == MainMenu.MainMenuState.Profile && MenuTests.MenuButton("Logout") != null, 30f, true);
         Assert.True(service.IsLoggedIn());
 
         string registeredToken = service.CurrentAuth.loginToken;
-        MainMenu.GetInstance().Logout();
+        MenuTests.MenuButton("Logout").SendMessage("OnClick");
         Assert.False(service.HasCredintials());
-        RunUntil(() => service.CurrentAuth.loginToken != registeredToken);
-        bool switched = false;
-        service.Login("other@test.example", "secret", () => switched = true, s => { });
-        RunUntil(() => switched && Session.Save != null);
+        RunUntil(() => service.CurrentAuth.loginToken != registeredToken && MenuTests.MenuButton("Profile") != null, 30f, true);
+        MenuTests.MenuButton("Profile").SendMessage("OnClick");
+        MenuTests.MenuButton("Login").SendMessage("OnClick");
+        Submit("Login", "other@test.example", "secret");
+        RunUntil(() => StartTests.MenuState() == MainMenu.MainMenuState.Profile && Session.Save != null, 30f, true);
         Assert.True(service.IsLoggedIn());
         Assert.Equal(700, (int)Session.Save.BonusGold);
     }

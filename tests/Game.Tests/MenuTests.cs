@@ -14,11 +14,21 @@ public class MenuTests : EngineTest, IClassFixture<GameServerFixture> {
     }
 
     // The menu button whose label shows the key, once it has tweened in.
-    static GameObject MenuButton(string key) {
+    internal static GameObject MenuButton(string key) {
         var panel = MainMenu.GetButtonPanel();
         if (panel == null) return null;
         var label = panel.GetComponentsInChildren<UILocalize>().FirstOrDefault(l => l.key == key && l.transform.parent.gameObject.activeInHierarchy);
         return label == null ? null : label.transform.parent.gameObject;
+    }
+
+    // Closes the popups of the start (the day's bonus, then the invitation of friends) as a player does: the
+    // immediate-mode forms of the menu are hidden while a popup shows.
+    internal static void ClosePopups() {
+        RunUntil(() => {
+            foreach (IngamePopup popup in Object.FindObjectsOfType(typeof(IngamePopup))) popup.Close();
+            EngineLoop.RunFor(1f);
+            return !IngamePopup.PopupsShown();
+        });
     }
 
     [Fact]
@@ -59,8 +69,44 @@ public class MenuTests : EngineTest, IClassFixture<GameServerFixture> {
         Assert.True(Object.FindObjectOfType<KeyboardSettingsPopup>().IsActive());
         Assert.True(cGUI.showingInputGUI);
 
-        // The quality menu (immediate-mode, its buttons can't be pressed here) opens on the stored choice.
+        // The quality menu is immediate-mode GUI: a level is picked there and accepted, which keeps it and goes back.
+        ClosePopups();
         MenuButton("Quality").SendMessage("OnClick");
         Assert.Equal(MainMenu.MainMenuState.Quality, StartTests.MenuState());
+        EngineLoop.Click(QualityDetection.Localize(Quality.Mobile));
+        EngineLoop.Step();
+        EngineLoop.Click(Localization.Get("AcceptQuality"));
+        EngineLoop.Step();
+        Assert.Equal(MainMenu.MainMenuState.Options, StartTests.MenuState());
+        Assert.Equal(Quality.Mobile, QualityDetection.LoadQualityLevel());
+    }
+
+    // The level's HUD as its prefabs would hold it: the bottom panel (its full-screen button with the background the
+    // panel's icon goes on) and the other prefabs of the scene's GameGUI, the quality slider wired
+    // to the in-battle menu.
+    [Fact]
+    public void InBattleMenuOpensFromTheBottomPanelAndAppliesTheQualityOnClose() {
+        Session.GameType = GameType.Skirmish;
+        The.CreateCustomPlayers();
+        The.Players.CreateSkirmishPlayers(Race.Human, Race.Nature, "Tester", DifficultyLevel.Normal);
+        BattleMap.Build();
+        var gui = new GameObject("GameLogic").AddComponent<GameLogic>().gui;
+        BattleMap.Hud(gui);
+        var panel = GuiBase.Prefab(Resources.Load<BottomPanel>("BottomPanel"));
+        NGUITools.AddChild(panel.MaximizeMinimizeButton.gameObject).AddComponent<UISprite>().name = "BackgroundMinMax";
+        gui.BottomPanelPrefab = panel;
+        EngineLoop.FillSceneReferences(gui);
+        EngineLoop.RunFrames(3);
+        QualityDetection.SetQuality(Quality.High, false);
+
+        Object.FindObjectOfType<BottomPanel>().ConfigButton.SendMessage("OnClick");
+        EngineLoop.RunFor(1f);
+        Assert.True(gui.ingameMenu.IsActive());
+        gui.ingameMenu.Quality.onChange.Add(new EventDelegate(gui.ingameMenu.OnQualityChange));
+        gui.ingameMenu.Quality.value = 0f;
+        Assert.Equal(Quality.High, QualityDetection.GetQualityLevel());
+        Object.FindObjectOfType<BottomPanel>().ConfigButton.SendMessage("OnClick");
+        Assert.False(gui.ingameMenu.IsActive());
+        Assert.Equal(Quality.Mobile, QualityDetection.LoadQualityLevel());
     }
 }

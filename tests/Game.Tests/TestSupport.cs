@@ -21,6 +21,14 @@ public abstract class EngineTest : IDisposable {
         ((System.Collections.IDictionary)typeof(SingletonScript).GetField("singletons", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
         Session.sessionPlayer = null;
         Session.IntegrationService = null;
+        // A scene load the test before asked for through Session (Session.IsSceneLoaded waits for it) is not pending here.
+        Session.SceneToLoad = Session.SceneToLoad2 = null;
+        Session.Level2LoadProgress = null;
+        Session.GameType = GameType.None;
+        // The game's references (players, game logic, graph ...) stay set when a test makes players without a level (a
+        // duel, a refused client) or its GameLogic is not The.gameLogic; GameLogic would take those players.
+        foreach (PropertyInfo p in typeof(The).GetProperties(BindingFlags.Public | BindingFlags.Static)) p.SetValue(null, null);
+        The.Multiplayer = null;
     }
 
     public virtual void Dispose() {
