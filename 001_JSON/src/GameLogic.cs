@@ -266,6 +266,8 @@ public class GameLogic : MonoBehaviour
         if (GameStarted) return;
         GameStarted = true;
         gameStartTime = Time.time;
+        // Equipped artifacts wear from here, not from the time spent in the menus.
+        if (Session.sessionPlayer != null) Session.sessionPlayer.OnGameStart();
         if (RunsSidesItself)
         {
             foreach (var side in MainSides())
@@ -697,9 +699,10 @@ public class GameLogic : MonoBehaviour
         int index = 0;
         foreach (var drop in drops)
         {
-            // Only a kind the player doesn't own drops; it gets its serial (0 marks an empty slot) as a new artifact.
+            // Only a kind the player doesn't own drops, its chance multiplied by the Luck of the player; it gets its serial
+            // (0 marks an empty slot) as a new artifact.
             var owner = The.Players.Local.sessionPlayer;
-            if (drop.Value == null || !owner.CanDropArtifact(drop.Key) || Random.value >= drop.Value.GetValue(level)) continue;
+            if (drop.Value == null || !owner.CanDropArtifact(drop.Key) || Random.value >= drop.Value.GetValue(level) * owner.GetDropMultiplier()) continue;
             var prefab = Resources.Load("ArtifactObject", typeof(ArtifactObject)) as ArtifactObject;
             if (prefab == null) return;
             var artifactObject = Object.Instantiate(prefab) as ArtifactObject;

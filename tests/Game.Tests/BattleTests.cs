@@ -87,10 +87,11 @@ public static class BattleMap {
 
 public class BattleTests : EngineTest {
     // A skirmish level as the scene runs it: the sides made as the menu makes them, the map, then GameLogic.
-    internal static PlayerClass StartSkirmish(bool computerAi = true) {
+    internal static PlayerClass StartSkirmish(bool computerAi = true, Action<SessionPlayer> beforeStart = null) {
         Session.GameType = GameType.Skirmish;
         The.CreateCustomPlayers();
         The.Players.CreateSkirmishPlayers(Race.Human, Race.Nature, "Tester", DifficultyLevel.Normal);
+        if (beforeStart != null) beforeStart(Session.sessionPlayer);
         BattleMap.Build();
         BattleMap.Hud(new GameObject("GameLogic").AddComponent<GameLogic>().gui);
         EngineLoop.RunFrames(3);

@@ -141,4 +141,27 @@ public class UpgradeItemTests : EngineTest {
         The.gameLogic.TryDropArtifacts(drops, local.Hero.graphTraveler.graphPosition, 2);
         Assert.Null(Object.FindObjectOfType(typeof(ArtifactObject)));
     }
+
+    // In battle, an equipped artifact wears for the time played, not for the time it spent in the menus before; the
+    // Luck it gives multiplies the chance of a drop.
+    [Fact]
+    public void EquippedArtifactWearsFromTheGameStartAndLuckMultipliesDrops() {
+        Artifact artifact = null;
+        var local = BattleTests.StartSkirmish(false, player => {
+            artifact = player.CreateArtifact(ArtifactKind.PlatinumReactionCatalyst, 20);
+            Assert.True(player.CollectArtifactRaw(artifact, false) && player.EquipArtifact(artifact));
+            artifact.LastDurabilityCheck = Time.time - 1800f; // half its life time ago, in the menus
+            player.ApplySkills();
+        });
+        var owner = local.sessionPlayer;
+        Assert.True(owner.GetDropMultiplier() > 1.99f);
+        owner.CheckBrokenArtifacts();
+        Assert.True(artifact.Durability > 0.99f);
+
+        Resources.Load<ArtifactObject>("ArtifactObject").gameObject.AddComponent<Animation>();
+        // A chance just over one half, doubled: each of 20 tries drops (without the Luck, all would with odds of 1e-6).
+        var drops = new Dictionary<ArtifactKind, lfloat> { { ArtifactsSetup.Artifacts.Keys.First(owner.CanDropArtifact), (lfloat)0.51f } };
+        for (int i = 0; i < 20; i++) The.gameLogic.TryDropArtifacts(drops, local.Hero.graphTraveler.graphPosition, 1);
+        Assert.Equal(20, Object.FindObjectsOfType(typeof(ArtifactObject)).Length);
+    }
 }
