@@ -35,7 +35,7 @@ public abstract class EngineTest : IDisposable {
         EngineLoop.Reset();
     }
 
-    // Runs frames until the condition holds, or fails after the given game seconds.
+    // Runs frames (of game time, or real time) until the condition holds, or fails after the given seconds of the clock.
     protected static void RunUntil(Func<bool> condition, float seconds = 30f, bool realTime = false) {
         var watch = Stopwatch.StartNew();
         while (!condition()) {
