@@ -409,7 +409,7 @@ public class Store {
         var opponent = duel == null ? null : duel.FromId == p.Id ? ByUid(duel.ToUid) : ById(duel.FromId);
         if (duel == null || opponent == null) return Err("NoDuel", "no duel to start");
         if (duel.GameId == null) {
-            var game = new Game { Id = Guid.NewGuid().ToString("N"), Players = { duel.FromId, opponent.Id == duel.FromId ? p.Id : opponent.Id } };
+            var game = new Game { Id = Guid.NewGuid().ToString("N"), Players = { p.Id, opponent.Id } };
             Games.Add(game);
             duel.GameId = game.Id;
         }

@@ -1,4 +1,3 @@
-using System.Collections;
 using System.Net.Http;
 using System.Reflection;
 using System.Text;
@@ -15,12 +14,10 @@ public class StartTests : EngineTest, IClassFixture<GameServerFixture> {
         NewDevice();
     }
 
-    // What a new start of the program would not have: the scripts' singletons, session (and device id) of an earlier run.
+    // A new start of the program (on a new device: without the device id of the earlier run).
     internal static void NewDevice(bool sameDevice = false) {
-        ((IDictionary)typeof(SingletonScript).GetField("singletons", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+        ForgetLastRun();
         if (!sameDevice) typeof(GlobalSetup).GetField("deviceId", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        Session.IntegrationService = null;
-        Session.Save = Session.sessionPlayer = null;
         EngineLoop.SceneLoader = name => Scenes.Open(name);
     }
 

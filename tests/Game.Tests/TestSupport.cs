@@ -18,9 +18,14 @@ public abstract class EngineTest : IDisposable {
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N")));
         EngineLoop.Reset();
         EngineLoop.SceneLoader = null;
+        ForgetLastRun();
+    }
+
+    // What a new start of the program would not have: the scripts' singletons, the session, the game's references.
+    internal static void ForgetLastRun() {
         ((System.Collections.IDictionary)typeof(SingletonScript).GetField("singletons", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
-        Session.sessionPlayer = null;
         Session.IntegrationService = null;
+        Session.Save = Session.sessionPlayer = null;
         // A scene load the test before asked for through Session (Session.IsSceneLoaded waits for it) is not pending here.
         Session.SceneToLoad = Session.SceneToLoad2 = null;
         Session.Level2LoadProgress = null;
