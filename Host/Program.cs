@@ -14,7 +14,7 @@ public static class Scenes {
         { "Logo", "LogoScene+ScreenManager, CustomLocalization" },
         { "Loader", "LoaderUI, DownloadingLabel:UILabel" },
         { "LoaderNoComix", "LoaderUI, DownloadingLabel:UILabel" },
-        { "MainMenu", "CustomLocalization, IntegrationService, MainMenu+ScreenManager+AudioSource, AdditiveLoader:AdditiveLoader, NetworkView+Multiplayer, NetworkView+Ping" },
+        { "MainMenu", "CustomLocalization, IntegrationService, MainMenu+ScreenManager+AudioSource, AdditiveLoader:AdditiveLoader, NetworkView+Multiplayer, NetworkView+Ping, CommonScript" },
         { "MainMenuAdditive", "" },
         { "Loading", "Loading" },
         { "LoadingVersus", "LoadingVersus" },
@@ -27,6 +27,8 @@ public static class Scenes {
         { "StabilityTest", "GameLogic+StabilityTestScenario" },
         { "RamTest", "GameLogic+RamTestScenario" },
         { "Demo", "GameLogic+DemoScenario" },
+        // Skirmish and network games: GameLogic runs both sides, the scene holds no scenario.
+        { "skirmish1", "GameLogic" },
     };
 
     // A comix scene runs ComixRunner; a level scene runs GameLogic and the scenario named after it (level07 -> Level07scenario).

@@ -462,6 +462,7 @@ public static class GuiBase {
     /// </summary>
     public static void ShowMultiplayerMenuPopup() {
         if (MainMenu.GetInstance() != null) MainMenu.GetInstance().MultiplayerMenu();
+        if (The.Multiplayer != null) The.Multiplayer.Enable();
         ShowChoices(Localization.Get("Multiplayer"), string.Empty, new List<KeyValuePair<string, Action>> {
             Choice("QuickPlay", () => ShowPopup<QuickPlayPopup>()),
             Choice("CreateGame", ShowCreateMultiplayerGamePopup),

@@ -27,6 +27,10 @@ public static class Music
         }
     }
 
+    public static void SetVolume(float volume) {
+        GetSource().volume = volume;
+    }
+
     public static void RestorePrevious() {
         if (previous != MusicTrackKind.None) {
             Play(previous, true);

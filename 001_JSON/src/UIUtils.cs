@@ -132,11 +132,13 @@ public static class UIUtils {
     }
 
     public static float GetMusicVolume() {
+        if (IsMusicMuted()) return 0f;
         return PlayerPrefs.GetInt(MusicVolumeKey, 1000) / 1000f;
     }
 
     public static void SetMusicVolume(float volume) {
         PlayerPrefs.SetInt(MusicVolumeKey, Mathf.RoundToInt(Mathf.Clamp01(volume) * 1000f));
+        Music.SetVolume(GetMusicVolume());
     }
 
     /// <summary>
@@ -162,6 +164,7 @@ public static class UIUtils {
 
     public static void ToggleMusic() {
         PlayerPrefs.SetInt(MusicMutedKey, IsMusicMuted() ? 0 : 1);
+        Music.SetVolume(GetMusicVolume());
     }
 
     public static void ToggleSound() {

@@ -39,7 +39,7 @@ public class Stat { public string Source = ""; public long At; public string Tex
 public class QueueEntry { public string Token = ""; public long PlayerId, OpponentId, QueuedAt, LastPoll; public string? GameType, Ip, GameId; public int Protocol; public string State = "WAITING"; public bool IsHost; }
 
 public class Store {
-    public const int MaxLives = 5, StartRating = 1200, DivisionSize = 20;
+    public const int MaxLives = 5, LifeToRubyRatio = 5, StartRating = 1200, DivisionSize = 20;
     static readonly string[] WealthTypes = { "RUBIES", "PREMIUM_ACCOUNT", "LIVES", "BONUS_RUBIES" };
     static readonly long LifeMillis = 1000L * (int.TryParse(Environment.GetEnvironmentVariable("GAME_SERVER_LIFE_SECONDS"), out var s) && s > 0 ? s : 1800);
     static readonly JsonSerializerOptions Options = new() {
@@ -274,6 +274,8 @@ public class Store {
             p.Transactions.Add(key);
             if (p.Transactions.Count > 200) p.Transactions.RemoveAt(0);
             p.Wealth[type] = (int)Math.Max(0, p.Wealth.GetValueOrDefault(type) + L(t, "delta"));
+            // Lives bought with rubies come as the rubies' transaction only (the client adds the lives locally).
+            if (type == "RUBIES" && S(t, "txType") == "PurchaseLives") p.Wealth["LIVES"] = (int)Math.Min(MaxLives, Lives(p) - L(t, "delta") / LifeToRubyRatio);
         }
         if (p.LifeClock == 0 && p.Wealth["LIVES"] < MaxLives) p.LifeClock = Now;
         return WealthReply(p);
@@ -319,14 +321,14 @@ public class Store {
     }
 
     // Ping: gifts sent to this player since the last ping, and a DuelCommand when a duel invitation waits or the
-    // inviter's duel was accepted.
+    // inviter's duel was accepted (with both pending, the acceptance comes with the next ping).
     object Ping(Player p) {
         var gifts = p.PendingGifts.Select(g => new { _t = "GiftResponse", sender = g.Sender, uid = g.Uid, type = g.Type }).ToList();
         p.PendingGifts.Clear();
         var duel = Duels.LastOrDefault(d => d.ToUid == p.Uid && d.State == "INVITED" && !d.Notified);
         if (duel != null) duel.Notified = true;
         var accepted = Duels.LastOrDefault(d => d.FromId == p.Id && d.State == "ACCEPTED" && !d.AcceptNotified);
-        if (accepted != null) accepted.AcceptNotified = true;
+        if (accepted != null && duel == null) accepted.AcceptNotified = true;
         return new { _t = "P", gifts = gifts.Count > 0 ? gifts : null,
             command = duel != null || accepted != null ? new { _t = "DuelCommand", accepted = duel == null } : null };
     }

@@ -111,7 +111,11 @@ namespace UnityEngine {
         public static int width { get; set; } = 1280;
         public static int height { get; set; } = 720;
         public static float dpi { get { return 96f; } }
-        public static bool fullScreen { get; set; }
+        // Kept for the next start, as the engine keeps it in its prefs.
+        public static bool fullScreen {
+            get { return PlayerPrefs.GetInt("Screenmanager Is Fullscreen mode", 0) != 0; }
+            set { PlayerPrefs.SetInt("Screenmanager Is Fullscreen mode", value ? 1 : 0); }
+        }
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
         public static int sleepTimeout { get; set; }
     }

@@ -42,7 +42,7 @@ public class AccountTests : EngineTest, IClassFixture<GameServerFixture> {
     }
 
     // The program starts again on this device: same prefs and device id, nothing else of the last run.
-    static void Restart() {
+    internal static void Restart() {
         EngineLoop.Reset();
         StartTests.NewDevice(true);
     }

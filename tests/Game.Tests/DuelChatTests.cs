@@ -101,12 +101,10 @@ public class DuelChatTests : EngineTest, IClassFixture<GameServerFixture> {
 
     [Fact]
     public void ChatSendsMyLinesAndShowsOthers() {
-        string annId = NewId("ann"), bobId = NewId("bob"), bob;
-        var service = AnnAndFriendBob(annId, bobId, out bob);
-        PlayerInfoResponse info = null;
-        service.RequestPlayerInfo(r => info = r);
-        ServerPlayers.Until(() => info != null);
+        string bob = ServerPlayers.Other(NewId("bob"), "Bob");
+        MenuTests.OpenMainMenu();
 
+        // The chat input of the menu's friend list, as its prefab holds it.
         var go = new GameObject("ChatInput");
         go.SetActive(false);
         var input = go.AddComponent<UIInput>();
@@ -114,22 +112,24 @@ public class DuelChatTests : EngineTest, IClassFixture<GameServerFixture> {
         var chat = ServerPlayers.WithParts(go.AddComponent<CustomChatInput>());
         input.onSubmit.Add(new EventDelegate(chat.OnSubmit));
         go.SetActive(true);
-        EngineLoop.Step();
-        chat.Join();
+        FriendList.GetInstance().chatInput = chat;
+        // Entering multiplayer joins the chat.
+        MenuTests.MenuButton("Multiplayer").SendMessage("OnClick");
         ServerPlayers.Until(() => chat.textList.textLabel.text.Length > 0);
+        string room = Localization.language, me = Session.IntegrationService.GetMyInfo().name;
+        Assert.Contains("\"text\":\"" + me + "\",\"time\"", ServerPlayers.PostText(new GetChatRequest(0, room), bob));
         input.value = "hello";
         input.Submit();
         Assert.Equal(string.Empty, input.value);
         // A poll goes out while the line is on its way.
         EngineLoop.RunFor(1.1f);
-        string room = Localization.language;
-        ServerPlayers.Until(() => ServerPlayers.PostText(new GetChatRequest(0, room), bob).Contains("Ann: hello"));
+        ServerPlayers.Until(() => ServerPlayers.PostText(new GetChatRequest(0, room), bob).Contains(me + ": hello"));
 
         ServerPlayers.Post(new SendMessageRequest(0, "Bob: hi Ann", room, MsgType.Msg), bob);
         ServerPlayers.Until(() => chat.textList.textLabel.text.Contains("Bob: hi Ann"));
         // Each line shows once, though sending and polling both bring it.
         EngineLoop.RunFor(3f);
-        Assert.Single(System.Text.RegularExpressions.Regex.Matches(chat.textList.textLabel.text, "Ann: hello"));
+        Assert.Single(System.Text.RegularExpressions.Regex.Matches(chat.textList.textLabel.text, me + ": hello"));
         Assert.Single(System.Text.RegularExpressions.Regex.Matches(chat.textList.textLabel.text, "Bob: hi Ann"));
     }
 }

@@ -47,7 +47,7 @@ public class LanguageStatsTests : EngineTest, IClassFixture<GameServerFixture> {
     }
 
     [Fact]
-    public void BugReportReachesTheStatisticsReporter() {
+    public void BugReportAndQuitReachTheStatisticsReporter() {
         using (var listener = new UdpClient(new IPEndPoint(IPAddress.Loopback, 8044))) {
             GlobalSetup.StatisticEnabled = true;
             MenuTests.OpenMainMenu();
@@ -57,12 +57,24 @@ public class LanguageStatsTests : EngineTest, IClassFixture<GameServerFixture> {
             popup.message.value = "the tower does not shoot";
             popup.SendReport();
             listener.Client.ReceiveTimeout = 5000;
-            string packet;
-            do {
-                var from = new IPEndPoint(IPAddress.Any, 0);
-                packet = Encoding.UTF8.GetString(listener.Receive(ref from));
-            } while (!packet.Contains("the tower does not shoot"));
-            Assert.Contains("\"support\"", packet);
+            Assert.Contains("\"support\"", Received(listener, "the tower does not shoot"));
+
+            // Quitting from the main menu sends the quit statistic.
+            MenuTests.ClosePopups();
+            MenuTests.MenuButton("Quit").SendMessage("OnClick");
+            EngineLoop.RunFor(1f);
+            Object.FindObjectOfType<ConfirmPopup>().ConfirmButton.SendMessage("OnClick");
+            EngineLoop.Step();
+            Assert.Contains(Session.IntegrationService.CurrentAuth.loginToken, Received(listener, "game_quit"));
         }
+    }
+
+    static string Received(UdpClient listener, string text) {
+        string packet;
+        do {
+            var from = new IPEndPoint(IPAddress.Any, 0);
+            packet = Encoding.UTF8.GetString(listener.Receive(ref from));
+        } while (!packet.Contains(text));
+        return packet;
     }
 }

@@ -54,10 +54,13 @@ public class MenuTests : EngineTest, IClassFixture<GameServerFixture> {
     [Fact]
     public void SettingsOfTheSmallMenuAndOptionsAreAppliedAndKept() {
         OpenMainMenu();
+        // The start bound the default keys.
+        Assert.Equal("Alpha1", cInput.GetTextKeyCode("Spell1"));
         var small = Object.FindObjectOfType<LanguageSelectorSmall>();
         small.soundToggleButton.SendMessage("OnClick");
         small.musicToggleButton.SendMessage("OnClick");
         Assert.True(UIUtils.IsSoundMuted() && UIUtils.IsMusicMuted());
+        Assert.Equal(0f, MusicVolume());
         Assert.Equal("sound-off", small.soundToggleButton.tweenTarget.GetComponent<UISprite>().spriteName);
         bool fullScreen = Screen.fullScreen;
         small.fullscreenButton.SendMessage("OnClick");
@@ -79,6 +82,15 @@ public class MenuTests : EngineTest, IClassFixture<GameServerFixture> {
         EngineLoop.Step();
         Assert.Equal(MainMenu.MainMenuState.Options, StartTests.MenuState());
         Assert.Equal(Quality.Mobile, QualityDetection.LoadQualityLevel());
+
+        // The next start keeps the music silent.
+        AccountTests.Restart();
+        StartTests.OpenMainMenu();
+        Assert.Equal(0f, MusicVolume());
+    }
+
+    static float MusicVolume() {
+        return GameObject.Find("Music").GetComponent<AudioSource>().volume;
     }
 
     // The level's HUD as its prefabs would hold it: the bottom panel (its full-screen button with the background the

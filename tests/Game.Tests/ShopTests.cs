@@ -79,6 +79,12 @@ public class ShopTests : EngineTest, IClassFixture<GameServerFixture> {
         Click(Shown<LifePopup>().VipButton);
         EngineLoop.RunFor(1f);
         Assert.False(service.IsPremiumAccount());
+
+        // The lives bought are the server's too: a new start keeps them.
+        AccountTests.Restart();
+        service = StartTests.OpenMainMenu();
+        EngineLoop.RunFor(1f, true);
+        Assert.Equal(RubySetup.MaxLives, service.Get(WealthType.LIVES));
     }
 
     [Fact]

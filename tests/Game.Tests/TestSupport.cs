@@ -34,6 +34,9 @@ public abstract class EngineTest : IDisposable {
         // duel, a refused client) or its GameLogic is not The.gameLogic; GameLogic would take those players.
         foreach (PropertyInfo p in typeof(The).GetProperties(BindingFlags.Public | BindingFlags.Static)) p.SetValue(null, null);
         The.Multiplayer = null;
+        // The keys CommonScript binds once a run.
+        typeof(CommonScript).GetField("initialized", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+        cInput.Init();
     }
 
     public virtual void Dispose() {
