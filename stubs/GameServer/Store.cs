@@ -177,7 +177,10 @@ public class Store {
     }
 
     // A device (or social) uid logs in as its player, made on first sight; an e-mail and password log in as the
-    // player registered with them. Every log-in gets a new token.
+    // player registered with them. A client logs in by uid only without e-mail credentials, so a uid whose player
+    // was registered with an e-mail has logged out of that account: the account keeps its progress under a uid of
+    // its own, and the uid gets a new player holding the save the device had (which the log-out replaces with a new
+    // one). Every log-in gets a new token.
     object LogIn(JsonObject q, bool init) {
         string? uid = S(q, "uid"), email = S(q, "email"), password = S(q, "password");
         Player? p;
@@ -187,6 +190,11 @@ public class Store {
         } else {
             if (string.IsNullOrEmpty(uid)) return Err("InvalidArguments", "uid is missing");
             p = ByUid(uid);
+            if (p?.Email != null) {
+                p.Uid = "account-" + p.Id;
+                Players.Add(p = new Player { Id = ++NextId, Uid = uid, SaveData = p.SaveData, SaveDesc = p.SaveDesc, SaveHash = p.SaveHash,
+                    SaveFormat = p.SaveFormat, SaveCreatedAt = p.SaveCreatedAt });
+            }
             if (p == null) Players.Add(p = new Player { Id = ++NextId, Uid = uid });
         }
         p.AuthType = S(q, "authType") ?? p.AuthType;

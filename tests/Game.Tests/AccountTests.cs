@@ -36,9 +36,14 @@ public class AccountTests : EngineTest, IClassFixture<GameServerFixture> {
         return hash;
     }
 
-    string ServerSaveHash(IntegrationService service) {
-        string reply = Post("save/info", new JsonObject(), service.CurrentAuth.loginToken);
+    string ServerSaveHash(string token) {
+        string reply = Post("save/info", new JsonObject(), token);
         return reply.Contains("NoSavesFound") ? null : JsonObject.Parse(reply).GetString("saveHash");
+    }
+
+    int ServerBonusGold(string token) {
+        return (int)SessionPlayer.LoadProgressFromBytes(ServerSaveHash(token),
+            System.Text.Encoding.UTF8.GetBytes(Post("save/load", new JsonObject(), token))).BonusGold;
     }
 
     // The program starts again on this device: same prefs and device id, nothing else of the last run.
@@ -64,12 +69,18 @@ public class AccountTests : EngineTest, IClassFixture<GameServerFixture> {
         Submit("Register", "me@test.example", "mine", "mine");
         RunUntil(() => StartTests.MenuState() == MainMenu.MainMenuState.Profile && MenuTests.MenuButton("Logout") != null, 30f, true);
         Assert.True(service.IsLoggedIn());
-
+        Session.Save = SessionPlayer.CreateDefaultSave(Campaign.HumanCampaign);
+        Session.Save.AddBonusGold(250);
+        Session.SaveToServer();
         string registeredToken = service.CurrentAuth.loginToken;
+        RunUntil(() => ServerSaveHash(registeredToken) != null && ServerBonusGold(registeredToken) == 250 && service.Ready);
+
         MenuTests.MenuButton("Logout").SendMessage("OnClick");
         Assert.False(service.HasCredintials());
-        RunUntil(() => service.CurrentAuth.loginToken != registeredToken && MenuTests.MenuButton("Profile") != null, 30f, true);
-        MenuTests.MenuButton("Profile").SendMessage("OnClick");
+        // The device goes on as a player of its own, from a default save; the account keeps its save.
+        RunUntil(() => service.CurrentAuth.loginToken != registeredToken && SessionPlayer.LoadProgressRaw(string.Empty).BonusGold == 0
+            && MenuTests.MenuButton("Login") != null, 30f, true);
+        Assert.Equal(250, ServerBonusGold(registeredToken));
         MenuTests.MenuButton("Login").SendMessage("OnClick");
         Submit("Login", "other@test.example", "secret");
         RunUntil(() => StartTests.MenuState() == MainMenu.MainMenuState.Profile && Session.Save != null, 30f, true);
@@ -95,7 +106,7 @@ public class AccountTests : EngineTest, IClassFixture<GameServerFixture> {
         Session.Save = SessionPlayer.CreateDefaultSave(Campaign.HumanCampaign);
         Session.SaveToServer();
         string hash = null;
-        RunUntil(() => (hash = ServerSaveHash(service)) != null);
+        RunUntil(() => (hash = ServerSaveHash(service.CurrentAuth.loginToken)) != null);
         Assert.Equal(PlayerPrefs.GetString(SessionPlayer.SaveFileHash(string.Empty, SessionPlayer.RWMode.Read)), hash);
         // Both change: the server save from another device, the local one here.
         UploadSave(service.CurrentAuth.loginToken, hash, 300);
@@ -119,7 +130,7 @@ public class AccountTests : EngineTest, IClassFixture<GameServerFixture> {
         Session.Save = SessionPlayer.CreateDefaultSave(Campaign.HumanCampaign);
         Session.SaveToServer();
         string hash = null;
-        RunUntil(() => (hash = ServerSaveHash(service)) != null && service.Ready);
+        RunUntil(() => (hash = ServerSaveHash(service.CurrentAuth.loginToken)) != null && service.Ready);
 
         // Only the server save changed (another device): the start brings it down.
         string other = UploadSave(service.CurrentAuth.loginToken, hash, 900);
@@ -132,9 +143,8 @@ public class AccountTests : EngineTest, IClassFixture<GameServerFixture> {
         Session.SoftSave();
         Restart();
         service = StartTests.OpenMainMenu();
-        RunUntil(() => ServerSaveHash(service) != other);
-        Assert.Equal(950, (int)SessionPlayer.LoadProgressFromBytes(ServerSaveHash(service),
-            System.Text.Encoding.UTF8.GetBytes(Post("save/load", new JsonObject(), service.CurrentAuth.loginToken))).BonusGold);
+        RunUntil(() => ServerSaveHash(service.CurrentAuth.loginToken) != other);
+        Assert.Equal(950, ServerBonusGold(service.CurrentAuth.loginToken));
     }
 
     [Fact]
