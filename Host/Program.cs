@@ -18,7 +18,7 @@ public static class Scenes {
         { "MainMenuAdditive", "" },
         { "Loading", "Loading" },
         { "LoadingVersus", "LoadingVersus" },
-        { "UpgradeScreen", "UpgradeScreen" },
+        { "UpgradeScreen", "UpgradeScreen+ScreenManager" },
         { "FinalScreen", "FinalScreen" },
         { "StarringComixScene", "ComixRunner" },
         { "Benchmark2", "GameLogic+BenchmarkScenario" },

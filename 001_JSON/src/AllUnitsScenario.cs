@@ -113,11 +113,8 @@ public class AllUnitsScenario : NativeScenario
         added.Add(monsterKind);
         Monster monster = Spawn(
             monsterKind: monsterKind,
-            player: Player.Computer,
-            node: The.AllGraph.Left,
-            isMale: true,
-            GraphColorKind: 1,
-            checkPosition: false);
+            playerEnum: Player.Computer,
+            node: The.AllGraph.Left);
 
         if (monster == null)
         {

@@ -58,12 +58,12 @@ class Demo02Scenario : NativeScenario
     IEnumerator Creep1()
     {
 
-        Spawn(MonsterKind.Ent, Player.Computer, CrSpawn3, scale:true);
-        Spawn(MonsterKind.EntSmall, Player.Computer, CrSpawn1, scale: true);
-        Spawn(MonsterKind.EntSmall, Player.Computer, CrSpawn2, scale: true);
-        Spawn(MonsterKind.EntSmall, Player.Computer, CrSpawn4, scale: true);
-        Spawn(MonsterKind.EntSmall, Player.Computer, CrSpawn5, scale: true);
-        Spawn(MonsterKind.EntSmall, Player.Computer, CrSpawn6, scale: true);
+        Spawn(MonsterKind.Ent, Player.Computer, CrSpawn3);
+        Spawn(MonsterKind.EntSmall, Player.Computer, CrSpawn1);
+        Spawn(MonsterKind.EntSmall, Player.Computer, CrSpawn2);
+        Spawn(MonsterKind.EntSmall, Player.Computer, CrSpawn4);
+        Spawn(MonsterKind.EntSmall, Player.Computer, CrSpawn5);
+        Spawn(MonsterKind.EntSmall, Player.Computer, CrSpawn6);
 
 
         yield break;

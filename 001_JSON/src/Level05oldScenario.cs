@@ -37,11 +37,11 @@ internal class Level05oldScenario : Tutorial
         // Both branches start the same coroutine, so Healing.wereUsed makes no difference here.
         if (!Healing.wereUsed)
         {
-            StartCoroutine(HeroHP(false, bonus: true));
+            StartCoroutine(HeroHP(false, true));
         }
         else
         {
-            StartCoroutine(HeroHP(false, bonus: true));
+            StartCoroutine(HeroHP(false, true));
         }
 
         The.Players.Local.Vision.DisableFog();

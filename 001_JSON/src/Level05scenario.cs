@@ -54,7 +54,7 @@ internal class Level05scenario : Tutorial
         if (!Healing.wereUsed)
         {
 
-            StartCoroutine(HeroHP(true, bonus: true));
+            StartCoroutine(HeroHP(true, true));
         }
 
         yield return StartCoroutine(Tutorial2_UpgradeTier(NativeScenario.hero, "hum_mis_02_ig_03_vince", "tut_step_07R_goa_02"));

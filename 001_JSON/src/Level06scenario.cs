@@ -95,7 +95,7 @@ internal class Level06scenario : Tutorial
 		// The health hint is shown only if the player has not used healing yet.
 		if (!Healing.wereUsed)
 		{
-			StartCoroutine(HeroHP(play: true));
+			StartCoroutine(HeroHP());
 		}
 	}
 
@@ -103,7 +103,7 @@ internal class Level06scenario : Tutorial
 	{
 		// The guardian is scripted, not a combatant. It is invulnerable for its whole life and is
 		// removed at WaitPoint rather than killed.
-		Monster Mother = Spawn(MonsterKind.Atara, Player.Computer, SpawnPoint, isControlled: true);
+		Monster Mother = Spawn(MonsterKind.Atara, Player.Computer, SpawnPoint, true);
 		Mother.attackable.SetInvul();
 		yield return StartCoroutine(WaitForHeroAppearsAt(MeetingPoint));
 		// AI is disabled and movement stopped before the look-at. Otherwise its own behaviour
@@ -151,7 +151,7 @@ internal class Level06scenario : Tutorial
 			// The expiry uses local time, one day after the win: a win at 18:00 expires at 18:00
 			// the next day.
 			Artifact a = Session.sessionPlayer.CreateArtifact(ArtifactKind.UltimateRuby, 1, DateTime.Now + TimeSpan.FromDays(1.0));
-			Session.sessionPlayer.CollectArtifact(a, ArtifactCollectType.Found, play: true);
+			Session.sessionPlayer.CollectArtifact(a, ArtifactCollectType.Found);
 		}
 		PreWin();
 		The.ui.SetCinematicMode(cinematicMode: true);

@@ -2320,7 +2320,8 @@ public class SessionPlayer
         }
         // Validate runs before CheckHero, so skills missing from the file are filled with 0 by
         // Validate. CheckHero's InitialSkillLevel only reaches heroes that are still absent after
-        // that.
+        // that. Both read the progress of the campaign's group, which the file doesn't name.
+        player.CheckCampaign(player.CurrentCampaign);
         player.Validate();
         player.CheckHero();
         return player;
@@ -2697,13 +2698,14 @@ public class SessionPlayer
     }
 
     /// <summary>
-    /// CheckCampaign comes first because the properties Merge uses need the campaign group's
-    /// SessionProgress. Difficulty is set to Insane only after Validate.
+    /// The campaign is set first because the properties Merge uses, and the hero entries its CheckHero
+    /// fills, need the campaign group's SessionProgress. Difficulty is set to Insane only after Validate.
     /// </summary>
     public static SessionPlayer CreateDefaultSave(Campaign campaign)
     {
         CampaignConfig campaignConfig = CampaignSetup.Campaigns[campaign];
         SessionPlayer session = new SessionPlayer();
+        session.CurrentCampaign = campaign;
         session.CheckCampaign(campaign);
         session.Merge(campaignConfig.InitialHumanPlayer);
         session.SetupForCampaign(campaign);
@@ -3956,7 +3958,7 @@ public class SessionPlayer
 
     public bool LoadUpgradeScreenOrNextLevel()
     {
-        return GuiBase.ShowDifficultySelectorOrLoadLevel(DetectNextUnlockedLevel(), true);
+        return GuiBase.ShowDifficultySelectorOrLoadLevel(Session.DetectNextUnlockedOrEndlessLevel(), true);
     }
 
     public bool CanShowUpgradeScreen()

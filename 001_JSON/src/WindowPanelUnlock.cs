@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -23,8 +25,13 @@ public class WindowPanelUnlock : MonoBehaviour {
     public GameObject shopPanel;
     public SkillInfoScreen skillInfoScreen;
     public UISprite background;
+    public UnitUnlockButton unitUnlockButtonPrefab;
+    public SpellUnlockButton spellUnlockButtonPrefab;
+    public BuildingUnlockButton buildingUnlockButtonPrefab;
+    public ShopBase shopBase;
 
     PanelType currentPanel = PanelType.Levels;
+    readonly HashSet<PanelType> filled = new HashSet<PanelType>();
 
     void Awake() {
         if (skillInfoScreen != null) skillInfoScreen.windowPanelUnlock = this;
@@ -38,6 +45,7 @@ public class WindowPanelUnlock : MonoBehaviour {
         SetShown(heroPanel, panel == PanelType.Hero);
         SetShown(shopPanel, panel == PanelType.Shop);
         if (skillInfoScreen != null) SetShown(skillInfoScreen.gameObject, panel == PanelType.Skills);
+        Fill(panel);
         if (background != null) NGUITools.SetActive(background.gameObject, panel != PanelType.Levels);
         if (topMenu != null) topMenu.ActivateMenu(panel);
 
@@ -52,6 +60,49 @@ public class WindowPanelUnlock : MonoBehaviour {
 
     static void SetShown(GameObject panel, bool shown) {
         if (panel != null) NGUITools.SetActive(panel, shown);
+    }
+
+    /// <summary>
+    /// A tab shown the first time gets a button per unit, spell or building of the race's tiers
+    /// (as DefaultUnlockButton.UpdateDependenciesGeneric walks them), made in the shown panel so
+    /// each wakes up at once; the shop tab rolls its offers into its slots.
+    /// </summary>
+    void Fill(PanelType panel) {
+        SessionPlayer player = Session.sessionPlayer;
+        if (player == null || !filled.Add(panel)) return;
+        int index = 0;
+        switch (panel) {
+            case PanelType.Units:
+                foreach (MonsterKind kind in TiersSetup.GetMonsters(player.Race, int.MaxValue)) {
+                    UnitUnlockButton button = AddButton(unitsPanel, unitUnlockButtonPrefab);
+                    button.SetPositionIndex(index++);
+                    button.SetMonsterKind(kind);
+                }
+                break;
+            case PanelType.Spells:
+                foreach (SpellKind kind in TiersSetup.GetSpells(player.Race, int.MaxValue)) {
+                    SpellUnlockButton button = AddButton(spellsPanel, spellUnlockButtonPrefab);
+                    button.SetPositionIndex(index++);
+                    button.SetSpellKind(kind);
+                }
+                break;
+            case PanelType.Build:
+                foreach (BuildingRole role in Enum.GetValues(typeof(BuildingRole))) {
+                    if (role == BuildingRole.None || role == BuildingRole.Main) continue;
+                    BuildingUnlockButton button = AddButton(buildPanel, buildingUnlockButtonPrefab);
+                    button.SetPositionIndex(index++);
+                    button.SetBuildingRole(role);
+                }
+                break;
+            case PanelType.Shop:
+                shopBase.currentPlayer = player;
+                shopBase.RerollShop();
+                break;
+        }
+    }
+
+    static T AddButton<T>(GameObject panel, T prefab) where T : DefaultUnlockButton {
+        return NGUITools.AddChild(panel, prefab.gameObject).GetComponent<T>();
     }
 
     /// <summary>

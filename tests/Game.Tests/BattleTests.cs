@@ -55,6 +55,17 @@ public static class BattleMap {
         return nodes;
     }
 
+    // A level scene with its scenario: the map and what TestLevel adds, the scenario's nodes (the hero's at the player's
+    // end, the monsters' near the other, the rest between) and the HUD.
+    public static void Level(string scene) {
+        var nodes = TestLevel.Build(5);
+        var scenario = Scenes.Open(scene).OfType<NativeScenario>().First();
+        foreach (var field in scenario.GetType().GetFields().Where(f => f.FieldType == typeof(Node))) {
+            field.SetValue(scenario, field.Name == "HeroSpawn" ? nodes[0] : field.Name.StartsWith("Monster") ? nodes[3] : nodes[1]);
+        }
+        Hud(The.gameLogic.gui);
+    }
+
     // What the level's HUD holds: the counters' screen places pickups fly to, the level-up particles, the win screen.
     public static void Hud(GameGUI gui) {
         foreach (ResourceType type in Enum.GetValues(typeof(ResourceType))) gui.resourcePositions[type] = Vector2.zero;
@@ -77,10 +88,10 @@ public static class BattleMap {
         return spawn;
     }
 
-    // A prefab asset (not in the scene; its copies start active) holding the given parts.
+    // A prefab asset (not in the scene; its copies start active) holding the given parts (once, for a test's next level).
     static T Prefab<T>(object name, params Type[] parts) where T : Component {
         var prefab = Resources.Load<T>("Test/" + name);
-        foreach (var part in parts) prefab.gameObject.AddComponent(part);
+        foreach (var part in parts) if (prefab.GetComponent(part) == null) prefab.gameObject.AddComponent(part);
         return prefab;
     }
 }

@@ -91,9 +91,9 @@ public class CampaignTests : EngineTest {
         base.Dispose();
     }
 
-    // A world map level button as its prefab holds it.
-    static LevelButtonNew LevelButton(int index) {
-        var go = new GameObject("LevelButton" + index);
+    // A world map level button as its prefab holds it (in the scene, or in the parent prefab).
+    internal static LevelButtonNew LevelButton(int index, GameObject map = null, bool endless = false) {
+        var go = map == null ? new GameObject("LevelButton" + index) : NGUITools.AddChild(map);
         go.SetActive(false);
         go.AddComponent<BoxCollider>();
         go.AddComponent<UIButton>();
@@ -111,32 +111,28 @@ public class CampaignTests : EngineTest {
         }
         var button = go.AddComponent<LevelButtonNew>();
         button.levelIndex = index;
+        button.endlessLevel = endless;
         go.SetActive(true);
         return button;
     }
 
-    // Job 5: Singleplayer → pick the campaign → pick the difficulty → its first level loads; winning it pays gold, XP
-    // and stars, saves, and the world map's next level button loads level 2.
+    // Job 5: a new player's Singleplayer → pick the campaign → its first level loads; winning it pays gold, XP and
+    // stars, saves, and the world map's next level button loads level 2. Levels 2, 5 and 6 (3 and 4 won meanwhile)
+    // play their scenarios to a win, each recorded.
     [Fact]
     public void PickCampaignWinFirstLevelAndGoOn() {
         var menu = MenuInput.Menu();
-        SessionPlayer.CreateDefaultSave(Campaign.HumanCampaign).SaveProgress(false);
-
-        menu.SetState(MainMenu.MainMenuState.Singleplayer);
+        menu.Singleplayer();
         MenuInput.Click(MenuInput.CampaignSlot(Campaign.HumanCampaign));
-        MenuInput.ClickChoice("Insane");
         EngineLoop.Step();
         Assert.Equal(new[] { "Loading" }, MenuInput.Loaded);
         Assert.Equal("level01comix", Session.SceneToLoad);
         Assert.Equal("level01", Session.SceneToLoad2);
 
         // The level is played (the scene's own objects are built here) and won.
-        new GameObject("GameLogic").AddComponent<GameLogic>();
         BattleMap.Build();
+        BattleMap.Hud(new GameObject("GameLogic").AddComponent<GameLogic>().gui);
         EngineLoop.RunFrames(3);
-        var winScreen = GuiBase.Prefab(Resources.Load<WinScreenNew>("WinScreenNew"));
-        foreach (var star in new[] { winScreen.star1, winScreen.star2, winScreen.star3, winScreen.star4 }) star.gameObject.AddComponent<UISprite>();
-        The.gameLogic.gui.WinScreenNewPrefab = winScreen;
         Session.FinishLevel(FinishState.Win);
 
         var saved = SessionPlayer.LoadProgress();
@@ -149,11 +145,32 @@ public class CampaignTests : EngineTest {
         var next = LevelButton(2);
         Assert.Equal("level-map-current", next.icon.spriteName);
         Assert.Equal("level-map-locked", LevelButton(3).icon.spriteName);
-        MenuInput.Loaded.Clear();
+        EngineLoop.SceneLoader = scene => {
+            if (scene.StartsWith("level")) BattleMap.Level(scene); else Scenes.Open(scene);
+        };
         MenuInput.Click(next.gameObject);
-        EngineLoop.Step();
-        Assert.Equal(new[] { "Loading" }, MenuInput.Loaded);
         Assert.Equal("level02", Session.SceneToLoad);
+        WinScenario("level02");
+        var levels = CampaignSetup.Campaigns[Campaign.HumanCampaign].Levels;
+        Session.sessionPlayer.CompleteLevel(levels[2]);
+        Session.sessionPlayer.CompleteLevel(levels[3]);
+        Session.sessionPlayer.UnlockLevel(levels[4]);
+        MenuInput.Click(LevelButton(5).gameObject);
+        WinScenario("level05");
+        MenuInput.Click(LevelButton(6).gameObject);
+        WinScenario("level06");
+    }
+
+    // The level (loading as the world map's button was clicked, with time running again as on the upgrade screen holding
+    // the map) plays its scenario until the computer's main building falls, then wins the level.
+    static void WinScenario(string scene) {
+        SdUtils.ResetTimeScale();
+        RunUntil(() => Application.loadedLevelName == scene && The.gameLogic != null && The.gameLogic.GameStarted, 20f);
+        EngineLoop.RunFor(1f);
+        var main = The.Players.Local.Enemy.Main.attackable;
+        main.Hit(main.HP * 2, DamageEffect.None, The.Players.Local.Hero.attackable);
+        RunUntil(() => The.gameLogic.GameEnded, 30f);
+        Assert.Contains(scene, SessionPlayer.LoadProgress().CompletedLevels.Keys);
     }
 
     // Issue 6: a unit's level config and upgrade cost as SessionPlayer reads them from the setups; an upgrade

@@ -26,6 +26,7 @@ public static class TestLevel {
     // The speech cloud the dialogs load: a bubble mesh, its label, the dialog and its collider.
     static void DialogCloudPrefab() {
         var cloud = Resources.Load<Transform>("DialogCloud/DialogCloud").gameObject;
+        if (cloud.GetComponent<DialogCloud>() != null) return; // built for an earlier level of the test
         cloud.AddComponent<MeshFilter>().mesh = new Mesh { vertices = new Vector3[23], uv = new Vector2[23], triangles = new int[0] };
         var label = new GameObject("Label");
         label.transform.parent = cloud.transform;
@@ -103,18 +104,36 @@ public class DevSceneTests : EngineTest, IClassFixture<GameServerFixture> {
         Assert.Contains("units2 = ", report);
     }
 
-    // The Tests menu's BotWars (Session.LoadScene as its button calls it): both computer sides get money by their
-    // army's power (heroes count) and build units.
+    // The Tests menu's AllUnits and BotWars (Session.LoadScene as their buttons call it) and the Demo02 scene: AllUnits
+    // lines up every unit of each race's tiers; Demo02's hero meets its point and the ants and ents come; BotWars'
+    // computer sides get money by their army's power (heroes count) and build units.
     [Fact]
-    public void BotWarsSidesGetMoneyAndBuildUnits() {
+    public void AllUnitsDemo02AndBotWarsRunTheirScenarios() {
         Session.GameType = GameType.None;
+        // AllUnits lines its units up on the edge between the map's two ends; Demo02's hero is at its meeting points.
         EngineLoop.SceneLoader = scene => {
-            if (scene == "BotWars2") TestLevel.Build();
-            Scenes.Open(scene);
+            var nodes = scene == "Loading" ? null : TestLevel.Build(scene == "AllUnits" ? 2 : 6);
+            foreach (var demo in Scenes.Open(scene).OfType<Demo02Scenario>()) {
+                foreach (var field in demo.GetType().GetFields().Where(f => f.FieldType == typeof(Node))) {
+                    field.SetValue(demo, field.Name == "HeroSpawn" || field.Name.StartsWith("MeetingPoint") ? nodes[0] : nodes[4]);
+                }
+            }
         };
-        Session.LoadScene("BotWars2");
-        RunUntil(() => Application.loadedLevelName == "BotWars2" && The.gameLogic != null && The.gameLogic.GameStarted, 10f);
+        Func<string, bool> started = scene => Application.loadedLevelName == scene && The.gameLogic != null && The.gameLogic.GameStarted;
+        Session.LoadScene("AllUnits");
+        RunUntil(() => started("AllUnits"), 10f);
         Assert.Equal(GameType.Dev, Session.GameType);
+        EngineLoop.RunFrames(2);
+        var kinds = UnityEngine.Object.FindObjectsOfType(typeof(Monster)).Cast<Monster>().Select(m => m.MonsterKind).ToList();
+        Assert.All(new[] { Race.Human, Race.Nature, Race.Aliens }.SelectMany(r => TiersSetup.GetMonsters(r, 4)), kind => Assert.Contains(kind, kinds));
+
+        Session.LoadScene("Demo02");
+        RunUntil(() => started("Demo02"), 10f);
+        Func<MonsterKind, bool> spawned = kind => The.gameLogic.FindAnyMonster(The.Players.Computer.player, kind) != null;
+        RunUntil(() => spawned(MonsterKind.GiantAntSmall) && spawned(MonsterKind.Ent), 10f);
+
+        Session.LoadScene("BotWars2");
+        RunUntil(() => started("BotWars2"), 10f);
         Func<PlayerClass, bool> built = side => The.Cells.GetAllUnitsForPlayer(side).Any(u => u.monster != null && !u.IsHero());
         RunUntil(() => built(The.Players.Human) && built(The.Players.Computer), 30f);
     }

@@ -46,40 +46,52 @@ public class SkirmishEndlessTests : EngineTest, IClassFixture<GameServerFixture>
         Assert.NotNull(local.Enemy.Main);
     }
 
-    // Job 8: with the campaign's endless levels unlocked, the next endless level is chosen and loaded; its scenario
-    // (LevelEndless01) sends its monsters, and once the computer's main building falls the hero walks to the meeting
-    // point and the level is won: the completed endless count is saved and the next endless level is the second.
+    // The world map's prefab: its scroll panel and collider, the human campaign's map holding its texture and level
+    // buttons, the endless one among them.
+    static WorldMap WorldMapPrefab() {
+        var map = Resources.Load<WorldMap>("Test/WorldMap");
+        map.draggablePanel = UpgradeItemTests.Child<UIScrollView>(map, "Panel");
+        map.draggablePanel.gameObject.AddComponent<UIPanel>();
+        map.draggableCollider = UpgradeItemTests.Child<UIDragScrollView>(map, "Panel/Collider");
+        map.draggableCollider.gameObject.AddComponent<BoxCollider>();
+        map.TopAnchor = UpgradeItemTests.Child<Transform>(map, "TopAnchor");
+        map.HumanMap = Resources.Load<GameObject>("Test/HumanMap");
+        UpgradeItemTests.Child<UITexture>(map.HumanMap.transform, "Texture");
+        CampaignTests.LevelButton(26, UpgradeItemTests.Child<Transform>(map.HumanMap.transform, "LevelButtons").gameObject, true);
+        return map;
+    }
+
+    // Job 8: a finished campaign picked from the menu opens the upgrade screen with its world map; the map's endless
+    // button chooses and loads the next endless level; its scenario (LevelEndless01) sends its monsters, and once the
+    // computer's main building falls the hero walks to the meeting point and the level is won: the completed endless
+    // count is saved and the next endless level is the second.
     [Fact]
     public void EndlessLevelIsChosenPlayedAndCounted() {
         GlobalSetup.EncryptSave = true;
         PintHelper.ClearHacking();
-        Session.IntegrationService = null;
-        Session.Save = Session.sessionPlayer = null;
-        Session.GameType = GameType.None;
-        var saved = SessionPlayer.CreateDefaultSave(Campaign.HumanCampaign);
-        saved.EndlessUnlocked[Campaign.HumanCampaign] = 1;
-        saved.SaveProgress(false);
-        Session.Save = Session.sessionPlayer = SessionPlayer.LoadProgress();
-        Session.sessionPlayer.DifficultyLevel = DifficultyLevel.Normal;
-        Session.GameType = GameType.Campaign;
         EngineLoop.SceneLoader = scene => {
-            if (scene != "LevelEndless01") {
-                Scenes.Open(scene);
+            if (scene == "LevelEndless01") {
+                BattleMap.Level(scene);
                 return;
             }
-            // The scene's map, and its scenario's nodes: the hero's at the player's end, the monsters' near the other.
-            var nodes = BattleMap.Build();
-            var scenario = Scenes.Open(scene).OfType<NativeScenario>().First();
-            foreach (var field in scenario.GetType().GetFields().Where(f => f.FieldType == typeof(Node))) {
-                field.SetValue(scenario, field.Name == "HeroSpawn" ? nodes[0] : field.Name.StartsWith("Monster") ? nodes[3] : nodes[1]);
+            foreach (var screen in Scenes.Open(scene).OfType<UpgradeScreen>()) {
+                screen.WorldMapPrefab = WorldMapPrefab();
+                GuiBase.Prefab(screen.WorldMapOverPrefab);
+                screen.WindowPanelUnlockPrefab = UpgradeItemTests.UnlockWindowPrefab();
             }
-            BattleMap.Hud(The.gameLogic.gui);
         };
-
-        Session.ChooseEndlessLevel();
+        Scenes.Open("MainMenu");
+        RunUntil(() => MenuButton("Singleplayer") != null, 20f, true);
+        var saved = SessionPlayer.CreateDefaultSave(Campaign.HumanCampaign);
+        foreach (var level in CampaignSetup.Campaigns[Campaign.HumanCampaign].Levels) saved.CompleteLevel(level);
+        saved.SaveProgress(false);
+        Session.StartSingleplayerWithCampaign(Campaign.HumanCampaign); // as the campaign's slot calls it
+        RunUntil(() => Application.loadedLevelName == "UpgradeScreen" && WorldMap.GetInstance() != null, 10f);
+        var endless = WorldMap.GetInstance().GetComponentsInChildren<LevelButtonNew>().Single(b => b.endlessLevel);
+        endless.SendMessage("OnClick");
+        MenuInput.ClickChoice("Normal");
         Assert.Equal("LevelEndless01", Session.CurrentLevel.Scene);
         Assert.Equal(1, Session.CurrentLevel.EndlessIndex);
-        GuiBase.ShowDifficultySelectorOrLoadLevel(Session.CurrentLevel);
         RunUntil(() => Application.loadedLevelName == "LevelEndless01" && The.gameLogic.GameStarted, 20f);
         EngineLoop.RunFor(1f);
         Assert.NotNull(The.gameLogic.FindAnyMonster(The.Players.Local.Enemy.player, MonsterKind.MastadontSmall));

@@ -18,7 +18,7 @@ public class UpgradeItemTests : EngineTest {
         return player;
     }
 
-    static T Child<T>(Component parent, string path) where T : Component {
+    internal static T Child<T>(Component parent, string path) where T : Component {
         var t = parent.transform;
         foreach (string part in path.Split('/')) {
             var child = t.FindChild(part);
@@ -31,27 +31,61 @@ public class UpgradeItemTests : EngineTest {
         return t.GetComponent<T>() ?? t.gameObject.AddComponent<T>();
     }
 
-    // The unlock screen's unit button as its prefab holds it.
-    static UnitUnlockButton UnitButton(MonsterKind kind) {
-        var prefab = GuiBase.Prefab(Resources.Load<UnitUnlockButton>("UnitUnlockButton"));
+    // An unlock button's prefab: its icon, the labels its kind reads, its scale tween and collider.
+    static T ButtonPrefab<T>(params string[] labels) where T : DefaultUnlockButton {
+        var prefab = GuiBase.Prefab(Resources.Load<T>(typeof(T).Name));
         Child<UISprite>(prefab, "TextureGameObject/Texture");
-        Child<UILabel>(prefab, "OtherIcons/LabelHealth");
-        Child<UILabel>(prefab, "OtherIcons/LabelTime");
+        foreach (string label in labels) Child<UILabel>(prefab, label);
         prefab.gameObject.AddComponent<UIButtonScale>();
-        var button = NGUITools.AddChild(GuiBase.PanelCenter, prefab.gameObject).GetComponent<UnitUnlockButton>();
-        button.SetMonsterKind(kind);
-        return button;
+        prefab.gameObject.AddComponent<BoxCollider>();
+        return prefab;
     }
 
-    // Job 9: the unlock screen's unit button → its popup → upgrade for gold: the unit goes up a level, the gold is
-    // paid and the progress saved.
+    // The unlock window's prefab: a panel per tab, the unlock buttons' prefabs, the shop's slot prefab and page parts.
+    internal static WindowPanelUnlock UnlockWindowPrefab() {
+        var window = Resources.Load<WindowPanelUnlock>("Test/WindowPanelUnlock");
+        window.unitsPanel = Child<Transform>(window, "Units").gameObject;
+        window.spellsPanel = Child<Transform>(window, "Spells").gameObject;
+        window.buildPanel = Child<Transform>(window, "Build").gameObject;
+        window.shopPanel = Child<Transform>(window, "Shop").gameObject;
+        window.unitUnlockButtonPrefab = ButtonPrefab<UnitUnlockButton>("OtherIcons/LabelHealth", "OtherIcons/LabelTime");
+        window.spellUnlockButtonPrefab = ButtonPrefab<SpellUnlockButton>("SpellDescr");
+        window.buildingUnlockButtonPrefab = ButtonPrefab<BuildingUnlockButton>("DescrBottom", "OtherIcons/LabelWood", "OtherIcons/LabelCrystal", "OtherIcons/LabelHealth", "OtherIcons/LabelTime");
+        window.shopBase = new ShopBase {
+            shop = window.shopPanel,
+            shopSlotPrefab = Resources.Load<ArtifactShopItemSlot>("Test/ArtifactShopItemSlot"),
+            prevShopButton = Child<UIButton>(window, "Shop/Prev"),
+            nextShopButton = Child<UIButton>(window, "Shop/Next"),
+            currentShopPageLabel = Child<UILabel>(window, "Shop/Page"),
+        };
+        return window;
+    }
+
+    // The unlock window as the upgrade screen opens it, on its units tab.
+    static WindowPanelUnlock UnlockWindow() {
+        var window = NGUITools.AddChild(GuiBase.PanelCenter, UnlockWindowPrefab().gameObject).GetComponent<WindowPanelUnlock>();
+        window.GoToPanel(WindowPanelUnlock.PanelType.Units);
+        return window;
+    }
+
+    // Job 9: the unlock window's tabs list the race's units, spells and buildings; a unit's button → its popup →
+    // upgrade for gold: the unit goes up a level, the gold is paid and the progress saved.
     [Fact]
     public void UpgradeUnitForGold() {
         GuiBase.CheckOrAddUIRoot();
         var player = Player(5000);
         int cost = player.GetNextMonsterUpgradeCost(MonsterKind.RevoGirl);
         Assert.True(cost > 0);
-        var button = UnitButton(MonsterKind.RevoGirl);
+        var window = UnlockWindow();
+        window.GoToPanel(WindowPanelUnlock.PanelType.Spells);
+        Assert.Equal(TiersSetup.GetSpells(Race.Human, 4), window.spellsPanel.GetComponentsInChildren<SpellUnlockButton>().Select(b => b.spellKind));
+        window.GoToPanel(WindowPanelUnlock.PanelType.Build);
+        var roles = new[] { BuildingRole.WoodGenerator, BuildingRole.CrystalGenerator, BuildingRole.DefenseTower, BuildingRole.RallyPoint };
+        Assert.Equal(roles.Select(r => BuildingsSetup.GetBuildingKind(Race.Human, r)), window.buildPanel.GetComponentsInChildren<BuildingUnlockButton>().Select(b => b.buildingKind));
+        window.GoToPanel(WindowPanelUnlock.PanelType.Units);
+        var units = window.unitsPanel.GetComponentsInChildren<UnitUnlockButton>();
+        Assert.Equal(TiersSetup.GetMonsters(Race.Human, 4), units.Select(b => b.monsterKind));
+        var button = units.Single(b => b.monsterKind == MonsterKind.RevoGirl);
         Assert.Equal("1/" + MonstersSetup.GetMaxLevel(MonsterKind.RevoGirl), button.level.text);
 
         MenuInput.Click(button.gameObject);
@@ -72,9 +106,9 @@ public class UpgradeItemTests : EngineTest {
         successIcon(prefab).AddComponent<TweenScale>();
     }
 
-    // Job 10 (and issue 8's artifact sold and repaired through SessionPlayer): buy an artifact in the shop, equip a
-    // worn one with the equip button, repair it for gold and sell the bought one through their popups; gold,
-    // equipment and the saved progress follow.
+    // Job 10 (and issue 8's artifact sold and repaired through SessionPlayer): buy an artifact the unlock window's shop tab
+    // offers, equip a worn one with the equip button, repair it for gold and sell the bought one through their popups;
+    // gold, equipment and the saved progress follow.
     [Fact]
     public void BuyEquipRepairAndSellArtifacts() {
         GuiBase.CheckOrAddUIRoot();
@@ -85,9 +119,10 @@ public class UpgradeItemTests : EngineTest {
         worn.Durability = 0.5f;
         Assert.True(player.CollectArtifactRaw(worn, false));
 
-        var shopSlot = new GameObject("ShopSlot").AddComponent<ArtifactShopItemSlot>();
-        var offer = new ArtifactInShop { ArtifactKind = ArtifactKind.PlatinumReactionCatalyst, Config = ArtifactsSetup.Artifacts[ArtifactKind.PlatinumReactionCatalyst] };
-        shopSlot.SetArtifactInShop(offer);
+        var window = UnlockWindow();
+        window.GoToPanel(WindowPanelUnlock.PanelType.Shop);
+        var shopSlot = window.shopPanel.GetComponentsInChildren<ArtifactShopItemSlot>().First(s => s.artifactInShop != null);
+        var offer = shopSlot.artifactInShop;
         MenuInput.Click(shopSlot.gameObject);
         MenuInput.Click(((SpecialOfferPopup)Object.FindObjectOfType(typeof(SpecialOfferPopup))).BuyButton);
         int gold = 5000 - offer.GetPrice();
