@@ -21,22 +21,22 @@ public static class Scenes {
         { "UpgradeScreen", "UpgradeScreen+ScreenManager" },
         { "FinalScreen", "FinalScreen" },
         { "StarringComixScene", "ComixRunner" },
-        { "Benchmark2", "GameLogic+BenchmarkScenario" },
-        { "AllUnits", "GameLogic+AllUnitsScenario" },
-        { "BotWars2", "GameLogic+BotWars2Scenario" },
-        { "StabilityTest", "GameLogic+StabilityTestScenario" },
-        { "RamTest", "GameLogic+RamTestScenario" },
-        { "Demo", "GameLogic+DemoScenario" },
+        { "Benchmark2", "GameLogic+GameGUI+UI+BenchmarkScenario" },
+        { "AllUnits", "GameLogic+GameGUI+UI+AllUnitsScenario" },
+        { "BotWars2", "GameLogic+GameGUI+UI+BotWars2Scenario" },
+        { "StabilityTest", "GameLogic+GameGUI+UI+StabilityTestScenario" },
+        { "RamTest", "GameLogic+GameGUI+UI+RamTestScenario" },
+        { "Demo", "GameLogic+GameGUI+UI+DemoScenario" },
         // Skirmish and network games: GameLogic runs both sides, the scene holds no scenario.
-        { "skirmish1", "GameLogic" },
+        { "skirmish1", "GameLogic+GameGUI+UI" },
     };
 
-    // A comix scene runs ComixRunner; a level scene runs GameLogic and the scenario named after it (level07 -> Level07scenario).
+    // A comix scene runs ComixRunner; a level scene runs GameLogic, its HUD and the scenario named after it (level07 -> Level07scenario).
     static string Of(string scene) {
         string objects;
         if (Map.TryGetValue(scene, out objects)) return objects;
         if (scene.EndsWith("comix", StringComparison.OrdinalIgnoreCase)) return "ComixRunner";
-        return "GameLogic+" + scene + "scenario";
+        return "GameLogic+GameGUI+UI+" + scene + "scenario";
     }
 
     public static Type Script(string name) {

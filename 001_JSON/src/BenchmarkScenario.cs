@@ -311,7 +311,7 @@ class BenchmarkScenario : NativeScenario
         yield return StartCoroutine(Check("graph+ui", null, 5, 0));
         HideComponent<UIPanel>();
         HideComponent<SmallBuildPanel>();
-        HideComponent<AbilityButtonXml>();
+        HideComponent<AbilityButtonUnity>();
         The.ui.enabled = false;
         yield return StartCoroutine(Check("graph-ui", null, 5, 0));
         The.ui.enabled = true;

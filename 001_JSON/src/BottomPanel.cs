@@ -21,7 +21,7 @@ public class BottomPanel : BottomPanelVirtual
 	public Transform headerPanelRight;
 	public Transform headerPanelResourcesRight;
 
-	public AbilityButtonXml AbilityButtonPrefab;
+	public AbilityButtonUnity AbilityButtonPrefab;
 	public SmallUpgradeButtonVirtual tierButton;
 
 	public EquipmentScreenSmall equipmentScreenPrefab;
@@ -43,7 +43,7 @@ public class BottomPanel : BottomPanelVirtual
 	public Transform GuiBottomBackground;
 	public Transform GuiBottomSprite;
 
-	internal List<AbilityButtonXml> abilityButtons = new List<AbilityButtonXml>();
+	internal List<AbilityButtonUnity> abilityButtons = new List<AbilityButtonUnity>();
 	internal bool panelShown = true;
 	private float BottomPanelHeight
 	{
@@ -135,9 +135,9 @@ public class BottomPanel : BottomPanelVirtual
 			{
 				// Additional spells use their dictionary key as a 1-based tier, so key 1 goes into
 				// column 0.
-				AbilityButtonXml abilityButtonXml = AddButtonToLeftPanel(pair.Key - 1, spellNumber%2, AbilityButtonPrefab);
+				AbilityButtonUnity abilityButtonXml = AddButtonToLeftPanel(pair.Key - 1, spellNumber%2, AbilityButtonPrefab);
 				abilityButtonXml.spellKind = spell;
-				abilityButtonXml.buttonType = AbilityButtonXml.ButtonType.Special;
+				abilityButtonXml.buttonType = AbilityButtonUnity.ButtonType.Special;
 				// This replaces the tier-based index set inside AddButtonToLeftPanel with the
 				// running special count.
 				abilityButtonXml.SetAbilityIndex(additionalSpellNumber);
@@ -163,9 +163,9 @@ public class BottomPanel : BottomPanelVirtual
 		{
 			foreach (SpellKind spell in pair.Value)
 			{
-				AbilityButtonXml abilityButtonXml = AddButtonToRightPanel(pair.Key - 1, spellNumber%2, AbilityButtonPrefab);
+				AbilityButtonUnity abilityButtonXml = AddButtonToRightPanel(pair.Key - 1, spellNumber%2, AbilityButtonPrefab);
 				abilityButtonXml.spellKind = spell;
-				abilityButtonXml.buttonType = AbilityButtonXml.ButtonType.Special;
+				abilityButtonXml.buttonType = AbilityButtonUnity.ButtonType.Special;
 				abilityButtonXml.SetAbilityIndex(additionalSpellNumber);
 				spellNumber++;
 				additionalSpellNumber++;
@@ -356,34 +356,34 @@ public class BottomPanel : BottomPanelVirtual
 		}
 	}
 
-	private void AddButtonByMonsterKind(int tierNumber, int monsterInTier, MonsterKind monsterKind, AbilityButtonXml spellButtonStaticPrefab)
+	private void AddButtonByMonsterKind(int tierNumber, int monsterInTier, MonsterKind monsterKind, AbilityButtonUnity spellButtonStaticPrefab)
 	{
-		AbilityButtonXml abilityButtonXml = AddButtonToRightPanel(tierNumber, monsterInTier, spellButtonStaticPrefab);
+		AbilityButtonUnity abilityButtonXml = AddButtonToRightPanel(tierNumber, monsterInTier, spellButtonStaticPrefab);
 		abilityButtonXml.monsterKind = monsterKind;
-		abilityButtonXml.buttonType = AbilityButtonXml.ButtonType.Monster;
+		abilityButtonXml.buttonType = AbilityButtonUnity.ButtonType.Monster;
 		abilityButtonXml.SetAbilityIndex(tierNumber * 2 + monsterInTier);
 	}
 
-	private AbilityButtonXml AddButtonToRightPanel(int tierNumber, int monsterInTier, AbilityButtonXml spellButtonStaticPrefab)
+	private AbilityButtonUnity AddButtonToRightPanel(int tierNumber, int monsterInTier, AbilityButtonUnity spellButtonStaticPrefab)
 	{
-		AbilityButtonXml abilityButtonXml = NGUITools.AddChild(bottomButtonPanelRight.gameObject, spellButtonStaticPrefab.gameObject).GetComponent<AbilityButtonXml>();
+		AbilityButtonUnity abilityButtonXml = NGUITools.AddChild(bottomButtonPanelRight.gameObject, spellButtonStaticPrefab.gameObject).GetComponent<AbilityButtonUnity>();
 		abilityButtonXml.ManualStart();
 		AddAbilityButton(abilityButtonXml);
 		abilityButtonXml.SetAbilityButtonPosition(tierNumber, monsterInTier, true);
 		return abilityButtonXml;
 	}
 
-	private void AddButtonBySpellKind(int tierNumber, int spellNumber, SpellKind spellKind, AbilityButtonXml spellButtonStaticPrefab)
+	private void AddButtonBySpellKind(int tierNumber, int spellNumber, SpellKind spellKind, AbilityButtonUnity spellButtonStaticPrefab)
 	{
-		AbilityButtonXml abilityButtonXml = AddButtonToLeftPanel(tierNumber, spellNumber, spellButtonStaticPrefab);
+		AbilityButtonUnity abilityButtonXml = AddButtonToLeftPanel(tierNumber, spellNumber, spellButtonStaticPrefab);
 		abilityButtonXml.spellKind = spellKind;
-		abilityButtonXml.buttonType = AbilityButtonXml.ButtonType.Spell;
+		abilityButtonXml.buttonType = AbilityButtonUnity.ButtonType.Spell;
 		abilityButtonXml.SetAbilityIndex(tierNumber * 2 + spellNumber);
 	}
 
-	private AbilityButtonXml AddButtonToLeftPanel(int tierNumber, int spellNumber, AbilityButtonXml spellButtonStaticPrefab)
+	private AbilityButtonUnity AddButtonToLeftPanel(int tierNumber, int spellNumber, AbilityButtonUnity spellButtonStaticPrefab)
 	{
-		AbilityButtonXml abilityButtonXml = NGUITools.AddChild(bottomButtonPanelLeft.gameObject, spellButtonStaticPrefab.gameObject).GetComponent<AbilityButtonXml>();
+		AbilityButtonUnity abilityButtonXml = NGUITools.AddChild(bottomButtonPanelLeft.gameObject, spellButtonStaticPrefab.gameObject).GetComponent<AbilityButtonUnity>();
 		// The index is set before ManualStart here, and the callers set it again afterwards.
 		abilityButtonXml.SetAbilityIndex(tierNumber * 2 + spellNumber);
 		abilityButtonXml.ManualStart();
@@ -781,7 +781,7 @@ public class BottomPanel : BottomPanelVirtual
 
 	public override GameObject GetMatchSpellKindButton(SpellKind spell)
 	{
-		foreach (AbilityButtonXml spellButton in abilityButtons)
+		foreach (AbilityButtonUnity spellButton in abilityButtons)
 		{
 			if (spellButton.MatchSpellKind(spell))
 			{
@@ -793,7 +793,7 @@ public class BottomPanel : BottomPanelVirtual
 
 	public override GameObject GetMatchMonsterKindButton(MonsterKind monster)
 	{
-		foreach (AbilityButtonXml spellButton in abilityButtons)
+		foreach (AbilityButtonUnity spellButton in abilityButtons)
 			if (spellButton.MatchMonsterKind(monster))
 			{
 				return spellButton.gameObject;
@@ -801,7 +801,7 @@ public class BottomPanel : BottomPanelVirtual
 		return null;
 	}
 
-	public void AddAbilityButton(AbilityButtonXml abilityButton)
+	public void AddAbilityButton(AbilityButtonUnity abilityButton)
 	{
 		abilityButtons.Add(abilityButton);
 	}

@@ -68,13 +68,11 @@ public class FriendList : MonoBehaviour {
         GameObject parent = friendsPanel != null ? friendsPanel : gameObject;
         int slot = 0;
         foreach (FriendInfo friend in Session.IntegrationService.GetFriends()) {
-            GameObject go = friendButtonPrefab != null ? NGUITools.AddChild(parent, friendButtonPrefab.gameObject) : NGUITools.AddChild(parent);
-            FriendButton row = go.GetComponent<FriendButton>();
-            if (row == null) row = go.AddComponent<FriendButton>();
+            FriendButton row = NGUITools.AddChild(parent, friendButtonPrefab.gameObject).GetComponent<FriendButton>();
             row.friendList = this;
             row.slotNumber = slot;
             row.SetFriendInfo(friend);
-            go.transform.localPosition = new Vector3(0f, -rowHeight * slot, 0f);
+            row.transform.localPosition = new Vector3(0f, -rowHeight * slot, 0f);
             rows.Add(row);
             slot++;
         }

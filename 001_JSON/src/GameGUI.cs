@@ -88,7 +88,7 @@ public class GameGUI : Script
 
     private void CreateMenu()
     {
-        ingameMenu = NGUITools.AddChild(GuiBase.PopupPanel, GuiBase.Prefab(IngameMenuPrefab).gameObject).GetComponent<IngameMenu>();
+        ingameMenu = NGUITools.AddChild(GuiBase.PopupPanel, IngameMenuPrefab.gameObject).GetComponent<IngameMenu>();
         ingameMenu.gameObject.SetActive(false);
     }
 

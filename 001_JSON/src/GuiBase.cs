@@ -4,9 +4,8 @@ using UnityEngine;
 
 /// <summary>
 /// Static facade of the UI: the UI root and its panels, the screen size and resize factor, the
-/// popups (each made under the popup panel from its prefab in Resources "ui/Popup/&lt;class&gt;", or
-/// as a bare object with the component when there is none), the resource listeners, short-cuts,
-/// duel notices and floating texts.
+/// popups (each made under the popup panel from its prefab in Resources "ui/Popup/&lt;class&gt;"),
+/// the resource listeners, short-cuts, duel notices and floating texts.
 /// </summary>
 public static class GuiBase {
     const string PopupPath = "ui/Popup/";
@@ -90,122 +89,15 @@ public static class GuiBase {
     #region UI root and screen
 
     /// <summary>
-    /// Makes sure the scene has a UI root with its panels: the one in Resources "ui/GuiBase" when
-    /// it is a complete prefab, otherwise one built here (root, GUI camera, the four panels and
-    /// the templates of the message box, cursor, tooltip, screenshot and floating texts).
+    /// Makes sure the scene has a UI root with its panels, from the prefab in Resources "ui/GuiBase".
     /// </summary>
     public static void CheckOrAddUIRoot() {
         if (GuiPrefabs != null) return;
-        GuiBasePrefabs prefab = Resources.Load<GuiBasePrefabs>("ui/GuiBase");
-        if (prefab != null && prefab.uiRoot2D != null && prefab.PanelCenter != null) {
-            UnityEngine.Object.Instantiate(prefab.gameObject).SetActive(true);
-        } else {
-            BuildUIRoot();
-        }
+        UnityEngine.Object.Instantiate(Resources.Load<GuiBasePrefabs>("ui/GuiBase").gameObject).SetActive(true);
         if (GuiPrefabs != null && GuiPrefabs.GetComponent<Ticker>() == null) {
             GuiPrefabs.gameObject.AddComponent<Ticker>();
         }
         UpdateResizeKoef();
-    }
-
-    static void BuildUIRoot() {
-        GameObject root = new GameObject("UI Root");
-        UIRoot uiRoot = root.AddComponent<UIRoot>();
-
-        GameObject cameraObject = NGUITools.AddChild(root);
-        cameraObject.name = "Camera";
-        Camera camera = cameraObject.AddComponent<Camera>();
-        camera.orthographic = true;
-        cameraObject.AddComponent<UICamera>();
-
-        GameObject holder = new GameObject("GuiBase");
-        holder.transform.parent = root.transform;
-        // Awake of GuiBasePrefabs must see the filled fields, so it is added while inactive.
-        holder.SetActive(false);
-        GuiBasePrefabs prefabs = holder.AddComponent<GuiBasePrefabs>();
-        prefabs.uiRoot2D = uiRoot;
-        prefabs.GuiCamera = camera;
-        prefabs.PanelCenter = AddPanel(root, "PanelCenter", 0);
-        prefabs.PanelCenterNoResize = AddPanel(root, "PanelCenterNoResize", 1);
-        prefabs.PopupPanel = AddPanel(root, "PopupPanel", 10);
-        prefabs.PopupPanelNoResize = AddPanel(root, "PopupPanelNoResize", 11);
-
-        // Templates live under an inactive object: their copies under an active panel are active.
-        GameObject templates = new GameObject("Templates");
-        templates.transform.parent = root.transform;
-        templates.SetActive(false);
-        prefabs.ReferenceAssets = AddFonts(templates, "ReferenceAssets");
-        prefabs.EnglishAssets = AddFonts(templates, "EnglishAssets");
-        prefabs.RussianAssets = AddFonts(templates, "RussianAssets");
-        prefabs.cursor = AddTemplate(templates, "Cursor").AddComponent<UICursor>();
-        prefabs.tooltip = AddTemplate(templates, "Tooltip").AddComponent<UITooltip>();
-        prefabs.screenShotPopupPrefab = AddTemplate(templates, "ScreenshotPopup").AddComponent<Screenshot>();
-
-        GameObject messageBox = AddTemplate(templates, "MessageBox");
-        messageBox.AddComponent<UIPanel>();
-        GameObject background = NGUITools.AddChild(messageBox);
-        background.name = "WindowBackground";
-        background.AddComponent<UISprite>();
-        GameObject text = NGUITools.AddChild(background);
-        text.name = "Text";
-        text.AddComponent<UILabel>();
-        prefabs.MessageBoxPrefab = messageBox.AddComponent<IngamePopup>();
-
-        prefabs.floatingTextPrefab = AddFloatingText(templates, "FloatingText", Color.yellow);
-        prefabs.floatingTextRedPrefab = AddFloatingText(templates, "FloatingTextRed", Color.red);
-        prefabs.floatingTextPurplePrefab = AddFloatingText(templates, "FloatingTextPurple", new Color(0.7f, 0.4f, 1f));
-        AddSmallPopupPrefabs();
-
-        holder.SetActive(true);
-    }
-
-    /// <summary>
-    /// SmallPopup and SmallPopupButton load their prefabs from Resources by path as plain objects:
-    /// the blank ones the engine stand-in answers get the popup script and its parts, and the
-    /// button's background, label, collider and button.
-    /// </summary>
-    static void AddSmallPopupPrefabs() {
-        GameObject popup = ((Transform)Resources.Load(PopupPath + "SmallPopup", typeof(Transform))).gameObject;
-        if (popup.GetComponent<SmallPopup>() == null) MakeMissingParts(popup.AddComponent<SmallPopup>(), 0);
-        GameObject button = ((Transform)Resources.Load(PopupPath + "SmallPopupButton", typeof(Transform))).gameObject;
-        if (button.GetComponent<UIButton>() != null) return;
-        AddTemplate(button, "ButtonBg").AddComponent<UISprite>();
-        AddTemplate(button, "ButtonLabel").AddComponent<UILabel>();
-        button.AddComponent<BoxCollider>();
-        button.AddComponent<UIButton>();
-    }
-
-    static GameObject AddPanel(GameObject root, string name, int depth) {
-        GameObject go = NGUITools.AddChild(root);
-        go.name = name;
-        UIPanel panel = go.AddComponent<UIPanel>();
-        panel.depth = depth;
-        return go;
-    }
-
-    static GameObject AddTemplate(GameObject templates, string name) {
-        GameObject go = NGUITools.AddChild(templates);
-        go.name = name;
-        return go;
-    }
-
-    static GuiFontsForLanguages AddFonts(GameObject templates, string name) {
-        GameObject go = AddTemplate(templates, name);
-        GuiFontsForLanguages fonts = go.AddComponent<GuiFontsForLanguages>();
-        fonts.GameUIAtlas = AddTemplate(go, "GameUIAtlas").AddComponent<UIAtlas>();
-        fonts.StandartFont = AddTemplate(go, "StandartFont").AddComponent<UIFont>();
-        fonts.StandartBoldFont = AddTemplate(go, "StandartBoldFont").AddComponent<UIFont>();
-        fonts.HeaderFont = AddTemplate(go, "HeaderFont").AddComponent<UIFont>();
-        fonts.ComixFont = AddTemplate(go, "ComixFont").AddComponent<UIFont>();
-        return fonts;
-    }
-
-    static TextAnimation AddFloatingText(GameObject templates, string name, Color color) {
-        GameObject go = AddTemplate(templates, name);
-        UILabel label = go.AddComponent<UILabel>();
-        label.color = color;
-        go.AddComponent<AccumulatedNumber>();
-        return go.AddComponent<TextAnimation>();
     }
 
     /// <summary>
@@ -288,12 +180,12 @@ public static class GuiBase {
     }
 
     /// <summary>
-    /// The small menu that shows the duel notices; it shows those already pending.
+    /// The small menu that shows the duel notices; it shows those pending and hides the others.
     /// </summary>
     internal static void SetDuelIconsPanel(LanguageSelectorSmall panel) {
         duelIconsPanel = panel;
-        if (!string.IsNullOrEmpty(duelFriendUid)) panel.SetDuelFriendUid(duelFriendUid);
-        if (!string.IsNullOrEmpty(duelInvitationFriendUid)) panel.SetDuelInvitationFriendUid(duelInvitationFriendUid);
+        panel.SetDuelFriendUid(duelFriendUid);
+        panel.SetDuelInvitationFriendUid(duelInvitationFriendUid);
     }
 
     /// <summary>
@@ -318,99 +210,15 @@ public static class GuiBase {
     }
 
     /// <summary>
-    /// A new popup of class T under the popup panel, from the given prefab or the Resources one.
-    /// A blank prefab (none of the popup's parts set, as the engine stand-in answers) is not used:
-    /// the popup is then built here, each part a child object. It is active (awake) and not yet
-    /// shown.
+    /// A new popup of class T under the popup panel, from the given prefab or the Resources one. It
+    /// is active (awake) and not yet shown.
     /// </summary>
     static T CreatePopup<T>(T prefab = null) where T : IngamePopup {
         CheckOrAddUIRoot();
         if (prefab == null) prefab = LoadPopupPrefab<T>();
-        GameObject go;
-        if (prefab != null && !IsBlank(prefab)) {
-            go = NGUITools.AddChild(PopupPanel, prefab.gameObject);
-            NGUITools.SetActive(go, true);
-            return go.GetComponent<T>();
-        }
-        go = NGUITools.AddChild(PopupPanel);
-        go.name = typeof(T).Name;
-        // Built inactive, so the popup and its parts wake up only once all parts exist.
-        go.SetActive(false);
-        T popup = go.AddComponent<T>();
-        MakeMissingParts(popup, 0);
+        GameObject go = NGUITools.AddChild(PopupPanel, prefab.gameObject);
         NGUITools.SetActive(go, true);
-        return popup;
-    }
-
-    /// <summary>
-    /// A prefab reference as the engine stand-in answers it (blank: none of its parts set) gets its
-    /// parts built in place, as popups without a prefab get them; the prefab is returned.
-    /// </summary>
-    internal static T Prefab<T>(T prefab) where T : Component {
-        if (prefab != null && IsBlank(prefab)) MakeMissingParts(prefab, 0);
-        return prefab;
-    }
-
-    static IEnumerable<System.Reflection.FieldInfo> PartFields(Component owner) {
-        for (Type t = owner.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType) {
-            foreach (System.Reflection.FieldInfo f in t.GetFields(System.Reflection.BindingFlags.Instance
-                    | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.DeclaredOnly)) {
-                if (f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly) continue;
-                Type ft = f.FieldType;
-                if (ft == typeof(GameObject) || (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract
-                        && !typeof(IngamePopup).IsAssignableFrom(ft))) {
-                    yield return f;
-                }
-            }
-        }
-    }
-
-    static bool IsBlank(Component owner) {
-        bool anyPart = false;
-        foreach (System.Reflection.FieldInfo f in PartFields(owner)) {
-            anyPart = true;
-            if ((f.GetValue(owner) as UnityEngine.Object) != null) return false;
-        }
-        return anyPart;
-    }
-
-    /// <summary>
-    /// Every empty part reference (widget, button, selector, object ...) of owner gets a child
-    /// object holding that component, filled the same way a few levels down.
-    /// </summary>
-    static void MakeMissingParts(Component owner, int depth) {
-        // Lists of parts the prefab would have filled start empty.
-        for (Type t = owner.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType) {
-            foreach (System.Reflection.FieldInfo f in t.GetFields(System.Reflection.BindingFlags.Instance
-                    | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.DeclaredOnly)) {
-                if (f.GetValue(owner) == null && f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>)) {
-                    f.SetValue(owner, Activator.CreateInstance(f.FieldType));
-                }
-            }
-        }
-        foreach (System.Reflection.FieldInfo f in PartFields(owner)) {
-            if ((f.GetValue(owner) as UnityEngine.Object) != null) continue;
-            GameObject part = NGUITools.AddChild(owner.gameObject);
-            part.name = f.Name;
-            // A container part (a panel, a list's contents) fades and clips as a panel.
-            bool container = f.Name.IndexOf("panel", StringComparison.OrdinalIgnoreCase) >= 0;
-            if (container && (f.FieldType == typeof(GameObject) || f.FieldType == typeof(Transform))) part.AddComponent<UIPanel>();
-            if (f.FieldType == typeof(GameObject)) {
-                f.SetValue(owner, part);
-            } else if (f.FieldType == typeof(Transform)) {
-                f.SetValue(owner, part.transform);
-            } else {
-                part.SetActive(false);
-                Component component = part.AddComponent(f.FieldType);
-                // A button is drawn by its own sprite (its tween target), which its state tints; a
-                // label can fit a background to its text.
-                if (component is UIButton) part.AddComponent<UISprite>();
-                if (component is UILabel) part.AddComponent<LabelSizeListener>();
-                if (depth < 2) MakeMissingParts(component, depth + 1);
-                part.SetActive(true);
-                f.SetValue(owner, component);
-            }
-        }
+        return go.GetComponent<T>();
     }
 
     static T ShowPopup<T>(Action onClose = null) where T : IngamePopup {

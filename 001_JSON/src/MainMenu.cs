@@ -370,7 +370,7 @@ public class MainMenu : Script, IntegrationCallback
             LoadPrefs();
         Session.lastPlayedCampaign = Campaign.None;
 
-        LanguageSelector = NGUITools.AddChild(GuiBase.PanelCenter, GuiBase.Prefab(LanguageSelectorPrefab).gameObject).GetComponent<LanguageSelectorSmall>();
+        LanguageSelector = NGUITools.AddChild(GuiBase.PanelCenter, LanguageSelectorPrefab.gameObject).GetComponent<LanguageSelectorSmall>();
         LanguageSelector.SetLanguageAction(TranslateStrings);
         LanguageSelector.SetMainMenu();
 

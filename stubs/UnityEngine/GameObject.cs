@@ -12,6 +12,8 @@ namespace UnityEngine {
         internal bool activeSelfFlag = true;
         internal bool keepOnLoad;     // DontDestroyOnLoad
         internal bool isAsset;        // a prefab placeholder: not in the scene, its clones are active
+        internal bool isPlaceholder;  // made by the stand-in for what a missing prefab holds (EngineSerializer)
+        internal bool holdsAny;       // a placeholder whose script is unknown: it holds any component asked of it
         string tagName = "Untagged";
 
         public GameObject() : this("New Game Object") { }
@@ -52,7 +54,8 @@ namespace UnityEngine {
         }
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
-        public Component AddComponent(Type type) {
+        public Component AddComponent(Type type) { return AddComponent(type, null); }
+        internal Component AddComponent(Type type, Action<Component> beforeAwake) {
             if (typeof(Transform).IsAssignableFrom(type)) {
                 if (type == typeof(RectTransform)) return EnsureRectTransform();
                 return transform;
@@ -69,6 +72,7 @@ namespace UnityEngine {
             Component c = (Component)Activator.CreateInstance(type, true);
             c.owner = this;
             EngineSerializer.FillEmpty(c);
+            if (beforeAwake != null) beforeAwake(c);
             components.Add(c);
             EngineLoop.ComponentAdded(c);
             return c;
@@ -88,13 +92,13 @@ namespace UnityEngine {
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
         public Component GetComponent(Type type) {
             foreach (Component c in components) if (!c.destroyed && type.IsInstanceOfType(c)) return c;
-            return null;
+            return holdsAny && typeof(Component).IsAssignableFrom(type) ? EngineSerializer.AddPart(this, type, 0) : null;
         }
         public T[] GetComponents<T>() { return Collect<T>(false, false, true); }
         public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
         public T GetComponentInChildren<T>(bool includeInactive) {
             List<Component> l = Gather(typeof(T), true, includeInactive, false);
-            return l.Count > 0 ? (T)(object)l[0] : default(T);
+            return l.Count > 0 ? (T)(object)l[0] : holdsAny ? GetComponent<T>() : default(T);
         }
         public T[] GetComponentsInChildren<T>() { return Collect<T>(true, false, true); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return Collect<T>(true, includeInactive, true); }

@@ -16,8 +16,7 @@ namespace UnityEngine {
             string key = systemTypeInstance.FullName + "|" + path;
             Object o;
             if (loaded.TryGetValue(key, out o) && o != null) return o;
-            string name = path.Substring(path.LastIndexOf('/') + 1);
-            o = EngineSerializer.Placeholder(systemTypeInstance, name);
+            o = EngineSerializer.Placeholder(systemTypeInstance, path);
             if (o != null) loaded[key] = o;
             return o;
         }

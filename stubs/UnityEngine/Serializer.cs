@@ -90,13 +90,21 @@ namespace UnityEngine {
         }
 
         // ---- blank placeholders ----
-        internal static Object Placeholder(Type t, string name) {
-            if (t == typeof(Object) || t == typeof(GameObject)) return NewPrefab(name);
+        // A placeholder stands in for a prefab that isn't there: the script asked for (an abstract one's most general
+        // concrete subtype, where there is one), its serialized references filled a few levels down (parts as child objects named after their field,
+        // prefabs as placeholders of their own), and any named child asked of it later (Transform.Find) made on the
+        // spot. One whose script is unknown (a GameObject or Transform, a child found by name) holds any component asked
+        // of it (GetComponent). Its clones are placeholders too.
+        const int PartDepth = 5;
+
+        internal static Object Placeholder(Type t, string path) { return Placeholder(t, path.Substring(path.LastIndexOf('/') + 1), path, 0); }
+        static Object Placeholder(Type t, string name, string key, int depth) {
+            if (t == typeof(Object) || t == typeof(GameObject)) return StandIn(key, NewPrefab(name, true));
             if (typeof(Component).IsAssignableFrom(t)) {
-                if (t.IsAbstract) return null;
-                GameObject go = NewPrefab(name);
-                if (t == typeof(Transform)) return go.transform;
-                return go.AddComponent(t);
+                GameObject go = NewPrefab(name, t == typeof(Transform));
+                Component part = t == typeof(Transform) ? go.transform : AddPart(go, Concrete(t) ?? AskStandIns("Script", key) as Type, depth);
+                StandIn(key, go);
+                return part;
             }
             if (!typeof(Object).IsAssignableFrom(t) || t.IsAbstract) return null;
             ConstructorInfo c = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
@@ -106,21 +114,93 @@ namespace UnityEngine {
             return o;
         }
 
-        static GameObject NewPrefab(string name) {
-            GameObject go = new GameObject(name);
-            go.activeSelfFlag = false;
-            go.isAsset = true;
+        // What no placeholder can know (which script a reference of an abstract type holds where its subtypes don't
+        // say, what a prefab holds beyond its script, and which references are prefabs or parts against what their
+        // names say) is told by the prefabs' stand-in in the scripts' assembly, by the reference's key:
+        // "Class.field", or the path of Resources.Load.
+        static readonly Lazy<Type> standIns = new Lazy<Type>(() => Type.GetType("PrefabStandIns, Assembly-CSharp", false));
+
+        static object AskStandIns(string method, params object[] args) {
+            MethodInfo m = standIns.Value == null ? null : standIns.Value.GetMethod(method, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
+            return m == null ? null : m.Invoke(null, args);
+        }
+
+        static GameObject StandIn(string key, GameObject go) {
+            AskStandIns("Fill", key, go);
             return go;
         }
 
-        internal static void FillReferences(Component c) {
-            for (Type t = c.GetType(); t != null && !IsCore(t); t = t.BaseType) {
+        // A reference is to a part of the prefab holding it (to an object of the scene, for a scene's script), unless its
+        // name says it is a prefab or it isn't a scene's, or the stand-in tells otherwise.
+        static bool IsPart(string key, string name, bool inPrefab) {
+            object prefab = AskStandIns("IsPrefab", key);
+            return prefab != null ? !(bool)prefab : inPrefab && name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) < 0;
+        }
+
+        static GameObject NewPrefab(string name, bool holdsAny) {
+            GameObject go = new GameObject(name);
+            go.activeSelfFlag = false;
+            go.isAsset = go.isPlaceholder = true;
+            go.holdsAny = holdsAny;
+            return go;
+        }
+
+        internal static GameObject PlaceholderChild(Transform parent, string name, bool holdsAny = true) {
+            GameObject go = new GameObject(name);
+            go.isPlaceholder = true;
+            go.holdsAny = holdsAny;
+            go.transform.SetParent(parent, false);
+            return go;
+        }
+
+        static readonly Dictionary<Type, Type> concrete = new Dictionary<Type, Type>();
+        static Type Concrete(Type t) {
+            if (!t.IsAbstract) return t;
+            Type r;
+            lock (concrete) {
+                if (!concrete.TryGetValue(t, out r)) {
+                    Type[] subtypes = Array.FindAll(t.Assembly.GetTypes(), s => s.IsSubclassOf(t) && !s.IsAbstract);
+                    Type[] general = Array.FindAll(subtypes, s => !Array.Exists(subtypes, b => s.IsSubclassOf(b)));
+                    concrete[t] = r = general.Length == 1 ? general[0] : null;
+                }
+            }
+            return r;
+        }
+
+        // The component of type t on a placeholder object, its references filled before it wakes.
+        internal static Component AddPart(GameObject go, Type t, int depth) {
+            t = t == null ? null : Concrete(t);
+            if (t == null || t.IsInterface || typeof(Transform).IsAssignableFrom(t)) return null;
+            return go.AddComponent(t, c => FillReferences(c, c, true, depth));
+        }
+
+        // The start calls this for the scene scripts it creates: what they reference is a placeholder of its own, unless
+        // the stand-in tells it is an object of the scene.
+        internal static void FillReferences(Component c) { FillReferences(c, c, false, 0); }
+
+        // The references of a component, and of the [Serializable] data it holds, that are still null.
+        static void FillReferences(object data, Component owner, bool asParts, int depth) {
+            for (Type t = data.GetType(); t != null && !IsCore(t); t = t.BaseType) {
+                if (t.Assembly == engine) break;
                 foreach (FieldInfo f in t.GetFields(Flags)) {
-                    if (f.IsStatic || f.IsInitOnly || NotSerialized(f) || !typeof(Object).IsAssignableFrom(f.FieldType)) continue;
+                    if (f.IsStatic || f.IsInitOnly || NotSerialized(f)) continue;
                     if (!(f.IsPublic || f.IsDefined(typeof(SerializeField), true))) continue;
-                    if ((Object)f.GetValue(c) != null) continue;
-                    Object p = Placeholder(f.FieldType, f.Name);
-                    if (p != null) f.SetValue(c, p);
+                    object v = f.GetValue(data);
+                    if (v != null && IsSerializableClass(v.GetType())) FillReferences(v, owner, asParts, depth);
+                    if (!typeof(Object).IsAssignableFrom(f.FieldType) || (Object)v != null) continue;
+                    bool part = typeof(Component).IsAssignableFrom(f.FieldType) || f.FieldType == typeof(GameObject);
+                    if (part && depth >= PartDepth) continue;
+                    string key = t.Name + "." + f.Name;
+                    Object p;
+                    if (part && IsPart(key, f.Name, asParts)) {
+                        bool known = f.FieldType != typeof(GameObject) && f.FieldType != typeof(Transform);
+                        GameObject child = PlaceholderChild(owner.transform, f.Name, !known);
+                        p = f.FieldType == typeof(GameObject) ? child : f.FieldType == typeof(Transform) ? child.transform : (Object)AddPart(child, f.FieldType, depth + 1);
+                        StandIn(key, child);
+                    } else {
+                        p = Placeholder(f.FieldType, f.Name, key, depth + 1);
+                    }
+                    if (p != null) f.SetValue(data, p);
                 }
             }
         }
@@ -151,6 +231,8 @@ namespace UnityEngine {
             dst.activeSelfFlag = false;
             dst.tag = src.tag;
             dst.layer = src.layer;
+            dst.isPlaceholder = src.isPlaceholder;
+            dst.holdsAny = src.holdsAny;
             map[src] = dst;
             Transform st = src.transform;
             Transform dt = st is RectTransform ? dst.EnsureRectTransform() : dst.transform;

@@ -92,13 +92,14 @@ namespace UnityEngine {
             l.Insert(Math.Max(0, Math.Min(index, l.Count)), this);
         }
 
-        // Find by child name or by a path of names separated by '/'.
+        // Find by child name or by a path of names separated by '/'; a placeholder has any child asked of it.
         public Transform Find(string name) {
             Transform t = this;
             foreach (string part in name.Split('/')) {
                 if (part.Length == 0) continue;
                 Transform next = null;
                 foreach (Transform c in t.children) if (c.name == part) { next = c; break; }
+                if (next == null && t.gameObject.isPlaceholder) next = EngineSerializer.PlaceholderChild(t, part).transform;
                 if (next == null) return null;
                 t = next;
             }

@@ -1,3 +1,4 @@
+using System.Linq;
 using System;
 using Boomlagoon.JSON;
 using UnityEngine;
@@ -116,7 +117,7 @@ public class AccountTests : EngineTest, IClassFixture<GameServerFixture> {
         Restart();
         Application.LoadLevel("MainMenu");
         Transform shown = null;
-        RunUntil(() => GuiBase.PanelCenter != null && (shown = GuiBase.PanelCenter.transform.FindChild("MergeDialog(Clone)")) != null
+        RunUntil(() => GuiBase.PanelCenter != null && (shown = GuiBase.PanelCenter.transform.Cast<Transform>().FirstOrDefault(t => t.name == "MergeDialog(Clone)")) != null
             && shown.FindChild("Button2").FindChild("Label").GetComponent<UILabel>().text != Localization.Get("Loading"), 30f, true);
 
         shown.FindChild("Button2").gameObject.SendMessage("OnClick");

@@ -21,8 +21,7 @@ public static class BattleMap {
         Slot(nodes[count - 1], "Computer", BuildingRole.Main);
         Slot(nodes[1], "Human", BuildingRole.Undefined);
         Slot(nodes[count - 2], "Computer", BuildingRole.Undefined);
-        // The health bars' prefabs hold a renderer and material, the pickups' an animated child, the aim point an animation.
-        Resources.Load<Transform>("AimPoint/AimPoint").gameObject.AddComponent<Animation>();
+        // The health bars' prefabs hold a renderer and material, the pickups' an animated child.
         foreach (var bar in new[] { "HealthBarRed", "HealthBarGreen", "HealthBarGray", "HealthBarBlack", "BulletBarBlue", "BulletBarBlack", "EnergyBarBlue", "EnergyBarBlack" }) {
             Resources.Load<GameObject>("HealthBar/" + bar).AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
         }
@@ -52,27 +51,18 @@ public static class BattleMap {
         }).ToList();
         PrefabLibrary.Add(config);
         new GameObject("Main Camera").AddComponent<Camera>().tag = "MainCamera";
+        // The speech cloud's bubble mesh.
+        Resources.Load<Transform>("DialogCloud/DialogCloud").GetComponent<MeshFilter>().mesh = new Mesh { vertices = new Vector3[23], uv = new Vector2[23] };
         return nodes;
     }
 
-    // A level scene with its scenario: the map and what TestLevel adds, the scenario's nodes (the hero's at the player's
-    // end, the monsters' near the other, the rest between) and the HUD.
+    // A level scene with its scenario: the map, the scenario's nodes (the hero's at the player's end, the monsters' near
+    // the other, the rest between).
     public static void Level(string scene) {
-        var nodes = TestLevel.Build(5);
+        var nodes = Build(5);
         var scenario = Scenes.Open(scene).OfType<NativeScenario>().First();
         foreach (var field in scenario.GetType().GetFields().Where(f => f.FieldType == typeof(Node))) {
             field.SetValue(scenario, field.Name == "HeroSpawn" ? nodes[0] : field.Name.StartsWith("Monster") ? nodes[3] : nodes[1]);
-        }
-        Hud(The.gameLogic.gui);
-    }
-
-    // What the level's HUD holds: the counters' screen places pickups fly to, the level-up particles, the win screen.
-    public static void Hud(GameGUI gui) {
-        foreach (ResourceType type in Enum.GetValues(typeof(ResourceType))) gui.resourcePositions[type] = Vector2.zero;
-        gui.LevelUpParticlesMeshPrefab = Resources.Load<TweenScale>("LevelUpParticles").gameObject;
-        gui.WinScreenNewPrefab = GuiBase.Prefab(Resources.Load<WinScreenNew>("WinScreenNew"));
-        foreach (var star in new[] { gui.WinScreenNewPrefab.star1, gui.WinScreenNewPrefab.star2, gui.WinScreenNewPrefab.star3, gui.WinScreenNewPrefab.star4 }) {
-            star.gameObject.AddComponent<UISprite>();
         }
     }
 
@@ -104,7 +94,7 @@ public class BattleTests : EngineTest {
         The.Players.CreateSkirmishPlayers(Race.Human, Race.Nature, "Tester", DifficultyLevel.Normal);
         if (beforeStart != null) beforeStart(Session.sessionPlayer);
         BattleMap.Build();
-        BattleMap.Hud(new GameObject("GameLogic").AddComponent<GameLogic>().gui);
+        Scenes.Open("skirmish1");
         EngineLoop.RunFrames(3);
         Assert.True(The.gameLogic.GameStarted);
         if (!computerAi) The.gameLogic.RemoveSkimishAI(The.Players.Local.Enemy);

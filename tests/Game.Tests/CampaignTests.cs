@@ -3,72 +3,8 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// What the main menu scene and the campaign selection prefab would hold, built as the input of these tests.
+// A player's clicks on the menus' buttons and popups.
 static class MenuInput {
-    public static readonly List<string> Loaded = new List<string>();
-
-    public static MainMenu Menu() {
-        GlobalSetup.EncryptSave = true;
-        PintHelper.ClearHacking();
-        Session.IntegrationService = null;
-        Session.Save = Session.sessionPlayer = null;
-        Session.CurrentLevel = null;
-        Session.SceneToLoad = null;
-        Session.GameType = GameType.None;
-        Loaded.Clear();
-        EngineLoop.SceneLoader = Loaded.Add;
-
-        var go = new GameObject("MainMenu");
-        var menu = go.AddComponent<MainMenu>();
-        menu.enabled = false; // its Start brings up the integration service: not these jobs
-        menu.campaignSelectionScreenPrefab = CampaignScreenPrefab();
-        menu.buttonPanel = new GameObject("ButtonPanel").AddComponent<MainMenuButtonPanel>();
-        menu.buttonPanel.mainMenu = menu;
-        return menu;
-    }
-
-    static GameObject CampaignScreenPrefab() {
-        var prefab = new GameObject("CampaignSelectionScreen");
-        prefab.SetActive(false);
-        var screen = prefab.AddComponent<CampaignSelectionScreen>();
-        screen.campaign1 = Slot(prefab, "Campaign1");
-        screen.campaign2 = Slot(prefab, "Campaign2");
-        screen.campaign3 = Slot(prefab, "Campaign3");
-        return prefab;
-    }
-
-    static GameObject Slot(GameObject parent, string name) {
-        var slot = NGUITools.AddChild(parent);
-        slot.name = name;
-        slot.AddComponent<BoxCollider>().enabled = false;
-        slot.AddComponent<UIImageButton>();
-        var texture = NGUITools.AddChild(slot);
-        texture.name = "Texture";
-        texture.AddComponent<UITexture>();
-        foreach (string part in new[] { "Label", "Stars", "Completed", "ComingSoon", "Button" }) {
-            var child = NGUITools.AddChild(texture);
-            child.name = part;
-            child.AddComponent<UILabel>();
-            if (part == "Label") child.AddComponent<UILocalize>();
-            if (part != "Label") child.SetActive(false);
-        }
-        return slot;
-    }
-
-    // Leaves no hook or session of these tests to the next ones.
-    public static void Clear() {
-        EngineLoop.SceneLoader = null;
-        Session.Save = Session.sessionPlayer = null;
-        Session.CurrentLevel = null;
-        Session.GameType = GameType.None;
-    }
-
-    // Clicks the menu button with that text.
-    public static void Click(MainMenu menu, string text) {
-        var label = menu.buttonPanel.GetComponentsInChildren<UILabel>(true).First(l => l.text == text);
-        Click(label.transform.parent.gameObject);
-    }
-
     // Clicks the button of an open popup with that text.
     public static void ClickChoice(string text) {
         var label = Object.FindObjectsOfType(typeof(UILabel)).Cast<UILabel>().First(l => l.text == text && l.transform.parent.GetComponent<UIButton>() != null);
@@ -83,56 +19,47 @@ static class MenuInput {
         var screen = Object.FindObjectOfType<CampaignSelectionScreen>();
         return campaign == Campaign.HumanCampaign ? screen.campaign1 : campaign == Campaign.NatureCampaign ? screen.campaign2 : screen.campaign3;
     }
+
+    // The levels the start opens, each on its map (the test's input).
+    public static void PlayLevels() {
+        EngineLoop.SceneLoader = scene => {
+            if (scene.StartsWith("level", System.StringComparison.OrdinalIgnoreCase) && !scene.EndsWith("comix")) BattleMap.Level(scene); else Scenes.Open(scene);
+        };
+    }
+
+    // From the start, Singleplayer and the human campaign's slot, with the save given: the upgrade screen and its world
+    // map, for a save with won levels.
+    public static WorldMap OpenWorldMap(SessionPlayer save) {
+        MenuTests.OpenMainMenu();
+        save.SaveProgress(false);
+        MenuTests.ClosePopups();
+        PlayLevels();
+        MenuTests.MenuButton("Singleplayer").SendMessage("OnClick");
+        Click(CampaignSlot(Campaign.HumanCampaign));
+        EngineTest.RunUntil(() => Application.loadedLevelName == "UpgradeScreen" && WorldMap.GetInstance() != null, 10f);
+        return WorldMap.GetInstance();
+    }
+
+    public static LevelButtonNew LevelButton(int index) {
+        return WorldMap.GetInstance().GetComponentsInChildren<LevelButtonNew>().Single(b => b.levelIndex == index && !b.endlessLevel);
+    }
 }
 
-public class CampaignTests : EngineTest {
-    public override void Dispose() {
-        MenuInput.Clear();
-        base.Dispose();
-    }
+public class CampaignTests : EngineTest, IClassFixture<GameServerFixture> {
+    public CampaignTests(GameServerFixture server) { }
 
-    // A world map level button as its prefab holds it (in the scene, or in the parent prefab).
-    internal static LevelButtonNew LevelButton(int index, GameObject map = null, bool endless = false) {
-        var go = map == null ? new GameObject("LevelButton" + index) : NGUITools.AddChild(map);
-        go.SetActive(false);
-        go.AddComponent<BoxCollider>();
-        go.AddComponent<UIButton>();
-        foreach (string path in new[] { "Icon", "Dialog/Label", "Dialog/DialogWindow", "Stars/StarsDone", "Stars/StarsUndone", "Dots/Dot" }) {
-            var parent = go.transform;
-            foreach (string part in path.Split('/')) {
-                var child = parent.FindChild(part);
-                if (child == null) {
-                    child = NGUITools.AddChild(parent.gameObject).transform;
-                    child.name = part;
-                    if (part == "Label") child.gameObject.AddComponent<UILabel>(); else if (part != "Dialog" && part != "Stars" && part != "Dots") child.gameObject.AddComponent<UISprite>();
-                }
-                parent = child;
-            }
-        }
-        var button = go.AddComponent<LevelButtonNew>();
-        button.levelIndex = index;
-        button.endlessLevel = endless;
-        go.SetActive(true);
-        return button;
-    }
-
-    // Job 5: a new player's Singleplayer → pick the campaign → its first level loads; winning it pays gold, XP and
-    // stars, saves, and the world map's next level button loads level 2. Levels 2, 5 and 6 (3 and 4 won meanwhile)
-    // play their scenarios to a win, each recorded.
+    // Job 5: a new player's Singleplayer → pick the campaign (a new profile plays on Insane) → its comic, then its first level; winning it pays
+    // gold, XP and stars and saves; the win screen goes on to level 2, whose win comes back to the world map, where the
+    // next level's button loads level 3. Levels 5 and 6 (4 won meanwhile) play their scenarios to a win, each recorded.
     [Fact]
     public void PickCampaignWinFirstLevelAndGoOn() {
-        var menu = MenuInput.Menu();
-        menu.Singleplayer();
+        MenuTests.OpenMainMenu();
+        MenuTests.ClosePopups();
+        MenuInput.PlayLevels();
+        MenuTests.MenuButton("Singleplayer").SendMessage("OnClick");
         MenuInput.Click(MenuInput.CampaignSlot(Campaign.HumanCampaign));
-        EngineLoop.Step();
-        Assert.Equal(new[] { "Loading" }, MenuInput.Loaded);
-        Assert.Equal("level01comix", Session.SceneToLoad);
-        Assert.Equal("level01", Session.SceneToLoad2);
-
-        // The level is played (the scene's own objects are built here) and won.
-        BattleMap.Build();
-        BattleMap.Hud(new GameObject("GameLogic").AddComponent<GameLogic>().gui);
-        EngineLoop.RunFrames(3);
+        // The tutorial level (a scenario of its own, TutorialTests) is won as its scenario wins it.
+        Started("level01");
         Session.FinishLevel(FinishState.Win);
 
         var saved = SessionPlayer.LoadProgress();
@@ -142,35 +69,52 @@ public class CampaignTests : EngineTest {
         Assert.Equal(4, Session.sessionPlayer.gameInfo.RewardStars);
         Assert.True(saved.IsLevelUnlocked("level02"));
 
-        var next = LevelButton(2);
-        Assert.Equal("level-map-current", next.icon.spriteName);
-        Assert.Equal("level-map-locked", LevelButton(3).icon.spriteName);
-        EngineLoop.SceneLoader = scene => {
-            if (scene.StartsWith("level")) BattleMap.Level(scene); else Scenes.Open(scene);
-        };
-        MenuInput.Click(next.gameObject);
-        Assert.Equal("level02", Session.SceneToLoad);
+        Continue();
         WinScenario("level02");
-        var levels = CampaignSetup.Campaigns[Campaign.HumanCampaign].Levels;
-        Session.sessionPlayer.CompleteLevel(levels[2]);
-        Session.sessionPlayer.CompleteLevel(levels[3]);
-        Session.sessionPlayer.UnlockLevel(levels[4]);
-        MenuInput.Click(LevelButton(5).gameObject);
+        Continue();
+        RunUntil(() => Application.loadedLevelName == "UpgradeScreen" && WorldMap.GetInstance() != null, 10f);
+        var next = MenuInput.LevelButton(3);
+        Assert.Equal("level-map-current", next.icon.spriteName);
+        Assert.Equal("level-map-locked", MenuInput.LevelButton(4).icon.spriteName);
+        MenuInput.Click(next.gameObject);
+        Assert.Equal("level03", Session.SceneToLoad);
+        Session.sessionPlayer.CompleteLevel(CampaignSetup.Campaigns[Campaign.HumanCampaign].Levels[3]);
+        Session.sessionPlayer.UnlockLevel(CampaignSetup.Campaigns[Campaign.HumanCampaign].Levels[4]);
+        WinScenario("level03");
+        Continue();
+        RunUntil(() => WorldMap.GetInstance() != null, 10f);
+        MenuInput.Click(MenuInput.LevelButton(5).gameObject);
         WinScenario("level05");
-        MenuInput.Click(LevelButton(6).gameObject);
+        Continue();
+        RunUntil(() => WorldMap.GetInstance() != null, 10f);
+        MenuInput.Click(MenuInput.LevelButton(6).gameObject);
         WinScenario("level06");
     }
 
-    // The level (loading as the world map's button was clicked, with time running again as on the upgrade screen holding
-    // the map) plays its scenario until the computer's main building falls, then wins the level.
-    static void WinScenario(string scene) {
-        SdUtils.ResetTimeScale();
+    static void Started(string scene) {
         RunUntil(() => Application.loadedLevelName == scene && The.gameLogic != null && The.gameLogic.GameStarted, 20f);
         EngineLoop.RunFor(1f);
+    }
+
+    // The level plays its scenario until the computer's main building falls, then wins the level.
+    static void WinScenario(string scene) {
+        Started(scene);
         var main = The.Players.Local.Enemy.Main.attackable;
         main.Hit(main.HP * 2, DamageEffect.None, The.Players.Local.Hero.attackable);
         RunUntil(() => The.gameLogic.GameEnded, 30f);
         Assert.Contains(scene, SessionPlayer.LoadProgress().CompletedLevels.Keys);
+    }
+
+    // The win screen's reward button, and the popups it shows closed as a player closes them, until the next scene.
+    static void Continue() {
+        string level = Application.loadedLevelName;
+        RunUntil(() => Object.FindObjectOfType<WinScreenNew>() != null, 10f);
+        MenuInput.Click(Object.FindObjectOfType<WinScreenNew>().rewardButton);
+        RunUntil(() => {
+            foreach (IngamePopup popup in Object.FindObjectsOfType(typeof(IngamePopup))) if (popup.IsActive() && !(popup is WinScreenNew)) popup.Close();
+            EngineLoop.RunFor(0.5f);
+            return Application.loadedLevelName != level;
+        }, 20f);
     }
 
     // Issue 6: a unit's level config and upgrade cost as SessionPlayer reads them from the setups; an upgrade
@@ -218,7 +162,6 @@ public class CampaignTests : EngineTest {
     [Fact]
     public void EveryOfferedCampaignStartsAFreshProfile() {
         foreach (Campaign campaign in GlobalSetup.AllowedCampaigns) {
-            MenuInput.Menu();
             Assert.True(CampaignSelectionScreen.CreateProfileWithCampaign(campaign));
             Assert.Equal(campaign, SessionPlayer.LoadProgress().CurrentCampaign);
             foreach (BuildingKind kind in CampaignSetup.Campaigns[campaign].BuildingsMinLevel.Keys) {

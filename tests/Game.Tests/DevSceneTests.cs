@@ -7,43 +7,8 @@ using Xunit;
 // What a level scene holds beyond the battle's map (BattleMap): the UI root, the HUD's scripts with their
 // inspector references (and those of the prefabs they name, a few levels deep), and the dialogs' speech cloud.
 public static class TestLevel {
-    public static Node[] Build(int count = 6) {
-        var nodes = BattleMap.Build(count);
-        DialogCloudPrefab();
-        GuiBase.CheckOrAddUIRoot();
-        var hud = new GameObject("HUD");
-        hud.SetActive(false);
-        Fill(hud.AddComponent<GameGUI>(), 3);
-        Fill(hud.AddComponent<UI>(), 3);
-        hud.SetActive(true);
-        return nodes;
-    }
-
     public static BuildingSpawn Slot(Node node) {
         return BattleMap.Slot(node, "Human", BuildingRole.None);
-    }
-
-    // The speech cloud the dialogs load: a bubble mesh, its label, the dialog and its collider.
-    static void DialogCloudPrefab() {
-        var cloud = Resources.Load<Transform>("DialogCloud/DialogCloud").gameObject;
-        if (cloud.GetComponent<DialogCloud>() != null) return; // built for an earlier level of the test
-        cloud.AddComponent<MeshFilter>().mesh = new Mesh { vertices = new Vector3[23], uv = new Vector2[23], triangles = new int[0] };
-        var label = new GameObject("Label");
-        label.transform.parent = cloud.transform;
-        cloud.AddComponent<DialogCloud>().uilabel = label.AddComponent<UILabel>();
-        cloud.AddComponent<SimpleDialog>();
-        cloud.AddComponent<BoxCollider>();
-    }
-
-    static void Fill(Component component, int depth) {
-        EngineLoop.FillSceneReferences(component);
-        if (depth == 0) return;
-        foreach (var field in component.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public)) {
-            var value = field.GetValue(component);
-            var go = value is Component ? ((Component)value).gameObject : value as GameObject;
-            if (go == null || go == component.gameObject) continue;
-            foreach (var part in go.GetComponents<Component>()) if (!(part is Transform)) Fill(part, depth - 1);
-        }
     }
 }
 
@@ -70,7 +35,7 @@ public class DevSceneTests : EngineTest, IClassFixture<GameServerFixture> {
         GlobalSetup.BenchmartPath = server.Url + "/benchmark";
         Node[] nodes = null;
         EngineLoop.SceneLoader = scene => {
-            if (scene == "Benchmark2") nodes = TestLevel.Build();
+            if (scene == "Benchmark2") nodes = BattleMap.Build();
             var created = Scenes.Open(scene);
             var benchmark = created.OfType<BenchmarkScenario>().FirstOrDefault();
             if (benchmark != null) {
@@ -112,7 +77,7 @@ public class DevSceneTests : EngineTest, IClassFixture<GameServerFixture> {
         Session.GameType = GameType.None;
         // AllUnits lines its units up on the edge between the map's two ends; Demo02's hero is at its meeting points.
         EngineLoop.SceneLoader = scene => {
-            var nodes = scene == "Loading" ? null : TestLevel.Build(scene == "AllUnits" ? 2 : 6);
+            var nodes = scene == "Loading" ? null : BattleMap.Build(scene == "AllUnits" ? 2 : 6);
             foreach (var demo in Scenes.Open(scene).OfType<Demo02Scenario>()) {
                 foreach (var field in demo.GetType().GetFields().Where(f => f.FieldType == typeof(Node))) {
                     field.SetValue(demo, field.Name == "HeroSpawn" || field.Name.StartsWith("MeetingPoint") ? nodes[0] : nodes[4]);

@@ -7,24 +7,15 @@ public class DuelChatTests : EngineTest, IClassFixture<GameServerFixture> {
 
     static string NewId(string name) { return name + "-" + System.Guid.NewGuid().ToString("N"); }
 
-    // Ann on this device, with Bob (another device, whose login token is returned) as her friend.
-    static IntegrationService AnnAndFriendBob(string annId, string bobId, out string bob) {
+    // Ann on this device, with Bob (another device, whose login token is returned) as her friend, at the start's menu.
+    static IntegrationService AnnAndFriendBob(out string annId, string bobId, out string bob) {
         bob = ServerPlayers.Other(bobId, "Bob");
+        StartTests.NewDevice();
+        annId = GlobalSetup.DeviceID;
         ServerPlayers.Post(new SyncFriendsRequest(new List<SyncFriend> { new SyncFriend(bobId, "Bob", null, null) }), ServerPlayers.Other(annId, "Ann"));
-        var service = ServerPlayers.LogIn(annId);
+        var service = StartTests.OpenMainMenu();
         ServerPlayers.Until(() => service.FriendExists(bobId));
         return service;
-    }
-
-    // The menus' small panel, which shows the duel notices.
-    static LanguageSelectorSmall SmallMenu() {
-        var go = new GameObject("LanguageSelectorSmall");
-        go.SetActive(false);
-        var menu = ServerPlayers.WithParts(go.AddComponent<LanguageSelectorSmall>());
-        menu.duelWaitingButton.gameObject.SetActive(false);
-        menu.duelInvitationWaitingButton.gameObject.SetActive(false);
-        go.SetActive(true);
-        return menu;
     }
 
     static string Invitation(string token) {
@@ -44,9 +35,10 @@ public class DuelChatTests : EngineTest, IClassFixture<GameServerFixture> {
 
     [Fact]
     public void DuelIsCreatedAndCancelledThenDeniedThenAcceptedStartedAndFinished() {
-        string annId = NewId("ann"), bobId = NewId("bob"), bob;
-        var service = AnnAndFriendBob(annId, bobId, out bob);
-        var menu = SmallMenu();
+        string annId, bobId = NewId("bob"), bob;
+        var service = AnnAndFriendBob(out annId, bobId, out bob);
+        // The menus' small panel shows the duel notices.
+        var menu = Object.FindObjectOfType<LanguageSelectorSmall>();
 
         // Ann challenges Bob (the friend row's and the profile's duel button open this popup).
         GuiBase.CreateDuelPopup(service.GetFriendInfo(bobId), null);
@@ -69,7 +61,7 @@ public class DuelChatTests : EngineTest, IClassFixture<GameServerFixture> {
         // A denied challenge is no longer Bob's to cancel.
         Assert.Contains("NoDuel", ServerPlayers.PostText(new DuelCancel(), bob));
         ServerPlayers.Post(new DuelRequest(annId, GlobalSetup.NetworkProtocolVersion), bob);
-        var multiplayer = new GameObject("Multiplayer").AddComponent<Multiplayer>();
+        var multiplayer = The.Multiplayer;
         Answer(menu, true);
 
         // Accepting opens the race pick of the duel's game, which Bob, who challenged, hosts; Ann joins it.
@@ -104,15 +96,10 @@ public class DuelChatTests : EngineTest, IClassFixture<GameServerFixture> {
         string bob = ServerPlayers.Other(NewId("bob"), "Bob");
         MenuTests.OpenMainMenu();
 
-        // The chat input of the menu's friend list, as its prefab holds it.
-        var go = new GameObject("ChatInput");
-        go.SetActive(false);
-        var input = go.AddComponent<UIInput>();
-        input.label = new GameObject("InputLabel").AddComponent<UILabel>();
-        var chat = ServerPlayers.WithParts(go.AddComponent<CustomChatInput>());
+        // The chat input of the menu's friend list; its prefab hands the input's Enter to it.
+        var chat = FriendList.GetInstance().chatInput;
+        var input = chat.GetComponent<UIInput>();
         input.onSubmit.Add(new EventDelegate(chat.OnSubmit));
-        go.SetActive(true);
-        FriendList.GetInstance().chatInput = chat;
         // Entering multiplayer joins the chat.
         MenuTests.MenuButton("Multiplayer").SendMessage("OnClick");
         ServerPlayers.Until(() => chat.textList.textLabel.text.Length > 0);

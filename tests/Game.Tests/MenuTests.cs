@@ -93,22 +93,12 @@ public class MenuTests : EngineTest, IClassFixture<GameServerFixture> {
         return GameObject.Find("Music").GetComponent<AudioSource>().volume;
     }
 
-    // The level's HUD as its prefabs would hold it: the bottom panel (its full-screen button with the background the
-    // panel's icon goes on) and the other prefabs of the scene's GameGUI, the quality slider wired
-    // to the in-battle menu.
+    // The in-battle menu of a level's HUD: the bottom panel's config button opens it, and closing it applies the
+    // quality its slider (wired by its prefab) picked.
     [Fact]
     public void InBattleMenuOpensFromTheBottomPanelAndAppliesTheQualityOnClose() {
-        Session.GameType = GameType.Skirmish;
-        The.CreateCustomPlayers();
-        The.Players.CreateSkirmishPlayers(Race.Human, Race.Nature, "Tester", DifficultyLevel.Normal);
-        BattleMap.Build();
-        var gui = new GameObject("GameLogic").AddComponent<GameLogic>().gui;
-        BattleMap.Hud(gui);
-        var panel = GuiBase.Prefab(Resources.Load<BottomPanel>("BottomPanel"));
-        NGUITools.AddChild(panel.MaximizeMinimizeButton.gameObject).AddComponent<UISprite>().name = "BackgroundMinMax";
-        gui.BottomPanelPrefab = panel;
-        EngineLoop.FillSceneReferences(gui);
-        EngineLoop.RunFrames(3);
+        BattleTests.StartSkirmish(false);
+        var gui = The.gameLogic.gui;
         QualityDetection.SetQuality(Quality.High, false);
 
         Object.FindObjectOfType<BottomPanel>().ConfigButton.SendMessage("OnClick");

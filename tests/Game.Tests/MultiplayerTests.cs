@@ -59,7 +59,7 @@ public class MultiplayerTests : EngineTest, IClassFixture<GameServerFixture> {
                 var prefabs = GameObject.Find("Prefabs").GetComponent<PrefabConfig>();
                 foreach (var prefab in prefabs.Monsters.Cast<Component>().Concat(prefabs.Buildings)) prefab.gameObject.AddComponent<NetworkView>();
             }
-            foreach (var loading in Scenes.Open(scene).OfType<LoadingVersus>()) GuiBase.Prefab(loading.versusScreen).gameObject.SetActive(true);
+            Scenes.Open(scene);
         };
         Scenes.Open("MainMenu");
         MasterServer.port = new Uri(serverUrl).Port; // the game server keeps the master server on each of its addresses

@@ -1,11 +1,8 @@
 using UnityEngine;
 using Xunit;
 
-public class SaveTests : EngineTest {
-    public override void Dispose() {
-        MenuInput.Clear();
-        base.Dispose();
-    }
+public class SaveTests : EngineTest, IClassFixture<GameServerFixture> {
+    public SaveTests(GameServerFixture server) { }
 
     static void Fresh() {
         GlobalSetup.EncryptSave = true;
@@ -18,13 +15,15 @@ public class SaveTests : EngineTest {
     // progress saved with a backup, then changed and soft-saved, loads back; restoring the backup brings it back.
     [Fact]
     public void ResetProfileSaveLoadAndRestoreBackup() {
-        var menu = MenuInput.Menu();
+        MenuTests.OpenMainMenu();
         var old = SessionPlayer.CreateDefaultSave(Campaign.HumanCampaign);
         old.Gold[Campaign.HumanCampaign] = 777;
         old.SaveProgress(false);
+        MenuTests.ClosePopups();
 
-        menu.SetState(MainMenu.MainMenuState.Options);
-        MenuInput.Click(menu, "Reset profile");
+        Object.FindObjectOfType<LanguageSelectorSmall>().keyboardButton.SendMessage("OnClick");
+        RunUntil(() => MenuTests.MenuButton("Reset profile") != null, 2f);
+        MenuTests.MenuButton("Reset profile").SendMessage("OnClick");
         MenuInput.Click(Object.FindObjectOfType<ConfirmPopup>().ConfirmButton.gameObject);
         Assert.Equal(0, SessionPlayer.LoadProgress().CurrentGold);
         Assert.True(MenuInput.CampaignSlot(Campaign.HumanCampaign).GetComponent<Collider>().enabled);

@@ -19,8 +19,7 @@ public class SkirmishEndlessTests : EngineTest, IClassFixture<GameServerFixture>
     public void SkirmishFromTheMenuIsPlayedByTheComputerToTheEnd() {
         EngineLoop.SceneLoader = scene => {
             if (scene == "skirmish1") BattleMap.Build();
-            // The versus screen of the loading scene holds its parts.
-            foreach (var loading in Scenes.Open(scene).OfType<LoadingVersus>()) GuiBase.Prefab(loading.versusScreen);
+            Scenes.Open(scene);
         };
         Scenes.Open("MainMenu");
         RunUntil(() => MenuButton("Skirmish") != null, 20f, true);
@@ -46,47 +45,15 @@ public class SkirmishEndlessTests : EngineTest, IClassFixture<GameServerFixture>
         Assert.NotNull(local.Enemy.Main);
     }
 
-    // The world map's prefab: its scroll panel and collider, the human campaign's map holding its texture and level
-    // buttons, the endless one among them.
-    static WorldMap WorldMapPrefab() {
-        var map = Resources.Load<WorldMap>("Test/WorldMap");
-        map.draggablePanel = UpgradeItemTests.Child<UIScrollView>(map, "Panel");
-        map.draggablePanel.gameObject.AddComponent<UIPanel>();
-        map.draggableCollider = UpgradeItemTests.Child<UIDragScrollView>(map, "Panel/Collider");
-        map.draggableCollider.gameObject.AddComponent<BoxCollider>();
-        map.TopAnchor = UpgradeItemTests.Child<Transform>(map, "TopAnchor");
-        map.HumanMap = Resources.Load<GameObject>("Test/HumanMap");
-        UpgradeItemTests.Child<UITexture>(map.HumanMap.transform, "Texture");
-        CampaignTests.LevelButton(26, UpgradeItemTests.Child<Transform>(map.HumanMap.transform, "LevelButtons").gameObject, true);
-        return map;
-    }
-
     // Job 8: a finished campaign picked from the menu opens the upgrade screen with its world map; the map's endless
     // button chooses and loads the next endless level; its scenario (LevelEndless01) sends its monsters, and once the
     // computer's main building falls the hero walks to the meeting point and the level is won: the completed endless
     // count is saved and the next endless level is the second.
     [Fact]
     public void EndlessLevelIsChosenPlayedAndCounted() {
-        GlobalSetup.EncryptSave = true;
-        PintHelper.ClearHacking();
-        EngineLoop.SceneLoader = scene => {
-            if (scene == "LevelEndless01") {
-                BattleMap.Level(scene);
-                return;
-            }
-            foreach (var screen in Scenes.Open(scene).OfType<UpgradeScreen>()) {
-                screen.WorldMapPrefab = WorldMapPrefab();
-                GuiBase.Prefab(screen.WorldMapOverPrefab);
-                screen.WindowPanelUnlockPrefab = UpgradeItemTests.UnlockWindowPrefab();
-            }
-        };
-        Scenes.Open("MainMenu");
-        RunUntil(() => MenuButton("Singleplayer") != null, 20f, true);
         var saved = SessionPlayer.CreateDefaultSave(Campaign.HumanCampaign);
         foreach (var level in CampaignSetup.Campaigns[Campaign.HumanCampaign].Levels) saved.CompleteLevel(level);
-        saved.SaveProgress(false);
-        Session.StartSingleplayerWithCampaign(Campaign.HumanCampaign); // as the campaign's slot calls it
-        RunUntil(() => Application.loadedLevelName == "UpgradeScreen" && WorldMap.GetInstance() != null, 10f);
+        MenuInput.OpenWorldMap(saved);
         var endless = WorldMap.GetInstance().GetComponentsInChildren<LevelButtonNew>().Single(b => b.endlessLevel);
         endless.SendMessage("OnClick");
         MenuInput.ClickChoice("Normal");

@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net.Http;
 using System.Reflection;
 using System.Text;
@@ -32,24 +33,6 @@ static class ServerPlayers {
         service.StartSystem(new Callback());
         Until(() => service.IsAuthorized() && service.Ready);
         return service;
-    }
-
-    // What a prefab would hold: each empty widget, button or object reference of the component gets a child object
-    // holding it (filled the same way, one level down).
-    public static T WithParts<T>(T owner, int depth = 1) where T : Component {
-        for (var t = owner.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType) {
-            foreach (var f in t.GetFields(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly)) {
-                if (!typeof(Object).IsAssignableFrom(f.FieldType) || f.GetValue(owner) as Object != null || f.FieldType.IsAbstract) continue;
-                var part = new GameObject(f.Name);
-                part.transform.parent = owner.transform;
-                if (f.FieldType == typeof(GameObject)) { f.SetValue(owner, part); continue; }
-                if (!typeof(Component).IsAssignableFrom(f.FieldType)) continue;
-                var c = part.AddComponent(f.FieldType);
-                if (depth > 0 && !(c is IngamePopup)) WithParts(c, depth - 1);
-                f.SetValue(owner, c);
-            }
-        }
-        return owner;
     }
 
     public static void Until(System.Func<bool> condition, float seconds = 20f) {
@@ -94,20 +77,18 @@ public class SocialTests : EngineTest, IClassFixture<GameServerFixture> {
 
     [Fact]
     public void FriendsListShowsAFriendsInfoAndSendsHimALife() {
-        string bobId = NewId("bob"), annId = NewId("ann");
+        string bobId = NewId("bob");
         string bob = ServerPlayers.Other(bobId, "Bob");
         ServerPlayers.PostText(new ReportTransactionsRequest(), bob, new Transaction(WealthType.LIVES, -1, 4, TransactionType.SpendLife));
-        // The social network's friend list of Ann, as the server keeps it.
+        // The social network's friend list of Ann, this device's player, as the server keeps it.
+        StartTests.NewDevice();
+        string annId = GlobalSetup.DeviceID;
         ServerPlayers.Post(new SyncFriendsRequest(new List<SyncFriend> { new SyncFriend(bobId, "Bob", null, "Smith") }), ServerPlayers.Other(annId, "Ann"));
 
-        var service = ServerPlayers.LogIn(annId);
-        ServerPlayers.Until(() => service.FriendExists(bobId));
-        var rowPrefab = new GameObject("FriendButton").AddComponent<FriendButton>();
-        EngineLoop.FillSceneReferences(rowPrefab);
-        var list = new GameObject("FriendList").AddComponent<FriendList>();
-        list.friendButtonPrefab = rowPrefab;
-        list.EnableFriends();
-        var row = list.GetComponentInChildren<FriendButton>();
+        // The start's menu shows her friend list, a row for Bob.
+        var service = StartTests.OpenMainMenu();
+        ServerPlayers.Until(() => FriendList.GetInstance() != null && FriendList.GetInstance().GetComponentInChildren<FriendButton>() != null);
+        var row = FriendList.GetInstance().GetComponentsInChildren<FriendButton>().Single();
         ServerPlayers.Until(() => row.RatingLabel.text == "1200");
         Assert.Equal("Bob\nSmith", row.FriendFullNameLabel.text);
 
@@ -121,7 +102,9 @@ public class SocialTests : EngineTest, IClassFixture<GameServerFixture> {
         Assert.Equal(annId, System.Linq.Enumerable.First(ping.GetArray("gifts")).Obj.GetString("uid"));
         Assert.Contains("\"type\":\"LIVES\",\"balance\":5", ServerPlayers.PostText(new GetWealthRequest(), bob));
 
-        row.ProfileButton.gameObject.SendMessage("OnClick");
+        // The gift sent, the list's rows are made anew (their buttons work from their start).
+        EngineLoop.Step();
+        FriendList.GetInstance().GetComponentInChildren<FriendButton>().ProfileButton.gameObject.SendMessage("OnClick");
         var profile = Object.FindObjectOfType<FriendProfilePopup>();
         Assert.Contains("1200", profile.StatsLabel.text);
         Assert.Contains(bobId, profile.StatsLabel.text);
@@ -139,17 +122,15 @@ public class SocialTests : EngineTest, IClassFixture<GameServerFixture> {
         ServerPlayers.Until(() => info != null);
         Assert.Equal(League.Silver, (League)info.leagueId);
 
-        var go = new GameObject("LeaguesPopup");
-        go.SetActive(false);
-        var leagues = go.AddComponent<LeaguesPopup>();
-        leagues.leagueIcons = new List<LeagueIcon>();
+        // The popup's prefab lists an icon for each league.
+        var prefab = Resources.Load<LeaguesPopup>("LeaguesPopup");
         foreach (League league in System.Enum.GetValues(typeof(League))) {
-            var icon = ServerPlayers.WithParts(new GameObject(league.ToString()).AddComponent<LeagueIcon>());
+            var icon = prefab.transform.Find("Icons/" + league).GetComponent<LeagueIcon>();
             icon.league = league;
-            leagues.leagueIcons.Add(icon);
+            prefab.leagueIcons.Add(icon);
         }
-        ServerPlayers.WithParts(leagues);
-        go.SetActive(true);
+        GuiBase.CheckOrAddUIRoot();
+        var leagues = NGUITools.AddChild(GuiBase.PopupPanel, prefab.gameObject).GetComponent<LeaguesPopup>();
         ServerPlayers.Until(() => leagues.playerTable.transform.childCount >= 2);
         Assert.Equal("1200", leagues.myRankLabel.text);
         Assert.Equal(Localization.Get("LeagueNameSilver"), leagues.leagueNameLabel.text);
@@ -159,10 +140,7 @@ public class SocialTests : EngineTest, IClassFixture<GameServerFixture> {
         Assert.Contains("Ann", names);
         Assert.Contains("Bob", names);
 
-        var profileGo = new GameObject("ProfilePanel");
-        profileGo.SetActive(false);
-        var profile = ServerPlayers.WithParts(profileGo.AddComponent<ProfilePanel>(), 2);
-        profileGo.SetActive(true);
+        var profile = NGUITools.AddChild(GuiBase.PanelCenter, Resources.Load<ProfilePanel>("ProfilePanel").gameObject).GetComponent<ProfilePanel>();
         profile.UpdateData();
         ServerPlayers.Until(() => profile.rating.text == "[rank] 1200");
         Assert.Equal("Ann", profile.myFriendButton.FriendFullNameLabel.text);
@@ -203,8 +181,8 @@ public class SocialTests : EngineTest, IClassFixture<GameServerFixture> {
 
     [Fact]
     public void SharingOpensTheShareDialogAndSocialLogInLeavesThePlayerAsHeWas() {
-        string annId = NewId("ann");
-        var service = ServerPlayers.LogIn(annId);
+        StartTests.NewDevice();
+        var service = StartTests.OpenMainMenu();
         // The win screen's share button: the share dialog opens on the partner's page.
         var output = new System.IO.StringWriter();
         var console = System.Console.Out;
@@ -217,18 +195,16 @@ public class SocialTests : EngineTest, IClassFixture<GameServerFixture> {
         Assert.Contains("OpenUrl http://www.facebook.com/sharer.php?", output.ToString());
         Assert.Contains(WWW.EscapeURL(service.GetPartnerUrl()), output.ToString());
 
-        // The menus' social log-in button is there for a player who has played (has a save).
+        // The menu's social log-in button opens its popup (for a player who has played: has a save).
         SessionPlayer.CreateDefaultSave(Campaign.HumanCampaign).SaveProgress(false);
-        var go = new GameObject("LoginWithFacebookPopup");
-        go.SetActive(false);
-        var popup = ServerPlayers.WithParts(go.AddComponent<LoginWithFacebookPopup>());
-        go.SetActive(true);
+        MenuTests.MenuButton("LoginWithFacebook").SendMessage("OnClick");
+        var popup = Object.FindObjectOfType<LoginWithFacebookPopup>();
         EngineLoop.Step();
         // The social network's log-in (never logged in here) ends in a new log-in by the device.
         var before = service.CurrentAuth;
         popup.LoginButton.gameObject.SendMessage("OnClick");
         ServerPlayers.Until(() => service.CurrentAuth != null && service.CurrentAuth != before);
-        Assert.Equal(annId, service.GetClientUid());
+        Assert.Equal(GlobalSetup.DeviceID, service.GetClientUid());
         Assert.False(service.IsLoggedIn());
     }
 }

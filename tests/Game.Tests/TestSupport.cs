@@ -30,6 +30,7 @@ public abstract class EngineTest : IDisposable {
         Session.SceneToLoad = Session.SceneToLoad2 = null;
         Session.Level2LoadProgress = null;
         Session.GameType = GameType.None;
+        ((System.Collections.Generic.Queue<Action>)typeof(GuiBase).GetField("popupQueue", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
         // The game's references (players, game logic, graph ...) stay set when a test makes players without a level (a
         // duel, a refused client) or its GameLogic is not The.gameLogic; GameLogic would take those players.
         foreach (PropertyInfo p in typeof(The).GetProperties(BindingFlags.Public | BindingFlags.Static)) p.SetValue(null, null);
@@ -44,7 +45,7 @@ public abstract class EngineTest : IDisposable {
     }
 
     // Runs frames (of game time, or real time) until the condition holds, or fails after the given seconds of the clock.
-    protected static void RunUntil(Func<bool> condition, float seconds = 30f, bool realTime = false) {
+    internal static void RunUntil(Func<bool> condition, float seconds = 30f, bool realTime = false) {
         var watch = Stopwatch.StartNew();
         while (!condition()) {
             Assert.True(watch.Elapsed.TotalSeconds < seconds, "condition not reached in " + seconds + " s");

@@ -75,7 +75,7 @@ public class TutorialTests : EngineTest {
     public void TutorialLevelShowsItsDialogsSkipsThePreludeAndWaitsForEachStep() {
         Level01Scenario level = null;
         EngineLoop.SceneLoader = scene => {
-            var n = TestLevel.Build(10);
+            var n = BattleMap.Build(10);
             level = Scenes.Open(scene).OfType<Level01Scenario>().First();
             level.HeroSpawn = level.HeroExtractionNode = n[1];
             level.LumbermillPoint = TestLevel.Slot(n[2]);
@@ -100,22 +100,17 @@ public class TutorialTests : EngineTest {
         Assert.Null(The.Players.Human.Hero);
 
         // The skip button of the HUD's letterbox: after the fade the level's own skip handler starts the mission.
-        var letterbox = new GameObject("Cinematic");
-        letterbox.SetActive(false);
-        var cinematic = letterbox.AddComponent<Cinematic>();
-        EngineLoop.FillSceneReferences(cinematic);
-        letterbox.SetActive(true);
-        EngineLoop.Step();
-        var skip = cinematic.cinematicSkipButton.gameObject;
+        var skip = Object.FindObjectOfType<Cinematic>().cinematicSkipButton.gameObject;
         UIEventListener.Get(skip).onClick(skip);
         RunUntil(() => The.Players.Human.Hero != null, 5f);
         Assert.Null(OpenDialog("hum_mis_01_prelud_01_garoff"));
         RunUntil(() => The.Players.HumanAlly.Hero == null, 1f);
 
-        // The hero's first line waits for its click, then the hero walks to the lumbermill site speaking.
+        // The hero's first line (in the letterbox's cloud) waits for its click, then the hero walks to the lumbermill
+        // site speaking.
         RunUntil(() => OpenDialog("hum_mis_01_in_01_vince") != null, 5f);
-        var first = OpenDialog("hum_mis_01_in_01_vince");
-        UIEventListener.Get(first.gameObject).onClick(first.gameObject);
+        var next = OpenDialog("hum_mis_01_in_01_vince").GetComponent<DialogCloudCinematic>().nextDialog.gameObject;
+        UIEventListener.Get(next).onClick(next);
         RunUntil(() => OpenDialog("hum_mis_01_in_02_vince") != null, 1f);
         Assert.Null(OpenDialog("hum_mis_01_in_01_vince"));
         // The letterbox fades the screen back in.

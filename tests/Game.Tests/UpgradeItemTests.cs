@@ -3,80 +3,27 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class UpgradeItemTests : EngineTest {
-    public override void Dispose() {
-        MenuInput.Clear();
-        base.Dispose();
-    }
+public class UpgradeItemTests : EngineTest, IClassFixture<GameServerFixture> {
+    public UpgradeItemTests(GameServerFixture server) { }
 
-    static SessionPlayer Player(int gold) {
-        var menu = MenuInput.Menu();
-        var player = SessionPlayer.CreateDefaultSave(Campaign.HumanCampaign);
-        player.Gold[Campaign.HumanCampaign] = gold;
-        Session.GameType = GameType.Campaign;
-        Session.Save = Session.sessionPlayer = player;
-        return player;
-    }
-
-    internal static T Child<T>(Component parent, string path) where T : Component {
-        var t = parent.transform;
-        foreach (string part in path.Split('/')) {
-            var child = t.FindChild(part);
-            if (child == null) {
-                child = NGUITools.AddChild(t.gameObject).transform;
-                child.name = part;
-            }
-            t = child;
-        }
-        return t.GetComponent<T>() ?? t.gameObject.AddComponent<T>();
-    }
-
-    // An unlock button's prefab: its icon, the labels its kind reads, its scale tween and collider.
-    static T ButtonPrefab<T>(params string[] labels) where T : DefaultUnlockButton {
-        var prefab = GuiBase.Prefab(Resources.Load<T>(typeof(T).Name));
-        Child<UISprite>(prefab, "TextureGameObject/Texture");
-        foreach (string label in labels) Child<UILabel>(prefab, label);
-        prefab.gameObject.AddComponent<UIButtonScale>();
-        prefab.gameObject.AddComponent<BoxCollider>();
-        return prefab;
-    }
-
-    // The unlock window's prefab: a panel per tab, the unlock buttons' prefabs, the shop's slot prefab and page parts.
-    internal static WindowPanelUnlock UnlockWindowPrefab() {
-        var window = Resources.Load<WindowPanelUnlock>("Test/WindowPanelUnlock");
-        window.unitsPanel = Child<Transform>(window, "Units").gameObject;
-        window.spellsPanel = Child<Transform>(window, "Spells").gameObject;
-        window.buildPanel = Child<Transform>(window, "Build").gameObject;
-        window.shopPanel = Child<Transform>(window, "Shop").gameObject;
-        window.unitUnlockButtonPrefab = ButtonPrefab<UnitUnlockButton>("OtherIcons/LabelHealth", "OtherIcons/LabelTime");
-        window.spellUnlockButtonPrefab = ButtonPrefab<SpellUnlockButton>("SpellDescr");
-        window.buildingUnlockButtonPrefab = ButtonPrefab<BuildingUnlockButton>("DescrBottom", "OtherIcons/LabelWood", "OtherIcons/LabelCrystal", "OtherIcons/LabelHealth", "OtherIcons/LabelTime");
-        window.shopBase = new ShopBase {
-            shop = window.shopPanel,
-            shopSlotPrefab = Resources.Load<ArtifactShopItemSlot>("Test/ArtifactShopItemSlot"),
-            prevShopButton = Child<UIButton>(window, "Shop/Prev"),
-            nextShopButton = Child<UIButton>(window, "Shop/Next"),
-            currentShopPageLabel = Child<UILabel>(window, "Shop/Page"),
-        };
-        return window;
-    }
-
-    // The unlock window as the upgrade screen opens it, on its units tab.
-    static WindowPanelUnlock UnlockWindow() {
-        var window = NGUITools.AddChild(GuiBase.PanelCenter, UnlockWindowPrefab().gameObject).GetComponent<WindowPanelUnlock>();
-        window.GoToPanel(WindowPanelUnlock.PanelType.Units);
-        return window;
+    // A player with the campaign's first two levels won and the gold given, at the upgrade screen the start takes him to.
+    static SessionPlayer Player(int gold, out WindowPanelUnlock window) {
+        var save = SessionPlayer.CreateDefaultSave(Campaign.HumanCampaign);
+        save.Gold[Campaign.HumanCampaign] = gold;
+        foreach (var level in CampaignSetup.Campaigns[Campaign.HumanCampaign].Levels.Take(2)) save.CompleteLevel(level);
+        MenuInput.OpenWorldMap(save);
+        window = UpgradeScreen.GetInstance().windowPanelUnlock;
+        return Session.sessionPlayer;
     }
 
     // Job 9: the unlock window's tabs list the race's units, spells and buildings; a unit's button → its popup →
     // upgrade for gold: the unit goes up a level, the gold is paid and the progress saved.
     [Fact]
     public void UpgradeUnitForGold() {
-        GuiBase.CheckOrAddUIRoot();
-        var player = Player(5000);
-        int cost = player.GetNextMonsterUpgradeCost(MonsterKind.RevoGirl);
+        WindowPanelUnlock window;
+        var player = Player(5000, out window);
+        int gold = player.CurrentGold, cost = player.GetNextMonsterUpgradeCost(MonsterKind.RevoGirl);
         Assert.True(cost > 0);
-        var window = UnlockWindow();
         window.GoToPanel(WindowPanelUnlock.PanelType.Spells);
         Assert.Equal(TiersSetup.GetSpells(Race.Human, 4), window.spellsPanel.GetComponentsInChildren<SpellUnlockButton>().Select(b => b.spellKind));
         window.GoToPanel(WindowPanelUnlock.PanelType.Build);
@@ -93,45 +40,35 @@ public class UpgradeItemTests : EngineTest {
         MenuInput.Click(popup.buttonUpgrade);
 
         Assert.Equal(2, (int)player.MonsterLevel[MonsterKind.RevoGirl]);
-        Assert.Equal(5000 - cost, player.CurrentGold);
+        Assert.Equal(gold - cost, player.CurrentGold);
         var saved = SessionPlayer.LoadProgress();
         Assert.Equal(2, (int)saved.MonsterLevel[MonsterKind.RevoGirl]);
-        Assert.Equal(5000 - cost, saved.CurrentGold);
-    }
-
-    // A sell or repair popup's prefab: its success icon holds the tweens it plays.
-    static void PopupPrefab<T>(System.Func<T, GameObject> successIcon) where T : IngamePopup {
-        var prefab = GuiBase.Prefab(Resources.Load<T>("ui/Popup/" + typeof(T).Name));
-        successIcon(prefab).AddComponent<TweenAlpha>();
-        successIcon(prefab).AddComponent<TweenScale>();
+        Assert.Equal(gold - cost, saved.CurrentGold);
     }
 
     // Job 10 (and issue 8's artifact sold and repaired through SessionPlayer): buy an artifact the unlock window's shop tab
-    // offers, equip a worn one with the equip button, repair it for gold and sell the bought one through their popups;
-    // gold, equipment and the saved progress follow.
+    // offers, equip a worn one with its menu's equip button, repair it for gold and sell the bought one through their
+    // popups; gold, equipment and the saved progress follow.
     [Fact]
     public void BuyEquipRepairAndSellArtifacts() {
-        GuiBase.CheckOrAddUIRoot();
-        PopupPrefab<RepairPopup>(p => p.successIcon);
-        PopupPrefab<SellPopup>(p => p.successIcon);
-        var player = Player(5000);
+        WindowPanelUnlock window;
+        var player = Player(5000, out window);
+        int gold = player.CurrentGold;
         var worn = player.CreateArtifact(ArtifactKind.PlatinumReactionCatalyst, 1);
         worn.Durability = 0.5f;
         Assert.True(player.CollectArtifactRaw(worn, false));
 
-        var window = UnlockWindow();
         window.GoToPanel(WindowPanelUnlock.PanelType.Shop);
-        var shopSlot = window.shopPanel.GetComponentsInChildren<ArtifactShopItemSlot>().First(s => s.artifactInShop != null);
+        var shopSlot = window.shopBase.shop.GetComponentsInChildren<ArtifactShopItemSlot>().First(s => s.artifactInShop != null);
         var offer = shopSlot.artifactInShop;
         MenuInput.Click(shopSlot.gameObject);
         MenuInput.Click(((SpecialOfferPopup)Object.FindObjectOfType(typeof(SpecialOfferPopup))).BuyButton);
-        int gold = 5000 - offer.GetPrice();
+        gold -= offer.GetPrice();
         Assert.Equal(gold, player.CurrentGold);
         var bought = player.GetArtifactList().Single(a => a.Serial != worn.Serial);
 
-        var equip = NGUITools.AddChild(GuiBase.PanelCenter, GuiBase.Prefab(Resources.Load<EquipButton>("EquipButton")).gameObject).GetComponent<EquipButton>();
-        equip.SetArtifact(worn);
-        MenuInput.Click(equip.gameObject);
+        GuiBase.ShowArtifactMenuPopup(worn);
+        MenuInput.Click(Object.FindObjectOfType<ArtifactMenuPopup>().equipButton.gameObject);
         Assert.True(player.IsEquipped(worn));
         Assert.Equal(worn.Serial, SessionPlayer.LoadProgress().GetArtifactInSlot(ArtifactSlot.Hand, 0).Serial);
 

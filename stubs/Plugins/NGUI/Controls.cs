@@ -174,6 +174,7 @@ public class UISlider : UIProgressBar {
 public class UIScrollBar : UISlider {
 }
 
+[RequireComponent(typeof(UIPanel))]
 public class UIScrollView : MonoBehaviour {
     public UIProgressBar verticalScrollBar;
 

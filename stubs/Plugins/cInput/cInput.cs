@@ -47,7 +47,7 @@ public static class cInput
     // The key code name of the primary input ("None" when unbound), or empty for an unknown action.
     public static string GetTextKeyCode(string name) {
         Binding binding;
-        return bindings.TryGetValue(name, out binding) ? binding.keys[0].ToString() : string.Empty;
+        return name != null && bindings.TryGetValue(name, out binding) ? binding.keys[0].ToString() : string.Empty;
     }
 
     // The primary input as shown to the player, e.g. "Alpha1" shows as "1", with its modifier as "Modifier+Key".
