@@ -48,9 +48,10 @@ static class MenuInput {
 public class CampaignTests : EngineTest, IClassFixture<GameServerFixture> {
     public CampaignTests(GameServerFixture server) { }
 
-    // Job 5: a new player's Singleplayer → pick the campaign (a new profile plays on Insane) → its comic, then its first level; winning it pays
-    // gold, XP and stars and saves; the win screen goes on to level 2, whose win comes back to the world map, where the
-    // next level's button loads level 3. Levels 5 and 6 (4 won meanwhile) play their scenarios to a win, each recorded.
+    // Job 5: a new player's Singleplayer → pick the campaign (a new profile plays on Insane) → its comic, then its first
+    // level; winning it pays gold, XP and stars and saves; the win screen goes on to level 2, whose win comes back to the
+    // world map, where the next level's button loads level 3 with its HUD. Levels 5 and 6 (4 won meanwhile) play their
+    // scenarios to a win, each recorded.
     [Fact]
     public void PickCampaignWinFirstLevelAndGoOn() {
         MenuTests.OpenMainMenu();
@@ -78,6 +79,11 @@ public class CampaignTests : EngineTest, IClassFixture<GameServerFixture> {
         Assert.Equal("level-map-locked", MenuInput.LevelButton(4).icon.spriteName);
         MenuInput.Click(next.gameObject);
         Assert.Equal("level03", Session.SceneToLoad);
+        // Its HUD's bottom panel holds the race's unit and spell buttons.
+        Started("level03");
+        var buttons = Object.FindObjectOfType<BottomPanel>().abilityButtons;
+        Assert.Contains(buttons, b => b.buttonType == AbilityButtonUnity.ButtonType.Monster);
+        Assert.Contains(buttons, b => b.buttonType == AbilityButtonUnity.ButtonType.Spell);
         Session.sessionPlayer.CompleteLevel(CampaignSetup.Campaigns[Campaign.HumanCampaign].Levels[3]);
         Session.sessionPlayer.UnlockLevel(CampaignSetup.Campaigns[Campaign.HumanCampaign].Levels[4]);
         WinScenario("level03");
