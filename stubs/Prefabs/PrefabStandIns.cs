@@ -37,6 +37,7 @@ static class PrefabStandIns {
                 LevelButtons(go, Campaign.NatureCampaign);
                 break;
             case "WorldMap.draggableCollider":
+            case "DialogCloudCinematic.nextDialog":
                 go.AddComponent<BoxCollider>();
                 break;
             case "WindowPanelUnlock.unitUnlockButtonPrefab":
@@ -59,9 +60,6 @@ static class PrefabStandIns {
                     counter.GetComponent<ResourcesListenerXml>().ListenerResourceType = type;
                     counter.AddComponent<BoxCollider>();
                 }
-                break;
-            case "DialogCloudCinematic.nextDialog":
-                go.AddComponent<BoxCollider>();
                 break;
             // The chat's input shows its text on a label of its own.
             case "FriendList.chatInput":

@@ -91,10 +91,10 @@ namespace UnityEngine {
 
         // ---- blank placeholders ----
         // A placeholder stands in for a prefab that isn't there: the script asked for (an abstract one's most general
-        // concrete subtype, where there is one), its serialized references filled a few levels down (parts as child objects named after their field,
-        // prefabs as placeholders of their own), and any named child asked of it later (Transform.Find) made on the
-        // spot. One whose script is unknown (a GameObject or Transform, a child found by name) holds any component asked
-        // of it (GetComponent). Its clones are placeholders too.
+        // concrete subtype, where there is one), its serialized references filled a few levels down (parts as child
+        // objects named after their field, prefabs as placeholders of their own), and any named child asked of it later
+        // (Transform.Find) made on the spot. One whose script is unknown (a GameObject or Transform, a child found by
+        // name) holds any component asked of it (GetComponent). Its clones are placeholders too.
         const int PartDepth = 5;
 
         internal static Object Placeholder(Type t, string path) { return Placeholder(t, path.Substring(path.LastIndexOf('/') + 1), path, 0); }
@@ -118,11 +118,16 @@ namespace UnityEngine {
         // say, what a prefab holds beyond its script, and which references are prefabs or parts against what their
         // names say) is told by the prefabs' stand-in in the scripts' assembly, by the reference's key:
         // "Class.field", or the path of Resources.Load.
-        static readonly Lazy<Type> standIns = new Lazy<Type>(() => Type.GetType("PrefabStandIns, Assembly-CSharp", false));
+        static readonly Lazy<Dictionary<string, MethodInfo>> standIns = new Lazy<Dictionary<string, MethodInfo>>(() => {
+            Dictionary<string, MethodInfo> r = new Dictionary<string, MethodInfo>();
+            Type t = Type.GetType("PrefabStandIns, Assembly-CSharp", false);
+            if (t != null) foreach (MethodInfo m in t.GetMethods(BindingFlags.Static | BindingFlags.NonPublic)) r[m.Name] = m;
+            return r;
+        });
 
         static object AskStandIns(string method, params object[] args) {
-            MethodInfo m = standIns.Value == null ? null : standIns.Value.GetMethod(method, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
-            return m == null ? null : m.Invoke(null, args);
+            MethodInfo m;
+            return standIns.Value.TryGetValue(method, out m) ? m.Invoke(null, args) : null;
         }
 
         static GameObject StandIn(string key, GameObject go) {

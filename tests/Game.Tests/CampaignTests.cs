@@ -36,6 +36,11 @@ static class MenuInput {
         PlayLevels();
         MenuTests.MenuButton("Singleplayer").SendMessage("OnClick");
         Click(CampaignSlot(Campaign.HumanCampaign));
+        return WorldMapShown();
+    }
+
+    // The upgrade screen once it shows its world map.
+    public static WorldMap WorldMapShown() {
         EngineTest.RunUntil(() => Application.loadedLevelName == "UpgradeScreen" && WorldMap.GetInstance() != null, 10f);
         return WorldMap.GetInstance();
     }
@@ -73,7 +78,7 @@ public class CampaignTests : EngineTest, IClassFixture<GameServerFixture> {
         Continue();
         WinScenario("level02");
         Continue();
-        RunUntil(() => Application.loadedLevelName == "UpgradeScreen" && WorldMap.GetInstance() != null, 10f);
+        MenuInput.WorldMapShown();
         var next = MenuInput.LevelButton(3);
         Assert.Equal("level-map-current", next.icon.spriteName);
         Assert.Equal("level-map-locked", MenuInput.LevelButton(4).icon.spriteName);
@@ -88,11 +93,11 @@ public class CampaignTests : EngineTest, IClassFixture<GameServerFixture> {
         Session.sessionPlayer.UnlockLevel(CampaignSetup.Campaigns[Campaign.HumanCampaign].Levels[4]);
         WinScenario("level03");
         Continue();
-        RunUntil(() => WorldMap.GetInstance() != null, 10f);
+        MenuInput.WorldMapShown();
         MenuInput.Click(MenuInput.LevelButton(5).gameObject);
         WinScenario("level05");
         Continue();
-        RunUntil(() => WorldMap.GetInstance() != null, 10f);
+        MenuInput.WorldMapShown();
         MenuInput.Click(MenuInput.LevelButton(6).gameObject);
         WinScenario("level06");
     }

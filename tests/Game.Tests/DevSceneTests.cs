@@ -4,14 +4,6 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// What a level scene holds beyond the battle's map (BattleMap): the UI root, the HUD's scripts with their
-// inspector references (and those of the prefabs they name, a few levels deep), and the dialogs' speech cloud.
-public static class TestLevel {
-    public static BuildingSpawn Slot(Node node) {
-        return BattleMap.Slot(node, "Human", BuildingRole.None);
-    }
-}
-
 public class DevSceneTests : EngineTest, IClassFixture<GameServerFixture> {
     readonly GameServerFixture server;
     public DevSceneTests(GameServerFixture server) { this.server = server; }
@@ -21,13 +13,6 @@ public class DevSceneTests : EngineTest, IClassFixture<GameServerFixture> {
         Session.sessionPlayer = null;
         Session.GameType = GameType.None;
         base.Dispose();
-    }
-
-    // The menu's Tests state, as a developer reaches it, with the button that shows the key.
-    static GameObject TestsButton(string key) {
-        var panel = MainMenu.GetButtonPanel();
-        var label = panel == null ? null : panel.GetComponentsInChildren<UILocalize>().FirstOrDefault(l => l.key == key && l.transform.parent.gameObject.activeInHierarchy);
-        return label == null ? null : label.transform.parent.gameObject;
     }
 
     [Fact]
@@ -45,14 +30,14 @@ public class DevSceneTests : EngineTest, IClassFixture<GameServerFixture> {
             }
         };
         Scenes.Open("MainMenu");
-        RunUntil(() => TestsButton("Singleplayer") != null, 20f, true);
+        RunUntil(() => MenuTests.MenuButton("Singleplayer") != null, 20f, true);
         GlobalSetup.EnableDeveloper();
         // The small menu's options button, then the developer's Tests button in Options.
         ((LanguageSelectorSmall)UnityEngine.Object.FindObjectOfType(typeof(LanguageSelectorSmall))).keyboardButton.SendMessage("OnClick");
-        RunUntil(() => TestsButton("Tests") != null, 2f);
-        TestsButton("Tests").SendMessage("OnClick");
-        RunUntil(() => TestsButton("Benchmark") != null, 2f);
-        TestsButton("Benchmark").SendMessage("OnClick");
+        RunUntil(() => MenuTests.MenuButton("Tests") != null, 2f);
+        MenuTests.MenuButton("Tests").SendMessage("OnClick");
+        RunUntil(() => MenuTests.MenuButton("Benchmark") != null, 2f);
+        MenuTests.MenuButton("Benchmark").SendMessage("OnClick");
         RunUntil(() => Application.loadedLevelName == "Benchmark2" && The.gameLogic != null && The.gameLogic.GameStarted, 10f);
         Assert.Equal(GameType.Dev, Session.GameType);
 

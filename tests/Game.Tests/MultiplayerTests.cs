@@ -63,14 +63,8 @@ public class MultiplayerTests : EngineTest, IClassFixture<GameServerFixture> {
         };
         Scenes.Open("MainMenu");
         MasterServer.port = new Uri(serverUrl).Port; // the game server keeps the master server on each of its addresses
-        RunUntil(() => MenuButton("Multiplayer") != null, 20f, true);
-        MenuButton("Multiplayer").SendMessage("OnClick");
-    }
-
-    static GameObject MenuButton(string key) {
-        var panel = MainMenu.GetButtonPanel();
-        var label = panel == null ? null : panel.GetComponentsInChildren<UILocalize>().FirstOrDefault(l => l.key == key && l.transform.parent.gameObject.activeInHierarchy);
-        return label == null ? null : label.transform.parent.gameObject;
+        RunUntil(() => MenuTests.MenuButton("Multiplayer") != null, 20f, true);
+        MenuTests.MenuButton("Multiplayer").SendMessage("OnClick");
     }
 
     // A button of the multiplayer menu's choices.

@@ -5,13 +5,6 @@ using Xunit;
 public class SkirmishEndlessTests : EngineTest, IClassFixture<GameServerFixture> {
     public SkirmishEndlessTests(GameServerFixture server) { }
 
-    // The main menu's button that shows the key.
-    static GameObject MenuButton(string key) {
-        var panel = MainMenu.GetButtonPanel();
-        var label = panel == null ? null : panel.GetComponentsInChildren<UILocalize>().FirstOrDefault(l => l.key == key && l.transform.parent.gameObject.activeInHierarchy);
-        return label == null ? null : label.transform.parent.gameObject;
-    }
-
     // Job 7: main menu → Skirmish → the popup's Play with the computer's race stepped to the next one: the sides are
     // made with the chosen races, the map loads (the test builds what its scene holds), the computer plays its side
     // with SkirmishAI and, against a player who does nothing, brings down the player's main building.
@@ -22,8 +15,8 @@ public class SkirmishEndlessTests : EngineTest, IClassFixture<GameServerFixture>
             Scenes.Open(scene);
         };
         Scenes.Open("MainMenu");
-        RunUntil(() => MenuButton("Skirmish") != null, 20f, true);
-        MenuButton("Skirmish").SendMessage("OnClick");
+        RunUntil(() => MenuTests.MenuButton("Skirmish") != null, 20f, true);
+        MenuTests.MenuButton("Skirmish").SendMessage("OnClick");
         var popup = Object.FindObjectOfType<SkirmishPopup>();
         popup.enemyRace.nextButton.SendMessage("OnClick");
         Race mine = popup.myRace.GetRace(), enemy = popup.enemyRace.GetRace();

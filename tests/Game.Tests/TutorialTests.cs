@@ -78,8 +78,8 @@ public class TutorialTests : EngineTest {
             var n = BattleMap.Build(10);
             level = Scenes.Open(scene).OfType<Level01Scenario>().First();
             level.HeroSpawn = level.HeroExtractionNode = n[1];
-            level.LumbermillPoint = TestLevel.Slot(n[2]);
-            level.SecondLumbermillPoint = TestLevel.Slot(n[5]);
+            level.LumbermillPoint = BattleMap.Slot(n[2], "Human", BuildingRole.None);
+            level.SecondLumbermillPoint = BattleMap.Slot(n[5], "Human", BuildingRole.None);
             level.ExtractionNode = n[0];
             level.AntMove = level.GarovPoint = n[3];
             level.girlsStopPoint = n[4];
