@@ -8,6 +8,9 @@ using System.Reflection;
 using UnityEngine;
 
 public static class Scenes {
+    // A level's objects: the audio listener, and GameLogic with the parts it looks up and the HUD.
+    const string Level = "AudioListenerFollower, GameLogic+ScreenManager+AudioSource+NetworkView+NetworkLogic+SoundQueue+FPS+Dialogs+InputManager+GameGUI+UI";
+
     // One line a scene: its objects, separated by commas, each the scripts on it, joined by '+' (with "Field:" before
     // them when the scene's scripts reference that object in a field).
     static readonly Dictionary<string, string> Map = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase) {
@@ -21,14 +24,14 @@ public static class Scenes {
         { "UpgradeScreen", "UpgradeScreen+ScreenManager" },
         { "FinalScreen", "FinalScreen" },
         { "StarringComixScene", "ComixRunner" },
-        { "Benchmark2", "GameLogic+GameGUI+UI+BenchmarkScenario" },
-        { "AllUnits", "GameLogic+GameGUI+UI+AllUnitsScenario" },
-        { "BotWars2", "GameLogic+GameGUI+UI+BotWars2Scenario" },
-        { "StabilityTest", "GameLogic+GameGUI+UI+StabilityTestScenario" },
-        { "RamTest", "GameLogic+GameGUI+UI+RamTestScenario" },
-        { "Demo", "GameLogic+GameGUI+UI+DemoScenario" },
+        { "Benchmark2", Level + "+BenchmarkScenario" },
+        { "AllUnits", Level + "+AllUnitsScenario" },
+        { "BotWars2", Level + "+BotWars2Scenario" },
+        { "StabilityTest", Level + "+StabilityTestScenario" },
+        { "RamTest", Level + "+RamTestScenario" },
+        { "Demo", Level + "+DemoScenario" },
         // Skirmish and network games: GameLogic runs both sides, the scene holds no scenario.
-        { "skirmish1", "GameLogic+GameGUI+UI" },
+        { "skirmish1", Level },
     };
 
     // A comix scene runs ComixRunner; a level scene runs GameLogic, its HUD and the scenario named after it (level07 -> Level07scenario).
@@ -36,7 +39,7 @@ public static class Scenes {
         string objects;
         if (Map.TryGetValue(scene, out objects)) return objects;
         if (scene.EndsWith("comix", StringComparison.OrdinalIgnoreCase)) return "ComixRunner";
-        return "GameLogic+GameGUI+UI+" + scene + "scenario";
+        return Level + "+" + scene + "scenario";
     }
 
     public static Type Script(string name) {

@@ -41,12 +41,6 @@ public class ArtifactItemSlot : StandartItemSlot {
     ArtifactItemSlotState slotState = ArtifactItemSlotState.Empty;
 
     void Awake() {
-        if (icon == null) {
-            GameObject go = NGUITools.AddChild(gameObject);
-            go.name = "Icon";
-            icon = go.AddComponent<UISprite>();
-        }
-        if (GetComponent<BoxCollider>() == null) gameObject.AddComponent<BoxCollider>();
         ArtifactItemSlots.AddSlot(this);
     }
 

@@ -2,33 +2,11 @@ using UnityEngine;
 
 /// <summary>
 /// One gold pack of the big gold shop: its price button exchanges the pack's rubies for the pack's
-/// gold (bonus included). Its parts (the "Money" label, "BonusButton/BonusLabel",
-/// "PriceButton/ButtonLabel" and its own fading panel) are made here when nothing brought them.
+/// gold (bonus included).
 /// </summary>
 public class BuyGoldButton : MonoBehaviour {
     GoldPackConfig pack;
     BuyGoldBigScreenNew screen;
-
-    void Awake() {
-        if (GetComponent<UIPanel>() == null) gameObject.AddComponent<UIPanel>();
-        if (transform.FindChild("Money") == null) AddPart(transform, "Money").AddComponent<UILabel>();
-        if (transform.FindChild("BonusButton") == null) AddLabelButton("BonusButton", "BonusLabel");
-        if (transform.FindChild("PriceButton") == null) AddLabelButton("PriceButton", "ButtonLabel");
-    }
-
-    static GameObject AddPart(Transform parent, string name) {
-        GameObject go = NGUITools.AddChild(parent.gameObject);
-        go.name = name;
-        return go;
-    }
-
-    void AddLabelButton(string name, string labelName) {
-        GameObject button = AddPart(transform, name);
-        button.AddComponent<UISprite>();
-        button.AddComponent<BoxCollider>();
-        button.AddComponent<UIButton>();
-        AddPart(button.transform, labelName).AddComponent<UILabel>();
-    }
 
     /// <summary>
     /// Binds the pack to the button "PriceButton" (or this object): a successful exchange shows the

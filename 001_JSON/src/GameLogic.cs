@@ -91,26 +91,15 @@ public class GameLogic : MonoBehaviour
 
     private void Awake()
     {
-        if (GetComponent<ScreenManager>() == null) gameObject.AddComponent<ScreenManager>();
-        if (GetComponent<AudioSource>() == null) gameObject.AddComponent<AudioSource>();
-        if (GetComponent<NetworkView>() == null) gameObject.AddComponent<NetworkView>();
         networkLogic = GetComponent<NetworkLogic>();
-        if (networkLogic == null) networkLogic = gameObject.AddComponent<NetworkLogic>();
         soundQueue = GetComponent<SoundQueue>();
-        if (soundQueue == null) soundQueue = gameObject.AddComponent<SoundQueue>();
         fps = GetComponent<FPS>();
-        if (fps == null) fps = gameObject.AddComponent<FPS>();
         audioFollower = Object.FindObjectOfType(typeof(AudioListenerFollower)) as AudioListenerFollower;
-        if (audioFollower == null) audioFollower = new GameObject("AudioListenerFollower").AddComponent<AudioListenerFollower>();
         dialog = Object.FindObjectOfType(typeof(Dialogs)) as Dialogs;
-        if (dialog == null) dialog = gameObject.AddComponent<Dialogs>();
         if (style == null) style = new Style();
         inputManager = GetComponent<InputManager>();
-        if (inputManager == null) inputManager = gameObject.AddComponent<InputManager>();
         gui = Object.FindObjectOfType(typeof(GameGUI)) as GameGUI;
-        if (gui == null) gui = gameObject.AddComponent<GameGUI>();
         ui = Object.FindObjectOfType(typeof(UI)) as UI;
-        if (ui == null) ui = gameObject.AddComponent<UI>();
         scenario = Object.FindObjectOfType(typeof(NativeScenario)) as NativeScenario;
         waves = new WaveRunner(this);
 

@@ -323,11 +323,7 @@ public static class GuiBase {
     /// The gold packs for rubies: one pack button per exchange rate.
     /// </summary>
     public static void OpenGoldBigPaymentWindow() {
-        BuyGoldBigScreenNew popup = CreatePopup<BuyGoldBigScreenNew>();
-        while (popup.buyGold.Count < RubySetup.GoldExchangeRates.Count) {
-            popup.buyGold.Add(NGUITools.AddChild<BuyGoldButton>(popup.gameObject));
-        }
-        popup.StartAnimation();
+        ShowPopup<BuyGoldBigScreenNew>();
     }
 
     /// <summary>

@@ -83,24 +83,7 @@ public class IngamePopup : MonoBehaviour {
 
     void Awake() {
         currentPlayer = Session.sessionPlayer;
-        // The popup fades and stacks as one panel.
-        if (GetComponent<UIPanel>() == null) gameObject.AddComponent<UIPanel>();
-        // Without a prefab to bring them, the close button and cross are made here: the popups
-        // move and hide them.
-        if (CloseButton == null) CloseButton = GetComponentInChildren<CloseButton>();
-        if (CloseButton == null) CloseButton = AddCloser<CloseButton>("CloseButton", new Vector3(0f, -150f, 0f));
-        if (CloseCross == null) CloseCross = GetComponentInChildren<CloseCross>();
-        if (CloseCross == null) CloseCross = AddCloser<CloseCross>("CloseCross", new Vector3(300f, 200f, 0f));
         ManualAwake();
-    }
-
-    T AddCloser<T>(string name, Vector3 position) where T : Component {
-        GameObject go = NGUITools.AddChild(gameObject);
-        go.name = name;
-        go.transform.localPosition = position;
-        go.AddComponent<BoxCollider>();
-        go.AddComponent<UIButton>();
-        return go.AddComponent<T>();
     }
 
     void Start() {

@@ -17,7 +17,6 @@ public class MinimapPanel : MonoBehaviour {
 
     void Awake() {
         background = GetComponent<UISprite>();
-        if (background == null) background = gameObject.AddComponent<UISprite>();
         background.width = width;
         background.height = height;
     }

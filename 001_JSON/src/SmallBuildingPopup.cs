@@ -8,15 +8,6 @@ public class SmallBuildingPopup : DefaultSmallPopup {
 
     BuildingConfig buildingConfig;
 
-    /// <summary>
-    /// The scrolling contents clip through their own panel.
-    /// </summary>
-    protected override void ManualAwake() {
-        if (panelContents != null && panelContents.GetComponent<UIPanel>() == null) {
-            panelContents.gameObject.AddComponent<UIPanel>();
-        }
-    }
-
     void GetButtonState() {
         buildingConfig = BuildingsSetup.GetBuildingConfig(buildingKind);
         currentHeroLevel = localPlayer.CurrentHeroLevel;
@@ -85,17 +76,7 @@ public class SmallBuildingPopup : DefaultSmallPopup {
 
     static void SetButton(GameObject button, string text, SmallPopupButton.ButtonType type, UIEventListener.VoidDelegate onClick) {
         if (button == null) return;
-        // A button without its parts (no prefab) gets them here: background, collider and label.
-        if (button.GetComponent<UISprite>() == null) button.AddComponent<UISprite>();
-        if (button.GetComponent<Collider>() == null) button.AddComponent<BoxCollider>();
-        if (button.GetComponent<UIButton>() == null) button.AddComponent<UIButton>();
-        Transform labelTransform = button.transform.FindChild("ButtonLabel");
-        if (labelTransform == null) {
-            labelTransform = NGUITools.AddChild(button).transform;
-            labelTransform.name = "ButtonLabel";
-        }
-        UILabel label = labelTransform.GetComponent<UILabel>();
-        if (label == null) label = labelTransform.gameObject.AddComponent<UILabel>();
+        UILabel label = button.transform.FindChild("ButtonLabel").GetComponent<UILabel>();
         UIEventListener.Get(button).onClick = onClick;
         label.text = text;
         SmallPopupButton.SetButtonColor(type, label, button.GetComponent<UISprite>(), button.transform);

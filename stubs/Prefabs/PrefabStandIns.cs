@@ -38,6 +38,7 @@ static class PrefabStandIns {
                 break;
             case "WorldMap.draggableCollider":
             case "DialogCloudCinematic.nextDialog":
+            case "EquipmentBase.backpackSlotPrefab":
                 go.AddComponent<BoxCollider>();
                 break;
             case "WindowPanelUnlock.unitUnlockButtonPrefab":
@@ -48,6 +49,9 @@ static class PrefabStandIns {
                 break;
             case "BottomPanel.AbilityButtonPrefab":
                 go.AddComponent<UnityEngine.UI.Button>();
+                break;
+            case "BottomPanel.MinimapPanelPrefab":
+                go.AddComponent<UISprite>();
                 break;
             case "BottomPanel.ResourceListenerGold":
                 go.GetComponent<ResourcesListenerXml>().ListenerResourceType = ResourceType.Gold;
@@ -73,6 +77,12 @@ static class PrefabStandIns {
             case "FriendSmallButton.RatingLabel":
             case "SmallPopup.dialogTitle":
                 go.AddComponent<LabelSizeListener>();
+                break;
+            // The big gold shop's pack buttons, one a rate of exchange.
+            case "ui/Popup/BuyGoldBigScreenNew":
+                for (int i = 0; i < RubySetup.GoldExchangeRates.Count; i++) {
+                    go.GetComponent<BuyGoldBigScreenNew>().buyGold.Add(go.transform.Find("BuyGoldButton" + i).GetComponent<BuyGoldButton>());
+                }
                 break;
             case "GuiBasePrefabs.floatingTextPrefab":
             case "GuiBasePrefabs.floatingTextRedPrefab":
