@@ -4,7 +4,7 @@ using UnityEngine;
 /// Base of the battle's bottom HUD panel. The panel registers itself with GameUIPanel when it
 /// wakes, so the rest of the game reaches it through GameUIPanel.
 /// </summary>
-public abstract class BottomPanelVirtual : MonoBehaviour {
+public abstract class BottomPanelVirtual : MonoBehaviour, ISpellContainerListener {
     protected void Awake() {
         GameUIPanel.SetBottomPanel(this);
     }

@@ -143,6 +143,13 @@ public static class GameUIPanel {
         if (bottomPanel != null) bottomPanel.UpdateSpellButtons();
     }
 
+    /// <summary>
+    /// The bottom panel's buttons hear of the spells the local player gains and loses.
+    /// </summary>
+    public static ISpellContainerListener GetSpellContainerListener() {
+        return bottomPanel;
+    }
+
     public static void NotifyResourcesGathered() {
         if (bottomPanel != null) bottomPanel.NotifyResourcesGathered();
     }

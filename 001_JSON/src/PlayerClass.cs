@@ -63,6 +63,7 @@ public class PlayerClass
     private int spawnOffsetIndex;
     private int manualMoveFrame = -10;
     private bool manualMoving;
+    private bool stockChanged;
 
     private bool collectStatistics;
     private float nextStatisticsTime;
@@ -262,9 +263,12 @@ public class PlayerClass
                 sessionPlayer.ConsumeGold(-amount);
                 gameInfo.SpentGold += -amount;
             }
-            return;
         }
-        Resources[type] = Resources[type] + amount;
+        else
+        {
+            Resources[type] = Resources[type] + amount;
+        }
+        stockChanged = true;
     }
 
     public void Increase(GameResources amount)
@@ -937,9 +941,13 @@ public class PlayerClass
             CastCost = new GameResources(levelConfig.BuyCost),
             Race = Race,
         };
-        var spell = AddSpellTo(UnitBuildContainer, spellConfig.MakeLevel(Math.Max(1, level)), prefab) as UnitBuildSpell;
+        // The HUD's unit button knows the spell by its unit.
+        var spell = AddSpellTo(UnitBuildContainer, spellConfig.MakeLevel(Math.Max(1, level)), prefab, s =>
+        {
+            var build = s as UnitBuildSpell;
+            if (build != null) build.monsterKind = monsterKind;
+        }) as UnitBuildSpell;
         if (spell == null) return null;
-        spell.monsterKind = monsterKind;
         spell.monsterDelegate = monsterDelegate ?? (m => { });
         if (autoEnqueue)
         {
@@ -970,11 +978,11 @@ public class PlayerClass
     /// <summary>
     /// Adds a spell to a container and returns the spell object it created.
     /// </summary>
-    internal static Spell AddSpellTo(SpellContainer container, SpellLevelConfig config, SpellPrefabConfig prefab)
+    internal static Spell AddSpellTo(SpellContainer container, SpellLevelConfig config, SpellPrefabConfig prefab, Action<Spell> setUp = null)
     {
         var before = new HashSet<Spell>();
         foreach (Spell spell in container.allSpells) before.Add(spell);
-        container.AddSpell(config, prefab);
+        container.AddSpell(config, prefab, setUp);
         foreach (Spell spell in container.allSpells)
         {
             if (!before.Contains(spell)) return spell;
@@ -1265,6 +1273,13 @@ public class PlayerClass
         {
             GenerateResources(Time.deltaTime);
             UpdateResearch();
+        }
+        // The HUD's counters and buttons show the local stock once a frame, not in the middle of a
+        // purchase that changes it.
+        if (stockChanged && this == The.Players.Local && The.gameLogic.gui != null)
+        {
+            stockChanged = false;
+            The.gameLogic.gui.NotifyResourcesGathered();
         }
         if (manualMoving && Time.frameCount - manualMoveFrame > 1)
         {

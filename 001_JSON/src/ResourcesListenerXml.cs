@@ -131,9 +131,8 @@ public class ResourcesListenerXml : IResourcesListener
 
                 if (The.Players != null)
                 {
-                    // Of the four cases in this branch, only Crystal passes this check. Gold and
-                    // Energy are set further down, and Wood sets no label.
-                    if (ListenerResourceType == ResourceType.Crystal || ListenerResourceType == ResourceType.None)
+                    // Only Crystal and Wood show income. Gold and Energy are set further down.
+                    if (ListenerResourceType == ResourceType.Crystal || ListenerResourceType == ResourceType.Wood)
                     {
                         float income = The.Players.Local.GetResourceGenerationSpeedPerSecond(ListenerResourceType);
                         // Income is per second and shown per minute. For example, 0.5/s becomes
@@ -157,7 +156,7 @@ public class ResourcesListenerXml : IResourcesListener
                         // wasFirstIncome keeps it from reopening if the player closes it.
                         if (income > 0 && !wasFirstIncome)
                         {
-                            if (ListenerResourceType != ResourceType.None)
+                            if (ListenerResourceType != ResourceType.Wood)
                             {
                                 SetState(ResourcesListener.ResourceListenerState.Opened);
                             }

@@ -3,8 +3,9 @@ using UnityEngine;
 /// <summary>
 /// Base of the small buttons of the building slots on the minimap panel (and of the tier button
 /// of the main building): icon, level, health, upgrade progress, a highlight when the upgrade is
-/// affordable. The buttons stand in a row ordered by the slots' x position; a click moves the
-/// camera to the building. Subclasses draw it.
+/// affordable. The buttons stand in a row ordered by the slots' x position. A click upgrades the
+/// building (the tier button, or its key, researches the next tier); on an empty slot it moves the
+/// camera there. Subclasses draw it.
 /// </summary>
 public abstract class SmallUpgradeButtonVirtual : IBuildingStateListener {
     const float Spacing = 40f;
@@ -21,7 +22,21 @@ public abstract class SmallUpgradeButtonVirtual : IBuildingStateListener {
     protected abstract void ShowHighlight(bool affordable);
 
     protected void Awake() {
-        UIEventListener.Get(gameObject).onClick = go => GoToBuilding();
+        UIEventListener.Get(gameObject).onClick = go => Activate();
+    }
+
+    void Update() {
+        if (IsTierButton() && cInput.GetKeyDown("ResearchTier")) Activate();
+    }
+
+    void Activate() {
+        if (IsTierButton()) {
+            The.Players.Local.StartResearchTier();
+        } else if (building != null) {
+            building.StartUpgrade();
+        } else {
+            GoToBuilding();
+        }
     }
 
     void GoToBuilding() {
@@ -44,7 +59,6 @@ public abstract class SmallUpgradeButtonVirtual : IBuildingStateListener {
         if (!IsTierButton() && The.gameLogic != null && !The.gameLogic.gui.smallUpgradeButtons.Contains(this)) {
             The.gameLogic.gui.smallUpgradeButtons.Add(this);
         }
-        if (building != null) spawn.upgradeButton = this;
         UpdateButtonLevel();
         NotifyResourcesGathered();
     }
@@ -121,7 +135,14 @@ public abstract class SmallUpgradeButtonVirtual : IBuildingStateListener {
         ShowHealth(healthPercent);
     }
 
+    /// <summary>
+    /// A building's button leaves the row, where the empty slot gets its own; the tier button stays.
+    /// </summary>
     public override void OnDestroyBuilding(bool sold) {
+        if (!IsTierButton() && The.gameLogic != null) {
+            The.gameLogic.gui.RemoveBuildingSlotButton(this);
+            return;
+        }
         SetAsUnknown();
         ResetCooldown();
     }

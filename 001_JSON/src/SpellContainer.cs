@@ -39,9 +39,10 @@ public class SpellContainer {
     }
 
     /// <summary>
-    /// Adds the spell of the prefab at the given level, on its own object under the caster.
+    /// Adds the spell of the prefab at the given level, on its own object under the caster; setUp
+    /// gives the spell what it needs beside its config before it starts.
     /// </summary>
-    public void AddSpell(SpellLevelConfig config, SpellPrefabConfig prefab) {
+    public void AddSpell(SpellLevelConfig config, SpellPrefabConfig prefab, System.Action<Spell> setUp = null) {
         if (prefab == null) {
             Debug.LogError("No spell prefab for " + config);
             return;
@@ -59,8 +60,24 @@ public class SpellContainer {
             return;
         }
         spell.config = config;
+        if (setUp != null) {
+            setUp(spell);
+        }
         allSpells.Add(spell);
         spell.ManualStart(this, player, caster, animator);
+        if (Listener != null) {
+            Listener.SpellAdded(spell);
+        }
+    }
+
+    /// <summary>
+    /// The HUD's buttons hold the local player's unit builds and its hero's spells.
+    /// </summary>
+    private ISpellContainerListener Listener {
+        get {
+            bool local = player != null && The.Players != null && player == The.Players.Local;
+            return local && (caster == null || caster.monster != null && caster.monster.IsHero) ? GameUIPanel.GetSpellContainerListener() : null;
+        }
     }
 
     public Spell Get(SpellKind spellKind) {
@@ -300,6 +317,9 @@ public class SpellContainer {
         if (spell != null) {
             queue.RemoveAll(s => s == spell);
             Object.Destroy(spell.gameObject);
+            if (Listener != null) {
+                Listener.SpellRemoved(spell);
+            }
         }
     }
 

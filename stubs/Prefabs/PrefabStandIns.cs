@@ -50,6 +50,10 @@ static class PrefabStandIns {
             case "BottomPanel.AbilityButtonPrefab":
                 go.AddComponent<UnityEngine.UI.Button>();
                 break;
+            // A slot's build button builds its building.
+            case "SmallBuildPanel.smallBuildButtonPrefab":
+                go.AddComponent<UIButtonMessage>().functionName = "Activate";
+                break;
             case "BottomPanel.MinimapPanelPrefab":
                 go.AddComponent<UISprite>();
                 break;

@@ -57,6 +57,7 @@ namespace UnityEngine {
             Resources.ResetCache();
             Application.loadedLevelNameValue = "";
             GUI.EndPass();
+            Input.pressed = KeyCode.None;
         }
 
         // A player's input to the immediate-mode GUI in the next frame: a click on the control showing this text, and
@@ -64,6 +65,9 @@ namespace UnityEngine {
         public static void Click(string text) { GUI.clicked = text; }
 
         public static void Type(params string[] texts) { foreach (string t in texts) GUI.typed.Enqueue(t); }
+
+        // A key a player presses in the next frame.
+        public static void Press(KeyCode key) { Input.pressed = key; }
 
         // The start calls this for the scene scripts it creates: each serialized reference still null gets a blank placeholder.
         public static void FillSceneReferences(Component c) { EngineSerializer.FillReferences(c); }
@@ -99,6 +103,7 @@ namespace UnityEngine {
             RunDestroyQueue();
             CallAll("OnGUI");
             GUI.EndPass();
+            Input.pressed = KeyCode.None;
             ResumeCoroutines(typeof(WaitForEndOfFrame));
             RunDestroyQueue();
             if (QuitRequested && !quitHandled) {

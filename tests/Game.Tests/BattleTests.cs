@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
 
 // What a level scene holds, built as the test's input: a row of linked waypoints with the sides' main buildings
 // on slots at both ends and a free slot beside each, and the unit, building and spell prefabs the loading scene
@@ -86,7 +87,9 @@ public static class BattleMap {
     }
 }
 
-public class BattleTests : EngineTest {
+public class BattleTests : EngineTest, IClassFixture<GameServerFixture> {
+    public BattleTests(GameServerFixture server) { }
+
     // A skirmish level as the scene runs it: the sides made as the menu makes them, the map, then GameLogic.
     internal static PlayerClass StartSkirmish(bool computerAi = true, Action<SessionPlayer> beforeStart = null) {
         Session.GameType = GameType.Skirmish;
@@ -186,47 +189,74 @@ public class BattleTests : EngineTest {
         Assert.Equal(local.Hero.attackable.config.MaxEnergy, local.Hero.attackable.Energy, 2);
     }
 
-    // The main building's income fills the stock; a unit is researched, then bought through its build spell: each
-    // is paid for, and the unit comes out.
-    [Fact]
-    public void IncomeFillsTheStockAndResearchAndUnitsSpendIt() {
-        var local = StartSkirmish(false);
-        int wood = local.Resources[ResourceType.Wood];
-        EngineLoop.RunFor(10f);
-        Assert.True(local.Resources[ResourceType.Wood] > wood);
-        local.Increase(new GameResources(1000, 1000));
-        var kind = Enum.GetValues(typeof(MonsterKind)).Cast<MonsterKind>().First(k => local.IsAvailableForResearch(k));
-        wood = local.Resources[ResourceType.Wood];
-        Assert.True(local.ResearchMonster(kind));
-        Assert.Equal(wood - local.GetMonsterResearchCost(kind)[ResourceType.Wood], local.Resources[ResourceType.Wood]);
-        RunUntil(() => local.IsMonsterResearched(kind), 60f);
-        wood = local.Resources[ResourceType.Wood];
-        Assert.True(local.BuildMonster(kind));
-        Assert.Equal(wood - local.GetMonsterBuyCost(kind)[ResourceType.Wood], local.Resources[ResourceType.Wood]);
-        RunUntil(() => The.gameLogic.FindAnyMonster(local.player, kind) != null, 30f);
+    static void Click(Component c) { c.gameObject.SendMessage("OnClick"); }
+
+    static string WoodCounter() {
+        var counter = Object.FindObjectsOfType(typeof(ResourcesListenerXml)).Cast<ResourcesListenerXml>().Single(c => c.ListenerResourceType == ResourceType.Wood);
+        return counter.transform.Find("Label").GetComponent<XmlLabel>().text;
     }
 
-    // A building bought on the free slot is paid for, constructed, upgraded and then works; the main building's upgrade
-    // researches the next tier; destroyed by its owner, the slot is free again.
+    // Spends the stock, or gives some, as the next frame's HUD shows.
+    static void SetStock(PlayerClass local, int amount) {
+        local.Increase(new GameResources(amount - local.Resources[ResourceType.Wood], amount - local.Resources[ResourceType.Crystal]));
+        EngineLoop.RunFrames(1);
+        Assert.Equal(local.Resources[ResourceType.Wood].ToString(), WoodCounter());
+    }
+
+    // Job 6 through the HUD, as a player plays a skirmish from the start (the computer's AI taken off): the wood counter follows the stock. With no stock, a unit's
+    // research, a building's upgrade and the tier are refused and the free slot's build button queues its building,
+    // which the stock then builds. With stock, the unit's button researches the unit and then spawns it, the building's
+    // button upgrades it, the tier button and then its key research the next tiers, and the slot's destroy button with
+    // its confirmation frees the slot, whose build button comes back in the row.
     [Fact]
-    public void BuildingIsBoughtConstructedAndDestroyedByItsOwner() {
-        var local = StartSkirmish(false);
+    public void HudResearchesSpawnsBuildsUpgradesAndDestroys() {
+        SkirmishEndlessTests.PlayFromTheMenu(popup => { });
+        var local = The.Players.Local;
+        The.gameLogic.RemoveSkimishAI(local.Enemy);
         local.Enemy.Hero.ai.enabled = false;
-        local.Increase(new GameResources(5000, 5000));
-        var slot = The.gameLogic.buildingSpawns.First(b => b.building == null && b.IsAllowedToBuidNow(BuildingRole.WoodGenerator, local));
-        int wood = local.Resources[ResourceType.Wood];
-        slot.Build(BuildingRole.WoodGenerator, local);
+        var hud = Object.FindObjectOfType<BottomPanel>();
+        var unit = hud.abilityButtons.First(b => b.buttonType == AbilityButtonUnity.ButtonType.Monster && local.IsAvailableForResearch(b.monsterKind));
+        var tier = GameUIPanel.GetTierButton();
+        var panel = The.gameLogic.gui.smallBuildPanels.First(p => p.BuildingSpawn.building == null && p.smallBuildButtons.Count > 0);
+        var slot = panel.BuildingSpawn;
+        SetStock(local, 0);
+        Click(unit);
+        Click(tier);
+        Click(hud.buttonBuild);
+        Click(panel.smallBuildButtons[0]);
+        EngineLoop.RunFrames(1);
+        Assert.False(local.IsMonsterResearching(unit.monsterKind));
+        Assert.Equal(Building.State.Working, local.Main.state);
+        Assert.Null(slot.building);
+
+        SetStock(local, 5000);
         Assert.Equal(Building.State.Construction, slot.building.state);
-        Assert.True(local.Resources[ResourceType.Wood] < wood);
+        Click(unit);
+        RunUntil(() => local.IsMonsterResearched(unit.monsterKind), 60f);
+        Click(unit);
+        RunUntil(() => The.gameLogic.FindAnyMonster(local.player, unit.monsterKind) != null, 30f);
+
         RunUntil(() => slot.building.state == Building.State.Working, 30f);
-        Assert.True(slot.building.StartUpgrade());
+        var upgrade = The.gameLogic.gui.smallUpgradeButtons.Single(b => b.buildingSpawn == slot);
+        SetStock(local, 0);
+        Click(upgrade);
+        Assert.Equal(Building.State.Working, slot.building.state);
+        SetStock(local, 5000);
+        Click(upgrade);
         RunUntil(() => slot.building.state == Building.State.Working && slot.building.level == 2, 60f);
-        Assert.True(local.StartResearchTier());
+
+        Click(tier);
         RunUntil(() => local.GetCurrentTier() == 2, 60f);
-        slot.building.DestroyOwnBuilding();
+        EngineLoop.Press(KeyCode.PageUp);
+        EngineLoop.RunFrames(1);
+        Assert.Equal(Building.State.Upgrading, local.Main.state);
+
+        Click(hud.buttonBuild);
+        Click(panel.destroyButton);
+        Click(Object.FindObjectOfType<DestroyConfirmPopup>().DestroyButton);
         EngineLoop.RunFrames(2);
         Assert.Null(slot.building);
-        Assert.True(slot.IsAllowedToBuidNow(BuildingRole.WoodGenerator, local));
+        Assert.Single(The.gameLogic.gui.smallUpgradeButtons, b => b.buildingSpawn == slot && b.building == null);
     }
 
     // A level's waves on the computer's main building: each group comes when the building's HP falls under its threshold.

@@ -5,11 +5,9 @@ using Xunit;
 public class SkirmishEndlessTests : EngineTest, IClassFixture<GameServerFixture> {
     public SkirmishEndlessTests(GameServerFixture server) { }
 
-    // Job 7: main menu → Skirmish → the popup's Play with the computer's race stepped to the next one: the sides are
-    // made with the chosen races, the map loads (the test builds what its scene holds), the computer plays its side
-    // with SkirmishAI and, against a player who does nothing, brings down the player's main building.
-    [Fact]
-    public void SkirmishFromTheMenuIsPlayedByTheComputerToTheEnd() {
+    // Main menu → Skirmish → the popup's Play, with the races the player chooses on it: the sides are made with the
+    // chosen races, the versus screen shows them and loads the map (the test builds what its scene holds) by itself.
+    internal static void PlayFromTheMenu(System.Action<SkirmishPopup> choose) {
         EngineLoop.SceneLoader = scene => {
             if (scene == "skirmish1") BattleMap.Build();
             Scenes.Open(scene);
@@ -18,13 +16,21 @@ public class SkirmishEndlessTests : EngineTest, IClassFixture<GameServerFixture>
         RunUntil(() => MenuTests.MenuButton("Skirmish") != null, 20f, true);
         MenuTests.MenuButton("Skirmish").SendMessage("OnClick");
         var popup = Object.FindObjectOfType<SkirmishPopup>();
-        popup.enemyRace.nextButton.SendMessage("OnClick");
-        Race mine = popup.myRace.GetRace(), enemy = popup.enemyRace.GetRace();
+        choose(popup);
         popup.SendMessage("Play"); // as the Play button's message calls it
-        RunUntil(() => Application.loadedLevelName == "LoadingVersus", 5f);
-        EngineLoop.RunFrames(2);
-        Object.FindObjectOfType<LoadingVersus>().versusScreen.PlayButton.SendMessage("OnClick");
-        RunUntil(() => Application.loadedLevelName == "skirmish1" && The.gameLogic != null && The.gameLogic.GameStarted, 10f);
+        RunUntil(() => Application.loadedLevelName == "skirmish1" && The.gameLogic != null && The.gameLogic.GameStarted, 20f, true);
+    }
+
+    // Job 7: the computer's race stepped to the next one on the skirmish popup: the computer plays its side with
+    // SkirmishAI and, against a player who does nothing, brings down the player's main building.
+    [Fact]
+    public void SkirmishFromTheMenuIsPlayedByTheComputerToTheEnd() {
+        Race mine = Race.None, enemy = Race.None;
+        PlayFromTheMenu(popup => {
+            popup.enemyRace.nextButton.SendMessage("OnClick");
+            mine = popup.myRace.GetRace();
+            enemy = popup.enemyRace.GetRace();
+        });
 
         var local = The.Players.Local;
         Assert.Equal(GameType.Skirmish, Session.GameType);
