@@ -127,6 +127,16 @@ public class UIButtonScale : MonoBehaviour {
     }
 }
 
+// On a click, sends its function to the target's scripts (its own object's unless set) with the clicked object.
+public class UIButtonMessage : MonoBehaviour {
+    public GameObject target;
+    public string functionName;
+
+    void OnClick() {
+        (target != null ? target : gameObject).SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
+    }
+}
+
 // Swaps its sprite with the pointer's state; with no pointer here it only keeps its enabled state.
 public class UIImageButton : MonoBehaviour {
 }

@@ -10,15 +10,21 @@ public class EventDelegate {
 
     // A callback is code, not data: like the engine's serializer, a copy of the list drops it.
     [NonSerialized] Callback mCallback;
+    // A prefab's handler is data, a public method of a script by name: a copy of the prefab calls its own copy of the script.
+    [SerializeField] MonoBehaviour mTarget;
+    [SerializeField] string mMethodName;
     public bool oneShot;
 
     public EventDelegate(Callback call) { mCallback = call; }
 
-    public bool isValid { get { return mCallback != null; } }
+    public EventDelegate(MonoBehaviour target, string methodName) { mTarget = target; mMethodName = methodName; }
+
+    public bool isValid { get { return mCallback != null || mTarget != null; } }
 
     public bool Execute() {
-        if (mCallback == null) return false;
-        mCallback();
+        if (mCallback != null) mCallback();
+        else if (mTarget != null) ((Callback)Delegate.CreateDelegate(typeof(Callback), mTarget, mMethodName))();
+        else return false;
         return true;
     }
 
