@@ -2,6 +2,7 @@
 // stand-in makes a blank placeholder for each; this tells it, by the reference's key ("Class.field" or the path of
 // Resources.Load), what no placeholder can know of itself.
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 static class PrefabStandIns {
@@ -61,9 +62,55 @@ static class PrefabStandIns {
                     counter.AddComponent<BoxCollider>();
                 }
                 break;
-            // The chat's input shows its text on a label of its own.
+            // The chat's input shows its text on a label of its own; its Enter sends the text.
             case "FriendList.chatInput":
                 go.GetComponent<UIInput>().label = go.transform.Find("Label").GetComponent<UILabel>();
+                go.GetComponent<UIInput>().onSubmit.Add(new EventDelegate(go.GetComponent<CustomChatInput>(), "OnSubmit"));
+                break;
+            // Controls calling their script's handlers (as the prefabs' inspector sets them), on a click or a change of value.
+            case "ui/Popup/DuelPickRacePopup":
+                DuelPickRacePopup pick = go.GetComponent<DuelPickRacePopup>();
+                pick.DeclineDuelButton.onClick.Add(new EventDelegate(pick, "DeclineDuel"));
+                Buttons(go, "StartGameHuman", "StartGameNature");
+                break;
+            case "WindowPanelUnlock.skillInfoScreen":
+                SkillInfoScreen skills = go.GetComponent<SkillInfoScreen>();
+                skills.SkillPointsButton.onClick.Add(new EventDelegate(skills, "OpenSkillPickWindow"));
+                break;
+            case "SkillPickPanel.skillUpgradeButtonPrefab":
+                go.AddComponent<UIButtonMessage>().functionName = "Activate";
+                break;
+            case "BottomPanel.equipmentScreenPrefab":
+                EquipmentScreenSmall equipment = go.GetComponent<EquipmentScreenSmall>();
+                equipment.trashArtifactButton.onClick.Add(new EventDelegate(equipment, "TrashArtifact"));
+                EquipmentPlaces(go, equipment.equipmentScreenBase);
+                break;
+            case "GameGUI.IngameMenuPrefab":
+                IngameMenu menu = go.GetComponent<IngameMenu>();
+                menu.volume.onChange.Add(new EventDelegate(menu, "OnVolumeChange"));
+                menu.genericVolume.onChange.Add(new EventDelegate(menu, "OnGenericVolumeChange"));
+                menu.Quality.onChange.Add(new EventDelegate(menu, "OnQualityChange"));
+                menu.AutoDetectCheckbox.onChange.Add(new EventDelegate(menu, "ToggleAutoDetect"));
+                menu.FullscreenCheckbox.onChange.Add(new EventDelegate(menu, "ToggoleFullscreen"));
+                menu.ShortcutsCheckbox.onChange.Add(new EventDelegate(menu, "ToggleShortcuts"));
+                Buttons(go, "RestartGame", "QuitToMainMenu", "QuitGame", "OpenControlSettings");
+                break;
+            case "ui/Popup/ReportBugPopup":
+                Buttons(go, "SendReport", "CopyUid");
+                break;
+            case "ui/Popup/CreateMultiplayerGamePopup":
+                Buttons(go, "GoToGameList");
+                break;
+            case "ui/Popup/GameListPopup":
+                Buttons(go, "GoToCreateGame");
+                break;
+            case "ui/Popup/DailyBonusPopup":
+                DailyBonusPopup bonus = go.GetComponent<DailyBonusPopup>();
+                bonus.ShareButtons.GetComponent<UIButton>().onClick.Add(new EventDelegate(bonus, "Share"));
+                break;
+            // Each new item shows on a panel of its own.
+            case "NewItemsPopup.newItemPrefab":
+                go.AddComponent<UIPanel>();
                 break;
             case "Cinematic.dialogCloudCinematicPrefab":
                 go.AddComponent<UIPanel>();
@@ -81,6 +128,28 @@ static class PrefabStandIns {
                 go.AddComponent<AccumulatedNumber>();
                 break;
         }
+    }
+
+    // Buttons of a popup that its script has no field for, each named after the handler it calls.
+    static void Buttons(GameObject popup, params string[] handlers) {
+        foreach (string handler in handlers) {
+            popup.transform.Find(handler).GetComponent<UIButton>().onClick.Add(new EventDelegate(popup.GetComponent<IngamePopup>(), handler));
+        }
+    }
+
+    // The equipment screen's places: one for each position of each slot an artifact is worn in, and one buying the
+    // backpack a place more.
+    static void EquipmentPlaces(GameObject screen, EquipmentBase equipment) {
+        foreach (KeyValuePair<ArtifactSlot, int> slot in ArtifactsSetup.SlotCount) {
+            for (int i = 0; slot.Key != ArtifactSlot.None && i < slot.Value; i++) {
+                ArtifactItemSlot place = NGUITools.AddChild<ArtifactItemSlot>(screen);
+                place.artifactSlot = slot.Key;
+                place.artifactSlotPos = i;
+                equipment.equipmentSlots.Add(place);
+            }
+        }
+        BuyArtifactItemSlot buy = screen.transform.Find("BuyArtifactItemSlot").GetComponent<BuyArtifactItemSlot>();
+        buy.GetComponent<UIButton>().onClick.Add(new EventDelegate(buy, "BuyBackpackSlot"));
     }
 
     // A campaign's map holds a button for each of its levels, and one for its endless levels.

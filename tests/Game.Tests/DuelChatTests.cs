@@ -70,13 +70,14 @@ public class DuelChatTests : EngineTest, IClassFixture<GameServerFixture> {
         Assert.Equal("Bob", pick.enemyFriendButton.FriendFullNameLabel.text);
         var bobGame = ServerPlayers.Post(new DuelStart(), bob);
         Assert.True(bobGame.GetBoolean("isHost"));
-        pick.StartGameHuman();
+        pick.transform.Find("StartGameNature").gameObject.SendMessage("OnClick");
         Assert.Equal(bobGame.GetString("gameId"), multiplayer.gameId);
         Assert.Equal(GameType.Network, Session.GameType);
-        // Once Ann has finished it, Bob has no duel left to finish.
+        // Once Ann has finished it, Bob has no duel left to finish; her race pick's decline button closes it.
         service.FinishMultiplayerGame(true);
         ServerPlayers.Until(() => ServerPlayers.PostText(new DuelFinish(), bob).Contains("NoDuel"));
-        Object.DestroyImmediate(pick.gameObject);
+        pick.DeclineDuelButton.gameObject.SendMessage("OnClick");
+        RunUntil(() => pick == null, 5);
 
         // When Bob accepts Ann's challenge, her ping starts her side as the host.
         GuiBase.CreateDuelPopup(service.GetFriendInfo(bobId), null);
@@ -85,7 +86,7 @@ public class DuelChatTests : EngineTest, IClassFixture<GameServerFixture> {
         ServerPlayers.Until(() => Object.FindObjectOfType<DuelPickRacePopup>() != null, 60);
         Assert.False(menu.duelWaitingButton.gameObject.activeSelf);
         Multiplayer.ServerPort = GameServerFixture.FreePort();
-        Object.FindObjectOfType<DuelPickRacePopup>().StartGameHuman();
+        Object.FindObjectOfType<DuelPickRacePopup>().transform.Find("StartGameHuman").gameObject.SendMessage("OnClick");
         Assert.True(Network.isServer);
         Assert.Equal(ServerPlayers.Post(new DuelStart(), bob).GetString("gameId"), multiplayer.gameId);
         Network.Disconnect();
@@ -99,7 +100,6 @@ public class DuelChatTests : EngineTest, IClassFixture<GameServerFixture> {
         // The chat input of the menu's friend list; its prefab hands the input's Enter to it.
         var chat = FriendList.GetInstance().chatInput;
         var input = chat.GetComponent<UIInput>();
-        input.onSubmit.Add(new EventDelegate(chat.OnSubmit));
         // Entering multiplayer joins the chat.
         MenuTests.MenuButton("Multiplayer").SendMessage("OnClick");
         ServerPlayers.Until(() => chat.textList.textLabel.text.Length > 0);

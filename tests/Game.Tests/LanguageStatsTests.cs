@@ -53,9 +53,12 @@ public class LanguageStatsTests : EngineTest, IClassFixture<GameServerFixture> {
             MenuTests.OpenMainMenu();
             Object.FindObjectOfType<LanguageSelectorSmall>().bugButton.SendMessage("OnClick");
             EngineLoop.RunFor(1f);
+            // Its buttons copy the player's id and send the message.
             var popup = Object.FindObjectOfType<ReportBugPopup>();
+            popup.transform.Find("CopyUid").gameObject.SendMessage("OnClick");
+            Assert.Equal(GlobalSetup.DeviceID, NGUITools.clipboard);
             popup.message.value = "the tower does not shoot";
-            popup.SendReport();
+            popup.transform.Find("SendReport").gameObject.SendMessage("OnClick");
             listener.Client.ReceiveTimeout = 5000;
             Assert.Contains("\"support\"", Received(listener, "the tower does not shoot"));
 

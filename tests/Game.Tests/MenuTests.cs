@@ -93,22 +93,50 @@ public class MenuTests : EngineTest, IClassFixture<GameServerFixture> {
         return GameObject.Find("Music").GetComponent<AudioSource>().volume;
     }
 
-    // The in-battle menu of a level's HUD: the bottom panel's config button opens it, and closing it applies the
-    // quality its slider (wired by its prefab) picked.
+    // The in-battle menu of a level's HUD: the bottom panel's config button opens it; its sliders set the music's and
+    // the sounds' volumes, its toggles the quality's detection, full screen and the key hints, and closing it applies the
+    // quality its slider picked. Its buttons show the keys, ask before quitting (declined here), lose the level to
+    // restart it, and go to the main menu.
     [Fact]
     public void InBattleMenuOpensFromTheBottomPanelAndAppliesTheQualityOnClose() {
         BattleTests.StartSkirmish(false);
-        var gui = The.gameLogic.gui;
+        var menu = The.gameLogic.gui.ingameMenu;
+        var config = Object.FindObjectOfType<BottomPanel>().ConfigButton.gameObject;
         QualityDetection.SetQuality(Quality.High, false);
 
-        Object.FindObjectOfType<BottomPanel>().ConfigButton.SendMessage("OnClick");
+        config.SendMessage("OnClick");
         EngineLoop.RunFor(1f);
-        Assert.True(gui.ingameMenu.IsActive());
-        gui.ingameMenu.Quality.onChange.Add(new EventDelegate(gui.ingameMenu.OnQualityChange));
-        gui.ingameMenu.Quality.value = 0f;
+        Assert.True(menu.IsActive());
+        menu.volume.value = 0.25f;
+        menu.genericVolume.value = 0.5f;
+        Assert.Equal(0.25f, UIUtils.GetMusicVolume());
+        Assert.Equal(0.5f, UIUtils.GetSoundsVolume());
+        foreach (var toggle in new[] { menu.AutoDetectCheckbox, menu.FullscreenCheckbox, menu.ShortcutsCheckbox }) toggle.value = !toggle.value;
+        Assert.Equal(menu.AutoDetectCheckbox.value, QualityDetection.IsAutotuneQuality());
+        Assert.Equal(menu.FullscreenCheckbox.value, Screen.fullScreen);
+        Assert.Equal(menu.ShortcutsCheckbox.value, GuiBase.ShowShortcuts);
+        menu.Quality.value = 0f;
         Assert.Equal(Quality.High, QualityDetection.GetQualityLevel());
-        Object.FindObjectOfType<BottomPanel>().ConfigButton.SendMessage("OnClick");
-        Assert.False(gui.ingameMenu.IsActive());
+        config.SendMessage("OnClick");
+        Assert.False(menu.IsActive());
         Assert.Equal(Quality.Mobile, QualityDetection.LoadQualityLevel());
+
+        config.SendMessage("OnClick");
+        EngineLoop.RunFor(1f);
+        MenuInput.Click(menu.transform.Find("OpenControlSettings").gameObject);
+        Assert.True(Object.FindObjectOfType<KeyboardSettingsPopup>().IsActive());
+        MenuInput.Click(menu.transform.Find("QuitGame").gameObject);
+        MenuInput.Click(Object.FindObjectOfType<ConfirmPopup>().CloseButton.gameObject);
+        EngineLoop.RunFor(1f);
+        Assert.False(The.gameLogic.GameEnded);
+        MenuInput.Click(menu.transform.Find("RestartGame").gameObject);
+        Assert.True(The.gameLogic.GameEnded);
+        EngineLoop.RunFor(1f);
+        config.SendMessage("OnClick");
+        EngineLoop.RunFor(1f);
+        MenuInput.Click(menu.transform.Find("QuitToMainMenu").gameObject);
+        MenuInput.Click(Object.FindObjectOfType<ConfirmPopup>().ConfirmButton.gameObject);
+        EngineLoop.Step();
+        Assert.Equal("MainMenu", Application.loadedLevelName);
     }
 }

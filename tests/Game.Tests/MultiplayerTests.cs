@@ -74,6 +74,11 @@ public class MultiplayerTests : EngineTest, IClassFixture<GameServerFixture> {
         EngineLoop.RunFrames(2);
     }
 
+    // The button of the open popup that its prefab names after the handler it calls.
+    static void ClickButton<T>(string handler) where T : IngamePopup {
+        UnityEngine.Object.FindObjectOfType<T>().transform.Find(handler).gameObject.SendMessage("OnClick");
+        EngineLoop.RunFrames(20);
+    }
 
     // Starts the other program; answers its marked lines as they come.
     static Process StartPeer(List<string> lines, params string[] args) {
@@ -129,11 +134,14 @@ public class MultiplayerTests : EngineTest, IClassFixture<GameServerFixture> {
     }
 
     // The created game is registered with the master server (the game-server stand-in); this program finds it in
-    // the menu's game list and joins it with the row's button, and both start the same level.
+    // the menu's game list (after going from there to the "Create game" popup and back, by their buttons) and joins it
+    // with the row's button, and both start the same level.
     [Fact]
     public void CreatedGameIsFoundInTheGameListAndJoined() {
         string peer = PlayAgainst("create", port => {
             ClickChoice("GameList");
+            ClickButton<GameListPopup>("GoToCreateGame");
+            ClickButton<CreateMultiplayerGamePopup>("GoToGameList");
             var popup = UnityEngine.Object.FindObjectOfType<GameListPopup>();
             GameListTableRow row = null;
             RunUntil(() => (row = popup.table.GetComponentsInChildren<GameListTableRow>().FirstOrDefault(r => r.IsEnabled())) != null, 10f, true);

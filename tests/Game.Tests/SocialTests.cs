@@ -183,17 +183,19 @@ public class SocialTests : EngineTest, IClassFixture<GameServerFixture> {
     public void SharingOpensTheShareDialogAndSocialLogInLeavesThePlayerAsHeWas() {
         StartTests.NewDevice();
         var service = StartTests.OpenMainMenu();
-        // The win screen's share button: the share dialog opens on the partner's page.
+        // The share button of the day's bonus popup: the share dialog opens on the partner's page, the popup closes.
+        var bonus = Object.FindObjectOfType<DailyBonusPopup>();
         var output = new System.IO.StringWriter();
         var console = System.Console.Out;
         System.Console.SetOut(output);
         try {
-            service.ShareWin(3, DifficultyLevel.Hard, false);
+            bonus.ShareButtons.SendMessage("OnClick");
         } finally {
             System.Console.SetOut(console);
         }
         Assert.Contains("OpenUrl http://www.facebook.com/sharer.php?", output.ToString());
         Assert.Contains(WWW.EscapeURL(service.GetPartnerUrl()), output.ToString());
+        Assert.False(bonus.IsActive());
 
         // The menu's social log-in button opens its popup (for a player who has played: has a save).
         SessionPlayer.CreateDefaultSave(Campaign.HumanCampaign).SaveProgress(false);

@@ -17,7 +17,8 @@ public class UpgradeItemTests : EngineTest, IClassFixture<GameServerFixture> {
     }
 
     // Job 9: the unlock window's tabs list the race's units, spells and buildings; a unit's button → its popup →
-    // upgrade for gold: the unit goes up a level, the gold is paid and the progress saved.
+    // upgrade for gold: the unit goes up a level, the gold is paid and the progress saved, and what it makes available
+    // shows. The skills tab's point button → the skill pick → a skill goes up for the point.
     [Fact]
     public void UpgradeUnitForGold() {
         WindowPanelUnlock window;
@@ -44,11 +45,28 @@ public class UpgradeItemTests : EngineTest, IClassFixture<GameServerFixture> {
         var saved = SessionPlayer.LoadProgress();
         Assert.Equal(2, (int)saved.MonsterLevel[MonsterKind.RevoGirl]);
         Assert.Equal(gold - cost, saved.CurrentGold);
+        // The upgrade makes the crystal mine available: once the unit's popup is closed, the new items' popup shows it
+        // (its button's panel faded in).
+        MenuInput.Click(popup.CloseButton.gameObject);
+        EngineLoop.RunFor(1f);
+        var items = Object.FindObjectOfType<NewItemsPopup>();
+        Assert.Equal(BuildingsSetup.GetBuildingKind(Race.Human, BuildingRole.CrystalGenerator), items.buildingList.Keys.Single());
+        Assert.Equal(1f, items.allButtons.Single().GetComponentInChildren<UIPanel>().alpha);
+
+        // The skills tab's free point button opens the skill pick, whose skill button spends the point on its skill.
+        player.SkillPoints[player.HeroMonster] = 1;
+        window.GoToPanel(WindowPanelUnlock.PanelType.Skills);
+        MenuInput.Click(window.skillInfoScreen.SkillPointsButton.gameObject);
+        EngineLoop.RunFor(1f);
+        MenuInput.Click(Object.FindObjectOfType<SkillUpgradeButton>().gameObject);
+        Assert.Equal(0, player.CurrentSkillPoints);
+        Assert.Equal(1, player.CurrentHeroSkillLevel.Values.Sum(l => (int)l));
     }
 
     // Job 10 (and issue 8's artifact sold and repaired through SessionPlayer): buy an artifact the unlock window's shop tab
-    // offers, equip a worn one with its menu's equip button, repair it for gold and sell the bought one through their
-    // popups; gold, equipment and the saved progress follow.
+    // offers, equip a worn one with its menu's equip button; on a level's equipment screen, repair it for gold and sell the
+    // bought one through their menus and popups; gold, equipment and the saved progress follow. The screen also offers
+    // the backpack a place more, and throws away a found artifact that has no place.
     [Fact]
     public void BuyEquipRepairAndSellArtifacts() {
         WindowPanelUnlock window;
@@ -72,14 +90,30 @@ public class UpgradeItemTests : EngineTest, IClassFixture<GameServerFixture> {
         Assert.True(player.IsEquipped(worn));
         Assert.Equal(worn.Serial, SessionPlayer.LoadProgress().GetArtifactInSlot(ArtifactSlot.Hand, 0).Serial);
 
+        // In the next level, the bottom panel's equipment screen shows the worn artifact in its place and the bought one in
+        // the backpack: a click on each opens its menu, whose repair and sell buttons open their popups.
+        MenuTests.ClosePopups();
+        MenuInput.Click(MenuInput.LevelButton(3).gameObject);
+        MenuInput.ClickChoice("Normal");
+        RunUntil(() => The.gameLogic != null && The.gameLogic.GameStarted, 20f);
+        MenuInput.Click(Object.FindObjectOfType<Cinematic>().cinematicSkipButton.gameObject);
+        RunUntil(() => !GameUIPanel.CinematicEnabled());
+        MenuInput.Click(Object.FindObjectOfType<BottomPanel>().equipButton.gameObject);
+        EngineLoop.RunFor(1f);
+        var screen = Object.FindObjectOfType<EquipmentScreenSmall>();
+        MenuInput.Click(screen.equipmentScreenBase.equipmentSlots.Single(s => s.artifact == worn).gameObject);
+        var menu = Object.FindObjectOfType<ArtifactMenuPopup>();
         Assert.Equal(500, worn.GetRepairPriceGold()); // half the level's full repair price of 1000
-        GuiBase.OpenRepairPopup(worn, null, null);
+        MenuInput.Click(menu.repairButton.gameObject);
         MenuInput.Click(((RepairPopup)Object.FindObjectOfType(typeof(RepairPopup))).repairButtonGold.gameObject);
         RunUntil(() => worn.Durability > 0.99f, 5);
         gold -= 500;
         Assert.Equal(gold, player.CurrentGold);
 
-        GuiBase.OpenSellPopup(bought, null);
+        MenuInput.Click(menu.CloseButton.gameObject);
+        EngineLoop.RunFor(1f);
+        MenuInput.Click(Object.FindObjectsOfType(typeof(ArtifactItemSlot)).Cast<ArtifactItemSlot>().Single(s => s.artifact == bought).gameObject);
+        MenuInput.Click(Object.FindObjectOfType<ArtifactMenuPopup>().sellButton.gameObject);
         MenuInput.Click(((SellPopup)Object.FindObjectOfType(typeof(SellPopup))).sharpenButtonGold.gameObject);
         RunUntil(() => player.GetArtifact(bought.Serial) == null, 5);
         gold += 250 * bought.Level; // the sell price table: 250 a level
@@ -89,6 +123,18 @@ public class UpgradeItemTests : EngineTest, IClassFixture<GameServerFixture> {
         Assert.Equal(gold, saved.CurrentGold);
         Assert.Null(saved.GetArtifact(bought.Serial));
         Assert.Equal(1f, saved.GetArtifact(worn.Serial).Durability, 3);
+
+        // The screen's buy place offers the backpack a place more, which without rubies opens the shop.
+        MenuInput.Click(screen.transform.Find("BuyArtifactItemSlot").gameObject);
+        MenuInput.ClickChoice(string.Format(Localization.Get("BuySlot"), RubySetup.GetSlotPrice(player.BackpackSize)));
+        Assert.NotNull(Object.FindObjectOfType<BuyScreenNew>());
+        // An artifact found with the backpack (and the hand) full shows on the screen, whose trash button throws it away.
+        while (player.CollectArtifactRaw(player.CreateArtifact(ArtifactKind.PlatinumReactionCatalyst, 1), false)) { }
+        Assert.False(player.CollectArtifact(player.CreateArtifact(ArtifactKind.PlatinumReactionCatalyst, 1), ArtifactCollectType.Found));
+        EngineLoop.RunFor(1f);
+        MenuInput.Click(screen.trashArtifactButton.gameObject);
+        MenuInput.Click(Object.FindObjectOfType<ConfirmPopup>().ConfirmButton.gameObject);
+        Assert.False(screen.trashArtifactButton.isEnabled);
     }
 
     // Job 10's drops: an artifact a unit drops is picked up as a new artifact of the player's (its own serial, in the
