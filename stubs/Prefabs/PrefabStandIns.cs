@@ -156,7 +156,7 @@ static class PrefabStandIns {
     static void EquipmentPlaces(GameObject screen, EquipmentBase equipment) {
         foreach (KeyValuePair<ArtifactSlot, int> slot in ArtifactsSetup.SlotCount) {
             for (int i = 0; slot.Key != ArtifactSlot.None && i < slot.Value; i++) {
-                ArtifactItemSlot place = NGUITools.AddChild<ArtifactItemSlot>(screen);
+                ArtifactItemSlot place = screen.transform.Find(slot.Key.ToString() + i).GetComponent<ArtifactItemSlot>();
                 place.artifactSlot = slot.Key;
                 place.artifactSlotPos = i;
                 equipment.equipmentSlots.Add(place);
