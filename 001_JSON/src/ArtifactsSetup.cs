@@ -2,7 +2,8 @@ using System.Collections.Generic;
 
 /// <summary>
 /// The artifacts the game names (the campaign's gift, the shop's special offers), which units drop
-/// them, and how many artifacts each hero slot holds (None: the backpack's starting size).
+/// them, and how many artifacts each hero slot holds (None: the backpack's starting size). A sale
+/// brings less than the shop's price (ArtifactsConfig.BuyPriceGold) at every level.
 /// </summary>
 public static class ArtifactsSetup
 {
@@ -16,7 +17,7 @@ public static class ArtifactsSetup
         {
             ArtifactKind.PlatinumReactionCatalyst, new ArtifactsConfig {
                 Icon = "platinum-reaction-catalyst", Race = Race.Human, Slot = ArtifactSlot.Hand, CanSell = true,
-                SellPriceGold = new lfloat(250, 250), UpgradeCostGold = new lfloat(500, 500), RandomWeight = 1,
+                SellPriceGold = new lfloat(250, 50), UpgradeCostGold = new lfloat(500, 500), RandomWeight = 1,
                 AddSkills = new Dictionary<SkillKind, lfloat> { { SkillKind.Luck, new lfloat(0.05f, 0.05f) } },
                 MonsterDrop = new Dictionary<MonsterKind, lfloat> { { MonsterKind.SawMachineBoss, 0.2f } },
             }
@@ -24,7 +25,7 @@ public static class ArtifactsSetup
         {
             ArtifactKind.WisdomCrownOfTheAncients, new ArtifactsConfig {
                 Icon = "wisdom-crown", Race = Race.Nature, Slot = ArtifactSlot.Head, CanSell = true,
-                SellPriceGold = new lfloat(250, 250), UpgradeCostGold = new lfloat(500, 500), RandomWeight = 1,
+                SellPriceGold = new lfloat(250, 50), UpgradeCostGold = new lfloat(500, 500), RandomWeight = 1,
                 AddSkills = new Dictionary<SkillKind, lfloat> { { SkillKind.Wisdom, new lfloat(0.05f, 0.05f) } },
                 MonsterDrop = new Dictionary<MonsterKind, lfloat> { { MonsterKind.ScorpionBoss, 0.2f } },
             }

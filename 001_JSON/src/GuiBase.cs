@@ -265,8 +265,8 @@ public static class GuiBase {
     }
 
     /// <summary>
-    /// The multiplayer choices: quick play, creating a game, the game list and connecting by
-    /// address.
+    /// The multiplayer choices: quick play, creating a game, the game list, connecting by address
+    /// and the leagues.
     /// </summary>
     public static void ShowMultiplayerMenuPopup() {
         if (MainMenu.GetInstance() != null) MainMenu.GetInstance().MultiplayerMenu();
@@ -276,6 +276,7 @@ public static class GuiBase {
             Choice("CreateGame", ShowCreateMultiplayerGamePopup),
             Choice("GameList", ShowGameListPopupPopup),
             Choice("ConnectIp", () => ShowPopup<ConnectIpPopup>()),
+            Choice("Leagues", () => ShowPopup<LeaguesPopup>()),
             Choice("Close", null),
         });
     }
@@ -336,6 +337,13 @@ public static class GuiBase {
         popup.SetDescrKey(descrKey);
         popup.SetGold(goldPrice);
         popup.StartAnimation();
+    }
+
+    /// <summary>
+    /// The player's profile: rubies, lives, rating, sync and the campaigns' bars.
+    /// </summary>
+    public static void ShowProfilePanel() {
+        ShowPopup<ProfilePanel>().UpdateData();
     }
 
     public static void ShowLifeAndVipPopup(Action onClose = null) {
@@ -704,7 +712,14 @@ public static class GuiBase {
         SpecialOfferPopup popup = CreatePopup<SpecialOfferPopup>();
         popup.SetOffer(new OfferSetup.Offer { OfferKind = OfferSetup.OfferKind.Artifact, ArtifactKind = item.ArtifactKind, ArtifactLevel = item.Level });
         popup.SetArtifact(item);
-        UIEventListener.Get(popup.BuyButton).onClick = go => popup.Buy();
+        UIEventListener.Get(popup.BuyButton).onClick = go => {
+            popup.Buy();
+            // Bought (the popup closed): the offer leaves the shop.
+            if (!popup.IsActive()) {
+                slot.shopBase.RemoveFromShop(item);
+                slot.SetArtifactInShop(null);
+            }
+        };
         popup.StartAnimation();
     }
 

@@ -3,8 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// The main menu's button column: makes the menu buttons MainMenu lays out, the loading note
-/// shown until the first button, the social log-in button and the Game Circle button. Every part
-/// is made in code under this object.
+/// shown until the first button, the social log-in button, the profile button and the Game Circle
+/// button. Every part is made in code under this object.
 /// </summary>
 public class MainMenuButtonPanel : MonoBehaviour {
     internal MainMenu mainMenu;
@@ -18,6 +18,7 @@ public class MainMenuButtonPanel : MonoBehaviour {
 
     GameObject loading;
     GameObject loginButton;
+    GameObject profileButton;
     GameObject gameCircleButton;
     Action gameCircleAction;
     int buttonCount;
@@ -34,6 +35,12 @@ public class MainMenuButtonPanel : MonoBehaviour {
         UIUtils.Localize(loginButton.transform, "LoginWithFacebook");
         UIEventListener.Get(loginButton).onClick = go => ShowLoginPopup();
         NGUITools.SetActive(loginButton, false);
+
+        profileButton = MakeButton("ProfileButton", ButtonWidth, ButtonHeight).gameObject;
+        profileButton.transform.localPosition = new Vector3(0f, -104f, -2f);
+        UIUtils.Localize(profileButton.transform, "MyProfile");
+        UIEventListener.Get(profileButton).onClick = go => GuiBase.ShowProfilePanel();
+        NGUITools.SetActive(profileButton, false);
     }
 
     /// <summary>
@@ -70,12 +77,14 @@ public class MainMenuButtonPanel : MonoBehaviour {
     }
 
     /// <summary>
-    /// The log-in button shows while the service is authorized but the player is not logged in.
+    /// The log-in button shows while the service is authorized but the player is not logged in;
+    /// the profile button once the main menu shows.
     /// </summary>
     public void SyncLoginButtons() {
         bool show = Session.IntegrationServiceExists() && Session.IntegrationService.IsAuthorized()
             && !Session.IntegrationService.IsLoggedIn();
         NGUITools.SetActive(loginButton, show);
+        NGUITools.SetActive(profileButton, true);
     }
 
     void ShowLoginPopup() {

@@ -21,7 +21,7 @@ public class WindowPanelUnlock : MonoBehaviour {
     public GameObject unitsPanel;
     public GameObject spellsPanel;
     public GameObject buildPanel;
-    public GameObject heroPanel;
+    public EquipmentScreenSmallUnity heroPanel;
     public GameObject shopPanel;
     public SkillInfoScreen skillInfoScreen;
     public UISprite background;
@@ -35,6 +35,14 @@ public class WindowPanelUnlock : MonoBehaviour {
 
     void Awake() {
         if (skillInfoScreen != null) skillInfoScreen.windowPanelUnlock = this;
+        // The top menu's tabs, in the order of PanelType, each show their panel; back to the world shows the map.
+        TopMenuButton[] tabs = { topMenu.LevelsButton, topMenu.TroopsButton, topMenu.WeaponsButton, topMenu.BuildingsButton,
+            topMenu.InventoryButton, topMenu.ShopButton, topMenu.SkillsButton };
+        for (int i = 0; i < tabs.Length; i++) {
+            PanelType panel = (PanelType)i;
+            UIEventListener.Get(tabs[i].gameObject).onClick = go => GoToPanel(panel);
+        }
+        EventDelegate.Set(topMenu.BackToWorld.onClick, () => GoToPanel(PanelType.Levels));
     }
 
     public void GoToPanel(PanelType panel) {
@@ -42,7 +50,7 @@ public class WindowPanelUnlock : MonoBehaviour {
         SetShown(unitsPanel, panel == PanelType.Units);
         SetShown(spellsPanel, panel == PanelType.Spells);
         SetShown(buildPanel, panel == PanelType.Build);
-        SetShown(heroPanel, panel == PanelType.Hero);
+        SetShown(heroPanel.gameObject, panel == PanelType.Hero);
         SetShown(shopPanel, panel == PanelType.Shop);
         if (skillInfoScreen != null) SetShown(skillInfoScreen.gameObject, panel == PanelType.Skills);
         Fill(panel);

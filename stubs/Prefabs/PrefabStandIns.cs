@@ -93,6 +93,18 @@ static class PrefabStandIns {
                 equipment.trashArtifactButton.onClick.Add(new EventDelegate(equipment, "TrashArtifact"));
                 EquipmentPlaces(go, equipment.equipmentScreenBase);
                 break;
+            // The upgrade screen's hero tab: the equipment screen between levels.
+            case "WindowPanelUnlock.heroPanel":
+                EquipmentPlaces(go, go.GetComponent<EquipmentScreenSmallUnity>().equipmentScreenBase);
+                break;
+            // The leagues popup has an icon for each league.
+            case "ui/Popup/LeaguesPopup":
+                foreach (League league in Enum.GetValues(typeof(League))) {
+                    LeagueIcon icon = go.transform.Find("Icons/" + league).GetComponent<LeagueIcon>();
+                    icon.league = league;
+                    go.GetComponent<LeaguesPopup>().leagueIcons.Add(icon);
+                }
+                break;
             case "GameGUI.IngameMenuPrefab":
                 IngameMenu menu = go.GetComponent<IngameMenu>();
                 menu.volume.onChange.Add(new EventDelegate(menu, "OnVolumeChange"));
@@ -151,12 +163,12 @@ static class PrefabStandIns {
         }
     }
 
-    // The equipment screen's places: one for each position of each slot an artifact is worn in, and one buying the
-    // backpack a place more.
+    // The equipment screen's places (each with its parts, as the icon showing its artifact): one for each position of
+    // each slot an artifact is worn in, and one buying the backpack a place more.
     static void EquipmentPlaces(GameObject screen, EquipmentBase equipment) {
         foreach (KeyValuePair<ArtifactSlot, int> slot in ArtifactsSetup.SlotCount) {
             for (int i = 0; slot.Key != ArtifactSlot.None && i < slot.Value; i++) {
-                ArtifactItemSlot place = NGUITools.AddChild<ArtifactItemSlot>(screen);
+                ArtifactItemSlot place = screen.transform.Find(slot.Key + "Place" + i).GetComponent<ArtifactItemSlot>();
                 place.artifactSlot = slot.Key;
                 place.artifactSlotPos = i;
                 equipment.equipmentSlots.Add(place);

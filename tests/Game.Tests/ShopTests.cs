@@ -2,7 +2,8 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 11 and issue 8: the shop popups over the main menu, the payment service the factory picks, the request encoding.
+// Job 11 and issue 8: the shop popups over the main menu (the ruby shop and lives from its profile), the payment service
+// the factory picks, the request encoding.
 public class ShopTests : EngineTest, IClassFixture<GameServerFixture> {
     public ShopTests(GameServerFixture server) { }
 
@@ -29,12 +30,19 @@ public class ShopTests : EngineTest, IClassFixture<GameServerFixture> {
 
     static void Click(Component c) { c.gameObject.SendMessage("OnClick"); }
 
+    // The main menu's profile, with its ruby, life, rating and sync buttons.
+    static ProfilePanel Profile() {
+        MenuTests.MenuButton("MyProfile").SendMessage("OnClick");
+        return Shown<ProfilePanel>();
+    }
+
     [Fact]
     public void RubyPackBoughtInTheShopStaysUnpaidUnlessBillingPays() {
         var service = StartWithRubies(0);
         Assert.IsType<DalderioStandalonePaymentService>(service.PaymentService);
 
-        GuiBase.OpenPaymentWindow();
+        var profile = Profile();
+        Click(profile.rubyButton);
         var shop = Shown<BuyScreenNew>();
         Assert.Equal(service.PaymentService.ListAvailableRubiesPacks().Length, shop.buyRubyButtonList.Count);
         Click(shop.buyRubyButtonList[0]);
@@ -44,9 +52,10 @@ public class ShopTests : EngineTest, IClassFixture<GameServerFixture> {
 
         var pack = service.PaymentService.ListAvailableRubiesPacks()[0];
         StandalonePaymentService.TestBillingAnswer = item => item == pack;
-        GuiBase.OpenPaymentWindow();
+        Click(profile.rubyButton);
         Click(Shown<BuyScreenNew>().buyRubyButtonList[0]);
         Assert.Equal(IntegrationService.GetItemValue(pack), service.Get(WealthType.RUBIES));
+        Assert.Equal("[ruby] " + IntegrationService.GetItemValue(pack), profile.ruby.text);
     }
 
     [Fact]
@@ -68,14 +77,15 @@ public class ShopTests : EngineTest, IClassFixture<GameServerFixture> {
         Assert.Equal(100 + 11000, Session.Save.CurrentGold);
 
         Assert.True(service.Consume(WealthType.LIVES, 2, TransactionType.SpendLife));
-        GuiBase.ShowLifeAndVipPopup();
+        var profile = Profile();
+        Click(profile.lifeButton);
         var lives = Shown<LifePopup>();
         Click(lives.LiveButton);
         Assert.Equal(RubySetup.MaxLives, service.Get(WealthType.LIVES));
         Assert.Equal(99 - 2 * RubySetup.LifeToRubyRatio, service.Get(WealthType.RUBIES));
 
         // VIP is a purchase: unpaid, it gives nothing.
-        GuiBase.ShowLifeAndVipPopup();
+        Click(profile.lifeButton);
         Click(Shown<LifePopup>().VipButton);
         EngineLoop.RunFor(1f);
         Assert.False(service.IsPremiumAccount());

@@ -110,27 +110,23 @@ public class SocialTests : EngineTest, IClassFixture<GameServerFixture> {
         Assert.Contains(bobId, profile.StatsLabel.text);
     }
 
+    // Job 14: the main menu's profile shows the player's rating; its rating button leads to the multiplayer menu, whose
+    // leagues show his league, rank and division; its sync button to the log-in form.
     [Fact]
     public void LeaguesPopupShowsMyLeagueAndDivisionAndProfileMyRating() {
-        string annId = NewId("ann");
         ServerPlayers.Other(NewId("bob"), "Bob");
-        ServerPlayers.Other(annId, "Ann");
-        var service = ServerPlayers.LogIn(annId);
-        // The menu's Multiplayer asks the player's info first.
-        PlayerInfoResponse info = null;
-        service.RequestPlayerInfo(r => info = r);
-        ServerPlayers.Until(() => info != null);
-        Assert.Equal(League.Silver, (League)info.leagueId);
+        StartTests.NewDevice();
+        ServerPlayers.Other(GlobalSetup.DeviceID, "Ann");
+        StartTests.OpenMainMenu();
+        MenuTests.ClosePopups();
+        MenuTests.MenuButton("MyProfile").SendMessage("OnClick");
+        var profile = Object.FindObjectOfType<ProfilePanel>();
+        ServerPlayers.Until(() => profile.rating.text == "[rank] 1200");
+        Assert.Equal("Ann", profile.myFriendButton.FriendFullNameLabel.text);
 
-        // The popup's prefab lists an icon for each league.
-        var prefab = Resources.Load<LeaguesPopup>("LeaguesPopup");
-        foreach (League league in System.Enum.GetValues(typeof(League))) {
-            var icon = prefab.transform.Find("Icons/" + league).GetComponent<LeagueIcon>();
-            icon.league = league;
-            prefab.leagueIcons.Add(icon);
-        }
-        GuiBase.CheckOrAddUIRoot();
-        var leagues = NGUITools.AddChild(GuiBase.PopupPanel, prefab.gameObject).GetComponent<LeaguesPopup>();
+        MenuInput.Click(profile.ratingButton.gameObject);
+        MenuInput.ClickChoice(Localization.Get("Leagues"));
+        var leagues = Object.FindObjectOfType<LeaguesPopup>();
         ServerPlayers.Until(() => leagues.playerTable.transform.childCount >= 2);
         Assert.Equal("1200", leagues.myRankLabel.text);
         Assert.Equal(Localization.Get("LeagueNameSilver"), leagues.leagueNameLabel.text);
@@ -139,11 +135,9 @@ public class SocialTests : EngineTest, IClassFixture<GameServerFixture> {
         foreach (var row in leagues.playerTable.GetComponentsInChildren<LeaguePlayerRow>()) names.Add(row.playerName.text);
         Assert.Contains("Ann", names);
         Assert.Contains("Bob", names);
-
-        var profile = NGUITools.AddChild(GuiBase.PanelCenter, Resources.Load<ProfilePanel>("ProfilePanel").gameObject).GetComponent<ProfilePanel>();
-        profile.UpdateData();
-        ServerPlayers.Until(() => profile.rating.text == "[rank] 1200");
-        Assert.Equal("Ann", profile.myFriendButton.FriendFullNameLabel.text);
+        // The profile's sync button leads to the log-in form.
+        MenuInput.Click(profile.syncButton.gameObject);
+        Assert.Equal(MainMenu.MainMenuState.Login, StartTests.MenuState());
     }
 
     [Fact]

@@ -16,21 +16,21 @@ public class UpgradeItemTests : EngineTest, IClassFixture<GameServerFixture> {
         return Session.sessionPlayer;
     }
 
-    // Job 9: the unlock window's tabs list the race's units, spells and buildings; a unit's button → its popup →
-    // upgrade for gold: the unit goes up a level, the gold is paid and the progress saved, and what it makes available
-    // shows. The skills tab's point button → the skill pick → a skill goes up for the point.
+    // Job 9: the unlock window's tabs (its top menu's buttons) list the race's units, spells and buildings; a unit's
+    // button → its popup → upgrade for gold: the unit goes up a level, the gold is paid and the progress saved, and what
+    // it makes available shows. The skills tab shows its free point button → the skill pick → a skill goes up for it.
     [Fact]
     public void UpgradeUnitForGold() {
         WindowPanelUnlock window;
         var player = Player(5000, out window);
         int gold = player.CurrentGold, cost = player.GetNextMonsterUpgradeCost(MonsterKind.RevoGirl);
         Assert.True(cost > 0);
-        window.GoToPanel(WindowPanelUnlock.PanelType.Spells);
+        MenuInput.Click(window.topMenu.WeaponsButton.gameObject);
         Assert.Equal(TiersSetup.GetSpells(Race.Human, 4), window.spellsPanel.GetComponentsInChildren<SpellUnlockButton>().Select(b => b.spellKind));
-        window.GoToPanel(WindowPanelUnlock.PanelType.Build);
+        MenuInput.Click(window.topMenu.BuildingsButton.gameObject);
         var roles = new[] { BuildingRole.WoodGenerator, BuildingRole.CrystalGenerator, BuildingRole.DefenseTower, BuildingRole.RallyPoint };
         Assert.Equal(roles.Select(r => BuildingsSetup.GetBuildingKind(Race.Human, r)), window.buildPanel.GetComponentsInChildren<BuildingUnlockButton>().Select(b => b.buildingKind));
-        window.GoToPanel(WindowPanelUnlock.PanelType.Units);
+        MenuInput.Click(window.topMenu.TroopsButton.gameObject);
         var units = window.unitsPanel.GetComponentsInChildren<UnitUnlockButton>();
         Assert.Equal(TiersSetup.GetMonsters(Race.Human, 4), units.Select(b => b.monsterKind));
         var button = units.Single(b => b.monsterKind == MonsterKind.RevoGirl);
@@ -55,7 +55,9 @@ public class UpgradeItemTests : EngineTest, IClassFixture<GameServerFixture> {
 
         // The skills tab's free point button opens the skill pick, whose skill button spends the point on its skill.
         player.SkillPoints[player.HeroMonster] = 1;
-        window.GoToPanel(WindowPanelUnlock.PanelType.Skills);
+        MenuInput.Click(window.topMenu.SkillsButton.gameObject);
+        EngineLoop.Step();
+        Assert.True(window.skillInfoScreen.SkillPointsButton.gameObject.activeInHierarchy);
         MenuInput.Click(window.skillInfoScreen.SkillPointsButton.gameObject);
         EngineLoop.RunFor(1f);
         MenuInput.Click(Object.FindObjectOfType<SkillUpgradeButton>().gameObject);
@@ -64,9 +66,10 @@ public class UpgradeItemTests : EngineTest, IClassFixture<GameServerFixture> {
     }
 
     // Job 10 (and issue 8's artifact sold and repaired through SessionPlayer): buy an artifact the unlock window's shop tab
-    // offers, equip a worn one with its menu's equip button; on a level's equipment screen, repair it for gold and sell the
-    // bought one through their menus and popups; gold, equipment and the saved progress follow. The screen also offers
-    // the backpack a place more, and throws away a found artifact that has no place.
+    // offers (it leaves the shop), equip a worn one with its menu's equip button on the hero tab; back on the map, on a
+    // level's equipment screen, repair it for gold and sell the bought one (for less than its price) through their menus
+    // and popups; gold, equipment and the saved progress follow. The screen also offers the backpack a place more, and
+    // throws away a found artifact that has no place.
     [Fact]
     public void BuyEquipRepairAndSellArtifacts() {
         WindowPanelUnlock window;
@@ -76,7 +79,7 @@ public class UpgradeItemTests : EngineTest, IClassFixture<GameServerFixture> {
         worn.Durability = 0.5f;
         Assert.True(player.CollectArtifactRaw(worn, false));
 
-        window.GoToPanel(WindowPanelUnlock.PanelType.Shop);
+        MenuInput.Click(window.topMenu.ShopButton.gameObject);
         var shopSlot = window.shopBase.shop.GetComponentsInChildren<ArtifactShopItemSlot>().First(s => s.artifactInShop != null);
         var offer = shopSlot.artifactInShop;
         MenuInput.Click(shopSlot.gameObject);
@@ -84,15 +87,20 @@ public class UpgradeItemTests : EngineTest, IClassFixture<GameServerFixture> {
         gold -= offer.GetPrice();
         Assert.Equal(gold, player.CurrentGold);
         var bought = player.GetArtifactList().Single(a => a.Serial != worn.Serial);
+        Assert.Null(shopSlot.artifactInShop);
 
-        GuiBase.ShowArtifactMenuPopup(worn);
+        MenuInput.Click(window.topMenu.InventoryButton.gameObject);
+        EngineLoop.Step();
+        MenuInput.Click(window.heroPanel.GetComponentsInChildren<ArtifactItemSlot>().Single(s => s.artifact == worn).gameObject);
         MenuInput.Click(Object.FindObjectOfType<ArtifactMenuPopup>().equipButton.gameObject);
-        Assert.True(player.IsEquipped(worn));
+        Assert.Equal(ArtifactSlot.Hand, window.heroPanel.equipmentScreenBase.equipmentSlots.Single(s => s.artifact == worn).artifactSlot);
         Assert.Equal(worn.Serial, SessionPlayer.LoadProgress().GetArtifactInSlot(ArtifactSlot.Hand, 0).Serial);
 
         // In the next level, the bottom panel's equipment screen shows the worn artifact in its place and the bought one in
         // the backpack: a click on each opens its menu, whose repair and sell buttons open their popups.
         MenuTests.ClosePopups();
+        MenuInput.Click(window.topMenu.BackToWorld.gameObject);
+        Assert.True(WorldMap.GetInstance().TopAnchor.gameObject.activeSelf);
         MenuInput.Click(MenuInput.LevelButton(3).gameObject);
         MenuInput.ClickChoice("Normal");
         RunUntil(() => The.gameLogic != null && The.gameLogic.GameStarted, 20f);
@@ -116,7 +124,7 @@ public class UpgradeItemTests : EngineTest, IClassFixture<GameServerFixture> {
         MenuInput.Click(Object.FindObjectOfType<ArtifactMenuPopup>().sellButton.gameObject);
         MenuInput.Click(((SellPopup)Object.FindObjectOfType(typeof(SellPopup))).sharpenButtonGold.gameObject);
         RunUntil(() => player.GetArtifact(bought.Serial) == null, 5);
-        gold += 250 * bought.Level; // the sell price table: 250 a level
+        gold += 250 + 50 * (bought.Level - 1); // the sell price table: 250, 50 more a level, under the shop's 1000
         Assert.Equal(gold, player.CurrentGold);
 
         var saved = SessionPlayer.LoadProgress();
