@@ -95,7 +95,9 @@ static class PrefabStandIns {
                 break;
             // The upgrade screen's hero tab: the equipment screen between levels.
             case "WindowPanelUnlock.heroPanel":
-                EquipmentPlaces(go, go.GetComponent<EquipmentScreenSmallUnity>().equipmentScreenBase);
+                EquipmentScreenSmallUnity hero = go.GetComponent<EquipmentScreenSmallUnity>();
+                hero.trashArtifactButton.onClick.Add(new EventDelegate(hero, "TrashArtifact"));
+                EquipmentPlaces(go, hero.equipmentScreenBase);
                 break;
             // The leagues popup has an icon for each league.
             case "ui/Popup/LeaguesPopup":
