@@ -65,8 +65,9 @@ public class SpellContainer {
         }
         allSpells.Add(spell);
         spell.ManualStart(this, player, caster, animator);
-        if (Listener != null) {
-            Listener.SpellAdded(spell);
+        var listener = Listener;
+        if (listener != null) {
+            listener.SpellAdded(spell);
         }
     }
 
@@ -317,8 +318,9 @@ public class SpellContainer {
         if (spell != null) {
             queue.RemoveAll(s => s == spell);
             Object.Destroy(spell.gameObject);
-            if (Listener != null) {
-                Listener.SpellRemoved(spell);
+            var listener = Listener;
+            if (listener != null) {
+                listener.SpellRemoved(spell);
             }
         }
     }

@@ -189,8 +189,6 @@ public class BattleTests : EngineTest, IClassFixture<GameServerFixture> {
         Assert.Equal(local.Hero.attackable.config.MaxEnergy, local.Hero.attackable.Energy, 2);
     }
 
-    static void Click(Component c) { c.gameObject.SendMessage("OnClick"); }
-
     static string WoodCounter() {
         var counter = Object.FindObjectsOfType(typeof(ResourcesListenerXml)).Cast<ResourcesListenerXml>().Single(c => c.ListenerResourceType == ResourceType.Wood);
         return counter.transform.Find("Label").GetComponent<XmlLabel>().text;
@@ -203,9 +201,9 @@ public class BattleTests : EngineTest, IClassFixture<GameServerFixture> {
         Assert.Equal(local.Resources[ResourceType.Wood].ToString(), WoodCounter());
     }
 
-    // Job 6 through the HUD, as a player plays a skirmish from the start (the computer's AI taken off): the wood counter follows the stock. With no stock, a unit's
-    // research, a building's upgrade and the tier are refused and the free slot's build button queues its building,
-    // which the stock then builds. With stock, the unit's button researches the unit and then spawns it, the building's
+    // Job 6 through the HUD, as a player plays a skirmish from the start (the computer's AI taken off): the wood
+    // counter follows the stock. With no stock, a unit's research, a building's upgrade and the tier are refused and
+    // the free slot's build button queues its building, which the stock then builds. With stock, the unit's button researches the unit and then spawns it, the building's
     // button upgrades it, the tier button and then its key research the next tiers, and the slot's destroy button with
     // its confirmation frees the slot, whose build button comes back in the row.
     [Fact]
@@ -220,10 +218,10 @@ public class BattleTests : EngineTest, IClassFixture<GameServerFixture> {
         var panel = The.gameLogic.gui.smallBuildPanels.First(p => p.BuildingSpawn.building == null && p.smallBuildButtons.Count > 0);
         var slot = panel.BuildingSpawn;
         SetStock(local, 0);
-        Click(unit);
-        Click(tier);
-        Click(hud.buttonBuild);
-        Click(panel.smallBuildButtons[0]);
+        MenuInput.Click(unit.gameObject);
+        MenuInput.Click(tier.gameObject);
+        MenuInput.Click(hud.buttonBuild.gameObject);
+        MenuInput.Click(panel.smallBuildButtons[0].gameObject);
         EngineLoop.RunFrames(1);
         Assert.False(local.IsMonsterResearching(unit.monsterKind));
         Assert.Equal(Building.State.Working, local.Main.state);
@@ -231,29 +229,29 @@ public class BattleTests : EngineTest, IClassFixture<GameServerFixture> {
 
         SetStock(local, 5000);
         Assert.Equal(Building.State.Construction, slot.building.state);
-        Click(unit);
+        MenuInput.Click(unit.gameObject);
         RunUntil(() => local.IsMonsterResearched(unit.monsterKind), 60f);
-        Click(unit);
+        MenuInput.Click(unit.gameObject);
         RunUntil(() => The.gameLogic.FindAnyMonster(local.player, unit.monsterKind) != null, 30f);
 
         RunUntil(() => slot.building.state == Building.State.Working, 30f);
         var upgrade = The.gameLogic.gui.smallUpgradeButtons.Single(b => b.buildingSpawn == slot);
         SetStock(local, 0);
-        Click(upgrade);
+        MenuInput.Click(upgrade.gameObject);
         Assert.Equal(Building.State.Working, slot.building.state);
         SetStock(local, 5000);
-        Click(upgrade);
+        MenuInput.Click(upgrade.gameObject);
         RunUntil(() => slot.building.state == Building.State.Working && slot.building.level == 2, 60f);
 
-        Click(tier);
+        MenuInput.Click(tier.gameObject);
         RunUntil(() => local.GetCurrentTier() == 2, 60f);
         EngineLoop.Press(KeyCode.PageUp);
         EngineLoop.RunFrames(1);
         Assert.Equal(Building.State.Upgrading, local.Main.state);
 
-        Click(hud.buttonBuild);
-        Click(panel.destroyButton);
-        Click(Object.FindObjectOfType<DestroyConfirmPopup>().DestroyButton);
+        MenuInput.Click(hud.buttonBuild.gameObject);
+        MenuInput.Click(panel.destroyButton.gameObject);
+        MenuInput.Click(Object.FindObjectOfType<DestroyConfirmPopup>().DestroyButton.gameObject);
         EngineLoop.RunFrames(2);
         Assert.Null(slot.building);
         Assert.Single(The.gameLogic.gui.smallUpgradeButtons, b => b.buildingSpawn == slot && b.building == null);
