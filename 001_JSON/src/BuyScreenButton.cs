@@ -14,11 +14,6 @@ public class BuyScreenButton : MonoBehaviour {
     ItemType item;
     Action<ItemType> action;
 
-    // The shop fades each pack in as a panel of its own.
-    void Awake() {
-        if (GetComponent<UIPanel>() == null) gameObject.AddComponent<UIPanel>();
-    }
-
     /// <summary>
     /// Fills the button for pack item, number index of count; minValuePerPrice is the worst
     /// rubies-per-price of all packs. Packs stack downwards from the top of the list.

@@ -16,15 +16,6 @@ public class DailyBonusPopup : IngamePopup
 
     private BonusResponse bonus;
 
-    protected override void ManualAwake()
-    {
-        // Without a prefab to bring them, the day slots are made here: one a day of the chained bonus.
-        while (Days.Count < ((ChainedBonus)BonusSetup.GetBonus(BonusKind.ChainedBonus)).days)
-        {
-            Days.Add(NGUITools.AddChild(gameObject).AddComponent<TextureStates>());
-        }
-    }
-
     public void Share()
     {
         ShareAction(false);

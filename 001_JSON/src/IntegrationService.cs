@@ -1082,15 +1082,6 @@ public class IntegrationService : SingletonScript, PlayerWealth, IntegrationCall
 
         Debug.Log("MergeDialog show");
 
-        // Without a prefab to bring them, the dialog's two buttons are made here, each with its label.
-        foreach (string name in new[] { "Button1", "Button2" })
-        {
-            if (MergeDialog.transform.FindChild(name) != null) continue;
-            GameObject button = NGUITools.AddChild(MergeDialog);
-            button.name = name;
-            NGUITools.AddChild(button).AddComponent<UILabel>().name = "Label";
-        }
-
         Transform popup = NGUITools.AddChild(GuiBase.PanelCenter, MergeDialog).transform;
         popup.localPosition = new Vector3(0, 0, -100f);
         popup.FindChild("Button1").FindChild("Label").GetComponent<UILabel>().text = localProgress.GetNiceDescription(SessionPlayer.GetDescriptionFromText(localDescr));

@@ -3,7 +3,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The small building button drawn with uGUI: icon, level text, health and progress bars, and a
-/// frame that lights up when the upgrade is affordable. Missing parts are made in code.
+/// frame that lights up when the upgrade is affordable.
 /// </summary>
 public class SmallUpgradeButtonUnity : SmallUpgradeButtonVirtual {
     public Image icon;
@@ -13,21 +13,6 @@ public class SmallUpgradeButtonUnity : SmallUpgradeButtonVirtual {
     public Text levelLabel;
 
     static readonly Color HighlightColor = new Color(1f, 0.85f, 0.2f);
-
-    protected new void Awake() {
-        base.Awake();
-        if (icon == null) icon = Part<Image>("Icon");
-        if (cooldown == null) cooldown = Part<Image>("Cooldown");
-        if (health == null) health = Part<Image>("Health");
-        if (frame == null) frame = Part<Image>("Frame");
-        if (levelLabel == null) levelLabel = Part<Text>("Level");
-    }
-
-    T Part<T>(string partName) where T : Component {
-        GameObject go = new GameObject(partName);
-        go.transform.SetParent(transform, false);
-        return go.AddComponent<T>();
-    }
 
     protected override void ShowIcon(string spriteName) {
         UnityUIUtils.SetSpriteName(icon, spriteName);

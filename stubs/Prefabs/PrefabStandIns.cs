@@ -90,14 +90,12 @@ static class PrefabStandIns {
                 break;
             case "BottomPanel.equipmentScreenPrefab":
                 EquipmentScreenSmall equipment = go.GetComponent<EquipmentScreenSmall>();
-                equipment.trashArtifactButton.onClick.Add(new EventDelegate(equipment, "TrashArtifact"));
-                EquipmentPlaces(go, equipment.equipmentScreenBase);
+                EquipmentScreen(go, equipment.equipmentScreenBase, equipment.collectArtifactButton, equipment.trashArtifactButton);
                 break;
             // The upgrade screen's hero tab: the equipment screen between levels.
             case "WindowPanelUnlock.heroPanel":
                 EquipmentScreenSmallUnity hero = go.GetComponent<EquipmentScreenSmallUnity>();
-                hero.trashArtifactButton.onClick.Add(new EventDelegate(hero, "TrashArtifact"));
-                EquipmentPlaces(go, hero.equipmentScreenBase);
+                EquipmentScreen(go, hero.equipmentScreenBase, hero.collectArtifactButton, hero.trashArtifactButton);
                 break;
             // The leagues popup has an icon for each league.
             case "ui/Popup/LeaguesPopup":
@@ -121,17 +119,40 @@ static class PrefabStandIns {
                 Buttons(go, "SendReport", "CopyUid");
                 break;
             case "ui/Popup/CreateMultiplayerGamePopup":
-                Buttons(go, "GoToGameList");
+                Buttons(go, "GoToGameList", "Play");
+                break;
+            case "ui/Popup/QuickPlayPopup":
+            case "ui/Popup/SkirmishPopup":
+                Buttons(go, "Play");
+                break;
+            case "ui/Popup/ConnectIpPopup":
+                ConnectIpPopup connect = go.GetComponent<ConnectIpPopup>();
+                connect.playButton.onClick.Add(new EventDelegate(connect, "Play"));
+                break;
+            // The activate button, and the input's Enter.
+            case "ui/Popup/GiftCardPopup":
+                GiftCardPopup card = go.GetComponent<GiftCardPopup>();
+                Buttons(go, "ActivateGiftCard");
+                card.message.onSubmit.Add(new EventDelegate(card, "ActivateGiftCard"));
+                break;
+            // The mass gift's friend rows: a check box each, ticked for a gift.
+            case "InviteFriendsPopup.extistingFriendButtonPrefab":
+                go.AddComponent<UIToggle>().onChange.Add(new EventDelegate(go.GetComponent<FriendButton>(), "OnCheck"));
                 break;
             case "ui/Popup/GameListPopup":
                 Buttons(go, "GoToCreateGame");
                 break;
+            // Its share button, and a slot for each day of the chained bonus.
             case "ui/Popup/DailyBonusPopup":
                 DailyBonusPopup bonus = go.GetComponent<DailyBonusPopup>();
                 bonus.ShareButtons.GetComponent<UIButton>().onClick.Add(new EventDelegate(bonus, "Share"));
+                for (int i = 0; i < ((ChainedBonus)BonusSetup.GetBonus(BonusKind.ChainedBonus)).days; i++) {
+                    bonus.Days.Add(go.transform.Find("Day" + i).GetComponent<TextureStates>());
+                }
                 break;
-            // Each new item shows on a panel of its own.
+            // Each new item, and each ruby pack of the shop, shows on a panel of its own.
             case "NewItemsPopup.newItemPrefab":
+            case "BuyScreenNew.ButtonPrefab":
                 go.AddComponent<UIPanel>();
                 break;
             case "Cinematic.dialogCloudCinematicPrefab":
@@ -149,6 +170,12 @@ static class PrefabStandIns {
                     go.GetComponent<BuyGoldBigScreenNew>().buyGold.Add(go.transform.Find("BuyGoldButton" + i).GetComponent<BuyGoldButton>());
                 }
                 break;
+            // Countdowns write their time on the label of their own object.
+            case "ProfilePanel.lifeTimer":
+            case "ResourcesListenerSmall.labelCountdown":
+            case "NewItemKind.timer":
+                go.AddComponent<UILabel>();
+                break;
             case "GuiBasePrefabs.floatingTextPrefab":
             case "GuiBasePrefabs.floatingTextRedPrefab":
             case "GuiBasePrefabs.floatingTextPurplePrefab":
@@ -165,9 +192,12 @@ static class PrefabStandIns {
         }
     }
 
-    // The equipment screen's places (each with its parts, as the icon showing its artifact): one for each position of
-    // each slot an artifact is worn in, and one buying the backpack a place more.
-    static void EquipmentPlaces(GameObject screen, EquipmentBase equipment) {
+    // The equipment screen's buttons collecting or throwing away a found artifact, and its places (each with its parts,
+    // as the icon showing its artifact): one for each position of each slot an artifact is worn in, and one buying the
+    // backpack a place more.
+    static void EquipmentScreen(GameObject screen, EquipmentBase equipment, UIButton collect, UIButton trash) {
+        collect.onClick.Add(new EventDelegate(screen.GetComponent<IngamePopup>(), "CollectArtifact"));
+        trash.onClick.Add(new EventDelegate(screen.GetComponent<IngamePopup>(), "TrashArtifact"));
         foreach (KeyValuePair<ArtifactSlot, int> slot in ArtifactsSetup.SlotCount) {
             for (int i = 0; slot.Key != ArtifactSlot.None && i < slot.Value; i++) {
                 ArtifactItemSlot place = screen.transform.Find(slot.Key + "Place" + i).GetComponent<ArtifactItemSlot>();

@@ -57,7 +57,7 @@ namespace UnityEngine {
             Resources.ResetCache();
             Application.loadedLevelNameValue = "";
             GUI.EndPass();
-            Input.pressed = KeyCode.None;
+            Input.pressed = Input.released = KeyCode.None;
         }
 
         // A player's input to the immediate-mode GUI in the next frame: a click on the control showing this text, and
@@ -66,7 +66,7 @@ namespace UnityEngine {
 
         public static void Type(params string[] texts) { foreach (string t in texts) GUI.typed.Enqueue(t); }
 
-        // A key a player presses in the next frame.
+        // A key a player presses in the next frame (and releases in the one after).
         public static void Press(KeyCode key) { Input.pressed = key; }
 
         // The start calls this for the scene scripts it creates: each serialized reference still null gets a blank placeholder.
@@ -103,6 +103,7 @@ namespace UnityEngine {
             RunDestroyQueue();
             CallAll("OnGUI");
             GUI.EndPass();
+            Input.released = Input.pressed;
             Input.pressed = KeyCode.None;
             ResumeCoroutines(typeof(WaitForEndOfFrame));
             RunDestroyQueue();

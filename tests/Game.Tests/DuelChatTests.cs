@@ -105,6 +105,10 @@ public class DuelChatTests : EngineTest, IClassFixture<GameServerFixture> {
         ServerPlayers.Until(() => chat.textList.textLabel.text.Length > 0);
         string room = Localization.language, me = Session.IntegrationService.GetMyInfo().name;
         Assert.Contains("\"text\":\"" + me + "\",\"time\"", ServerPlayers.PostText(new GetChatRequest(0, room), bob));
+        // Enter, released, selects the input for typing.
+        EngineLoop.Press(KeyCode.Return);
+        EngineLoop.RunFrames(2);
+        Assert.True(input.isSelected);
         input.value = "hello";
         input.Submit();
         Assert.Equal(string.Empty, input.value);

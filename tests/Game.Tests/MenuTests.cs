@@ -111,7 +111,10 @@ public class MenuTests : EngineTest, IClassFixture<GameServerFixture> {
         menu.genericVolume.value = 0.5f;
         Assert.Equal(0.25f, UIUtils.GetMusicVolume());
         Assert.Equal(0.5f, UIUtils.GetSoundsVolume());
-        foreach (var toggle in new[] { menu.AutoDetectCheckbox, menu.FullscreenCheckbox, menu.ShortcutsCheckbox }) toggle.value = !toggle.value;
+        var toggles = new[] { menu.AutoDetectCheckbox, menu.FullscreenCheckbox, menu.ShortcutsCheckbox };
+        var values = toggles.Select(t => !t.value).ToList();
+        foreach (var toggle in toggles) MenuInput.Click(toggle.gameObject);
+        Assert.Equal(values, toggles.Select(t => t.value));
         Assert.Equal(menu.AutoDetectCheckbox.value, QualityDetection.IsAutotuneQuality());
         Assert.Equal(menu.FullscreenCheckbox.value, Screen.fullScreen);
         Assert.Equal(menu.ShortcutsCheckbox.value, GuiBase.ShowShortcuts);

@@ -24,10 +24,10 @@ public class MultiplayerTests : EngineTest, IClassFixture<GameServerFixture> {
         OpenMenu(args[1]);
         if (args[0] == "create") {
             ClickChoice("CreateGame");
-            UnityEngine.Object.FindObjectOfType<CreateMultiplayerGamePopup>().Play(); // as its Play button calls it
+            ClickButton<CreateMultiplayerGamePopup>("Play");
         } else {
             ClickChoice("QuickPlay");
-            UnityEngine.Object.FindObjectOfType<QuickPlayPopup>().Play();
+            ClickButton<QuickPlayPopup>("Play");
         }
         Console.WriteLine("PEER listening " + Network.isServer);
         Console.Out.Flush();
@@ -126,7 +126,7 @@ public class MultiplayerTests : EngineTest, IClassFixture<GameServerFixture> {
             var popup = UnityEngine.Object.FindObjectOfType<ConnectIpPopup>();
             popup.serverIp.input.value = "127.0.0.1";
             popup.serverPort.input.value = port.ToString();
-            popup.Play(); // as its Play button calls it
+            MenuInput.Click(popup.playButton.gameObject);
         }, () => LevelStarted() && Mains() == 2);
         Assert.Equal("Network2", The.Players.Local.player.ToString());
         Assert.Equal("PEER level " + Application.loadedLevelName + " started True mains 2", peer);
@@ -161,7 +161,7 @@ public class MultiplayerTests : EngineTest, IClassFixture<GameServerFixture> {
             popup = UnityEngine.Object.FindObjectOfType<ConnectIpPopup>();
             popup.serverIp.input.value = "127.0.0.1";
             popup.serverPort.input.value = port.ToString();
-            popup.Play();
+            MenuInput.Click(popup.playButton.gameObject);
         }, () => popup.playButton.isEnabled, "2");
         Assert.Contains("started False", peer);
         Assert.True(The.gameLogic == null);
@@ -176,7 +176,7 @@ public class MultiplayerTests : EngineTest, IClassFixture<GameServerFixture> {
         string peer = PlayAgainst("quick", port => {
             Multiplayer.ServerPort = GameServerFixture.FreePort();
             ClickChoice("QuickPlay");
-            UnityEngine.Object.FindObjectOfType<QuickPlayPopup>().Play(); // as its Play button calls it
+            ClickButton<QuickPlayPopup>("Play");
         }, () => LevelStarted() && Mains() == 2);
         Assert.Equal("PEER level " + Application.loadedLevelName + " started True mains 2", peer);
         Assert.StartsWith("skirmish", Application.loadedLevelName);

@@ -77,7 +77,18 @@ public class ShopTests : EngineTest, IClassFixture<GameServerFixture> {
         Assert.Equal(100 + 11000, Session.Save.CurrentGold);
 
         Assert.True(service.Consume(WealthType.LIVES, 2, TransactionType.SpendLife));
-        var profile = Profile();
+        // Under the most lives, the profile counts down to the next, and logs no warning or error.
+        var log = new System.IO.StringWriter();
+        var console = System.Console.Out;
+        System.Console.SetOut(log);
+        ProfilePanel profile;
+        try {
+            profile = Profile();
+        } finally {
+            System.Console.SetOut(console);
+        }
+        Assert.DoesNotMatch("Warning|Error|Exception", log.ToString());
+        Assert.Matches(@"^\d+:\d\d", profile.lifeTimer.GetComponent<UILabel>().text);
         Click(profile.lifeButton);
         var lives = Shown<LifePopup>();
         Click(lives.LiveButton);

@@ -17,7 +17,7 @@ public class SkirmishEndlessTests : EngineTest, IClassFixture<GameServerFixture>
         MenuTests.MenuButton("Skirmish").SendMessage("OnClick");
         var popup = Object.FindObjectOfType<SkirmishPopup>();
         choose(popup);
-        popup.SendMessage("Play"); // as the Play button's message calls it
+        MenuInput.Click(popup.transform.Find("Play").gameObject);
         RunUntil(() => Application.loadedLevelName == "skirmish1" && The.gameLogic != null && The.gameLogic.GameStarted, 20f, true);
     }
 

@@ -152,10 +152,11 @@ public class SocialTests : EngineTest, IClassFixture<GameServerFixture> {
         GuiBase.SendMassGift();
         var invite = Object.FindObjectOfType<InviteFriendsPopup>();
         EngineLoop.Step();
+        // Carl's row unticked: the gift goes to Bob alone.
+        MenuInput.Click(invite.GetComponentsInChildren<FriendButton>().Single(b => b.friendInfo.uid == carlId).gameObject);
         invite.sendGiftsButton.gameObject.SendMessage("OnClick");
-        foreach (string token in new[] { bob, carl }) {
-            ServerPlayers.Until(() => ServerPlayers.PostText(new PingRequest(), token).Contains(annId));
-        }
+        ServerPlayers.Until(() => ServerPlayers.PostText(new PingRequest(), bob).Contains(annId));
+        Assert.DoesNotContain(annId, ServerPlayers.PostText(new PingRequest(), carl));
         Assert.NotNull(Object.FindObjectOfType<MultipleGiftSentPopup>());
 
         // A second gift within the interval is not sent, not even after logging in again.

@@ -68,8 +68,8 @@ public class UpgradeItemTests : EngineTest, IClassFixture<GameServerFixture> {
     // Job 10 (and issue 8's artifact sold and repaired through SessionPlayer): buy an artifact the unlock window's shop tab
     // offers (it leaves the shop), equip a worn one with its menu's equip button on the hero tab; back on the map, on a
     // level's equipment screen, repair it for gold and sell the bought one (for less than its price) through their menus
-    // and popups; gold, equipment and the saved progress follow. The screen also offers the backpack a place more, and
-    // throws away a found artifact that has no place.
+    // and popups; gold, equipment and the saved progress follow. The screen also offers the backpack a place more, throws
+    // away a found artifact that has no place and collects one that has.
     [Fact]
     public void BuyEquipRepairAndSellArtifacts() {
         WindowPanelUnlock window;
@@ -143,6 +143,13 @@ public class UpgradeItemTests : EngineTest, IClassFixture<GameServerFixture> {
         MenuInput.Click(screen.trashArtifactButton.gameObject);
         MenuInput.Click(Object.FindObjectOfType<ConfirmPopup>().ConfirmButton.gameObject);
         Assert.False(screen.trashArtifactButton.isEnabled);
+        // The next one, once the backpack has a place again, its collect button takes.
+        var found = player.CreateArtifact(ArtifactKind.PlatinumReactionCatalyst, 1);
+        player.CollectArtifact(found, ArtifactCollectType.Found);
+        EngineLoop.RunFor(1f);
+        player.DestroyArtifact(player.GetArtifactInSlot(ArtifactSlot.None, 0));
+        MenuInput.Click(screen.collectArtifactButton.gameObject);
+        Assert.NotNull(player.GetArtifact(found.Serial));
     }
 
     // Job 10's drops: an artifact a unit drops is picked up as a new artifact of the player's (its own serial, in the

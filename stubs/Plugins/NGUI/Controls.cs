@@ -156,6 +156,11 @@ public class UIToggle : UIWidgetContainer {
             try { EventDelegate.Execute(onChange); } finally { current = before; }
         }
     }
+
+    // A click flips the value.
+    void OnClick() {
+        if (enabled) value = !value;
+    }
 }
 
 public class UIProgressBar : UIWidgetContainer {
