@@ -160,11 +160,15 @@ public static class GuiBase {
     #region Short-cuts, language and duel notices
 
     /// <summary>
-    /// The key hints show the current key bindings and the ShowShortcuts choice.
+    /// The key hints of the scene, those hidden too, show the current key bindings and the
+    /// ShowShortcuts choice; each keeps its own wish to show (a locked button's hint stays hidden).
     /// </summary>
     public static void SyncShortCuts() {
-        foreach (ShortCutObject shortCut in UnityEngine.Object.FindObjectsOfType(typeof(ShortCutObject))) {
-            shortCut.Sync(true);
+        foreach (Transform root in UnityEngine.Object.FindObjectsOfType(typeof(Transform))) {
+            if (root.parent != null) continue;
+            foreach (ShortCutObject shortCut in root.GetComponentsInChildren<ShortCutObject>(true)) {
+                shortCut.Sync();
+            }
         }
     }
 

@@ -55,6 +55,8 @@ public static class Music
             Object.DontDestroyOnLoad(holder);
             source = holder.AddComponent<AudioSource>();
             source.playOnAwake = false;
+            // The listener's volume is the effects' (sound) setting; the music has its own.
+            source.ignoreListenerVolume = true;
         }
         return source;
     }

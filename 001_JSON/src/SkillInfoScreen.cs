@@ -10,13 +10,12 @@ public class SkillInfoScreen : MonoBehaviour
 {
 	internal void RefreshSkillPoints()
 	{
-		// With no points the button is hidden; before Start sets the player it is left as it is.
-		// This method only hides it.
+		// With no player or no points the button is hidden. This method only hides it.
 		if (this.currentPlayer != null && this.currentPlayer.CurrentSkillPoints > 0)
 		{
 			this.SkillPointsText.text = Utils.GetUnits(this.currentPlayer.CurrentSkillPoints, "FreeSkillPoints", "[00ff00]{0}[-] {1}");
 		}
-		else if (this.currentPlayer != null)
+		else
 		{
 			NGUITools.SetActive(this.SkillPointsButton.gameObject, false);
 		}

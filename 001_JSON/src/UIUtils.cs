@@ -13,7 +13,8 @@ public static class UIUtils {
         Disabled,
     }
 
-    // Volumes are kept in PlayerPrefs as thousandths.
+    // Volumes are kept in PlayerPrefs as thousandths. While muted, a slider shows 0 and setting
+    // that leaves the stored volume as it was.
     const string MusicVolumeKey = "MusicVolume";
     const string SoundsVolumeKey = "SoundsVolume";
     const string MusicMutedKey = "MusicMuted";
@@ -137,6 +138,7 @@ public static class UIUtils {
     }
 
     public static void SetMusicVolume(float volume) {
+        if (IsMusicMuted() && volume == 0f) return;
         PlayerPrefs.SetInt(MusicVolumeKey, Mathf.RoundToInt(Mathf.Clamp01(volume) * 1000f));
         Music.SetVolume(GetMusicVolume());
     }
@@ -150,8 +152,9 @@ public static class UIUtils {
     }
 
     public static void SetSoundsVolume(float volume) {
+        if (IsSoundMuted() && volume == 0f) return;
         PlayerPrefs.SetInt(SoundsVolumeKey, Mathf.RoundToInt(Mathf.Clamp01(volume) * 1000f));
-        NGUITools.soundVolume = GetSoundsVolume();
+        AudioListener.volume = NGUITools.soundVolume = GetSoundsVolume();
     }
 
     public static bool IsMusicMuted() {
@@ -169,6 +172,6 @@ public static class UIUtils {
 
     public static void ToggleSound() {
         PlayerPrefs.SetInt(SoundMutedKey, IsSoundMuted() ? 0 : 1);
-        NGUITools.soundVolume = GetSoundsVolume();
+        AudioListener.volume = NGUITools.soundVolume = GetSoundsVolume();
     }
 }

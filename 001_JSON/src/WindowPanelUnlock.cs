@@ -32,6 +32,8 @@ public class WindowPanelUnlock : MonoBehaviour {
 
     PanelType currentPanel = PanelType.Levels;
     readonly HashSet<PanelType> filled = new HashSet<PanelType>();
+    // The skills screen's Start takes its player and shows its points; it is refreshed only once shown before.
+    bool skillsShown;
 
     void Awake() {
         if (skillInfoScreen != null) skillInfoScreen.windowPanelUnlock = this;
@@ -55,15 +57,23 @@ public class WindowPanelUnlock : MonoBehaviour {
         if (skillInfoScreen != null) SetShown(skillInfoScreen.gameObject, panel == PanelType.Skills);
         Fill(panel);
         if (background != null) NGUITools.SetActive(background.gameObject, panel != PanelType.Levels);
-        if (topMenu != null) topMenu.ActivateMenu(panel);
+        topMenu.ActivateMenu(panel);
+        // The map shows the settings button, the other tabs the way back to it.
+        if (panel == PanelType.Levels) topMenu.HideBackToWorld();
+        else topMenu.ShowBackToWorld();
 
         // The map and its overlay show only on the Levels tab.
         if (WorldMap.GetInstance() != null) {
             if (panel == PanelType.Levels) WorldMap.GetInstance().FadeIn();
             else WorldMap.GetInstance().FadeOut();
         }
-        if (panel == PanelType.Skills) RefreshSkillPoints();
         NotifyResources();
+        skillsShown |= panel == PanelType.Skills;
+    }
+
+    void Update() {
+        // Escape goes back to the map, or on it opens the settings, unless a popup takes it.
+        if (Utils.BackButtonWasPressed() && !IngamePopup.PopupsShown()) topMenu.onEscape();
     }
 
     static void SetShown(GameObject panel, bool shown) {
@@ -133,7 +143,7 @@ public class WindowPanelUnlock : MonoBehaviour {
         if (topMenu != null && topMenu.freeSkillPoints != null) {
             topMenu.freeSkillPoints.text = player.CurrentSkillPoints.ToString();
         }
-        if (skillInfoScreen != null && currentPanel == PanelType.Skills) skillInfoScreen.RefreshSkillPoints();
+        if (skillInfoScreen != null && currentPanel == PanelType.Skills && skillsShown) skillInfoScreen.RefreshSkillPoints();
     }
 
     /// <summary>

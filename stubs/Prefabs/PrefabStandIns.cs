@@ -108,14 +108,15 @@ static class PrefabStandIns {
                 }
                 break;
             case "GameGUI.IngameMenuPrefab":
-                IngameMenu menu = go.GetComponent<IngameMenu>();
-                menu.volume.onChange.Add(new EventDelegate(menu, "OnVolumeChange"));
-                menu.genericVolume.onChange.Add(new EventDelegate(menu, "OnGenericVolumeChange"));
-                menu.Quality.onChange.Add(new EventDelegate(menu, "OnQualityChange"));
-                menu.AutoDetectCheckbox.onChange.Add(new EventDelegate(menu, "ToggleAutoDetect"));
-                menu.FullscreenCheckbox.onChange.Add(new EventDelegate(menu, "ToggoleFullscreen"));
-                menu.ShortcutsCheckbox.onChange.Add(new EventDelegate(menu, "ToggleShortcuts"));
-                Buttons(go, "RestartGame", "QuitToMainMenu", "QuitGame", "OpenControlSettings");
+                SettingsMenu(go.GetComponent<IngameMenu>(), "RestartGame", "QuitGame");
+                break;
+            // The upgrade screen's settings buttons open its settings menu, which has no level to restart or lose.
+            case "WindowPanelUnlock.topMenu":
+                TopMenu top = go.GetComponent<TopMenu>();
+                IngameMenu settings = SettingsMenu(go.transform.Find("IngameMenu").GetComponent<IngameMenu>());
+                settings.gameObject.SetActive(false);
+                top.SettingTop.onClick.Add(new EventDelegate(settings, "StartAnimation"));
+                top.SettingsButton.onClick.Add(new EventDelegate(settings, "StartAnimation"));
                 break;
             case "ui/Popup/ReportBugPopup":
                 Buttons(go, "SendReport", "CopyUid");
@@ -156,6 +157,19 @@ static class PrefabStandIns {
                 go.AddComponent<AccumulatedNumber>();
                 break;
         }
+    }
+
+    // The in-battle menu's sliders, toggles and buttons (those given beside its own) calling its handlers.
+    static IngameMenu SettingsMenu(IngameMenu menu, params string[] buttons) {
+        menu.volume.onChange.Add(new EventDelegate(menu, "OnVolumeChange"));
+        menu.genericVolume.onChange.Add(new EventDelegate(menu, "OnGenericVolumeChange"));
+        menu.Quality.onChange.Add(new EventDelegate(menu, "OnQualityChange"));
+        menu.AutoDetectCheckbox.onChange.Add(new EventDelegate(menu, "ToggleAutoDetect"));
+        menu.FullscreenCheckbox.onChange.Add(new EventDelegate(menu, "ToggoleFullscreen"));
+        menu.ShortcutsCheckbox.onChange.Add(new EventDelegate(menu, "ToggleShortcuts"));
+        Buttons(menu.gameObject, "QuitToMainMenu", "OpenControlSettings");
+        Buttons(menu.gameObject, buttons);
+        return menu;
     }
 
     // Buttons of a popup that its script has no field for, each named after the handler it calls.

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's Input (not the engine): no keyboard, mouse or touch reaches the program, so every
-// key and button answers "not pressed", but for the key a test presses with EngineLoop.Press: down in the next frame.
+// key and button answers "not pressed", but for the key a test presses with EngineLoop.Press: down (and held) in the
+// next frame.
 namespace UnityEngine {
     public enum KeyCode {
         None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
@@ -18,7 +19,7 @@ namespace UnityEngine {
         public static bool anyKey { get { return false; } }
         public static Vector3 mousePosition { get { return Vector3.zero; } }
         public static int touchCount { get { return 0; } }
-        public static bool GetKey(KeyCode key) { return false; }
+        public static bool GetKey(KeyCode key) { return GetKeyDown(key); }
         internal static KeyCode pressed;
         public static bool GetKeyDown(KeyCode key) { return key != KeyCode.None && key == pressed; }
         public static bool GetKeyUp(KeyCode key) { return false; }

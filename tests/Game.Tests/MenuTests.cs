@@ -96,25 +96,34 @@ public class MenuTests : EngineTest, IClassFixture<GameServerFixture> {
     // The in-battle menu of a level's HUD: the bottom panel's config button opens it; its sliders set the music's and
     // the sounds' volumes, its toggles the quality's detection, full screen and the key hints, and closing it applies the
     // quality its slider picked. Its buttons show the keys, ask before quitting (declined here), lose the level to
-    // restart it, and go to the main menu.
+    // restart it, and go to the main menu. Opened while muted, it keeps the stored volume, which the bottom panel's sound
+    // button brings back to the listener (the music ignores the listener); the key hints come back with their toggle.
     [Fact]
     public void InBattleMenuOpensFromTheBottomPanelAndAppliesTheQualityOnClose() {
-        BattleTests.StartSkirmish(false);
+        BattleTests.StartSkirmish(false, player => cInput.SetKey("BuildingMode", "B")); // as the main menu binds it
         var menu = The.gameLogic.gui.ingameMenu;
-        var config = Object.FindObjectOfType<BottomPanel>().ConfigButton.gameObject;
+        var hud = Object.FindObjectOfType<BottomPanel>();
+        var config = hud.ConfigButton.gameObject;
         QualityDetection.SetQuality(Quality.High, false);
 
+        MenuInput.Click(hud.SoundOnOffButton.gameObject);
+        Assert.Equal(0f, AudioListener.volume);
         config.SendMessage("OnClick");
         EngineLoop.RunFor(1f);
         Assert.True(menu.IsActive());
+        MenuInput.Click(hud.SoundOnOffButton.gameObject);
+        Assert.Equal(1f, AudioListener.volume);
         menu.volume.value = 0.25f;
         menu.genericVolume.value = 0.5f;
         Assert.Equal(0.25f, UIUtils.GetMusicVolume());
-        Assert.Equal(0.5f, UIUtils.GetSoundsVolume());
+        Assert.Equal(0.5f, AudioListener.volume);
+        Assert.True(GameObject.Find("Music").GetComponent<AudioSource>().ignoreListenerVolume);
         foreach (var toggle in new[] { menu.AutoDetectCheckbox, menu.FullscreenCheckbox, menu.ShortcutsCheckbox }) toggle.value = !toggle.value;
         Assert.Equal(menu.AutoDetectCheckbox.value, QualityDetection.IsAutotuneQuality());
         Assert.Equal(menu.FullscreenCheckbox.value, Screen.fullScreen);
         Assert.Equal(menu.ShortcutsCheckbox.value, GuiBase.ShowShortcuts);
+        menu.ShortcutsCheckbox.value = true;
+        Assert.True(hud.BuildShortCutPanel.gameObject.activeSelf);
         menu.Quality.value = 0f;
         Assert.Equal(Quality.High, QualityDetection.GetQualityLevel());
         config.SendMessage("OnClick");

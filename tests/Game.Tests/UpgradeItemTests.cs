@@ -19,6 +19,8 @@ public class UpgradeItemTests : EngineTest, IClassFixture<GameServerFixture> {
     // Job 9: the unlock window's tabs (its top menu's buttons) list the race's units, spells and buildings; a unit's
     // button → its popup → upgrade for gold: the unit goes up a level, the gold is paid and the progress saved, and what
     // it makes available shows. The skills tab shows its free point button → the skill pick → a skill goes up for it.
+    // Escape leads back to the map, where the settings button shows instead; there Escape opens the settings menu,
+    // whose main-menu button saves and leaves.
     [Fact]
     public void UpgradeUnitForGold() {
         WindowPanelUnlock window;
@@ -63,6 +65,19 @@ public class UpgradeItemTests : EngineTest, IClassFixture<GameServerFixture> {
         MenuInput.Click(Object.FindObjectOfType<SkillUpgradeButton>().gameObject);
         Assert.Equal(0, player.CurrentSkillPoints);
         Assert.Equal(1, player.CurrentHeroSkillLevel.Values.Sum(l => (int)l));
+
+        MenuTests.ClosePopups();
+        EngineLoop.Press(KeyCode.Escape);
+        EngineLoop.RunFrames(2);
+        Assert.True(window.topMenu.SettingTop.gameObject.activeSelf && !window.topMenu.BackToWorld.gameObject.activeSelf);
+        EngineLoop.Press(KeyCode.Escape);
+        EngineLoop.Step();
+        var settings = window.topMenu.GetComponentInChildren<IngameMenu>();
+        Assert.True(settings.IsActive());
+        MenuInput.Click(settings.transform.Find("QuitToMainMenu").gameObject);
+        MenuInput.Click(Object.FindObjectOfType<ConfirmPopup>().ConfirmButton.gameObject);
+        EngineLoop.Step();
+        Assert.Equal("MainMenu", Application.loadedLevelName);
     }
 
     // Job 10 (and issue 8's artifact sold and repaired through SessionPlayer): buy an artifact the unlock window's shop tab
