@@ -712,15 +712,35 @@ public static class GuiBase {
         SpecialOfferPopup popup = CreatePopup<SpecialOfferPopup>();
         popup.SetOffer(new OfferSetup.Offer { OfferKind = OfferSetup.OfferKind.Artifact, ArtifactKind = item.ArtifactKind, ArtifactLevel = item.Level });
         popup.SetArtifact(item);
+        // After the buy button's own Buy: bought (the popup closed), the offer leaves the shop.
         UIEventListener.Get(popup.BuyButton).onClick = go => {
-            popup.Buy();
-            // Bought (the popup closed): the offer leaves the shop.
             if (!popup.IsActive()) {
                 slot.shopBase.RemoveFromShop(item);
                 slot.SetArtifactInShop(null);
             }
         };
         popup.StartAnimation();
+    }
+
+    /// <summary>
+    /// The first offer of the event that the save has not shown yet, and of its race where the
+    /// offer has one, shows; it is marked shown and saved. Without a save nothing shows.
+    /// </summary>
+    public static void ShowSpecialOffer(OfferEvent offerEvent) {
+        SessionPlayer player = Session.LoadSave();
+        if (player == null) return;
+        foreach (OfferId id in OfferSetup.EventOffers[offerEvent]) {
+            OfferSetup.Offer offer;
+            if (player.ShowedOffer(offerEvent, id) || !OfferSetup.Offers.TryGetValue(id, out offer)) continue;
+            if (offer.Race != Race.None && offer.Race != Race.Neutral && offer.Race != player.Race) continue;
+            SpecialOfferPopup popup = CreatePopup<SpecialOfferPopup>();
+            popup.currentPlayer = player;
+            popup.SetOffer(offer);
+            popup.StartAnimation();
+            player.SetOfferShown(offerEvent, id);
+            Session.SoftSave();
+            return;
+        }
     }
 
     public static void OpenRepairPopup(Artifact artifact, Action onRepairSuccess, Action onClose) {

@@ -1177,6 +1177,7 @@ public class MainMenu : Script, IntegrationCallback
             ShowFriendsPanel();
             Session.IntegrationService.ShowGiftsAndBonusesPopup(null);
             Session.LoadSave(false);
+            GuiBase.AddPopupQueue(() => GuiBase.ShowSpecialOffer(OfferEvent.GameStart));
 
             if (!string.IsNullOrEmpty(Session.IntegrationService.LoginData.message))
             {

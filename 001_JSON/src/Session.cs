@@ -281,6 +281,7 @@ internal static class Session
 									SdUtils.ResetTimeScale();
 									CheckLivesAndLoadCurrentGameLevel();
 								}, "Lose screen: " + GameType + ":" + finishState);
+							GuiBase.ShowSpecialOffer(OfferEvent.LevelLose);
 						}
 						break;
 				}

@@ -130,6 +130,10 @@ static class PrefabStandIns {
                 DailyBonusPopup bonus = go.GetComponent<DailyBonusPopup>();
                 bonus.ShareButtons.GetComponent<UIButton>().onClick.Add(new EventDelegate(bonus, "Share"));
                 break;
+            case "ui/Popup/SpecialOfferPopup":
+                SpecialOfferPopup offer = go.GetComponent<SpecialOfferPopup>();
+                offer.BuyButton.GetComponent<UIButton>().onClick.Add(new EventDelegate(offer, "Buy"));
+                break;
             // Each new item shows on a panel of its own.
             case "NewItemsPopup.newItemPrefab":
                 go.AddComponent<UIPanel>();

@@ -97,22 +97,46 @@ public class ShopTests : EngineTest, IClassFixture<GameServerFixture> {
         Assert.Equal(RubySetup.MaxLives, service.Get(WealthType.LIVES));
     }
 
+    // Issue 31: a new player's lost level offers gold, bought with rubies or, without them, in the ruby shop; the next
+    // start offers the premium account, and the start after it (the premium offer shown once) the next offer.
     [Fact]
-    public void SpecialOfferOfAGoldPackTakesItsRubies() {
-        var service = StartWithRubies(30);
-        var item = new ArtifactInShop { ArtifactKind = ArtifactsSetup.Artifacts.Keys.First(), Config = ArtifactsSetup.Artifacts.Values.First() };
-        GuiBase.ShowArtifactBuyPopup(item, null, ArtifactSlot.None, 0);
+    public void SpecialOffersAfterALostLevelAndAtTheStartShowOnce() {
+        MenuTests.OpenMainMenu();
+        MenuTests.ClosePopups();
+        var service = Session.IntegrationService;
+        service.Add(WealthType.RUBIES, 30, TransactionType.BonusIncome);
+        MenuInput.PlayLevels();
+        MenuTests.MenuButton("Singleplayer").SendMessage("OnClick");
+        MenuInput.Click(MenuInput.CampaignSlot(Campaign.HumanCampaign));
+        RunUntil(() => The.gameLogic != null && The.gameLogic.GameStarted, 20f);
+        Session.FinishLevel(FinishState.Lose);
+
         var offer = Shown<SpecialOfferPopup>();
-        offer.SetOffer(new OfferSetup.Offer { OfferKind = OfferSetup.OfferKind.Gold, GoldPack = GoldPack.Pack25 });
         Click(offer.BuyButton.transform);
         EngineLoop.RunFor(1f);
         Assert.Equal(5, service.Get(WealthType.RUBIES));
         Assert.Equal(2500, Session.Save.CurrentGold);
-
         // Too few rubies for the next: the ruby shop opens instead.
         Click(offer.BuyButton.transform);
         Assert.Equal(2500, Session.Save.CurrentGold);
         Assert.NotNull(Shown<BuyScreenNew>());
+
+        AccountTests.Restart();
+        StartTests.OpenMainMenu();
+        Assert.Equal(Localization.Get("premium_account"), Offered().Header.text);
+        AccountTests.Restart();
+        StartTests.OpenMainMenu();
+        Assert.Equal(Localization.Get("Hammer"), Offered().Header.text);
+    }
+
+    // The special offer of the main menu's start, once the popups before it are closed as a player closes them.
+    static SpecialOfferPopup Offered() {
+        RunUntil(() => {
+            foreach (IngamePopup popup in Object.FindObjectsOfType(typeof(IngamePopup))) if (!(popup is SpecialOfferPopup)) popup.Close();
+            EngineLoop.RunFor(0.5f);
+            return Object.FindObjectsOfType(typeof(SpecialOfferPopup)).Cast<SpecialOfferPopup>().Any(p => p.IsActive());
+        });
+        return Shown<SpecialOfferPopup>();
     }
 
     [Fact]
