@@ -151,6 +151,10 @@ static class PrefabStandIns {
                     bonus.Days.Add(go.transform.Find("Day" + i).GetComponent<TextureStates>());
                 }
                 break;
+            case "ui/Popup/SpecialOfferPopup":
+                SpecialOfferPopup offer = go.GetComponent<SpecialOfferPopup>();
+                offer.BuyButton.GetComponent<UIButton>().onClick.Add(new EventDelegate(offer, "Buy"));
+                break;
             // Each new item, and each ruby pack of the shop, shows on a panel of its own.
             case "NewItemsPopup.newItemPrefab":
             case "BuyScreenNew.ButtonPrefab":
