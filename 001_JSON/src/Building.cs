@@ -185,12 +185,23 @@ public class Building : Script {
         if (!IsAllowedToUpgrade() || !attackable.player.Consume(GetIngameUpgradeCost())) {
             return false;
         }
+        if (NetworkLogic.IsNetworkGame()) {
+            GetComponent<NetworkView>().RPC("StartUpgradeRPC", RPCMode.Others);
+        }
+        StartUpgradeRPC();
+        return true;
+    }
+
+    /// <summary>
+    /// The upgrade runs on every peer; each finishes it when its timer ends.
+    /// </summary>
+    [RPC]
+    private void StartUpgradeRPC() {
         SetState(State.Upgrading);
         upgradeProcess = new Timer(levelConfig.UpgradeTime);
         if (listener != null) {
             listener.OnUpgradeStart();
         }
-        return true;
     }
 
     private void FinishUpgrade() {

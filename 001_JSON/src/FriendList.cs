@@ -29,6 +29,13 @@ public class FriendList : MonoBehaviour {
         maximizedPosition = transform.localPosition;
     }
 
+    /// <summary>
+    /// A panel made after the friends arrived (back in the menu) shows them at once.
+    /// </summary>
+    void Start() {
+        if (Session.IntegrationServiceExists() && Session.IntegrationService.GetFriendsCount() > 0) EnableFriends();
+    }
+
     void OnDestroy() {
         if (instance == this) instance = null;
     }

@@ -114,6 +114,14 @@ public class NetworkLogic : MonoBehaviour
     }
 
     /// <summary>
+    /// The ping loop ends with the level it reads the players of.
+    /// </summary>
+    private void OnDestroy()
+    {
+        Ping.StopSendRequests();
+    }
+
+    /// <summary>
     /// On the server: once every side of the game is ready, the game starts on both peers.
     /// </summary>
     public void CheckReady()

@@ -318,6 +318,8 @@ public class SpellContainer {
         if (spell != null) {
             queue.RemoveAll(s => s == spell);
             Object.Destroy(spell.gameObject);
+            // Destroyed only at the frame's end, the spell tells its button nothing more.
+            spell.listener = null;
             var listener = Listener;
             if (listener != null) {
                 listener.SpellRemoved(spell);

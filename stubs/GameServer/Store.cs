@@ -166,7 +166,8 @@ public class Store {
                 var invite = Duels.LastOrDefault(d => d.ToUid == p.Uid && d.State == "INVITED");
                 return invite == null ? new { _t = "DuelInvite" } : new { _t = "DuelInvite", uid = invite.FromUid, ip = invite.Ip, protocolVersion = invite.Protocol };
             case "integration/duel/accept": return MoveDuel(p, false, "ACCEPTED", (int)L(q, "protocol"), "INVITED");
-            case "integration/duel/deny": return MoveDuel(p, false, "DENIED", 0, "INVITED");
+            // A deny ends the player's duel in play (a race pick's Decline), else the invitation he was sent.
+            case "integration/duel/deny": return Duels.Any(d => InPlay(d, p)) ? MoveDuel(p, null, "DENIED", 0, "ACCEPTED", "STARTED") : MoveDuel(p, false, "DENIED", 0, "INVITED");
             case "integration/duel/start": return StartDuel(p);
             case "integration/duel/finish": return MoveDuel(p, null, "FINISHED", 0, "ACCEPTED", "STARTED");
             case "integration/duel/cancel": return MoveDuel(p, true, "CANCELLED", 0, "INVITED", "ACCEPTED");
@@ -329,13 +330,14 @@ public class Store {
     }
 
     // Ping: gifts sent to this player since the last ping, and a DuelCommand when a duel invitation waits or the
-    // inviter's duel was accepted (with both pending, the acceptance comes with the next ping).
+    // inviter's duel was accepted, whether or not the invited has asked for its game yet (with both pending, the
+    // acceptance comes with the next ping).
     object Ping(Player p) {
         var gifts = p.PendingGifts.Select(g => new { _t = "GiftResponse", sender = g.Sender, uid = g.Uid, type = g.Type }).ToList();
         p.PendingGifts.Clear();
         var duel = Duels.LastOrDefault(d => d.ToUid == p.Uid && d.State == "INVITED" && !d.Notified);
         if (duel != null) duel.Notified = true;
-        var accepted = Duels.LastOrDefault(d => d.FromId == p.Id && d.State == "ACCEPTED" && !d.AcceptNotified);
+        var accepted = Duels.LastOrDefault(d => d.FromId == p.Id && InPlay(d, p) && !d.AcceptNotified);
         if (accepted != null && duel == null) accepted.AcceptNotified = true;
         return new { _t = "P", gifts = gifts.Count > 0 ? gifts : null,
             command = duel != null || accepted != null ? new { _t = "DuelCommand", accepted = duel == null } : null };
@@ -413,9 +415,12 @@ public class Store {
         return new { state = next };
     }
 
+    // A duel of this player's that was accepted, its game asked for or not.
+    static bool InPlay(Duel d, Player p) => (d.State == "ACCEPTED" || d.State == "STARTED") && (d.FromId == p.Id || d.ToUid == p.Uid);
+
     // Both sides of an accepted duel get its game, which the inviter hosts.
     object StartDuel(Player p) {
-        var duel = Duels.LastOrDefault(d => (d.State == "ACCEPTED" || d.State == "STARTED") && (d.FromId == p.Id || d.ToUid == p.Uid));
+        var duel = Duels.LastOrDefault(d => InPlay(d, p));
         var opponent = duel == null ? null : duel.FromId == p.Id ? ByUid(duel.ToUid) : ById(duel.FromId);
         if (duel == null || opponent == null) return Err("NoDuel", "no duel to start");
         if (duel.GameId == null) {

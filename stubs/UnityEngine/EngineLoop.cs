@@ -106,6 +106,7 @@ namespace UnityEngine {
             Input.pressed = KeyCode.None;
             ResumeCoroutines(typeof(WaitForEndOfFrame));
             RunDestroyQueue();
+            NetworkTransport.Flush();
             if (QuitRequested && !quitHandled) {
                 quitHandled = true;
                 foreach (MonoBehaviour b in behaviours.ToArray()) if (!b.destroyed && b.awoken) ScriptMessages.Call(b, "OnApplicationQuit");

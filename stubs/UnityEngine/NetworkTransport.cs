@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's legacy networking (not the engine): the link between copies of the program on this
 // machine. TCP over loopback with length-prefixed messages; socket threads only queue, and Pump (run by the engine
 // loop's frame, on the main thread) dispatches the network messages to the scripts and the RPCs to the NetworkViews.
+// The RPCs a frame sends to a peer go at the frame's end as one message, so the peer handles them in one frame.
 // Players: the server is 0, clients 1, 2, ...; -1 when not connected.
 using System;
 using System.Collections.Concurrent;
@@ -15,7 +16,7 @@ using System.Threading;
 namespace UnityEngine {
     internal static class NetworkTransport {
         internal enum Role { None, Server, Connecting, Client }
-        const byte Welcome = 1, Refuse = 2, Rpc = 3, Bye = 4;
+        const byte Welcome = 1, Refuse = 2, Rpc = 3, Bye = 4, Batch = 5;
         const int ToPlayer = -1;      // the "mode" of an RPC sent to one player
         const int OwnerShift = 22;    // allocated view ids: (owner + 1) << OwnerShift | counter; scene view ids are < 0
         const float HoldSeconds = 10f; // an RPC for a view not (yet) here waits this long, e.g. while a level loads
@@ -26,6 +27,7 @@ namespace UnityEngine {
             internal int index;
             internal bool closed;
             internal readonly object writeLock = new object();
+            internal readonly MemoryStream pending = new MemoryStream();
         }
         sealed class Held { internal Peer from; internal byte[] data; internal float until; }
 
@@ -145,6 +147,7 @@ namespace UnityEngine {
         // ---- closing ----
         internal static void Disconnect() {
             if (role == Role.None) return;
+            Flush();
             bool wasConnected = role != Role.Connecting;
             foreach (Peer p in clients) { Write(p, Msg(Bye, null)); Close(p); }
             if (server != null) { Write(server, Msg(Bye, null)); Close(server); }
@@ -157,6 +160,7 @@ namespace UnityEngine {
             Peer p = role == Role.Server ? clients.Find(c => c.index == index) : (index == 0 ? server : null);
             if (p == null) return;
             if (role == Role.Client) { Disconnect(); return; }
+            Flush();
             if (notify) Write(p, Msg(Bye, null));
             Close(p);
             if (clients.Remove(p)) Later(session, () => Broadcast("OnPlayerDisconnected", new NetworkPlayer(p.index)));
@@ -259,10 +263,19 @@ namespace UnityEngine {
                     if (!Invoke(h.from, h.data, expired) && !expired) held.Add(h);
                 }
             }
-            for (int n = inbox.Count; n > 0; n--) {
-                Action a;
-                if (!inbox.TryDequeue(out a)) break;
+            Action a;
+            while (inbox.TryDequeue(out a)) {
                 try { a(); } catch (Exception e) { Debug.LogException(e); }
+            }
+        }
+
+        // The engine loop calls this at the end of a frame: the frame's RPCs to each peer go as one message.
+        internal static void Flush() {
+            foreach (Peer p in role == Role.Client ? new[] { server } : clients.ToArray()) {
+                if (p == null || p.pending.Length == 0) continue;
+                byte[] rpcs = p.pending.ToArray();
+                p.pending.SetLength(0);
+                Write(p, Msg(Batch, w => w.Write(rpcs)));
             }
         }
 
@@ -310,6 +323,11 @@ namespace UnityEngine {
                 case Rpc:
                     Route(p, data);
                     break;
+                case Batch:
+                    for (int at = 1; at < data.Length; at += 4 + BitConverter.ToInt32(data, at)) {
+                        Receive(p, new ArraySegment<byte>(data, at + 4, BitConverter.ToInt32(data, at)).ToArray());
+                    }
+                    break;
             }
         }
 
@@ -339,10 +357,10 @@ namespace UnityEngine {
             if (role == Role.Server) {
                 if (mode == (int)RPCMode.AllBuffered || mode == (int)RPCMode.OthersBuffered) buffered.Add(new KeyValuePair<int, byte[]>(0, msg));
                 foreach (Peer p in clients.ToArray()) {
-                    if (mode == ToPlayer ? p.index == target : mode != (int)RPCMode.Server) Write(p, msg);
+                    if (mode == ToPlayer ? p.index == target : mode != (int)RPCMode.Server) p.pending.Write(msg, 0, msg.Length);
                 }
             } else if (role == Role.Client && !(mode == ToPlayer && target == playerIndex)) {
-                Write(server, msg);
+                server.pending.Write(msg, 0, msg.Length);
             }
             if (self) Invoke(null, msg, true);
         }

@@ -1,9 +1,12 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
 public class DuelChatTests : EngineTest, IClassFixture<GameServerFixture> {
-    public DuelChatTests(GameServerFixture server) { }
+    readonly GameServerFixture server;
+
+    public DuelChatTests(GameServerFixture server) { this.server = server; }
 
     static string NewId(string name) { return name + "-" + System.Guid.NewGuid().ToString("N"); }
 
@@ -23,7 +26,7 @@ public class DuelChatTests : EngineTest, IClassFixture<GameServerFixture> {
     }
 
     // Opens the duel notice of the small menu once it shows, and accepts or declines the invitation.
-    static DuelRequestPopup Answer(LanguageSelectorSmall menu, bool accept) {
+    internal static DuelRequestPopup Answer(LanguageSelectorSmall menu, bool accept) {
         ServerPlayers.Until(() => menu.duelInvitationWaitingButton.gameObject.activeSelf, 60);
         menu.duelInvitationWaitingButton.gameObject.SendMessage("OnClick");
         var request = Object.FindObjectOfType<DuelRequestPopup>();
@@ -64,32 +67,42 @@ public class DuelChatTests : EngineTest, IClassFixture<GameServerFixture> {
         var multiplayer = The.Multiplayer;
         Answer(menu, true);
 
-        // Accepting opens the race pick of the duel's game, which Bob, who challenged, hosts; Ann joins it.
+        // Accepting opens the race pick of the duel's game, which Bob, who challenged, hosts; its decline ends the duel
+        // for both, and Bob has no game left to ask for.
         ServerPlayers.Until(() => Object.FindObjectOfType<DuelPickRacePopup>() != null);
         var pick = Object.FindObjectOfType<DuelPickRacePopup>();
         Assert.Equal("Bob", pick.enemyFriendButton.FriendFullNameLabel.text);
-        var bobGame = ServerPlayers.Post(new DuelStart(), bob);
-        Assert.True(bobGame.GetBoolean("isHost"));
-        pick.transform.Find("StartGameNature").gameObject.SendMessage("OnClick");
-        Assert.Equal(bobGame.GetString("gameId"), multiplayer.gameId);
-        Assert.Equal(GameType.Network, Session.GameType);
-        // Once Ann has finished it, Bob has no duel left to finish; her race pick's decline button closes it.
-        service.FinishMultiplayerGame(true);
-        ServerPlayers.Until(() => ServerPlayers.PostText(new DuelFinish(), bob).Contains("NoDuel"));
+        Assert.True(ServerPlayers.Post(new DuelStart(), bob).GetBoolean("isHost"));
         pick.DeclineDuelButton.gameObject.SendMessage("OnClick");
         RunUntil(() => pick == null, 5);
+        ServerPlayers.Until(() => ServerPlayers.PostText(new DuelStart(), bob).Contains("NoDuel"));
 
-        // When Bob accepts Ann's challenge, her ping starts her side as the host.
-        GuiBase.CreateDuelPopup(service.GetFriendInfo(bobId), null);
-        ServerPlayers.Until(() => Invitation(bob) == annId);
-        ServerPlayers.Post(new DuelAccept(GlobalSetup.NetworkProtocolVersion), bob);
-        ServerPlayers.Until(() => Object.FindObjectOfType<DuelPickRacePopup>() != null, 60);
-        Assert.False(menu.duelWaitingButton.gameObject.activeSelf);
-        Multiplayer.ServerPort = GameServerFixture.FreePort();
-        Object.FindObjectOfType<DuelPickRacePopup>().transform.Find("StartGameHuman").gameObject.SendMessage("OnClick");
-        Assert.True(Network.isServer);
-        Assert.Equal(ServerPlayers.Post(new DuelStart(), bob).GetString("gameId"), multiplayer.gameId);
-        Network.Disconnect();
+        // Bob's own program (this test assembly's entry) accepts Ann's challenge from its menu and asks for the game at
+        // once; her ping opens her race pick all the same, as the host, and both programs play the duel.
+        ServerPlayers.Post(new SyncFriendsRequest(new List<SyncFriend> { new SyncFriend(annId, "Ann", null, null) }), bob);
+        MultiplayerTests.NetworkScenes(server.Url);
+        var lines = new List<string>();
+        var peer = MultiplayerTests.StartPeer(lines, "duel", server.Url, "0", bobId);
+        try {
+            GuiBase.CreateDuelPopup(service.GetFriendInfo(bobId), null);
+            ServerPlayers.Until(() => Object.FindObjectOfType<DuelPickRacePopup>() != null, 60);
+            Assert.False(menu.duelWaitingButton.gameObject.activeSelf);
+            Multiplayer.ServerPort = GameServerFixture.FreePort();
+            Object.FindObjectOfType<DuelPickRacePopup>().transform.Find("StartGameHuman").gameObject.SendMessage("OnClick");
+            Assert.True(Network.isServer);
+            Assert.Equal(ServerPlayers.Post(new DuelStart(), bob).GetString("gameId"), multiplayer.gameId);
+            RunUntil(() => MultiplayerTests.LevelStarted() && MultiplayerTests.Mains() == 2, 60f, true);
+            RunUntil(() => MultiplayerTests.Said(lines, "PEER level"), 20f, true);
+            Assert.Contains("started True mains 2", lines.Last());
+        } finally {
+            if (!peer.HasExited) peer.Kill();
+        }
+        // Bob's program has left, its side with it: Ann has won, which finishes the duel for both; back in the main menu
+        // (the statistics' button) her friend list shows Bob.
+        ServerPlayers.Until(() => The.gameLogic.GameEnded, 60);
+        ServerPlayers.Until(() => ServerPlayers.PostText(new DuelStart(), bob).Contains("NoDuel"));
+        MenuInput.ClickChoice(Localization.Get("MainMenu"));
+        ServerPlayers.Until(() => FriendList.GetInstance() != null && FriendList.GetInstance().GetComponentInChildren<FriendButton>() != null);
     }
 
     [Fact]

@@ -14,17 +14,24 @@ public class MultiplayerTests : EngineTest, IClassFixture<GameServerFixture> {
     public MultiplayerTests(GameServerFixture server) { this.server = server; }
 
     // The other program: `Game.Tests.dll create|quick <game server url> <port> [protocol]` creates a game from the
-    // menu's "Create game" popup on that port, or asks for one from the "Quick play" popup.
+    // menu's "Create game" popup on that port, or asks for one from the "Quick play" popup; `duel <url> <port> <device
+    // id>` logs in as that device and accepts the duel its menu tells of, and its race pick joins the duel's game.
     public static int Main(string[] args) {
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N")));
         GlobalSetup.LobbyServersUrl = args[1] + "/lobbies";
         GlobalSetup.LobbyServerAddressPayments = GlobalSetup.LobbyServerAddress = args[1] + "/rest/";
         Multiplayer.ServerPort = int.Parse(args[2]);
-        if (args.Length > 3) GlobalSetup.NetworkProtocolVersion = int.Parse(args[3]);
+        bool duel = args[0] == "duel";
+        if (duel) PlayerPrefs.SetString("DeviceID", args[3]);
+        else if (args.Length > 3) GlobalSetup.NetworkProtocolVersion = int.Parse(args[3]);
         OpenMenu(args[1]);
         if (args[0] == "create") {
             ClickChoice("CreateGame");
             UnityEngine.Object.FindObjectOfType<CreateMultiplayerGamePopup>().Play(); // as its Play button calls it
+        } else if (duel) {
+            DuelChatTests.Answer(UnityEngine.Object.FindObjectOfType<LanguageSelectorSmall>(), true);
+            RunUntil(() => UnityEngine.Object.FindObjectOfType<DuelPickRacePopup>() != null, 20f, true);
+            ClickButton<DuelPickRacePopup>("StartGameHuman");
         } else {
             ClickChoice("QuickPlay");
             UnityEngine.Object.FindObjectOfType<QuickPlayPopup>().Play();
@@ -32,26 +39,32 @@ public class MultiplayerTests : EngineTest, IClassFixture<GameServerFixture> {
         Console.WriteLine("PEER listening " + Network.isServer);
         Console.Out.Flush();
         try {
-            RunUntil(LevelStarted, args.Length > 3 ? 8f : 40f, true);
+            RunUntil(LevelStarted, args.Length > 3 && !duel ? 8f : 40f, true);
         } catch (Exception e) {
             Console.WriteLine("PEER failed " + e.Message);
         }
-        if (LevelStarted()) EngineLoop.RunFor(2f, true);
+        if (LevelStarted()) {
+            // This side researches the next tier (its main building's upgrade), which the other program sees.
+            The.Players.Local.Increase(The.Players.Local.GetNextTierResearchCost());
+            MenuInput.Click(GameUIPanel.GetTierButton().gameObject);
+            EngineLoop.RunFor(2f, true);
+        }
         Console.WriteLine("PEER level " + Application.loadedLevelName + " started " + LevelStarted() + " mains " + Mains());
         return 0;
     }
 
-    static bool LevelStarted() {
+    internal static bool LevelStarted() {
         return The.gameLogic != null && The.gameLogic.GameStarted;
     }
 
     // The sides whose main building stands in this program's battle (each program makes its own side's).
-    static int Mains() {
+    internal static int Mains() {
         return The.Players == null ? 0 : The.Players.players.Values.Count(p => p.Main != null);
     }
 
-    // The main menu scene, a level scene with what it holds (the test builds the map), the versus screen with its parts.
-    static void OpenMenu(string serverUrl) {
+    // A level scene with what it holds (the test builds the map), the other scenes as the start opens them; the master
+    // server (which the menu's Multiplayer sets) is the game server's, which keeps one on each of its addresses.
+    internal static void NetworkScenes(string serverUrl) {
         EngineLoop.SceneLoader = scene => {
             if (scene.StartsWith("skirmish")) {
                 // A network map's nodes and the units' and buildings' prefabs hold a NetworkView.
@@ -61,8 +74,13 @@ public class MultiplayerTests : EngineTest, IClassFixture<GameServerFixture> {
             }
             Scenes.Open(scene);
         };
+        MasterServer.port = new Uri(serverUrl).Port;
+    }
+
+    // The main menu scene, and its multiplayer menu.
+    static void OpenMenu(string serverUrl) {
         Scenes.Open("MainMenu");
-        MasterServer.port = new Uri(serverUrl).Port; // the game server keeps the master server on each of its addresses
+        NetworkScenes(serverUrl);
         RunUntil(() => MenuTests.MenuButton("Multiplayer") != null, 20f, true);
         MenuTests.MenuButton("Multiplayer").SendMessage("OnClick");
     }
@@ -81,7 +99,7 @@ public class MultiplayerTests : EngineTest, IClassFixture<GameServerFixture> {
     }
 
     // Starts the other program; answers its marked lines as they come.
-    static Process StartPeer(List<string> lines, params string[] args) {
+    internal static Process StartPeer(List<string> lines, params string[] args) {
         var start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Game.Tests.dll") + "\" " + string.Join(" ", args)) {
             RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false,
         };
@@ -93,7 +111,7 @@ public class MultiplayerTests : EngineTest, IClassFixture<GameServerFixture> {
         return process;
     }
 
-    static bool Said(List<string> lines, string prefix) {
+    internal static bool Said(List<string> lines, string prefix) {
         lock (lines) return lines.Any(l => l.StartsWith(prefix));
     }
 
@@ -118,7 +136,8 @@ public class MultiplayerTests : EngineTest, IClassFixture<GameServerFixture> {
 
     // One program creates a game; this one connects to it by IP from the menu's "Connect by IP" popup. The
     // handshake (ReceiveClientInfoRPC, ReceiveLevelRPC) gives both the same level, both load it, the client tells
-    // it is ready (OnClientReady) and the server starts the game on both sides.
+    // it is ready (OnClientReady) and the server starts the game on both sides. The other side's tier research
+    // shows here, and ends in its next tier.
     [Fact]
     public void CreatedGameIsJoinedByIpAndBothProgramsStartTheSameLevel() {
         string peer = PlayAgainst("create", port => {
@@ -127,10 +146,11 @@ public class MultiplayerTests : EngineTest, IClassFixture<GameServerFixture> {
             popup.serverIp.input.value = "127.0.0.1";
             popup.serverPort.input.value = port.ToString();
             popup.Play(); // as its Play button calls it
-        }, () => LevelStarted() && Mains() == 2);
+        }, () => LevelStarted() && Mains() == 2 && The.Players.Network1.Main.state == Building.State.Upgrading);
         Assert.Equal("Network2", The.Players.Local.player.ToString());
         Assert.Equal("PEER level " + Application.loadedLevelName + " started True mains 2", peer);
         Assert.StartsWith("skirmish", Application.loadedLevelName);
+        RunUntil(() => The.Players.Network1.GetCurrentTier() == 2);
     }
 
     // The created game is registered with the master server (the game-server stand-in); this program finds it in
