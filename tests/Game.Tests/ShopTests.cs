@@ -120,7 +120,10 @@ public class ShopTests : EngineTest, IClassFixture<GameServerFixture> {
         MenuTests.MenuButton("Singleplayer").SendMessage("OnClick");
         MenuInput.Click(MenuInput.CampaignSlot(Campaign.HumanCampaign));
         RunUntil(() => The.gameLogic != null && The.gameLogic.GameStarted, 20f);
-        Session.FinishLevel(FinishState.Lose);
+        // The in-battle menu's restart loses the level.
+        Object.FindObjectOfType<BottomPanel>().ConfigButton.gameObject.SendMessage("OnClick");
+        EngineLoop.RunFor(1f);
+        MenuInput.Click(The.gameLogic.gui.ingameMenu.transform.Find("RestartGame").gameObject);
 
         var offer = Shown<SpecialOfferPopup>();
         Click(offer.BuyButton.transform);
