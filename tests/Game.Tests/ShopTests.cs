@@ -78,16 +78,8 @@ public class ShopTests : EngineTest, IClassFixture<GameServerFixture> {
 
         Assert.True(service.Consume(WealthType.LIVES, 2, TransactionType.SpendLife));
         // Under the most lives, the profile counts down to the next, and logs no warning or error.
-        var log = new System.IO.StringWriter();
-        var console = System.Console.Out;
-        System.Console.SetOut(log);
-        ProfilePanel profile;
-        try {
-            profile = Profile();
-        } finally {
-            System.Console.SetOut(console);
-        }
-        Assert.DoesNotMatch("Warning|Error|Exception", log.ToString());
+        ProfilePanel profile = null;
+        Assert.DoesNotMatch("Warning|Error|Exception", Output(() => profile = Profile()));
         Assert.Matches(@"^\d+:\d\d", profile.lifeTimer.GetComponent<UILabel>().text);
         Click(profile.lifeButton);
         var lives = Shown<LifePopup>();

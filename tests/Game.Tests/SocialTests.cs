@@ -180,16 +180,9 @@ public class SocialTests : EngineTest, IClassFixture<GameServerFixture> {
         var service = StartTests.OpenMainMenu();
         // The share button of the day's bonus popup: the share dialog opens on the partner's page, the popup closes.
         var bonus = Object.FindObjectOfType<DailyBonusPopup>();
-        var output = new System.IO.StringWriter();
-        var console = System.Console.Out;
-        System.Console.SetOut(output);
-        try {
-            bonus.ShareButtons.SendMessage("OnClick");
-        } finally {
-            System.Console.SetOut(console);
-        }
-        Assert.Contains("OpenUrl http://www.facebook.com/sharer.php?", output.ToString());
-        Assert.Contains(WWW.EscapeURL(service.GetPartnerUrl()), output.ToString());
+        string output = Output(() => bonus.ShareButtons.SendMessage("OnClick"));
+        Assert.Contains("OpenUrl http://www.facebook.com/sharer.php?", output);
+        Assert.Contains(WWW.EscapeURL(service.GetPartnerUrl()), output);
         Assert.False(bonus.IsActive());
 
         // The menu's social log-in button opens its popup (for a player who has played: has a save).

@@ -44,6 +44,19 @@ public abstract class EngineTest : IDisposable {
         EngineLoop.Reset();
     }
 
+    // What the action writes to the console (the engine's log among it).
+    internal static string Output(Action action) {
+        var output = new StringWriter();
+        var console = Console.Out;
+        Console.SetOut(output);
+        try {
+            action();
+        } finally {
+            Console.SetOut(console);
+        }
+        return output.ToString();
+    }
+
     // Runs frames (of game time, or real time) until the condition holds, or fails after the given seconds of the clock.
     internal static void RunUntil(Func<bool> condition, float seconds = 30f, bool realTime = false) {
         var watch = Stopwatch.StartNew();
