@@ -17,7 +17,7 @@ public static class Scenes {
         { "Logo", "LogoScene+ScreenManager, CustomLocalization" },
         { "Loader", "LoaderUI, DownloadingLabel:UILabel" },
         { "LoaderNoComix", "LoaderUI, DownloadingLabel:UILabel" },
-        { "MainMenu", "CustomLocalization, IntegrationService, MainMenu+ScreenManager+AudioSource, AdditiveLoader:AdditiveLoader, NetworkView+Multiplayer, NetworkView+Ping, CommonScript" },
+        { "MainMenu", "AudioListenerFollower, CustomLocalization, IntegrationService, MainMenu+ScreenManager+AudioSource, AdditiveLoader:AdditiveLoader, NetworkView+Multiplayer, NetworkView+Ping, CommonScript" },
         { "MainMenuAdditive", "" },
         { "Loading", "Loading" },
         { "LoadingVersus", "LoadingVersus" },

@@ -91,11 +91,17 @@ static class PrefabStandIns {
             case "BottomPanel.equipmentScreenPrefab":
                 EquipmentScreenSmall equipment = go.GetComponent<EquipmentScreenSmall>();
                 EquipmentScreen(go, equipment.equipmentScreenBase, equipment.collectArtifactButton, equipment.trashArtifactButton);
+                FoundArtifactPanel(equipment.foundArtifactPanel, equipment.collectArtifactButton, equipment.trashArtifactButton, equipment.foundArtifactSlot);
                 break;
             // The upgrade screen's hero tab: the equipment screen between levels.
             case "WindowPanelUnlock.heroPanel":
                 EquipmentScreenSmallUnity hero = go.GetComponent<EquipmentScreenSmallUnity>();
                 EquipmentScreen(go, hero.equipmentScreenBase, hero.collectArtifactButton, hero.trashArtifactButton);
+                FoundArtifactPanel(hero.foundArtifactPanel, hero.collectArtifactButton, hero.trashArtifactButton, hero.foundArtifactSlot);
+                break;
+            // The life popup's counter counts the lives.
+            case "LifePopup.LivesListener":
+                go.GetComponent<ResourcesListenerSmall>().ListenerResourceType = ResourceType.Life;
                 break;
             // The leagues popup has an icon for each league.
             case "ui/Popup/LeaguesPopup":
@@ -226,6 +232,11 @@ static class PrefabStandIns {
         }
         BuyArtifactItemSlot buy = screen.transform.Find("BuyArtifactItemSlot").GetComponent<BuyArtifactItemSlot>();
         buy.GetComponent<UIButton>().onClick.Add(new EventDelegate(buy, "BuyBackpackSlot"));
+    }
+
+    // The found artifact's panel holds its slot and the buttons collecting or throwing it away.
+    static void FoundArtifactPanel(UIPanel panel, params Component[] parts) {
+        foreach (Component part in parts) part.transform.SetParent(panel.transform, false);
     }
 
     // A campaign's map holds a button for each of its levels, and one for its endless levels.

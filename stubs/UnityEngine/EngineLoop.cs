@@ -58,6 +58,7 @@ namespace UnityEngine {
             Application.loadedLevelNameValue = "";
             GUI.EndPass();
             Input.pressed = Input.released = KeyCode.None;
+            AudioListener.volume = 1f;
         }
 
         // A player's input to the immediate-mode GUI in the next frame: a click on the control showing this text, and

@@ -163,7 +163,7 @@ public class AccountTests : EngineTest, IClassFixture<GameServerFixture> {
             GiftCardPopup popup = UnityEngine.Object.FindObjectOfType<GiftCardPopup>();
             popup.message.value = card;
             // Its button, then its input's Enter.
-            if (i == 0) MenuInput.Click(popup.transform.Find("ActivateGiftCard").gameObject); else popup.message.Submit();
+            if (i == 0) MenuInput.Click(popup.transform.Find("ActivateGiftCard").gameObject); else EngineLoop.Press(KeyCode.Return);
             RunUntil(() => UnityEngine.Object.FindObjectOfType<GiftCardPopup>() == null && (i == 0 ? Session.Save.BonusGold == 3500 : UnityEngine.Object.FindObjectOfType<ConfirmPopup>() != null));
         }
         Assert.Equal(3500, (int)Session.LoadSave(false).BonusGold);

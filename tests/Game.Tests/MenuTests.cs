@@ -83,10 +83,11 @@ public class MenuTests : EngineTest, IClassFixture<GameServerFixture> {
         Assert.Equal(MainMenu.MainMenuState.Options, StartTests.MenuState());
         Assert.Equal(Quality.Mobile, QualityDetection.LoadQualityLevel());
 
-        // The next start keeps the music silent.
+        // The next start keeps the music and the sounds silent.
         AccountTests.Restart();
         StartTests.OpenMainMenu();
         Assert.Equal(0f, MusicVolume());
+        Assert.Equal(0f, AudioListener.volume);
     }
 
     static float MusicVolume() {

@@ -83,6 +83,9 @@ public class ShopTests : EngineTest, IClassFixture<GameServerFixture> {
         Assert.Matches(@"^\d+:\d\d", profile.lifeTimer.GetComponent<UILabel>().text);
         Click(profile.lifeButton);
         var lives = Shown<LifePopup>();
+        // Its counter shows the lives and the time to the next.
+        Assert.Equal("3", lives.LivesListener.labelSmall.text);
+        Assert.Matches(@"^\d+:\d\d", lives.LivesListener.labelCountdown.GetComponent<UILabel>().text);
         Click(lives.LiveButton);
         Assert.Equal(RubySetup.MaxLives, service.Get(WealthType.LIVES));
         Assert.Equal(99 - 2 * RubySetup.LifeToRubyRatio, service.Get(WealthType.RUBIES));

@@ -106,6 +106,8 @@ public class UpgradeItemTests : EngineTest, IClassFixture<GameServerFixture> {
 
         MenuInput.Click(window.topMenu.InventoryButton.gameObject);
         EngineLoop.Step();
+        // With nothing found, the equipment screens show no collect or trash button.
+        Assert.False(window.heroPanel.collectArtifactButton.gameObject.activeInHierarchy || window.heroPanel.trashArtifactButton.gameObject.activeInHierarchy);
         MenuInput.Click(window.heroPanel.GetComponentsInChildren<ArtifactItemSlot>().Single(s => s.artifact == worn).gameObject);
         MenuInput.Click(Object.FindObjectOfType<ArtifactMenuPopup>().equipButton.gameObject);
         Assert.Equal(ArtifactSlot.Hand, window.heroPanel.equipmentScreenBase.equipmentSlots.Single(s => s.artifact == worn).artifactSlot);
@@ -124,6 +126,7 @@ public class UpgradeItemTests : EngineTest, IClassFixture<GameServerFixture> {
         MenuInput.Click(Object.FindObjectOfType<BottomPanel>().equipButton.gameObject);
         EngineLoop.RunFor(1f);
         var screen = Object.FindObjectOfType<EquipmentScreenSmall>();
+        Assert.False(screen.collectArtifactButton.gameObject.activeInHierarchy || screen.trashArtifactButton.gameObject.activeInHierarchy);
         MenuInput.Click(screen.equipmentScreenBase.equipmentSlots.Single(s => s.artifact == worn).gameObject);
         var menu = Object.FindObjectOfType<ArtifactMenuPopup>();
         Assert.Equal(500, worn.GetRepairPriceGold()); // half the level's full repair price of 1000
@@ -155,6 +158,7 @@ public class UpgradeItemTests : EngineTest, IClassFixture<GameServerFixture> {
         while (player.CollectArtifactRaw(player.CreateArtifact(ArtifactKind.PlatinumReactionCatalyst, 1), false)) { }
         Assert.False(player.CollectArtifact(player.CreateArtifact(ArtifactKind.PlatinumReactionCatalyst, 1), ArtifactCollectType.Found));
         EngineLoop.RunFor(1f);
+        Assert.True(screen.collectArtifactButton.gameObject.activeInHierarchy && screen.trashArtifactButton.gameObject.activeInHierarchy);
         MenuInput.Click(screen.trashArtifactButton.gameObject);
         MenuInput.Click(Object.FindObjectOfType<ConfirmPopup>().ConfirmButton.gameObject);
         Assert.False(screen.trashArtifactButton.isEnabled);

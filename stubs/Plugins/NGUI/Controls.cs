@@ -250,6 +250,11 @@ public class UIInput : MonoBehaviour {
         }
     }
 
+    // Enter, pressed while it is selected, submits the text.
+    void Update() {
+        if (isSelected && Input.GetKeyDown(KeyCode.Return)) Submit();
+    }
+
     // The player confirmed the text (Enter): the onSubmit handlers run.
     public void Submit() { Notify(onSubmit); }
 
