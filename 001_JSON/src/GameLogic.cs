@@ -257,6 +257,12 @@ public class GameLogic : MonoBehaviour
         gameStartTime = Time.time;
         // Equipped artifacts wear from here, not from the time spent in the menus.
         if (Session.sessionPlayer != null) Session.sessionPlayer.OnGameStart();
+        // A campaign level or a network game takes a life; FinishLevel gives it back after a win or a network game.
+        var service = Session.IntegrationService;
+        if ((Session.GameType == GameType.Campaign || Session.GameType == GameType.Network) && service != null && !service.IsPremiumAccount())
+        {
+            service.Consume(WealthType.LIVES, 1, TransactionType.SpendLife);
+        }
         if (RunsSidesItself)
         {
             foreach (var side in MainSides())

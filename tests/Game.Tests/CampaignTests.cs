@@ -117,7 +117,7 @@ public class CampaignTests : EngineTest, IClassFixture<GameServerFixture> {
     }
 
     // The win screen's reward button, and the popups it shows closed as a player closes them, until the next scene.
-    static void Continue() {
+    internal static void Continue() {
         string level = Application.loadedLevelName;
         RunUntil(() => Object.FindObjectOfType<WinScreenNew>() != null, 10f);
         MenuInput.Click(Object.FindObjectOfType<WinScreenNew>().rewardButton);

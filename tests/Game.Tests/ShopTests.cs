@@ -101,7 +101,8 @@ public class ShopTests : EngineTest, IClassFixture<GameServerFixture> {
     }
 
     // Issue 31: a new player's lost level offers gold, bought with rubies or, without them, in the ruby shop; the next
-    // start offers the premium account, and the start after it (the premium offer shown once) the next offer.
+    // start offers the premium account, and the start after it (the premium offer shown once) the next offer. Issue 35:
+    // a level's start takes a life, a win gives it back; without lives the lose screen's Restart shows the life popup.
     [Fact]
     public void SpecialOffersAfterALostLevelAndAtTheStartShowOnce() {
         MenuTests.OpenMainMenu();
@@ -112,10 +113,9 @@ public class ShopTests : EngineTest, IClassFixture<GameServerFixture> {
         MenuTests.MenuButton("Singleplayer").SendMessage("OnClick");
         MenuInput.Click(MenuInput.CampaignSlot(Campaign.HumanCampaign));
         RunUntil(() => The.gameLogic != null && The.gameLogic.GameStarted, 20f);
-        // The in-battle menu's restart loses the level.
-        Object.FindObjectOfType<BottomPanel>().ConfigButton.gameObject.SendMessage("OnClick");
-        EngineLoop.RunFor(1f);
-        MenuInput.Click(The.gameLogic.gui.ingameMenu.transform.Find("RestartGame").gameObject);
+        // Issue 35: the level's start takes a life.
+        Assert.Equal(RubySetup.MaxLives - 1, service.Get(WealthType.LIVES));
+        LoseByTheInBattleMenusRestart();
 
         var offer = Shown<SpecialOfferPopup>();
         Click(offer.BuyButton.transform);
@@ -127,12 +127,41 @@ public class ShopTests : EngineTest, IClassFixture<GameServerFixture> {
         Assert.Equal(2500, Session.Save.CurrentGold);
         Assert.NotNull(Shown<BuyScreenNew>());
 
+        // Lost, the level keeps the life, on the server too; the lose screen's Restart takes another, which a win gives
+        // back.
+        Assert.Equal(RubySetup.MaxLives - 1, service.Get(WealthType.LIVES));
+        RunUntil(() => ServerPlayers.PostText(new GetWealthRequest(), service.currentAuth.loginToken)
+            .Contains("\"LIVES\",\"balance\":" + (RubySetup.MaxLives - 1)), 10f, true);
+        var lost = The.gameLogic;
+        MenuInput.ClickChoice(Localization.Get("Restart"));
+        RunUntil(() => The.gameLogic != lost && The.gameLogic != null && The.gameLogic.GameStarted, 20f);
+        Assert.Equal(RubySetup.MaxLives - 2, service.Get(WealthType.LIVES));
+        // The tutorial level is won as its scenario wins it (TutorialTests).
+        Session.FinishLevel(FinishState.Win);
+        Assert.Equal(RubySetup.MaxLives - 1, service.Get(WealthType.LIVES));
+        // The next level lost without lives: the lose screen's Restart shows the life popup and starts nothing.
+        CampaignTests.Continue();
+        RunUntil(() => The.gameLogic != null && The.gameLogic.GameStarted, 20f);
+        Assert.True(service.Consume(WealthType.LIVES, RubySetup.MaxLives - 2, TransactionType.SpendLife));
+        LoseByTheInBattleMenusRestart();
+        MenuInput.ClickChoice(Localization.Get("Restart"));
+        Assert.NotNull(Shown<LifePopup>());
+        Assert.Equal("level02", Application.loadedLevelName);
+        Assert.Null(Session.SceneToLoad);
+
         AccountTests.Restart();
         StartTests.OpenMainMenu();
         Assert.Equal(Localization.Get("premium_account"), Offered().Header.text);
         AccountTests.Restart();
         StartTests.OpenMainMenu();
         Assert.Equal(Localization.Get("Hammer"), Offered().Header.text);
+    }
+
+    // The in-battle menu's restart loses the level.
+    static void LoseByTheInBattleMenusRestart() {
+        Object.FindObjectOfType<BottomPanel>().ConfigButton.gameObject.SendMessage("OnClick");
+        EngineLoop.RunFor(1f);
+        MenuInput.Click(The.gameLogic.gui.ingameMenu.transform.Find("RestartGame").gameObject);
     }
 
     // The special offer of the main menu's start, once the popups before it are closed as a player closes them.
