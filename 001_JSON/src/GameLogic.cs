@@ -67,6 +67,7 @@ public class GameLogic : MonoBehaviour
     private bool uiReady;
     private bool skirmishHeroAiEnabled;
     private int monsterCount;
+    private int droppedGold;
     private float gameStartTime;
     private float? gameEndTime;
     private float nightK;
@@ -644,6 +645,14 @@ public class GameLogic : MonoBehaviour
     /// </summary>
     public void DropResource(ResourceType resourceType, int amount, GraphPosition position, int count)
     {
+        if (resourceType == ResourceType.Gold)
+        {
+            // Gold drops only in a campaign level, in one play no more than its limit for the difficulty played.
+            amount = Session.GameType != GameType.Campaign ? 0
+                : Math.Min(amount, Session.CurrentLevel.GetGoldDropLimit(Session.sessionPlayer.DifficultyLevel) - droppedGold);
+            if (amount <= 0) return;
+            droppedGold += amount;
+        }
         count = Math.Max(1, count);
         var prefab = Resources.Load("DroppedResource" + resourceType, typeof(DroppedResource)) as DroppedResource;
         if (prefab == null)

@@ -205,7 +205,8 @@ public class BattleTests : EngineTest, IClassFixture<GameServerFixture> {
     // counter follows the stock. With no stock, a unit's research, a building's upgrade and the tier are refused and
     // the free slot's build button queues its building, which the stock then builds. With stock, the unit's button researches the unit and then spawns it, the building's
     // button upgrades it, the tier button and then its key research the next tiers, and the slot's destroy button with
-    // its confirmation frees the slot, whose build button comes back in the row.
+    // its confirmation frees the slot, whose build button comes back in the row. A killed airship drops its wood and
+    // crystal, no gold outside a campaign.
     [Fact]
     public void HudResearchesSpawnsBuildsUpgradesAndDestroys() {
         SkirmishEndlessTests.PlayFromTheMenu(popup => { });
@@ -255,6 +256,18 @@ public class BattleTests : EngineTest, IClassFixture<GameServerFixture> {
         EngineLoop.RunFrames(2);
         Assert.Null(slot.building);
         Assert.Single(The.gameLogic.gui.smallUpgradeButtons, b => b.buildingSpawn == slot && b.building == null);
+
+        Kill(The.gameLogic.AddMonster(local.Enemy, MonsterKind.Airship));
+        var drops = Object.FindObjectsOfType(typeof(DroppedResource)).Cast<DroppedResource>().Select(d => d.ResourceType);
+        Assert.Equal(new[] { ResourceType.Wood, ResourceType.Crystal }, drops.Distinct().OrderBy(t => t));
+    }
+
+    // A unit of the level killed (its drops, which always come for an airship, lie on the map).
+    internal static void Kill(Monster unit) {
+        EngineLoop.RunFrames(2);
+        unit.attackable.Hit(unit.attackable.HP * 2, DamageEffect.None, null);
+        EngineLoop.RunFrames(2);
+        Assert.False(Attackable.IsAlive(unit.attackable));
     }
 
     // A level's waves on the computer's main building: each group comes when the building's HP falls under its threshold.

@@ -55,8 +55,8 @@ public class CampaignTests : EngineTest, IClassFixture<GameServerFixture> {
 
     // Job 5: a new player's Singleplayer → pick the campaign (a new profile plays on Insane) → its comic, then its first
     // level; winning it pays gold, XP and stars and saves; the win screen goes on to level 2, whose win comes back to the
-    // world map, where the next level's button loads level 3 with its HUD. Levels 5 and 6 (4 won meanwhile) play their
-    // scenarios to a win, each recorded.
+    // world map, where the next level's button loads level 3 with its HUD, whose gold drops keep to the level's limit.
+    // Levels 5 and 6 (4 won meanwhile) play their scenarios to a win, each recorded.
     [Fact]
     public void PickCampaignWinFirstLevelAndGoOn() {
         MenuTests.OpenMainMenu();
@@ -89,6 +89,13 @@ public class CampaignTests : EngineTest, IClassFixture<GameServerFixture> {
         var buttons = Object.FindObjectOfType<BottomPanel>().abilityButtons;
         Assert.Contains(buttons, b => b.buttonType == AbilityButtonUnity.ButtonType.Monster);
         Assert.Contains(buttons, b => b.buttonType == AbilityButtonUnity.ButtonType.Spell);
+        // Airships killed there drop 800 gold each, which reaches the player only up to the level's drop limit
+        // (300 + 2 * 875 on Insane).
+        var local = The.Players.Local;
+        for (int i = 0; i < 4; i++) BattleTests.Kill(The.gameLogic.AddMonster(local.Enemy, MonsterKind.Airship));
+        GameLogic.CollectAllResources();
+        EngineLoop.RunFor(1f);
+        Assert.Equal(2050, local.gameInfo.CollectedGold);
         Session.sessionPlayer.CompleteLevel(CampaignSetup.Campaigns[Campaign.HumanCampaign].Levels[3]);
         Session.sessionPlayer.UnlockLevel(CampaignSetup.Campaigns[Campaign.HumanCampaign].Levels[4]);
         WinScenario("level03");
