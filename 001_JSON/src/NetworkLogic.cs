@@ -114,11 +114,13 @@ public class NetworkLogic : MonoBehaviour
     }
 
     /// <summary>
-    /// The ping loop ends with the level it reads the players of.
+    /// The ping loop ends with the level it reads the players of, and so does the connection, so
+    /// that the next network game can connect or listen.
     /// </summary>
     private void OnDestroy()
     {
         Ping.StopSendRequests();
+        Network.Disconnect();
     }
 
     /// <summary>

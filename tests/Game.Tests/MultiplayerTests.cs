@@ -15,7 +15,9 @@ public class MultiplayerTests : EngineTest, IClassFixture<GameServerFixture> {
 
     // The other program: `Game.Tests.dll create|quick <game server url> <port> [protocol]` creates a game from the
     // menu's "Create game" popup on that port, or asks for one from the "Quick play" popup; `duel <url> <port> <device
-    // id>` logs in as that device and accepts the duel its menu tells of, and its race pick joins the duel's game.
+    // id>` logs in as that device and accepts the duel its menu tells of, and its race pick joins the duel's game. A
+    // quick play is played twice: each game the other program gives up, this one goes back to the menu by its result
+    // popup a few seconds later and prints its connection and rating there.
     public static int Main(string[] args) {
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N")));
         GlobalSetup.LobbyServersUrl = args[1] + "/lobbies";
@@ -33,13 +35,33 @@ public class MultiplayerTests : EngineTest, IClassFixture<GameServerFixture> {
             RunUntil(() => UnityEngine.Object.FindObjectOfType<DuelPickRacePopup>() != null, 20f, true);
             ClickButton<DuelPickRacePopup>("StartGameHuman");
         } else {
-            ClickChoice("QuickPlay");
-            ClickButton<QuickPlayPopup>("Play");
+            QuickPlay();
         }
         Console.WriteLine("PEER listening " + Network.isServer);
         Console.Out.Flush();
+        PlayLevel(args.Length > 3 && !duel ? 8f : 40f);
+        for (int game = 0; game < 2 && args[0] == "quick"; game++) {
+            RunUntil(() => The.gameLogic.GameEnded, 60f, true);
+            EngineLoop.RunFor(3f, true);
+            ToMenu();
+            Console.WriteLine("PEER menu " + Network.peerType + " rating " + Rating());
+            if (game == 0) {
+                QuickPlay();
+                PlayLevel(40f);
+            }
+        }
+        return 0;
+    }
+
+    static void QuickPlay() {
+        MultiplayerMenu();
+        ClickChoice("QuickPlay");
+        ClickButton<QuickPlayPopup>("Play");
+    }
+
+    static void PlayLevel(float seconds) {
         try {
-            RunUntil(LevelStarted, args.Length > 3 && !duel ? 8f : 40f, true);
+            RunUntil(LevelStarted, seconds, true);
         } catch (Exception e) {
             Console.WriteLine("PEER failed " + e.Message);
         }
@@ -50,7 +72,25 @@ public class MultiplayerTests : EngineTest, IClassFixture<GameServerFixture> {
             EngineLoop.RunFor(2f, true);
         }
         Console.WriteLine("PEER level " + Application.loadedLevelName + " started " + LevelStarted() + " mains " + Mains());
-        return 0;
+    }
+
+    // Gives the game up by the in-battle menu's quit.
+    static void Quit() {
+        UnityEngine.Object.FindObjectOfType<BottomPanel>().ConfigButton.gameObject.SendMessage("OnClick");
+        EngineLoop.RunFor(1f, true);
+        MenuInput.Click(The.gameLogic.gui.ingameMenu.transform.Find("QuitGame").gameObject);
+        MenuInput.Click(UnityEngine.Object.FindObjectOfType<ConfirmPopup>().ConfirmButton.gameObject);
+    }
+
+    // Goes from the result popup back to the main menu.
+    static void ToMenu() {
+        MenuInput.ClickChoice(Localization.Get("MainMenu"));
+        RunUntil(() => MenuTests.MenuButton("Multiplayer") != null, 20f, true);
+    }
+
+    // The player's rating, as the game server keeps it.
+    static int Rating() {
+        return (int)ServerPlayers.Post(new PlayerInfoRequest(), Session.IntegrationService.currentAuth.loginToken).GetNumber("rating");
     }
 
     internal static bool LevelStarted() {
@@ -81,6 +121,10 @@ public class MultiplayerTests : EngineTest, IClassFixture<GameServerFixture> {
     static void OpenMenu(string serverUrl) {
         Scenes.Open("MainMenu");
         NetworkScenes(serverUrl);
+        MultiplayerMenu();
+    }
+
+    static void MultiplayerMenu() {
         RunUntil(() => MenuTests.MenuButton("Multiplayer") != null, 20f, true);
         MenuTests.MenuButton("Multiplayer").SendMessage("OnClick");
     }
@@ -111,13 +155,13 @@ public class MultiplayerTests : EngineTest, IClassFixture<GameServerFixture> {
         return process;
     }
 
-    internal static bool Said(List<string> lines, string prefix) {
-        lock (lines) return lines.Any(l => l.StartsWith(prefix));
+    internal static bool Said(List<string> lines, string prefix, int times = 1) {
+        lock (lines) return lines.Count(l => l.StartsWith(prefix)) >= times;
     }
 
     // The other program creates a game (or asks for quick play); this one joins as join says, from the multiplayer
-    // menu. Answers the other program's last line.
-    string PlayAgainst(string role, Action<int> join, Func<bool> until, params string[] extra) {
+    // menu, and then plays on against it (when given). Answers the other program's line of the level it reached.
+    string PlayAgainst(string role, Action<int> join, Func<bool> until, Action<List<string>> then = null, params string[] extra) {
         int port = GameServerFixture.FreePort();
         var lines = new List<string>();
         using (var peer = StartPeer(lines, new[] { role, server.Url, port.ToString() }.Concat(extra).ToArray())) {
@@ -127,7 +171,8 @@ public class MultiplayerTests : EngineTest, IClassFixture<GameServerFixture> {
                 Assert.True(role != "create" || Said(lines, "PEER listening True"));
                 join(port);
                 RunUntil(() => until() && Said(lines, "PEER level"), 25f, true);
-                lock (lines) return lines.Last();
+                then?.Invoke(lines);
+                lock (lines) return lines.First(l => l.StartsWith("PEER level"));
             } finally {
                 if (!peer.HasExited) peer.Kill();
             }
@@ -182,7 +227,7 @@ public class MultiplayerTests : EngineTest, IClassFixture<GameServerFixture> {
             popup.serverIp.input.value = "127.0.0.1";
             popup.serverPort.input.value = port.ToString();
             MenuInput.Click(popup.playButton.gameObject);
-        }, () => popup.playButton.isEnabled, "2");
+        }, () => popup.playButton.isEnabled, null, "2");
         Assert.Contains("started False", peer);
         Assert.True(The.gameLogic == null);
         Assert.Contains(UnityEngine.Object.FindObjectsOfType(typeof(UILabel)).Cast<UILabel>(), l => l.text.Contains("server use protocol version 2, but you - 1"));
@@ -190,15 +235,33 @@ public class MultiplayerTests : EngineTest, IClassFixture<GameServerFixture> {
 
     // Both programs ask for quick play: the game server's matchmaking pairs them and names the host, which creates
     // the game under the match's id on the master server; the other finds it there and connects, and both start
-    // the same level.
+    // the same level. This one gives the game up and goes back to the menu while the other is still on its result
+    // popup, and then the other: both are disconnected there, a lost and a won game, and play again, this one
+    // (in the menu first) hosting; it gives up that game too and leaves first. Each game moved each rating once.
     [Fact]
     public void QuickPlayMatchesTwoProgramsIntoOneLevel() {
+        string level = null;
         string peer = PlayAgainst("quick", port => {
             Multiplayer.ServerPort = GameServerFixture.FreePort();
-            ClickChoice("QuickPlay");
-            ClickButton<QuickPlayPopup>("Play");
-        }, () => LevelStarted() && Mains() == 2);
-        Assert.Equal("PEER level " + Application.loadedLevelName + " started True mains 2", peer);
-        Assert.StartsWith("skirmish", Application.loadedLevelName);
+            QuickPlay();
+        }, () => LevelStarted() && Mains() == 2, lines => {
+            level = Application.loadedLevelName;
+            for (int game = 1; game <= 2; game++) {
+                Quit();
+                ToMenu();
+                Assert.Equal(NetworkPeerType.Disconnected, Network.peerType);
+                Assert.Equal(1200 - 25 * game, Rating());
+                if (game == 1) QuickPlay();
+                RunUntil(() => Said(lines, "PEER menu", game), 20f, true);
+                lock (lines) Assert.Contains("PEER menu Disconnected rating " + (1200 + 25 * game), lines);
+                if (game == 1) {
+                    RunUntil(() => LevelStarted() && Mains() == 2 && Said(lines, "PEER level", 2), 40f, true);
+                    Assert.True(Network.isServer);
+                    lock (lines) Assert.Equal("PEER level " + Application.loadedLevelName + " started True mains 2", lines.Last(l => l.StartsWith("PEER level")));
+                }
+            }
+        });
+        Assert.Equal("PEER level " + level + " started True mains 2", peer);
+        Assert.StartsWith("skirmish", level);
     }
 }
