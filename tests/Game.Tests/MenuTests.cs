@@ -90,6 +90,13 @@ public class MenuTests : EngineTest, IClassFixture<GameServerFixture> {
         Assert.Equal(0f, AudioListener.volume);
     }
 
+    // The in-battle menu, opened by the bottom panel's config button, and its button clicked.
+    internal static void InBattleMenu(string button, bool realTime = false) {
+        Object.FindObjectOfType<BottomPanel>().ConfigButton.gameObject.SendMessage("OnClick");
+        EngineLoop.RunFor(1f, realTime);
+        MenuInput.Click(The.gameLogic.gui.ingameMenu.transform.Find(button).gameObject);
+    }
+
     static float MusicVolume() {
         return GameObject.Find("Music").GetComponent<AudioSource>().volume;
     }

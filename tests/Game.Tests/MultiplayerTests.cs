@@ -76,9 +76,7 @@ public class MultiplayerTests : EngineTest, IClassFixture<GameServerFixture> {
 
     // Gives the game up by the in-battle menu's quit.
     static void Quit() {
-        UnityEngine.Object.FindObjectOfType<BottomPanel>().ConfigButton.gameObject.SendMessage("OnClick");
-        EngineLoop.RunFor(1f, true);
-        MenuInput.Click(The.gameLogic.gui.ingameMenu.transform.Find("QuitGame").gameObject);
+        MenuTests.InBattleMenu("QuitGame", true);
         MenuInput.Click(UnityEngine.Object.FindObjectOfType<ConfirmPopup>().ConfirmButton.gameObject);
     }
 

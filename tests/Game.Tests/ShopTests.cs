@@ -118,7 +118,7 @@ public class ShopTests : EngineTest, IClassFixture<GameServerFixture> {
         RunUntil(() => The.gameLogic != null && The.gameLogic.GameStarted, 20f);
         // Issue 35: the level's start takes a life.
         Assert.Equal(RubySetup.MaxLives - 1, service.Get(WealthType.LIVES));
-        LoseByTheInBattleMenusRestart();
+        MenuTests.InBattleMenu("RestartGame"); // its restart loses the level
 
         var offer = Shown<SpecialOfferPopup>();
         Click(offer.BuyButton.transform);
@@ -146,7 +146,7 @@ public class ShopTests : EngineTest, IClassFixture<GameServerFixture> {
         CampaignTests.Continue();
         RunUntil(() => The.gameLogic != null && The.gameLogic.GameStarted, 20f);
         Assert.True(service.Consume(WealthType.LIVES, RubySetup.MaxLives - 2, TransactionType.SpendLife));
-        LoseByTheInBattleMenusRestart();
+        MenuTests.InBattleMenu("RestartGame"); // its restart loses the level
         MenuInput.ClickChoice(Localization.Get("Restart"));
         Assert.NotNull(Shown<LifePopup>());
         Assert.Equal("level02", Application.loadedLevelName);
@@ -158,13 +158,6 @@ public class ShopTests : EngineTest, IClassFixture<GameServerFixture> {
         AccountTests.Restart();
         StartTests.OpenMainMenu();
         Assert.Equal(Localization.Get("Hammer"), Offered().Header.text);
-    }
-
-    // The in-battle menu's restart loses the level.
-    static void LoseByTheInBattleMenusRestart() {
-        Object.FindObjectOfType<BottomPanel>().ConfigButton.gameObject.SendMessage("OnClick");
-        EngineLoop.RunFor(1f);
-        MenuInput.Click(The.gameLogic.gui.ingameMenu.transform.Find("RestartGame").gameObject);
     }
 
     // The special offer of the main menu's start, once the popups before it are closed as a player closes them.
