@@ -136,7 +136,8 @@ public abstract class Spell : MonoBehaviour {
 
     public virtual bool CheckCaster(bool isAutomatic = false) {
         if (!RequiresCaster) {
-            return true;
+            // The player's own spells have no caster; a unit's have none only while it is dead.
+            return caster != null || spellContainer == player.CustomSpellContainer;
         }
         if (!Attackable.IsAlive(caster)) {
             return false;

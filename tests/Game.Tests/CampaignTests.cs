@@ -55,7 +55,8 @@ public class CampaignTests : EngineTest, IClassFixture<GameServerFixture> {
 
     // Job 5: a new player's Singleplayer → pick the campaign (a new profile plays on Insane) → its comic, then its first
     // level; winning it pays gold, XP and stars and saves; the win screen goes on to level 2, whose win comes back to the
-    // world map, where the next level's button loads level 3 with its HUD, whose gold drops keep to the level's limit.
+    // world map, where the next level's button loads level 3 with its HUD, whose gold drops keep to the level's limit,
+    // and whose fallen hero the resurrect screen brings back.
     // Levels 5 and 6 (4 won meanwhile) play their scenarios to a win, each recorded.
     [Fact]
     public void PickCampaignWinFirstLevelAndGoOn() {
@@ -96,6 +97,23 @@ public class CampaignTests : EngineTest, IClassFixture<GameServerFixture> {
         GameLogic.CollectAllResources();
         EngineLoop.RunFor(1f);
         Assert.Equal(2050, local.gameInfo.CollectedGold);
+        // Once the intro has played, the hero falls, first to 40 %: its buttons wait quietly for the resurrect screen,
+        // whose Resurrect (rubies given) brings it back.
+        RunUntil(() => !The.ui.CinematicMode, 30f);
+        var hero = local.Hero;
+        string log = EngineTest.Output(() => {
+            hero.attackable.Hit(hero.attackable.HP * 0.6f, DamageEffect.None, null);
+            EngineLoop.RunFor(1f);
+            BattleTests.Kill(hero);
+            EngineLoop.RunFor(5f);
+            Session.IntegrationService.Add(WealthType.RUBIES, RubySetup.ResurrectPriceRuby, TransactionType.BonusIncome);
+            MenuInput.Click(Object.FindObjectOfType<PreloseScreen>().buttonResurrect);
+            RunUntil(() => local.Hero != null, 10f);
+            EngineLoop.RunFor(3f);
+        });
+        Assert.DoesNotContain("Exception", log);
+        Assert.NotSame(hero, local.Hero);
+        Assert.Contains(buttons, b => b.spell != null && b.spell.caster == local.Hero.attackable);
         Session.sessionPlayer.CompleteLevel(CampaignSetup.Campaigns[Campaign.HumanCampaign].Levels[3]);
         Session.sessionPlayer.UnlockLevel(CampaignSetup.Campaigns[Campaign.HumanCampaign].Levels[4]);
         WinScenario("level03");
