@@ -598,7 +598,13 @@ public static class GuiBase {
         List<KeyValuePair<string, Action>> choices = new List<KeyValuePair<string, Action>>();
         if (toMainMenu != null) choices.Add(Choice("MainMenu", toMainMenu));
         if (toUpgrades != null) choices.Add(Choice("Upgrades", toUpgrades));
-        if (restart != null) choices.Add(Choice("Restart", restart));
+        if (restart != null) choices.Add(Choice("Restart", () => {
+            restart();
+            // Refused for want of lives, the restart shows the life popup; its closing shows these choices again.
+            foreach (LifePopup lives in UnityEngine.Object.FindObjectsOfType(typeof(LifePopup))) {
+                if (lives.IsActive()) lives.onClose = () => ShowStatisticsPopup(state, toMainMenu, toUpgrades, restart, reason);
+            }
+        }));
         if (choices.Count == 0) choices.Add(Choice("Close", null));
         ShowChoices(Localization.Get("Statistics" + state), stats, choices);
     }

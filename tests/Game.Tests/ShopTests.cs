@@ -147,10 +147,22 @@ public class ShopTests : EngineTest, IClassFixture<GameServerFixture> {
         RunUntil(() => The.gameLogic != null && The.gameLogic.GameStarted, 20f);
         Assert.True(service.Consume(WealthType.LIVES, RubySetup.MaxLives - 2, TransactionType.SpendLife));
         MenuTests.InBattleMenu("RestartGame"); // its restart loses the level
+        System.Func<string[]> choices = () => Shown<IngamePopup>().GetComponentsInChildren<UIButton>().Select(b => b.GetComponentInChildren<UILabel>().text).ToArray();
+        var lostChoices = choices();
+        Assert.Contains(Localization.Get("Restart"), lostChoices);
         MenuInput.ClickChoice(Localization.Get("Restart"));
-        Assert.NotNull(Shown<LifePopup>());
+        var lifePopup = Shown<LifePopup>();
         Assert.Equal("level02", Application.loadedLevelName);
         Assert.Null(Session.SceneToLoad);
+        // Issue 41: its close button brings the lost level's choices back; with a life again, their Restart plays the
+        // level and takes the life.
+        Click(lifePopup.CloseButton);
+        Assert.Equal(lostChoices, choices());
+        service.Add(WealthType.LIVES, 1, TransactionType.LifeIncomeByTimer);
+        lost = The.gameLogic;
+        MenuInput.ClickChoice(Localization.Get("Restart"));
+        RunUntil(() => The.gameLogic != lost && The.gameLogic != null && The.gameLogic.GameStarted, 20f);
+        Assert.Equal(0, service.Get(WealthType.LIVES));
 
         AccountTests.Restart();
         StartTests.OpenMainMenu();
