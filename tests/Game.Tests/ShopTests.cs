@@ -30,6 +30,13 @@ public class ShopTests : EngineTest, IClassFixture<GameServerFixture> {
 
     static void Click(Component c) { c.gameObject.SendMessage("OnClick"); }
 
+    // The lost level's Restart, which plays the level again.
+    static void RestartPlays() {
+        var lost = The.gameLogic;
+        MenuInput.ClickChoice(Localization.Get("Restart"));
+        RunUntil(() => The.gameLogic != lost && The.gameLogic != null && The.gameLogic.GameStarted, 20f);
+    }
+
     // The main menu's profile, with its ruby, life, rating and sync buttons.
     static ProfilePanel Profile() {
         MenuTests.MenuButton("MyProfile").SendMessage("OnClick");
@@ -135,9 +142,7 @@ public class ShopTests : EngineTest, IClassFixture<GameServerFixture> {
         Assert.Equal(RubySetup.MaxLives - 1, service.Get(WealthType.LIVES));
         RunUntil(() => ServerPlayers.PostText(new GetWealthRequest(), service.currentAuth.loginToken)
             .Contains("\"LIVES\",\"balance\":" + (RubySetup.MaxLives - 1)), 10f, true);
-        var lost = The.gameLogic;
-        MenuInput.ClickChoice(Localization.Get("Restart"));
-        RunUntil(() => The.gameLogic != lost && The.gameLogic != null && The.gameLogic.GameStarted, 20f);
+        RestartPlays();
         Assert.Equal(RubySetup.MaxLives - 2, service.Get(WealthType.LIVES));
         // The tutorial level is won as its scenario wins it (TutorialTests).
         Session.FinishLevel(FinishState.Win);
@@ -159,9 +164,7 @@ public class ShopTests : EngineTest, IClassFixture<GameServerFixture> {
         Click(lifePopup.CloseButton);
         Assert.Equal(lostChoices, choices());
         service.Add(WealthType.LIVES, 1, TransactionType.LifeIncomeByTimer);
-        lost = The.gameLogic;
-        MenuInput.ClickChoice(Localization.Get("Restart"));
-        RunUntil(() => The.gameLogic != lost && The.gameLogic != null && The.gameLogic.GameStarted, 20f);
+        RestartPlays();
         Assert.Equal(0, service.Get(WealthType.LIVES));
 
         AccountTests.Restart();
