@@ -177,7 +177,13 @@ public abstract class AbstractPaymentService : SingletonScript, IPaymentService
                     if (auth.www.exception != null) {
                         Debug.Log(Time.time + ": onFail(auth.error)" + auth.www.exception);
                     } else {
-                        loginToken = WWWRequestEncoder.DecodeResponse<LoginToken>(auth);
+                        try {
+                            loginToken = WWWRequestEncoder.DecodeResponse<LoginToken>(auth);
+                        }
+                        catch (Exception e) {
+                            Debug.LogError("Error while connecting:" + e);
+                            loginToken = null;
+                        }
                         if (loginToken != null) {
                             Session.IntegrationService.CurrentAuth = new AuthData(loginToken.loginToken);
                             OnAuthorized();
