@@ -15,7 +15,7 @@ public class ArtifactShopItemSlot : MonoBehaviour
 		ArtifactItemSlots.AddShopItemSlot(this);
 	}
 
-	private void Destroy()
+	private void OnDestroy()
 	{
 		ArtifactItemSlots.RemoveShopItemSlot(this);
 	}
