@@ -102,6 +102,7 @@ public class ArtifactsConfig
                 if (sp == null || sp.prefabConfig == null)
                 {
                     Debug.LogError("No spell for artifact " + kind + " and Spell " + spell.Key);
+                    continue;
                 }
                 foreach (var param in spell.Value)
                 {
