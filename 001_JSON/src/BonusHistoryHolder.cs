@@ -12,6 +12,7 @@ public class BonusHistoryHolder
 
     public BonusHistoryHolder ()
 	{
+        histories = new Dictionary<string, BonusHistory>();
     }
 
     /// <summary>
@@ -28,8 +29,7 @@ public class BonusHistoryHolder
         BonusHistoryHolder obj = new BonusHistoryHolder();
 
         JsonObject jsonHistories = source.GetObject("histories");
-        // histories stays null when the key is missing, so AddHistory and GetHistory would then
-        // throw.
+        // histories stays empty when the key is missing.
         if (jsonHistories != null) {
             obj.histories = new Dictionary<string,BonusHistory>();
             foreach (KeyValuePair<string, JSONValue> keyValuehistories in jsonHistories) {
