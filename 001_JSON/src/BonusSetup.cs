@@ -214,7 +214,7 @@ using UnityEngine;
                         else if (today - lastDayUsed > 1)
                         {
                             bonusHistory.lastUsed = DateTime.UtcNow;
-                            bonusHistory.chainedUse ++;
+                            bonusHistory.chainedUse = 0;
                         }
                         else if (today == lastDayUsed)
                         {
