@@ -156,19 +156,19 @@ public class BuildingSpawn : Spawn
             if (initialPlayer.IsOwner)
             {
                 ImmediateBuild(InitialBuilding, initialPlayer);
-                // player and building are set by ImmediateBuild just above; this relies on it
-                // completing synchronously, which holds only when not running as a client.
+                // On a client ImmediateBuild only asks the server, so building is still null here
+                // and the slot's HP settings are left out.
                 if (Session.GameType == GameType.Campaign && player.player == Player.Computer && building.buildingRole == BuildingRole.Main)
                 {
                     building.attackable.SetMaxHpCinematic(Session.CurrentCampaignConfig.ComputerMainHP.GetValue(Session.GetCurrentLevelIndex()));
                     building.attackable.SetArmor(Session.CurrentCampaignConfig.ComputerMainArmor.GetValue(Session.GetCurrentLevelIndex()));
                 }
-                else if (MaxHP != 0)
+                else if (MaxHP != 0 && building != null)
                 {
                     building.attackable.SetMaxHpCinematic(MaxHP);
                 }
                 // override default HP if it is set in inspector
-                if (InitialHP != 0)
+                if (InitialHP != 0 && building != null)
                 {
                     building.attackable.HP = InitialHP;
                 }
