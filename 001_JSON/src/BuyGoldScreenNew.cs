@@ -57,7 +57,7 @@ public class BuyGoldScreenNew : IngamePopup
         else
         {
             NGUITools.SetActive(descr.gameObject, true);
-            Utils.Localize(descr, "YouNeedMoreGoldDescr2");
+            Utils.Localize(descr, descrKey);
             window.height = 352;
         }
     }
