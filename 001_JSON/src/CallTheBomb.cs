@@ -40,9 +40,9 @@ class CallTheBomb : AttackSpell
 
     protected override IEnumerator SpellAction(Attackable target)
     {
-        // The guard checks only the marker and the target, so a remote caster's cast with no
-        // target is rejected here even when aimPosition was set.
-        if (aimPoint == null && target == null) {
+        // The guard checks the aimed point and the target, so a remote caster's cast with no
+        // target still goes ahead when aimPosition was set.
+        if (!aimPosition.HasValue && target == null) {
             Debug.LogError("Aimpoint is null when calling callTheBomb. Are you X-root?");
             yield break;
         }
