@@ -132,7 +132,7 @@ public class CampaignSelectionScreen : IngamePopup
         if (Campaigns.ContainsKey(c1))
         {
             Campaigns[c1].GetComponent<Collider>().enabled = true;
-            NGUITools.SetActive(campaign1.transform.FindChild("Texture").FindChild("Button").gameObject, true);
+            NGUITools.SetActive(Campaigns[c1].transform.FindChild("Texture").FindChild("Button").gameObject, true);
             // Turning the component off and on again reruns its OnEnable, so it redraws for the
             // newly enabled collider.
             Campaigns[c1].transform.GetComponent<UIImageButton>().enabled = false;
