@@ -48,7 +48,7 @@ public class ChainLightning : AttackSpell {
         while (c < config.SplashMaxMonsterCount - 1){
             float dist = float.PositiveInfinity;
             Attackable next = null;
-            foreach (Attackable other in The.Cells.GetAttackablesInRange(caster.player.Enemies, prev.Position, config.SplashAttackRadius)){
+            foreach (Attackable other in The.Cells.GetAttackablesInRange((caster != null ? caster.player : player).Enemies, prev.Position, config.SplashAttackRadius)){
                 // exists keeps any unit from being hit twice in one chain, and the caster is never
                 // chosen.
                 if (!exists.Contains(other) && caster != other) {
