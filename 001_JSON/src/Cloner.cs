@@ -33,7 +33,7 @@ public static class Cloner
 			{
 				// A reference field with a Clone method uses it, which makes arrays shallow
 				// copies. If Clone throws, the error is logged and the field is set to null.
-				MethodInfo cloneMethod = fieldType.GetMethod("Clone", ~BindingFlags.Static);
+				MethodInfo cloneMethod = fieldType.GetMethod("Clone", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 				if (cloneMethod != null)
 				{
 					object clonedValue;
