@@ -32,8 +32,8 @@ public class ConnectIpPopup : IngamePopup
     }
 
     /// <summary>
-    /// The loading state stays on until FailedToConnect runs, including after a synchronous failure
-    /// or a bad port.
+    /// The loading state stays on until FailedToConnect runs, including after a synchronous failure;
+    /// a bad port ends it at once.
     /// </summary>
     public void Play()
     {       
@@ -52,6 +52,7 @@ public class ConnectIpPopup : IngamePopup
         else
         {
             Debug.LogError("Wrong port " + serverPort.GetValue());
+            StopLoading();
             GuiBase.ConfirmPopup("Wrong port " + serverPort.GetValue(), string.Empty, null);
         }
     }
