@@ -68,7 +68,7 @@ public class CustomLocalization : Localization
 
         // Empty or disallowed results fall back to the first allowed entry in the project config
         // order.
-        if (language == string.Empty || !GlobalSetup.IsLanguageAllowed((Language) Enum.Parse(typeof(Language), language)))
+        if (language == string.Empty || !Enum.IsDefined(typeof(Language), language) || !GlobalSetup.IsLanguageAllowed((Language) Enum.Parse(typeof(Language), language)))
         {
             foreach (var lang in ProjectConfig.Languages)
             {
