@@ -96,9 +96,8 @@ public class DifficultyLevelSelector : MonoBehaviour
 		DifficultyLevel dif = difficultyLevels[currentDifficultyIndex];
 		currentDifficulty = dif;
 		
-		// This stores the enum value clamped to the index range, while SetPrefsKey reads the
-		// stored value as an index.
-		PrefsData.SetValue(Mathf.Clamp((int)currentDifficulty,0,difficultyLevels.Count - 1));
+		// This stores the enum value, which SetPrefsKey turns back into a list index.
+		PrefsData.SetValue((int)currentDifficulty);
 		string diffName = currentDifficulty.ToString();
 		// Difficulty List.
 		if (list.value != diffName)
@@ -112,14 +111,15 @@ public class DifficultyLevelSelector : MonoBehaviour
 
 	public void SetPrefsKey(string newPrefKey)
 	{
-		// With no saved value the default is 1.
-		PrefsData = new PrefsInt(newPrefKey, 1);
-		// A stored value at or beyond the list size is only logged and the current difficulty
-		// stays unchanged.
-		if (difficultyLevels.Count > (int)PrefsData)
+		// With no saved value the default is Normal.
+		PrefsData = new PrefsInt(newPrefKey, (int)DifficultyLevel.Normal);
+		// The stored enum value sits at list index value - 1, as value 0 is left out. A value not
+		// in the list is only logged and the current difficulty stays unchanged.
+		int index = (int)PrefsData - 1;
+		if (difficultyLevels.ContainsKey(index))
 		{
-			currentDifficulty = difficultyLevels[(int)PrefsData];
-			SetDifficulty((int)PrefsData);
+			currentDifficulty = difficultyLevels[index];
+			SetDifficulty(index);
 		}
 		else
 			Debug.Log("Current Difficulty not found:" + PrefsData);
