@@ -434,7 +434,8 @@ public class AtlasConverter : MonoBehaviour
 
     public static Outline GetOutline(Text text)
     {
-        return text.gameObject.GetComponent<Outline>() ?? text.gameObject.AddComponent<Outline>();
+        var outline = text.gameObject.GetComponent<Outline>();
+        return outline != null ? outline : text.gameObject.AddComponent<Outline>();
     }
 
     public static void DestroyShadows(Text text)
@@ -473,7 +474,8 @@ public class AtlasConverter : MonoBehaviour
 
     public static UIGradient GetGradient(Text text)
     {
-        return text.gameObject.GetComponent<UIGradient>() ?? text.gameObject.AddComponent<UIGradient>();
+        var gradient = text.gameObject.GetComponent<UIGradient>();
+        return gradient != null ? gradient : text.gameObject.AddComponent<UIGradient>();
     }
 
     public static void AddEvents(GameObject o, Dictionary<EventTriggerType, System.Action> listActions)
