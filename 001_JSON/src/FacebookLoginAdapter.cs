@@ -28,7 +28,7 @@ public class FacebookLoginAdapter : Script
             var userId = split[0];
             var authData = new System.Collections.Generic.Dictionary<string, string>
             {
-                {"accessToken", split[0]},
+                {"accessToken", split[1]},
                 {"auth", "FACEBOOK"},
                 {"name", split[2]}
             };
