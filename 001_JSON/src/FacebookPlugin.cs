@@ -114,7 +114,10 @@ class FacebookPlugin : ProxyPaymentService
             // handle the result
 
             if (!Facebook.Unity.FB.IsLoggedIn)
+            {
                 Facebook.Unity.FB.LogOut();
+                return;
+            }
 
             Facebook.Unity.FB.API("/me?fields=id,name,first_name,gender,locale", Facebook.Unity.HttpMethod.GET, graphResult =>
             {
@@ -249,6 +252,8 @@ class FacebookPlugin : ProxyPaymentService
     public override void CallStreamPublish(ShareObject shareObject, bool automatic)
     {
         var accessToken = Facebook.Unity.AccessToken.CurrentAccessToken;
+        if (accessToken == null)
+            return;
         uid = accessToken.UserId;
 
         UnityEngine.Debug.Log("User: " + uid + " isLoggedIn: " + Facebook.Unity.FB.IsLoggedIn);
