@@ -651,7 +651,7 @@ public class GraphTraveler : Script
     {
         if (attackable != null && attackable.IsNetworkOwner)
         {
-            GetComponent<NetworkView>().RPC("FlyRPC", RPCMode.Others, flyTime, liftSpeed);
+            GetComponent<NetworkView>().RPC("FlyRPC", RPCMode.Others, (float)flyTime, (float)liftSpeed);
         }
         StartCoroutine(StartFlyAndDelegateCoroutine(flyTime, liftSpeed, action));
     }
