@@ -119,10 +119,12 @@ public class HealthBar : Script
 			if (leftPlane != null)
 			{
 				UnityEngine.Object.Destroy(leftPlane);
+				leftPlane = null;
 			}
 			if (rightPlane != null)
 			{
 				UnityEngine.Object.Destroy(rightPlane);
+				rightPlane = null;
 			}
 			healthBar = healthBarType;
 		}
