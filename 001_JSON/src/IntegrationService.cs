@@ -1196,6 +1196,7 @@ public class IntegrationService : SingletonScript, PlayerWealth, IntegrationCall
 			}
 			catch (Exception error)
 			{
+				Ready = true;
 				if (localSaveBroken)
 				{
 					Debug.LogError("SAVE: Loading from backup. Exception while reading save from server:" + error);
@@ -2314,6 +2315,7 @@ public class IntegrationService : SingletonScript, PlayerWealth, IntegrationCall
 					PlayerPrefs.DeleteKey("password");
 					break;
 			}
+			onFail.Invoke(e.ToString());
 		}
 		catch (Exception e)
 		{
@@ -2801,6 +2803,7 @@ public class IntegrationService : SingletonScript, PlayerWealth, IntegrationCall
                         Session.SoftSave();
                         return true;
                     }
+                    return false;
                 }
 			    catch (Exception e)
 			    {
