@@ -83,6 +83,7 @@ public class Joystick : MonoBehaviour {
 	            }
                 if (!touchinputFound)
                 {
+                    joystickActivated = false;
                     Hide();
                 }
 	        }
