@@ -126,7 +126,7 @@ class Level01Scenario : Tutorial
         yield return new WaitForSeconds(1);
         Spawn(MonsterKind.SteamTankSmall, Player.Human, null, false, 10);
         yield return StartCoroutine(WaitForUnitAppears(The.Players.ComputerAlly, MonsterKind.Mastadont));
-        var Masta = The.gameLogic.FindAnyMonster(Player.Computer, MonsterKind.Mastadont);
+        var Masta = The.gameLogic.FindAnyMonster(Player.ComputerAlly, MonsterKind.Mastadont);
         yield return StartCoroutine(WaitForUnitAppearsAt(Masta, ShootTraningPoint, 8));
         The.Players.HumanAlly.UnlockSpellForScene(SpellKind.Grenade, 1);
         The.Players.HumanAlly.ResearchSpell(SpellKind.Grenade, false);
