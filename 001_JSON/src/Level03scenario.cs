@@ -214,6 +214,7 @@ class Level03scenario : Tutorial {
     /// AI and vulnerability come back. While GirlRun is set the loop ends, and GirlHP restarts it.
     /// </summary>
     IEnumerator GirlFollow() {
+        if (The.gameLogic.PreWinCalled) yield break;
         if ((NativeScenario.hero != null) && (GirlRun == false) && (Vector3.Distance(NativeScenario.hero.transform.position, girl.transform.position) > 10)) {
             girl.ai.Disable();
             girl.attackable.SetInvul();
