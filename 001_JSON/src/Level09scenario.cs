@@ -334,7 +334,7 @@ class Level09scenario : NativeScenario
 	IEnumerator DrakoUFO()
 	{
 		UFO1.attackable.ClearInvul();
-		UFO1.ai.Disable();
+		UFO1.ai.Enable();
 		yield return new WaitForSeconds(1);
 
 		UFO1.SetTargetNode(UfoEnd);
