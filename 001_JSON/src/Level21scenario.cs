@@ -27,6 +27,7 @@ internal class Level21scenario : NativeScenario
     public Boolean win = false;
 
     Monster Atara1;
+    Coroutine healCoroutine;
 
     /// <summary>
     /// The main script, the lose watcher and the win watcher run as separate coroutines in
@@ -64,7 +65,7 @@ internal class Level21scenario : NativeScenario
         The.ui.SetGoal("hum_mis_21_ig_01_goa");
 
         StartCoroutine(Creep1());
-        StartCoroutine(HealHeroWithMonster(Atara1));
+        healCoroutine = StartCoroutine(HealHeroWithMonster(Atara1));
 
         StartCoroutine(AtaraHP());
         StartCoroutine(AtaraGone());
@@ -127,6 +128,8 @@ internal class Level21scenario : NativeScenario
 
             yield return new WaitForSeconds(0.5f);
             // Destroyed 0.5 s after hiding so the lightning effect finishes first.
+            if (healCoroutine != null)
+                StopCoroutine(healCoroutine);
             Atara1.Destroy();
 
             yield return new WaitForSeconds(15f);
@@ -163,6 +166,7 @@ internal class Level21scenario : NativeScenario
                 yield return StartCoroutine(WaitForHeroAppearsWith(MonsterKind.Atara, 6f));
 
                 Atara1.SetPlayer(The.Players.HumanAlly);
+                healCoroutine = StartCoroutine(HealHeroWithMonster(Atara1));
             }
             else {
                 yield return null;
