@@ -413,7 +413,7 @@ public class LevelButtonNew : MonoBehaviour
                 EnableButton();
 
             }
-            else if (Session.sessionPlayer.AllLevelsCompleted() && endlessLevel && Session.CurrentCampaignConfig.IsEndlessEnabled())
+            else if (Session.sessionPlayer != null && Session.sessionPlayer.AllLevelsCompleted() && endlessLevel && Session.CurrentCampaignConfig.IsEndlessEnabled())
             {
                 label.text = String.Format(Localization.Get("EndlessLevelIndexSmall"), Session.sessionPlayer.GetNextEndlessLevel());
 
