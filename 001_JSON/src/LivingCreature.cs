@@ -74,7 +74,7 @@ public abstract class LivingCreature : Script
 		get
 		{
 			return graphTraveler != null && graphTraveler.enabled ? graphTraveler.WorldPosition 
-				: transform.position - graphTraveler.offset;
+				: graphTraveler != null ? transform.position - graphTraveler.offset : transform.position;
 		}
 	}
 
@@ -159,7 +159,10 @@ public abstract class LivingCreature : Script
 	public void HideForced(float duration)
 	{
 		invisibilityForcedTimer = new Timer(duration);
-		healthBar.SetVisible(false);
+		if (healthBar != null)
+		{
+			healthBar.SetVisible(false);
+		}
 		UpdateVision();
 	}
 
