@@ -1010,12 +1010,12 @@ public class MainMenu : Script, IntegrationCallback
     private void SaveQuality()
     {
         QualityDetection.SetAutotuneQuality(autodetectQuality);
-        QualityDetection.SetQuality((Quality)selectedQualityButton, false, true);
+        QualityDetection.SetQuality(qualityLevels[selectedQualityButton], false, true);
     }
 
     /// <summary>
     /// The stored quality is mapped back to its button index. If the stored level isn't among the
-    /// allowed ones, the detected level's numeric value is used as the index.
+    /// allowed ones, the detected level's button is used, else the first button.
     /// </summary>
     private void LoadQuality()
     {
@@ -1028,7 +1028,7 @@ public class MainMenu : Script, IntegrationCallback
         }
         else 
         {
-            selectedQualityButton = (int)QualityDetection.DetectQuality();
+            qualityLevelsInversed.TryGetValue((int)QualityDetection.DetectQuality(), out selectedQualityButton);
         }
     }
 
