@@ -427,9 +427,8 @@ public class MobAI : AbstractAI
                     monster.StartLookAtTarget(target);
                     monster.SeeTarget = true;
 
-                    // Waits for the later of the retarget time and the next attack. A negative
-                    // value just ends the wait early.
-                    float time = Mathf.Max(nextTargetTime - Time.time, SpellContainer.GetDelayTillNextAttack() - Time.time);
+                    // Waits for the next attack. A negative value just ends the wait early.
+                    float time = SpellContainer.GetDelayTillNextAttack() - Time.time;
                     yield return new WaitForSeconds(time);
                 }
                 else
