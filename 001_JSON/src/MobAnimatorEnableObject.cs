@@ -8,6 +8,7 @@ class MobAnimatorEnableObject : MobAnimatorAbstractEffect
 {
     public float timeout = 0;
     public float startDelay = 0;
+    private Coroutine delayed;
 
     void Start()
     {
@@ -21,7 +22,16 @@ class MobAnimatorEnableObject : MobAnimatorAbstractEffect
         // the coroutine can run.
         if (startDelay > 0.0001f)
         {
-            StartCoroutine(StartDelayed());
+            // While this object is hidden, the delay runs on the parent animator instead.
+            MonoBehaviour runner = gameObject.activeInHierarchy ? (MonoBehaviour)this : parent;
+            if (runner != null && runner.gameObject.activeInHierarchy)
+            {
+                delayed = runner.StartCoroutine(StartDelayed());
+            }
+            else
+            {
+                PlayNow();
+            }
         }
         else
         {
@@ -64,6 +74,11 @@ class MobAnimatorEnableObject : MobAnimatorAbstractEffect
         // With a timeout the coroutine hides the object, so Stop leaves it alone.
         if (timeout <= 0.0001f)
         {
+            // A delay running on the parent would show the object after this Stop.
+            if (delayed != null && parent != null)
+            {
+                parent.StopCoroutine(delayed);
+            }
             gameObject.SetActive(false);
         }
     }
