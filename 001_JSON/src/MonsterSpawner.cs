@@ -23,11 +23,11 @@ public class MonsterSpawner : MonoBehaviour
         {
             AddUnit();
         }
-        // With a nonzero period and zero delay, the next spawn lands at the current time, so
-        // Update adds a second unit on the first frame.
+        // With a nonzero period and zero delay, the next spawn lands one period after the
+        // immediate one.
         if (period != 0 || initialDelay != 0)
         {
-            nextSpawnTime = Time.time + initialDelay;
+            nextSpawnTime = Time.time + (initialDelay == 0 ? period : initialDelay);
         }
     }
 
