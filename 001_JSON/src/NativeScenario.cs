@@ -1054,12 +1054,11 @@ public abstract class NativeScenario : MonoBehaviour
         {
             foreach (var node in nodes)
             {
-                // A null monster is logged and skipped at every node, so the loop keeps running
-                // and warning without ever ending.
+                // A null monster is logged and ends the patrol.
                 if (monster == null)
                 {
                     Debug.LogWarning("Monster is null in PatrolCoroutine");
-                    continue;
+                    yield break;
                 }
 
                 monster.SetTargetNode(node);
@@ -1076,6 +1075,11 @@ public abstract class NativeScenario : MonoBehaviour
                     }
 
                     yield return new WaitForSeconds(1.5f);
+                }
+
+                if (!Monster.IsAlive(monster))
+                {
+                    yield break;
                 }
 
                 if (!monster.ai.IsIdle())
