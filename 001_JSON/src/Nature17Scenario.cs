@@ -114,7 +114,7 @@ class Nature17Scenario : NativeScenario
         MoveAllMonstersToRight();
 
 		// The first loop moves the hero right until he is at least 8 units from MeetingPoint2. The
-		// second keeps walking him right until he is back within 8 units. If he starts inside the
+		// second walks him towards it until he is back within 8 units. If he starts inside the
 		// radius he first walks out of it and then reaches it from the other side.
 		while (Vector3.Distance (MeetingPoint2.transform.position, hero.transform.position) < 8.0f)
 		{
@@ -124,7 +124,7 @@ class Nature17Scenario : NativeScenario
 		
         while (Vector3.Distance (MeetingPoint2.transform.position, hero.transform.position) > 8.0f)
         {
-            The.Players.Local.MoveHeroOneFrame(GraphDirection.Right);
+            The.Players.Local.MoveHeroOneFrame(hero.transform.position.x < MeetingPoint2.transform.position.x ? GraphDirection.Right : GraphDirection.Left);
 	        yield return null;
         }
 
