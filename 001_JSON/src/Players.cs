@@ -368,9 +368,12 @@ public class Players
 				}
 				foreach (MonsterKind monsterKind in TiersSetup.GetMonsters(computerPlayer.Race, maxTier))
 				{
-					// Dictionary.Add throws if the computer player already lists this monster, for
-					// example from the level's player config.
-					computerPlayer.MonsterLevel.Add(monsterKind, The.gameLogic.DetectMonsterLevel(Session.CurrentCampaignConfig.Campaign, Player.Computer, monsterKind, Session.GetCurrentLevelIndex()));
+					// A monster the computer player already lists, for example from the level's
+					// player config, keeps its listed level.
+					if (!computerPlayer.MonsterLevel.ContainsKey(monsterKind))
+					{
+						computerPlayer.MonsterLevel.Add(monsterKind, The.gameLogic.DetectMonsterLevel(Session.CurrentCampaignConfig.Campaign, Player.Computer, monsterKind, Session.GetCurrentLevelIndex()));
+					}
 				}
 				// A per-level resource override for a side wins over the campaign's resources for
 				// this level index.
