@@ -124,7 +124,8 @@ public class PreloseScreen : MonoBehaviour
         // When resurrection is not allowed, the screen closes before pausing or animating.
         if (The.gameLogic.AllowRessurect == false)
         {
-            this.Close();
+            closed = true;
+            NGUITools.DestroyImmediate(gameObject);
             return;
         }
 
