@@ -142,8 +142,11 @@ public class ProfilePanel : IngamePopup
             UIEventListener.Get(syncButton.gameObject).onClick = (go) =>
             {
                 Close();
-                mainMenu.Logout();
-                mainMenu.SetState(MainMenu.MainMenuState.Login);
+                if (mainMenu != null)
+                {
+                    mainMenu.Logout();
+                    mainMenu.SetState(MainMenu.MainMenuState.Login);
+                }
             };
 		}
 	}
