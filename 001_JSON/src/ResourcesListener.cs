@@ -221,7 +221,7 @@ public class ResourcesListener : IResourcesListener
 	            {
 	                string energy = "0%";
 	                // Energy shows "0%" when there is no hero.
-	                if (The.Players.Human.Hero != null)
+	                if (The.Players != null && The.Players.Human.Hero != null)
 	                {
 	                    energy = String.Format("{0:0}%", The.Players.Human.Hero.attackable.Energy);
 	                }
@@ -262,13 +262,13 @@ public class ResourcesListener : IResourcesListener
 	                        {
 	                            labelSmall.text = amount.ToString();
                                 labelDetails.text = amount.ToString();
-	                            NGUITools.SetActive(addInfo.gameObject, true);
+	                            if (addInfo != null) NGUITools.SetActive(addInfo.gameObject, true);
 	                        }
 	                        else
 	                        {
 	                            labelSmall.text = amount.ToString();
 	                            labelDetails.text = Localization.Get("MaxLives");
-	                            NGUITools.SetActive(addInfo.gameObject, false);
+	                            if (addInfo != null) NGUITools.SetActive(addInfo.gameObject, false);
 	                        }
 	                    }
 	                    if (ListenerResourceType == ResourceType.PremiumAccount)
