@@ -228,6 +228,9 @@ public class ResourcesListenerSmall : IResourcesListener
 						{
 							SetText(lives, instant);
 
+							if (labelTimer != null)
+								NGUITools.SetActive(labelTimer.gameObject, true);
+
 							if (labelTimer != null && labelCountdown != null)
 							{
 								labelCountdown.SetTimer(Session.IntegrationService.GetNextWealthUpdateDelay(WealthType.LIVES), RubySetup.WealthUpdateTimeout);
