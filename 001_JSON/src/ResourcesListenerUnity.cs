@@ -219,7 +219,7 @@ public class ResourcesListenerUnity : IResourcesListener
 				if (ListenerResourceType == ResourceType.Energy)
 				{
 					string energyStr = "0%";
-					if (The.Players.Human.Hero != null)
+					if (The.Players != null && The.Players.Human.Hero != null)
 					{
 						energyStr = String.Format("{0:0}%", The.Players.Human.Hero.attackable.Energy);
 					}
@@ -268,13 +268,13 @@ public class ResourcesListenerUnity : IResourcesListener
 							{
 								labelSmall.text = lives.ToString();
 								labelDetails.text = lives.ToString();
-								NGUITools.SetActive(addInfo.gameObject, true);
+								if (addInfo != null) NGUITools.SetActive(addInfo.gameObject, true);
 							}
 							else
 							{
 								labelSmall.text = lives.ToString();
 								labelDetails.text = Localization.Get("MaxLives");
-								NGUITools.SetActive(addInfo.gameObject, false);
+								if (addInfo != null) NGUITools.SetActive(addInfo.gameObject, false);
 							}
 						}
 						if(ListenerResourceType == ResourceType.PremiumAccount)
