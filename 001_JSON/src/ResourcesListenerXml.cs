@@ -220,7 +220,7 @@ public class ResourcesListenerXml : IResourcesListener
                 if (ListenerResourceType == ResourceType.Energy)
                 {
                     string energy = "0%";
-                    if (The.Players.Human.Hero != null)
+                    if (The.Players != null && The.Players.Human.Hero != null)
                     {
                         energy = string.Format("{0:0}%", The.Players.Human.Hero.attackable.Energy);
                     }
@@ -269,7 +269,7 @@ public class ResourcesListenerXml : IResourcesListener
                                 labelDetails.text = lives.ToString();
 
 
-                                NGUITools.SetActive(addInfo.gameObject, true);
+                                if (addInfo != null) NGUITools.SetActive(addInfo.gameObject, true);
 
                             }
                             else
@@ -277,7 +277,7 @@ public class ResourcesListenerXml : IResourcesListener
                                 labelSmall.text = lives.ToString();
                                 labelDetails.text = Localization.Get("MaxLives");
 
-                                NGUITools.SetActive(addInfo.gameObject, false);
+                                if (addInfo != null) NGUITools.SetActive(addInfo.gameObject, false);
                             }
                         }
 
