@@ -31,9 +31,9 @@ public class ReverseTeleportation : Spell
         var list = The.Cells.GetAttackablesInRange(player.Enemies, casterPosition, config.AttackRange);
         foreach (var e in list)
         {
-            // Only units owned by this player, found among the enemies' attackables near the cast
-            // point, are sent back to the main base's graph position.
-            if (e.player == player)
+            // Only units not owned by this player, found among the enemies' attackables near the cast
+            // point, are sent to this player's main base's graph position.
+            if (e.player != player)
             {
                 e.graphTraveler.SetGraphPosition(player.Main.graphTraveler.graphPosition);
             }
