@@ -4390,7 +4390,7 @@ public class SessionPlayer
                 ClearPositionForArtifact(pretendentTwo, false);
             }
             // The first move passes save false; only the second move saves.
-            if (MoveArtifactToSlotPos(pretendentTwo, secondArtifactSlot, secondArtifactSlotPos, false, false))
+            if (pretendentTwo == null || MoveArtifactToSlotPos(pretendentTwo, secondArtifactSlot, secondArtifactSlotPos, false, false))
             {
                 if (pretendentOne != null)
                 {
