@@ -472,12 +472,12 @@ public class SkirmishAI : Script {
                 case Goal.RallyPoint:
                     // Friendly rally points anywhere count, including allies' ones.
                     if (GetFriendBuildingCount(BuildingRole.RallyPoint) == 0) {
-                        result = ImproveResources(step, BuildingRole.RallyPoint, towerSpawns);
+                        result = ImproveResources(step, BuildingRole.RallyPoint, rallySpawns);
                     } else {
                         result = ActionResult.Failed;
                     }
                     break;
-                case Goal.DefenceTower: result = ImproveResources(step, BuildingRole.DefenseTower, rallySpawns); break;
+                case Goal.DefenceTower: result = ImproveResources(step, BuildingRole.DefenseTower, towerSpawns); break;
                 // When disabled, the result stays Failed, so the goal is zeroed and counted in
                 // failedGoals.
                 case Goal.Units: if (!config.UnitsBuildingDisabled) result = BuildUnits(step); break;
@@ -593,7 +593,7 @@ public class SkirmishAI : Script {
         rallySpawns = new List<BuildingSpawn>();
 
         var sortedSpawns = new List<BuildingSpawn>(The.gameLogic.buildingSpawns);
-        sortedSpawns.Sort((x, y) => UnityEngine.Mathf.RoundToInt(NearBase(x) - NearBase(y)));
+        sortedSpawns.Sort((x, y) => NearBase(x).CompareTo(NearBase(y)));
 
         foreach (var spawn in sortedSpawns) {
             if (!spawn.IsAllowedToBuidSometimes(BuildingRole.CrystalGenerator, player)
@@ -681,7 +681,7 @@ public class SkirmishAI : Script {
     /// </summary>
     void ReserveResourceSlots() {
         var sortedSpawns = new List<BuildingSpawn>(The.gameLogic.buildingSpawns);
-        sortedSpawns.Sort((x, y) => UnityEngine.Mathf.RoundToInt(NearBase(x) - NearBase(y)));        
+        sortedSpawns.Sort((x, y) => NearBase(x).CompareTo(NearBase(y)));        
         resourceSpawns = new List<BuildingSpawn>(sortedSpawns);
         var woodSpawns = new List<BuildingSpawn>();
         var crystalSpawns = new List<BuildingSpawn>();
@@ -900,6 +900,7 @@ public class SkirmishAI : Script {
     /// Spells always returns Wait, so priority 15 keeps this reservation alive on every step.
     /// </summary>
     public void ReserveForSpells(GameResources reserved) {
+        reserverForSpells = new GameResources(reserved);
         reserverForSpells[ResourceType.Energy] = 0;
         SetGoalPriority(Goal.Spells, 15);
     }
