@@ -460,7 +460,7 @@ class SkirmishHeroAI : AbstractAI
       var otherPos = graphPosition.GetRealPosition();
       var ownPos = attackable.graphTraveler.graphPosition.GetRealPosition();
 
-      var heightDiff = otherPos.z - ownPos.y;
+      var heightDiff = otherPos.y - ownPos.y;
       // Off its own graph, the offset is reduced by the height difference and never goes below
       // zero.
       currentAttackRange = Math.Max(0, currentAttackRange - heightDiff);
@@ -1381,7 +1381,7 @@ class SkirmishHeroAI : AbstractAI
     // afforded.
     list.Sort((x, y) =>
     {
-      return (int)Mathf.Sign(importance[y] - importance[x]);
+      return importance[y].CompareTo(importance[x]);
     });
 
     foreach (var spell in importance)
