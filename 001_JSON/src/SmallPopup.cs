@@ -112,6 +112,9 @@ public class SmallPopup : IngamePopup {
     description.text = newText;
     description.width = 630;
     description.transform.localPosition = new Vector2(-315, 47);
+    description1.text = string.Empty;
+    description2.text = string.Empty;
+    description3.text = string.Empty;
     if (newDescriptions.Count > 0) {
       // The 630-wide row is split evenly among the non-empty bullets; with 3 bullets each column
       // is 210 wide, at x -315, -105 and 105.
@@ -129,7 +132,7 @@ public class SmallPopup : IngamePopup {
       description2.transform.localPosition = new Vector2(-315 + description1.width * 1, localY);
       description3.transform.localPosition = new Vector2(-315 + description1.width * 2, localY);
 
-      // Labels beyond the bullet count keep their earlier text and width.
+      // Labels beyond the bullet count stay empty.
       if (newDescriptions.Count >= 1) description1.text = newDescriptions[0].Trim();
       if (newDescriptions.Count >= 2) description2.text = newDescriptions[1].Trim();
       if (newDescriptions.Count >= 3) description3.text = newDescriptions[2].Trim();
