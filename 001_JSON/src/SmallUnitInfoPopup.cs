@@ -44,6 +44,8 @@ public class SmallUnitInfoPopup : IngamePopup
 
 	private MonsterLevelConfig monsterCurrentLevelConfig;
 
+	private bool levelFromSetLevel;
+
 	/// <summary>
 	/// Loads the corner image and rebuilds all text, so the player must already be set.
 	/// </summary>
@@ -52,6 +54,7 @@ public class SmallUnitInfoPopup : IngamePopup
 		monsterKind = kind;
 		VersusImages.SetSingleTexture(leftCornerTexture, monsterKind, leftCornerObject, VersusImageKind.Small);
 		UpdatePopupContents();
+		levelFromSetLevel = false;
 	}
 
 	public void SetPlayer(SessionPlayer player)
@@ -69,11 +72,12 @@ public class SmallUnitInfoPopup : IngamePopup
 		currentHeroLevel = localPlayer.CurrentHeroLevel;
 		// A level set earlier through SetLevel wins; only when none was set is the player's owned
 		// level used, and an unowned unit stays at 0.
-		if (currentLevel == 0)
+		if (!levelFromSetLevel)
 		{
 			currentLevel = ((!localPlayer.MonsterLevel.ContainsKey(monsterKind)) ? 0 : localPlayer.MonsterLevel[monsterKind].GetValue());
 		}
 		monsterConfig = MonstersSetup.GetMonsterConfig(monsterKind, true);
+		monsterCurrentLevelConfig = null;
 		// Level 0 leaves the level config unset, so the level stats block and all spell effects
 		// are omitted from the description.
 		if (currentLevel > 0)
@@ -282,6 +286,7 @@ public class SmallUnitInfoPopup : IngamePopup
 		if (newLevel > 0)
 		{
 			currentLevel = newLevel;
+			levelFromSetLevel = true;
 		}
 	}
 }
