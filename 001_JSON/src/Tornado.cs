@@ -113,6 +113,7 @@ public class Tornado : AttackSpell
         }
 
         monster.graphTraveler.SetGraphPosition(startPosition.Value);
+        startPosition = null;
 
         // The aim marker is removed once the tornado has been spawned.
         if (aimPoint != null)
