@@ -1051,7 +1051,9 @@ public class UI : Script
 			RenderTexture.name = "RenderTexture";
 
 			The.camera.targetTexture = RenderTexture;
-			cameraFX.targetTexture = RenderTexture;
+			if (cameraFX != null) {
+				cameraFX.targetTexture = RenderTexture;
+			}
 
 			halfCameraTexture = NGUITools.AddChild<UITexture>(GuiBase.GuiCamera.gameObject);
 			halfCameraTexture.mainTexture = RenderTexture;
@@ -1059,7 +1061,7 @@ public class UI : Script
 			halfCameraTexture.transform.localScale = new Vector2(Screen.width, Screen.height);
 
 			// While the cinematic lines are shown, the FX camera draws straight to the screen.
-			if (GameUIPanel.CinematicEnabled()) {
+			if (GameUIPanel.CinematicEnabled() && cameraFX != null) {
 				cameraFX.targetTexture = null;
 			}
 		}
