@@ -450,9 +450,9 @@ public class ShareObject
         if (type == ShareActionTypes.BuyVip || type == ShareActionTypes.BuyItem)
         {
             float price = Session.IntegrationService.GetItemPriceFloat(itemType);
-            // The float is turned into text using the current culture, so some locales would write
-            // a comma as the decimal mark.
-            jsonArr.Append("&price=" + price);
+            // The float is turned into text using the invariant culture, so the decimal mark is
+            // always a dot.
+            jsonArr.Append("&price=" + price.ToString(System.Globalization.CultureInfo.InvariantCulture));
             jsonArr.Append("&currency=USD");
         }
 
