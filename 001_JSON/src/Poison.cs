@@ -15,7 +15,7 @@ public class Poison : AttackSpell
         // effect.
         if (target.HasCategory(UnitCategory.Biological))
         {
-            DamageOverTimeNonStack.TryAdd(effectPrefab, config.EffectPower, MinHpLeft, config.EffectDuration, target, BuffType.Acid, caster.player);
+            DamageOverTimeNonStack.TryAdd(effectPrefab, config.EffectPower, MinHpLeft, config.EffectDuration, target, BuffType.Acid, caster != null ? caster.player : player);
         }
         base.Effect(casterPosition, targetPosition, target);
     }
