@@ -32,6 +32,7 @@ internal class Level22scenario : NativeScenario
     public Boolean win = false;
 
     Monster Atara1;
+    Coroutine healCoroutine;
 
     protected override void StartScenario()
     {
@@ -63,7 +64,7 @@ internal class Level22scenario : NativeScenario
         The.ui.SetGoal("tut_step_07R_goa_02");
 
         StartCoroutine(Creep1());
-        StartCoroutine(HealHeroWithMonster(Atara1));
+        healCoroutine = StartCoroutine(HealHeroWithMonster(Atara1));
 
         // AtaraHP and AtaraGone both read the Atara1 field, so both track the unit that AtaraGone
         // respawns.
@@ -112,6 +113,8 @@ internal class Level22scenario : NativeScenario
             Atara1.attackable.HideForced();
 
             yield return new WaitForSeconds(0.5f);
+            if (healCoroutine != null)
+                StopCoroutine(healCoroutine);
             Atara1.Destroy();
 
             // The win may arrive during this wait, so the check below prevents a respawn after it.
@@ -146,6 +149,7 @@ internal class Level22scenario : NativeScenario
                 yield return StartCoroutine(WaitForHeroAppearsWith(MonsterKind.Atara, 6f));
 
                 Atara1.SetPlayer(The.Players.HumanAlly);
+                healCoroutine = StartCoroutine(HealHeroWithMonster(Atara1));
             }
             else
             {
