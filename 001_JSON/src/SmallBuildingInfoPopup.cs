@@ -35,6 +35,7 @@ public class SmallBuildingInfoPopup : IngamePopup
 	private BuildingKind buildingKind;
 	private BuildingConfig buildingConfig;
 	private BuildingLevelConfig buildingCurrentLevelConfig;
+	private bool levelFromSetLevel;
 
 	/// <summary>
 	/// Rebuilds the contents immediately, so SetPlayer and SetLevel must be called before this.
@@ -43,6 +44,7 @@ public class SmallBuildingInfoPopup : IngamePopup
 	{
 		buildingKind = buildingKind1;
 		UpdatePopupContents();
+		levelFromSetLevel = false;
 	}
 
 
@@ -60,6 +62,7 @@ public class SmallBuildingInfoPopup : IngamePopup
 		if (newLevel > 0)
 		{
 			currentLevel = newLevel;
+			levelFromSetLevel = true;
 		}
 	}
 
@@ -70,9 +73,9 @@ public class SmallBuildingInfoPopup : IngamePopup
 
 	void SetConfigs()
 	{
-		// 0 means no level was given. If the unlocked level is also 0, no level config is loaded,
-		// and both the stats and spell sections are skipped.
-		if (currentLevel == 0)
+		// Without a level from SetLevel, the unlocked level is used. If that is 0, no level config is
+		// loaded, and both the stats and spell sections are skipped.
+		if (!levelFromSetLevel)
 		{
 			currentLevel = localPlayer.GetBuildingUnlockedLevel(buildingKind);
 		}
