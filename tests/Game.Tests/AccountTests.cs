@@ -67,6 +67,12 @@ public class AccountTests : EngineTest, IClassFixture<GameServerFixture> {
         MenuTests.ClosePopups();
         MenuTests.MenuButton("Profile").SendMessage("OnClick");
         MenuTests.MenuButton("Register").SendMessage("OnClick");
+        // An e-mail already registered is refused: the screen shows the server's error and Back leads to the form again.
+        Submit("Register", "other@test.example", "mine", "mine");
+        RunUntil(() => ((string)typeof(MainMenu).GetField("registrationError", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+            .GetValue(MainMenu.GetInstance()) ?? "").Contains("EmailAlreadyRegistered"), 30f, true);
+        Submit("Back");
+        Assert.Equal(MainMenu.MainMenuState.Register, StartTests.MenuState());
         Submit("Register", "me@test.example", "mine", "mine");
         RunUntil(() => StartTests.MenuState() == MainMenu.MainMenuState.Profile && MenuTests.MenuButton("Logout") != null, 30f, true);
         Assert.True(service.IsLoggedIn());
