@@ -112,6 +112,14 @@ public class UpgradeItemTests : EngineTest, IClassFixture<GameServerFixture> {
         MenuInput.Click(Object.FindObjectOfType<ArtifactMenuPopup>().equipButton.gameObject);
         Assert.Equal(ArtifactSlot.Hand, window.heroPanel.equipmentScreenBase.equipmentSlots.Single(s => s.artifact == worn).artifactSlot);
         Assert.Equal(worn.Serial, SessionPlayer.LoadProgress().GetArtifactInSlot(ArtifactSlot.Hand, 0).Serial);
+        // Dragged onto an empty backpack place, the bought one moves there.
+        var slots = window.heroPanel.GetComponentsInChildren<ArtifactItemSlot>();
+        var from = slots.Single(s => s.artifact == bought);
+        var to = slots.First(s => s.artifactSlot == ArtifactSlot.None && s.artifact == null);
+        from.SendMessage("OnDrag", new Vector2(1f, 1f));
+        to.SendMessage("OnDrop", from.gameObject);
+        Assert.Equal(bought, to.artifact);
+        Assert.Equal(bought.Serial, SessionPlayer.LoadProgress().GetArtifactInSlot(ArtifactSlot.None, to.artifactSlotPos).Serial);
 
         // In the next level, the bottom panel's equipment screen shows the worn artifact in its place and the bought one in
         // the backpack: a click on each opens its menu, whose repair and sell buttons open their popups.
