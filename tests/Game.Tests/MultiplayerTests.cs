@@ -214,8 +214,9 @@ public class MultiplayerTests : EngineTest, IClassFixture<GameServerFixture> {
         Assert.Equal("PEER level " + Application.loadedLevelName + " started True mains 2", peer);
     }
 
-    // A program of another network protocol is told so by the server (WrongProtocolRPC): the popup shows the
-    // error, and no level is loaded on either side.
+    // A port that is not a number is refused at once and the popup can be played again; a program of another
+    // network protocol is told so by the server (WrongProtocolRPC): the popup shows the error, and no level is
+    // loaded on either side.
     [Fact]
     public void ClientOfAnotherProtocolIsRefused() {
         ConnectIpPopup popup = null;
@@ -223,6 +224,10 @@ public class MultiplayerTests : EngineTest, IClassFixture<GameServerFixture> {
             ClickChoice("ConnectIp");
             popup = UnityEngine.Object.FindObjectOfType<ConnectIpPopup>();
             popup.serverIp.input.value = "127.0.0.1";
+            popup.serverPort.input.value = "abc";
+            MenuInput.Click(popup.playButton.gameObject);
+            MenuInput.Click(UnityEngine.Object.FindObjectOfType<ConfirmPopup>().ConfirmButton.gameObject);
+            Assert.True(popup.playButton.isEnabled);
             popup.serverPort.input.value = port.ToString();
             MenuInput.Click(popup.playButton.gameObject);
         }, () => popup.playButton.isEnabled, null, "2");
