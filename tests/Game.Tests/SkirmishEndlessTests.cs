@@ -25,8 +25,17 @@ public class SkirmishEndlessTests : EngineTest, IClassFixture<GameServerFixture>
     // SkirmishAI and, against a player who does nothing, brings down the player's main building.
     [Fact]
     public void SkirmishFromTheMenuIsPlayedByTheComputerToTheEnd() {
+        MenuTests.OpenMainMenu();
+        MenuTests.MenuButton("Skirmish").SendMessage("OnClick");
+        var first = Object.FindObjectOfType<SkirmishPopup>();
+        first.diffSelector.nextButton.SendMessage("OnClick");
+        var picked = first.diffSelector.GetDifficulty();
+        first.CloseCross.SendMessage("OnClick");
+        EngineLoop.RunFor(1f);
+
         Race mine = Race.None, enemy = Race.None;
         PlayFromTheMenu(popup => {
+            Assert.Equal(picked, popup.diffSelector.GetDifficulty());
             popup.enemyRace.nextButton.SendMessage("OnClick");
             mine = popup.myRace.GetRace();
             enemy = popup.enemyRace.GetRace();
@@ -34,6 +43,7 @@ public class SkirmishEndlessTests : EngineTest, IClassFixture<GameServerFixture>
 
         var local = The.Players.Local;
         Assert.Equal(GameType.Skirmish, Session.GameType);
+        Assert.Equal(picked, Session.sessionPlayer.DifficultyLevel);
         Assert.Equal(mine, local.Race);
         Assert.Equal(enemy, local.Enemy.Race);
         Assert.NotNull(local.Enemy.skirmishAI);
