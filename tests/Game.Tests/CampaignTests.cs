@@ -153,7 +153,7 @@ public class CampaignTests : EngineTest, IClassFixture<GameServerFixture> {
         }, 20f);
     }
 
-    // Issue 6: a unit's level config and upgrade cost as SessionPlayer reads them from the setups; an upgrade
+    // A unit's level config and upgrade cost as SessionPlayer reads them from the setups; an upgrade
     // without the gold, or past the campaign's cap, is refused and costs nothing.
     [Fact]
     public void UnitUpgradeCostLevelConfigAndLimits() {
@@ -177,7 +177,7 @@ public class CampaignTests : EngineTest, IClassFixture<GameServerFixture> {
         Assert.Equal(1000000, player.CurrentGold);
     }
 
-    // Issue 6: a level's reward through LevelConfig, GoldSetup and ExpSetup: the one-time gold and XP only until the
+    // A level's reward through LevelConfig, GoldSetup and ExpSetup: the one-time gold and XP only until the
     // level is completed, the every-win gold each time.
     [Fact]
     public void LevelRewardOnceAndEveryWin() {

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 7 and job 19: the main menu as the MainMenu scene opens it, its state buttons and the settings.
+// Job 19: the main menu as the MainMenu scene opens it, its state buttons and the settings.
 public class MenuTests : EngineTest, IClassFixture<GameServerFixture> {
     public MenuTests(GameServerFixture server) { }
 

@@ -42,7 +42,7 @@ public class SaveTests : EngineTest, IClassFixture<GameServerFixture> {
         Assert.Equal(100, (int)Session.LoadSave().Gold[Campaign.HumanCampaign]);
     }
 
-    // Issue 8: progress written by SessionPlayer with EncryptSave on reads back the same.
+    // Progress written by SessionPlayer with EncryptSave on reads back the same.
     [Fact]
     public void ProgressSavedEncryptedReadsBackTheSame() {
         Fresh();

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 11 and issue 8: the shop popups over the main menu (the ruby shop and lives from its profile), the payment service
+// Job 11: the shop popups over the main menu (the ruby shop and lives from its profile), the payment service
 // the factory picks, the request encoding.
 public class ShopTests : EngineTest, IClassFixture<GameServerFixture> {
     public ShopTests(GameServerFixture server) { }
@@ -110,9 +110,9 @@ public class ShopTests : EngineTest, IClassFixture<GameServerFixture> {
         Assert.Equal(RubySetup.MaxLives, service.Get(WealthType.LIVES));
     }
 
-    // Issue 31: a new player's lost level offers gold, bought with rubies or, without them, in the ruby shop; the next
-    // start offers the premium account, and the start after it (the premium offer shown once) the next offer. Issue 35:
-    // a level's start takes a life, a win gives it back; without lives the lose screen's Restart shows the life popup.
+    // A new player's lost level offers gold, bought with rubies or, without them, in the ruby shop; the next
+    // start offers the premium account, and the start after it (the premium offer shown once) the next offer.
+    // A level's start takes a life, a win gives it back; without lives the lose screen's Restart shows the life popup.
     [Fact]
     public void SpecialOffersAfterALostLevelAndAtTheStartShowOnce() {
         MenuTests.OpenMainMenu();
@@ -123,7 +123,7 @@ public class ShopTests : EngineTest, IClassFixture<GameServerFixture> {
         MenuTests.MenuButton("Singleplayer").SendMessage("OnClick");
         MenuInput.Click(MenuInput.CampaignSlot(Campaign.HumanCampaign));
         RunUntil(() => The.gameLogic != null && The.gameLogic.GameStarted, 20f);
-        // Issue 35: the level's start takes a life.
+        // The level's start takes a life.
         Assert.Equal(RubySetup.MaxLives - 1, service.Get(WealthType.LIVES));
         MenuTests.InBattleMenu("RestartGame"); // its restart loses the level
 
@@ -159,7 +159,7 @@ public class ShopTests : EngineTest, IClassFixture<GameServerFixture> {
         var lifePopup = Shown<LifePopup>();
         Assert.Equal("level02", Application.loadedLevelName);
         Assert.Null(Session.SceneToLoad);
-        // Issue 41: its close button brings the lost level's choices back; with a life again, their Restart plays the
+        // Its close button brings the lost level's choices back; with a life again, their Restart plays the
         // level and takes the life.
         Click(lifePopup.CloseButton);
         Assert.Equal(lostChoices, choices());

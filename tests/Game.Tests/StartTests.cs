@@ -4,7 +4,7 @@ using System.Text;
 using UnityEngine;
 using Xunit;
 
-// The start (issue 9, job 1): the scenes the start opens, the device log-in against the server stand-in.
+// The start (job 1): the scenes the start opens, the device log-in against the server stand-in.
 public class StartTests : EngineTest, IClassFixture<GameServerFixture> {
     static readonly HttpClient Http = new HttpClient();
     readonly GameServerFixture server;

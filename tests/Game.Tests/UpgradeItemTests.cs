@@ -80,7 +80,7 @@ public class UpgradeItemTests : EngineTest, IClassFixture<GameServerFixture> {
         Assert.Equal("MainMenu", Application.loadedLevelName);
     }
 
-    // Job 10 (and issue 8's artifact sold and repaired through SessionPlayer): buy an artifact the unlock window's shop tab
+    // Job 10 (an artifact sold and repaired through SessionPlayer): buy an artifact the unlock window's shop tab
     // offers (it leaves the shop), equip a worn one with its menu's equip button on the hero tab; back on the map, on a
     // level's equipment screen, repair it for gold and sell the bought one (for less than its price) through their menus
     // and popups; gold, equipment and the saved progress follow. The screen also offers the backpack a place more, throws
