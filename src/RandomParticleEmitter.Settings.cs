@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The settings and state of RandomParticleEmitter (its behaviour is in 002_part): emission starts
+/// The settings and state of RandomParticleEmitter (its behaviour is in RandomParticleEmitter.cs): emission starts
 /// and stops at random times within these ranges, with one of two materials.
 /// </summary>
 public partial class RandomParticleEmitter
