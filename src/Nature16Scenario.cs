@@ -214,7 +214,7 @@ class Nature16Scenario : NativeScenario
     }
     while (Vector3.Distance(MeetingPoint2.transform.position, hero.transform.position) > 8)
     {
-      The.Players.Local.MoveHeroOneFrame(hero.transform.position.x < MeetingPoint2.transform.position.x ? GraphDirection.Right : GraphDirection.Left);
+      The.Players.Local.MoveHeroOneFrame(Graph.GetDirection(hero.transform.position, MeetingPoint2.transform.position));
       yield return null;
     }
     yield return new WaitForSeconds(1.5f);
