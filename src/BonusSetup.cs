@@ -279,9 +279,9 @@ using UnityEngine;
 
         public static BonusHistoryHolder GetBonusHistory()
         {
-            // GetString returns an empty string when the key is missing, so Deserialize gets that
-            // on first launch.
-            return BonusHistoryHolder.Deserialize(PlayerPrefs.GetString("bonusHistory"));
+            // GetString returns an empty string when the key is missing, so on first launch
+            // Deserialize gives null and an empty holder is used.
+            return BonusHistoryHolder.Deserialize(PlayerPrefs.GetString("bonusHistory")) ?? new BonusHistoryHolder();
         }
 
     }
