@@ -138,12 +138,6 @@ public class GuiBasePrefabs : MonoBehaviour
 
 	public void UpdateLanguage ()
 	{
-		// Listeners run before the font replacements below are changed.
-		if (GuiBase.onLanguageChange != null)
-		{
-			GuiBase.onLanguageChange();
-		}
-
 		// The atlas is always English, whatever the language.
 		ReferenceAssets.GameUIAtlas.replacement = EnglishAssets.GameUIAtlas;
 
@@ -166,6 +160,12 @@ public class GuiBasePrefabs : MonoBehaviour
 				ReferenceAssets.ComixFont.replacement = EnglishAssets.ComixFont;
 				break;
 			}
+		}
+
+		// Listeners run after the font replacements above are set.
+		if (GuiBase.onLanguageChange != null)
+		{
+			GuiBase.onLanguageChange();
 		}
 	}
 }
