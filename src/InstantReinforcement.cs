@@ -55,9 +55,8 @@ class InstantReinforcement : Spell
             pos = aimPoint.transform.position;
         }
 
-        // Snaps the point to the graph; uses caster, so a caster is needed even though
-        // RequiresCaster is false.
-        GraphPosition destination = this.caster.graphTraveler.graph.GetNearestPosition(pos,caster.player.DefaultDirection);
+        // Snaps the point to the caster's graph, or to the player's hero graph when cast without a caster.
+        GraphPosition destination = (this.caster != null ? this.caster.graphTraveler.graph : player.HeroGraph).GetNearestPosition(pos,player.DefaultDirection);
 
 		for (int i = 0; i < monsterCount; i++)
 		{
