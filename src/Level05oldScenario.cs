@@ -79,8 +79,6 @@ internal class Level05oldScenario : Tutorial
         unitCamera.attackable.SetInvul();
         unitCamera.attackable.HideForced();
 
-        Win();
-
         // Assumes the human main building exists; a null result would throw at the CameraFollow
         // call.
         Building humanMain = The.gameLogic.FindAnyBuilding(Player.Human, BuildingRole.Main);
