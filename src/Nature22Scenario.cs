@@ -67,12 +67,13 @@ class Nature22Scenario : NativeScenario {
     Dragon2.ai.AllowMove = false;
     Dragon2.ai.Enable();
 
-    StartCoroutine("Dragon1HP");
+    // Each HP loop stops the range loop started just before it, so a dragon guards until hurt.
     StartCoroutine("Dragon1Range");
+    StartCoroutine("Dragon1HP");
     StartCoroutine(Dragon1Death());
 
-    StartCoroutine("Dragon2HP");
     StartCoroutine("Dragon2Range");
+    StartCoroutine("Dragon2HP");
     StartCoroutine(Dragon2Death());
     yield break;
   }
